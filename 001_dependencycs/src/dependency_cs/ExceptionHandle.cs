@@ -1,0 +1,26 @@
+using System.Runtime.CompilerServices;
+using System.Windows;
+
+/// <summary>
+/// 工具包
+/// </summary>
+namespace Tools
+{    
+    public static class ExceptionHandle
+    {
+        /// <summary>
+        /// 参数为空
+        /// </summary>
+        /// <param name="arParameters">参数列表</param>
+        [MethodImplAttribute(MethodImplOptions.NoInlining)]
+        public static void ArgumentNull(params object[] arParameters)
+        {
+        }
+
+        [MethodImplAttribute(MethodImplOptions.NoInlining)]
+        public static T NullObjectReturnProperty<T>(FuncDelegate<T> funDelegate)
+        {
+            return default(T);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Newtonsoft.Json.Linq;
+
+namespace Tools
+{
+    public static class EnumHandle
+    {
+        /// <summary>
+        /// 尝试获取枚举，若失败会返回false
+        /// </summary>
+        public static bool TryParse<T>(string strEnum, out T eEnum) { eEnum = default; return default; }
+    }
+}

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace MailChatControl
+{
+    public class MCChatGroup : MCChat
+    {
+        private MCGroup mGroup;
+        public MCGroup Group
+        {
+            get
+            {
+                return this.mGroup;
+            }
+            set
+            {
+                if (this.mGroup != value)
+                {
+                    if (this.mGroup != null)
+                    {
+                        this.mGroup.PropertyChanged -= MGroup_PropertyChanged;
+                    }
+
+                    this.mGroup = value;
+
+                    if (this.mGroup != null)
+                    {
+                        this.mGroup.PropertyChanged += MGroup_PropertyChanged;
+                    }
+
+                    this.SetGroup();
+                }
+            }
+        }
+
+        private void MGroup_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            this.SetGroup();
+        }
+
+        private void SetGroup()
+        {
+            if (this.Group != null)
+            {
+                this.Id = this.Group.Id;
+                this.Name = this.Group.McName;
+                if (!string.IsNullOrEmpty(this.Group.Avatar))
+                {
+                    this.Avatar = this.Group.Avatar;
+                }
+                else { this.Avatar = this.Group.GetDefaultAvatar(); }
+            }
+        }
+
+        public override bool WantSubscribe(MCMessage msg)
+        {
+            if (this.Group != null && msg.McType == MCMessageType.GroupMessage)
+            {
+                return Group.Id == msg.MCGroupId;
+            }
+            return false;
+        }
+
+        public override bool Filter(string strFilter)
+        {
+            if (string.IsNullOrEmpty(strFilter))
+            {
+                return true;
+            }
+            if (this.Name.IndexOf(strFilter) != -1)
+            {
+                return true;
+            }
+            if (this.Group != null)
+            {
+                if (this.Group.Name.IndexOf(strFilter) != -1)
+                {
+                    return true;
+                }
+                if (this.Group.McName.IndexOf(strFilter) != -1)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public override void AddContact()
+        {
+            base.AddContact();
+        }
+
+        public MCChatGroup()
+        {
+            this.ChatType = MCMessageType.GroupMessage;
+        }
+
+        public static MCChatGroup GetMCChatGroup(string strGroupId, bool isRemove = false)
+        {
+            if (!string.IsNullOrEmpty(strGroupId))
+            {
+                MCChatGroup mcChat = StaticConfig.Chats.FindMcChat(strGroupId) as MCChatGroup;
+                if (mcChat == null)
+                {
+                    StaticConfig.LogHelper.AddLog("GetMCChatGroup LogError.txt", "mcChat == null Id=" + strGroupId + " isRemove=" + isRemove);
+
+                    MCDatabase mcDatabase = MCDatabase.FindMcDatabaseFromPhoneOrGroupId(strGroupId);
+                    if (mcDatabase != null)
+                    {
+                        MCGroup mcGroup = mcDatabase.GetMcGroup(strGroupId);
+                        if (mcGroup != null)
+                        {
+                            if (StaticConfig.BoostProperty.GetCurrent(mcDatabase.McAccount.Id).IsGroup(strGroupId))
+                            {
+                                StaticConfig.LogHelper.AddLog("GetMCChatGroup LogError.txt", "SubscribeGroup Id=" + strGroupId);
+
+                                MCChatGroup.GetMCChatGroup(mcGroup);
+                                StaticConfig.Subscribe.SubscribeGroup(mcDatabase.McAccount, mcGroup.Id);
+                            }
+                            else if (!isRemove)
+                            {
+                                mcChat = MCChatGroup.GetMCChatGroup(mcGroup);
+                            }
+                        }
+                    }
+                }
+                return mcChat;
+            }
+            return null;
+        }
+
+        public static MCChatGroup GetMCChatGroup(MCGroup mcgGroup)
+        {
+            MCChatGroup mcChat = StaticConfig.Chats.FindMcChat(mcgGroup.Id) as MCChatGroup;
+            if (mcChat == null)
+            {
+                List<MCAccount> mcAccounts = StaticConfig.Accounts.FindMcAccounts(mcgGroup.Id);
+                if (mcAccounts.Count > 0)
+                {
+                    mcChat = new MCChatGroup();
+                    mcChat.McAccount = mcAccounts.First();
+                    mcChat.SignPhone = "";
+                    mcChat.ToPhone = "";
+                    mcChat.Options = 0;
+                    mcChat.Group = mcgGroup;
+                    StaticConfig.Chats.AddMcChat(mcAccounts.First(), mcChat);
+                }
+            }
+            else
+            {
+                mcChat.Group = mcgGroup;
+            }
+            return mcChat;
+        }
+    }
+}

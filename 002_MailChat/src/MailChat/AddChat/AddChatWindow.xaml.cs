@@ -1,0 +1,259 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
+
+using System.ComponentModel;
+
+using MailChatControl;
+using MailChatControlForWPF;
+using MailChat.Properties;
+
+
+namespace MailChat
+{
+    public partial class AddChatWindow : WindowMC
+    {
+        private MCChat mChat;
+
+        private bool mIsFilter;
+
+        private FilterContactControl mFilterChat;
+
+        public MCChat Chat
+        {
+            get { return mChat; }
+
+            set { mChat = value; }
+        }
+
+        private AddChatWindow()
+        {
+            InitializeComponent();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            mFilterChat = conContactSelect.FilterContactControl;
+            mFilterChat.SelectedContactChanged += new EventHandler(MFilterChat_SelectedContactChanged);
+            if (mIsFilter == false)
+                UpdateItemCount();
+        }
+
+
+        public static void ShowAddChat(MCChat mccChat)
+        {
+            AddChatWindow wfwChat = new AddChatWindow();
+
+            wfwChat.FilterX = 0;
+            wfwChat.FilterY = 0;
+            wfwChat.FilterWidth = 0;
+
+            wfwChat.Chat = mccChat;
+
+            if (wfwChat.mChat != null)
+            {
+                if (wfwChat.mChat.ID != "")
+                {
+                    wfwChat.lblTitle.Text = Resources.Add + Resources.lbl_User;
+                    wfwChat.btnOk.Content = Resources.Add;
+                }
+            }
+            
+
+            wfwChat.ShowDialog();
+        }
+
+        public static void ShowAddChat()
+        {
+            AddChatWindow wfwChat = new AddChatWindow();
+            wfwChat.ShowDialog();
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            conContactSelect.MailAdded -= new EventHandler(ContactTreeviewItem_MailAdded);
+            conContactSelect.MailRemove -= new EventHandler(ContactTreeviewItem_MailRemove);
+            conContactSelect.GroupChanged -= new EventHandler(ContactTreeviewItem_GroupChanged);
+            conContactSelect.MailChanged -= new EventHandler(conContactSelect_MailChanged);
+            conContactSelect.IsCheckAllChanged -= new EventHandler(ContactTreeviewItem_IsCheckAllChanged);
+            conContactSelect.CheckedMailToMax -= new EventHandler(ContactTreeViewItem_CheckedMailToMax);
+            conContactSelect.ListViewItemClick -= conContactSelect_ListViewItemClick;
+
+            mCheckedMailList.ListChanged -= new ListChangedEventHandler(AllCheckedMail_ListChanged);
+        }
+
+        private int GetCanSelectedCount()
+        {
+            if (mChat != null)
+            {
+                if (mChat.CanUpdateAdd == false)
+                {
+                    return (EISConfig.ChatMailCount - mChat.MailList.Count);
+                }
+
+                return EISConfig.ChatMailCount;
+            }
+
+            return EISConfig.ChatMailCount;
+        }
+
+        private void AllCheckedMail_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            lvMaill.ItemsSource = mCheckedMailList;
+            UpdateItemCount();
+        }
+
+        private void ContactTreeViewItem_CheckedMailToMax(object sender, EventArgs e)
+        {
+            ShowMessageBoxError(Resources.msg_error_max_chat_person.Replace("{0}", GetCanSelectedCount().ToString()));
+        }
+
+        private void RowDefinition_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            DragMove();
+        }
+
+        private void ToClose()
+        {
+            foreach (MCMail lmaill in mAllCheckedMailList)
+            {
+                lmaill.Tag = "";
+            }
+
+            base.Close();
+        }
+
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            ToClose();
+        }
+
+        private void btnOk_Click(object sender, RoutedEventArgs e)
+        {
+            if (mAllCheckedMailList.Count == 0)
+                return ;
+
+            if (mChat == null)
+                mChat = new MCChat();
+
+            if (mChat.ID == "")
+                mChat.ID = EISConfig.NewGuid; 
+
+            if (mChat.MailList.Count + mAllCheckedMailList.Count > EISConfig.ChatMailCount)
+            {
+                ShowMessageBoxError(Resources.msg_error_max_chat_person.Replace("{0}", GetCanSelectedCount().ToString()));
+                return ;
+            }
+            else
+            {
+                mChatThreadSql.UpdateChatMail(mChat, mAllCheckedMailList, true);
+            }
+
+            
+            mAllCheckedMailList.Clear();
+            DialogResult = true;
+            ToClose();
+
+            if (mIsFilter == true)
+                MessageBoxMC.ShowDialog(Resources.msg_created, WindowState);
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            ToClose();
+        }
+
+        private void btnDelete_Click(object sender, RoutedEventArgs e)
+        {
+            btnClose_Click(sender, e);
+        }
+
+        public bool IsFilter
+        {
+            get { return mIsFilter; }
+
+            set { mIsFilter = value; }
+        }
+
+        private void txtFilter_Filter(object sender, FilterEventArgs e)
+        {
+            if (e.Type == FilterEventType.Text)
+            {
+                FilterItem(e.FilterValue);
+            }
+            else if (e.Type == FilterEventType.Up)
+            {
+                if (conContactSelect != null)
+                {
+                    conContactSelect.FilterContactControl.LastIndex();
+                }
+            }
+            else if (e.Type == FilterEventType.Down)
+            {
+                if (conContactSelect != null)
+                {
+                    conContactSelect.FilterContactControl.NextIndex();
+                }
+
+            }
+            else if (e.Type == FilterEventType.Enter)
+            {
+                if (conContactSelect != null)
+                {
+                    conContactSelect.FilterContactControl.Enter();
+                }
+
+            }
+            else if (e.Type == FilterEventType.Esc)
+            {
+                ToClose();
+            }
+        }
+
+        private void FilterItem(string strFilter)
+        {
+            mFilterChat.Filter(strFilter);
+        }
+
+        private void MFilterChat_SelectedContactChanged(object sender, EventArgs e)
+        {
+            if (mFilterChat.SelectedContact is MCDepartment)
+            {
+                MCDepartment mcdDepartment = (MCDepartment)mFilterChat.SelectedContact;
+
+                SelectedEISContact(mcdDepartment);
+            }
+        }
+
+        public void SelectedEISContact(MCDepartment mcdDepartment)
+        {
+            mDepartment = mcdDepartment.ID;
+
+            conContactSelect.Department = mDepartment;
+        }
+
+        private void txtFilter_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Escape)
+            {
+                e.Handled = true;
+            }
+        }
+
+        private void Window_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Escape)
+            {
+                ToClose();
+            }
+        }
+
+        private void txtFilter_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            txtFilter.Focus();
+        }
+    }
+}

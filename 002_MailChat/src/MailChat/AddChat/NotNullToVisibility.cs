@@ -1,0 +1,25 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+
+namespace MailChat
+{
+    public class NotNullToVisibility : System.Windows.Data.IValueConverter
+    {
+        #region IValueConverter 成员
+
+        public object Convert(object value, Type targetType, object parameter,
+                              System.Globalization.CultureInfo culture)
+        {
+            return (value == null) ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter,
+                                  System.Globalization.CultureInfo culture)
+        {
+            return null;
+        }
+
+        #endregion
+    }
+}

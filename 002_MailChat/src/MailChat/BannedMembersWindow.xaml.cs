@@ -1,0 +1,638 @@
+using MailChatControl;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+
+namespace MailChat
+{
+    /// <summary>
+    /// 禁言成员窗体
+    /// </summary>
+    public partial class BannedMembersWindow : WindowMC
+    {
+        #region 字段、属性
+
+        /// <summary>
+        /// 群聊
+        /// </summary>
+        private MCChatGroup mChat = null;
+
+        /// <summary>
+        /// 群聊
+        /// </summary>
+        public MCChatGroup Chat
+        {
+            get { return mChat; }
+            set { mChat = value; }
+        }
+
+        /// <summary>
+        /// 成员表
+        /// </summary>
+        private List<MCMail> mMails = null;
+
+        /// <summary>
+        /// 成员表
+        /// </summary>
+        public List<MCMail> Mails
+        {
+            get { return mMails; }
+            set { mMails = value; }
+        }
+
+        /// <summary>
+        /// 列表项
+        /// </summary>
+        private List<MailCheckedListViewItem> mItems = null;
+
+        /// <summary>
+        /// 列表项
+        /// </summary>
+        public List<MailCheckedListViewItem> Items
+        {
+            get { return mItems; }
+            set { mItems = value; }
+        }
+
+        /// <summary>
+        /// 当前禁言列表
+        /// </summary>
+        private List<string> mCurrentBannedList = null;
+
+        private List<MailCheckedListViewItem> mPassListViewItem = new List<MailCheckedListViewItem>();
+
+        /// <summary>
+        /// 转向状态
+        /// </summary>
+        private bool mToCheckedState = false;
+
+        /// <summary>
+        /// 是否过滤
+        /// </summary>
+        private bool mIsFilter = false;
+
+        /// <summary>
+        /// 过滤值
+        /// </summary>
+        private string mFilterValue;
+
+        /// <summary>
+        /// 被选中的列表
+        /// </summary>
+        public List<MCMail> CheckedMails
+        {
+            get
+            {
+                List<MCMail> listMail = new List<MCMail>();
+                for (int i = 0; i < lvMail.Items.Count; i++)
+                {
+                    MailCheckedListViewItem mclviItem = (MailCheckedListViewItem)lvMail.Items[i];
+                    if (mclviItem.IsChecked)
+                    {
+                        listMail.Add((MCMail)mclviItem.Tag);
+                    }
+                }
+                return listMail;
+            }
+        }
+        #endregion
+        #region 构造
+
+        public BannedMembersWindow()
+        {
+            InitializeComponent();
+        }
+        #endregion
+
+        #region 方法
+        #region 外部调用方法
+
+        /// <summary>
+        /// 显示禁言窗体
+        /// </summary>
+        /// <param name="mccgGroup"></param>
+        public static void ShowBanned(MCChatGroup mccgGroup)
+        {
+            BannedMembersWindow bmwWindow = new BannedMembersWindow();
+            bmwWindow.Chat = mccgGroup;
+            bmwWindow.mCurrentBannedList = mccgGroup.BannedMember;
+            bmwWindow.InitMemberList(mccgGroup.Members);
+            List<MCMail> listMail = new List<MCMail>();
+            for (int i = 0; i < mccgGroup.BannedMember.Count; i++)
+            {
+                MCMail mcmTemp = mccgGroup.GetMailByMail(mccgGroup.BannedMember[i]);
+                if (mcmTemp != null)
+                {
+                    listMail.Add(mcmTemp);
+                }
+            }
+            for (int i = 0; i < listMail.Count; i++)
+            {
+                bmwWindow.lvMail.SelectedItems.Add(Tools.FindNameToListViewItem(bmwWindow.lvMail, MCChatManage.GetChatListViewItemContent(bmwWindow.Chat.FromMail, listMail[i])));
+            }
+            bmwWindow.RefreshCheckedCount();
+            bmwWindow.ShowDialog();
+            if (!bmwWindow.mToCheckedState)
+            {
+                return;
+            }
+            for (int i = 0; i < mccgGroup.BannedMember.Count; i++)
+            {
+                MCMail mcmTemp = mccgGroup.GetMailByMail(mccgGroup.BannedMember[i]);
+                if (mcmTemp != null)
+                {
+                    listMail.Add(mcmTemp);
+                }
+            }
+            for (int i = 0; i < listMail.Count; i++)
+            {
+                if (!bmwWindow.CheckedMails.Contains(listMail[i]))
+                {
+                    mccgGroup.BannedMember.Remove(listMail[i].Address);
+                }
+            }
+            for (int i = 0; i < bmwWindow.CheckedMails.Count; i++)
+            {
+                if (!mccgGroup.BannedMember.Contains(bmwWindow.CheckedMails[i].Address))
+                {
+                    mccgGroup.BannedMember.Add(bmwWindow.CheckedMails[i].Address);
+                }
+            }
+
+            Config.Instance.Save();
+        }
+        #endregion
+        /// <summary>
+        /// 初始化成员列表
+        /// </summary>
+        /// <param name="listMail"></param>
+        public void InitMemberList(List<MCMail> listMail)
+        {
+            if (!GetIsChange(listMail))
+            {
+                return;
+            }
+            this.Mails = listMail;
+            lvMail.Items.Clear();
+            MailCheckedListViewItem mclviLast = null;
+            for (int i = 0; i < this.Mails.Count; i++)
+            {
+                string strText = MCChatManage.GetChatListViewItemContent(this.mChat.FromMail, this.Mails[i]);
+                MailCheckedListViewItem mclvi;
+                mclvi = new MailCheckedListViewItem();
+                if (mclviLast != null)
+                {
+                    mclvi.Tag = this.Mails[i];
+                    mclviLast.NextItem = mclvi;
+                    mclvi.PreviousItem = mclviLast;
+                }
+                else
+                {
+                    mclvi.Tag = this.Mails[i];
+                }
+                mclvi.ListItemContent = strText;
+                mclvi.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(tvi_PreviewMouseLeftButtonDown);
+                mclvi.KeyDown += new KeyEventHandler(tvi_KeyDown);
+                mclvi.MouseEnter += new MouseEventHandler(tvi_MouseEnter);
+                this.lvMail.Items.Add(mclvi);
+                mclviLast = mclvi;
+            }
+
+            //排序
+            SortList();
+
+            IsFilter = false;
+        }
+
+        /// <summary>
+        /// 排序列表
+        /// </summary>
+        private void SortList()
+        {
+            List<MCMail> listSource = new List<MCMail>();
+            List<MCMail> listNotSource = new List<MCMail>();
+            List<MCMail> listAll = new List<MCMail>();
+            for (int i = 0; i < Mails.Count; i++)
+            {
+                if (this.mChat.FindAttendMember(Mails[i]))
+                {
+                    listSource.Add(Mails[i]);
+                }
+                else
+                {
+                    listNotSource.Add(Mails[i]);
+                }
+            }
+
+            if (Chat.FromMail == null || !this.mChat.FindAttendMember(Chat.FromMail))
+            {
+                listSource.Sort();
+            }
+            else
+            {
+                List<MCMail> listLeader = new List<MCMail>();
+                //根据成员判断是否是管理员
+                List<MCMail> listManager = new List<MCMail>();
+
+                for (int i = 0; i < listSource.Count; i++)
+                {
+                    bool isSuper = false;
+                    if (listSource[i].Domain.ToLower() == Config.Instance.DomainName.ToLower())
+                    {
+                        string strMail;
+                        string strDisplay;
+                        List<string> listDisplay;
+                        MCChatManage.GetIM(listSource[i], out strMail, out strDisplay, out listDisplay);
+
+                        if (strMail.ToLower() == MCMail.CreateMail(Config.Instance.Leader).ToLower())
+                        {
+                            isSuper = true;
+                        }
+                        else if (listDisplay.Count > 0)
+                        {
+                            if (listDisplay[0] == CoreConst.USMANAGER)
+                            {
+                                isSuper = true;
+                            }
+                        }
+                    }
+
+                    if (!isSuper && listSource[i].Address.ToLower() == this.mChat.FromMail.Address.ToLower())
+                    {
+                        listLeader.Add(listSource[i]);
+                        continue;
+                    }
+                    if (this.mChat.GetChatMemberRight(listSource[i]) == MCChatMemberRight.Manager)
+                    {
+                        listManager.Add(listSource[i]);
+                        continue;
+                    }
+                }
+                for (int i = 0; i < listLeader.Count; i++)
+                {
+                    listSource.Remove(listLeader[i]);
+                    listSource.Insert(0, listLeader[i]);
+                }
+                for (int i = 0; i < listManager.Count; i++)
+                {
+                    listSource.Remove(listManager[i]);
+                }
+                listSource.Sort();
+                for (int i = 0; i < listManager.Count; i++)
+                {
+                    listSource.Insert(1, listManager[i]);
+                }
+            }
+            listNotSource.Sort();
+
+            for (int i = 0; i < listSource.Count; i++)
+            {
+                listAll.Add(listSource[i]);
+            }
+            for (int i = 0; i < listNotSource.Count; i++)
+            {
+                listAll.Add(listNotSource[i]);
+            }
+
+            lvMail.Items.Clear();
+            for (int i = 0; i < listAll.Count; i++)
+            {
+                MCMail mcmTemp = listAll[i];
+                string strText = MCChatManage.GetChatListViewItemContent(this.mChat.FromMail, mcmTemp);
+                MailCheckedListViewItem mclvi = null;
+                MailCheckedListViewItem mclviLast;
+                for (int j = lvMail.Items.Count - 1; j >= 0; j--)
+                {
+                    mclviLast = (MailCheckedListViewItem)lvMail.Items[j];
+                    mclvi = new MailCheckedListViewItem();
+                    mclvi.Tag = mcmTemp;
+                    mclvi.ListItemContent = strText;
+                    mclviLast.NextItem = mclvi;
+                    mclvi.PreviousItem = mclviLast;
+                    mclvi.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(tvi_PreviewMouseLeftButtonDown);
+                    mclvi.KeyDown += new KeyEventHandler(tvi_KeyDown);
+                    mclvi.MouseEnter += new MouseEventHandler(tvi_MouseEnter);
+                    lvMail.Items.Add(mclvi);
+                    break;
+                }
+                if (lvMail.Items.Count == 0)
+                {
+                    mclvi = new MailCheckedListViewItem();
+                    mclvi.Tag = mcmTemp;
+                    mclvi.ListItemContent = strText;
+                    mclvi.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(tvi_PreviewMouseLeftButtonDown);
+                    mclvi.KeyDown += new KeyEventHandler(tvi_KeyDown);
+                    mclvi.MouseEnter += new MouseEventHandler(tvi_MouseEnter);
+                    lvMail.Items.Add(mclvi);
+                }
+
+                if (this.mCurrentBannedList.Contains(listAll[i].Address))
+                {
+                    mclvi.IsChecked = true;
+                }
+
+                this.mPassListViewItem.Add(mclvi);
+            }
+
+        }
+
+        /// <summary>
+        /// 获取是否改变
+        /// </summary>
+        /// <param name="mails"></param>
+        /// <returns></returns>
+        private bool GetIsChange(List<MCMail> mails)
+        {
+
+            if (this.Mails == null)
+            {
+                return true;
+            }
+            if (mails.Count != this.Mails.Count)
+            {
+                return true;
+            }
+            for (int i = 0; i < mails.Count; i++)
+            {
+                if (mails[i].Address.ToLower() != this.Mails[i].Address.ToLower())
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+
+        /// <summary>
+        /// 刷新选中数
+        /// </summary>
+        private void RefreshCheckedCount()
+        {
+            lblItemCount.Text = "选中" + CheckedMails.Count + "项";
+        }
+
+        #endregion
+
+        #region 事件
+
+        /// <summary>
+        /// 关闭按钮单击时窗体关闭
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+
+        /// <summary>
+        /// 鼠标左键单击时拖动窗体
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void RowDefinition_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+        }
+
+
+        /// <summary>
+        /// 单击刷新按钮 使状态转向
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnUpdate_Click(object sender, RoutedEventArgs e)
+        {
+            mToCheckedState = true;
+            this.Close();
+        }
+
+
+
+        /// <summary>
+        /// 单击取消按钮 回到上一状态
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+
+
+        /// <summary>
+        /// 单击时改变状态
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void tvi_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            MailCheckedListViewItem item = (MailCheckedListViewItem)sender;
+            if (item.IsChecked == false)
+            {
+                item.IsChecked = true;
+            }
+            else
+            {
+                item.IsChecked = false;
+            }
+            RefreshCheckedCount();
+        }
+
+
+        /// <summary>
+        /// 空格按下时改变状态
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void tvi_KeyDown(object sender, KeyEventArgs e)
+        {
+            MailCheckedListViewItem item = (MailCheckedListViewItem)sender;
+            switch (e.Key)
+            {
+                case Key.Space:
+                    if (item.IsChecked == false)
+                        item.IsChecked = true;
+                    else
+                        item.IsChecked = false;
+                    break;
+                default:
+                    break;
+            }
+            RefreshCheckedCount();
+        }
+
+
+        /// <summary>
+        /// 鼠标左键按下后在tvi上移时改变状态
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void tvi_MouseEnter(object sender, MouseEventArgs e)
+        {
+            if (Mouse.LeftButton == MouseButtonState.Pressed)
+            {
+                tvi_PreviewMouseLeftButtonDown(sender, null);
+            }
+        }
+
+
+        /// <summary>
+        /// 更改filter.IsFilter时
+        /// </summary>
+        public bool IsFilter
+        {
+            get { return mIsFilter; }
+            set
+            {
+                mIsFilter = value;
+                if (!mIsFilter)
+                {
+                    //关闭过滤
+                    lvMail.Items.Clear();
+                    for (int i = 0; i < this.mPassListViewItem.Count; i++)
+                    {
+                        lvMail.Items.Add(this.mPassListViewItem[i]);
+                    }
+                    return;
+                }
+                //打开过滤
+                mFilterValue = txtFilter.Text;
+                if (txtFilter.Text != "")
+                {
+                    lvMail.Items.Clear();
+                    for (int i = 0; i < this.mPassListViewItem.Count; i++)
+                    {
+                        MCMail mcmTemp = (MCMail)this.mPassListViewItem[i].Tag;
+                        string strValue = mcmTemp.Address;
+                        if (mcmTemp.DisplayName != null)
+                        {
+                            strValue += mcmTemp.DisplayName;
+                        }
+                        if (strValue.ToLower().Contains(txtFilter.Text.ToLower()))
+                        {
+                            lvMail.Items.Add(this.mPassListViewItem[i]);
+                        }
+                    }
+                }
+
+            }
+        }
+
+
+        /// <summary>
+        /// 文本框内容改变
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void txtFilter_Filter(object sender, FilterEventArgs e)
+        {
+            if (e.Type == FilterType.TextChanged)
+            {
+                mFilterValue = txtFilter.Text;
+                //为空时关闭过滤
+                if (txtFilter.Text == "")
+                {
+                    IsFilter = false;
+                    return;
+                }
+                IsFilter = true;
+            }
+            if (e.Type == FilterType.EnterPressed)
+            {
+                IsFilter = false;
+            }
+        }
+
+
+        /// <summary>
+        /// 过滤
+        /// </summary>
+        /// <param name="objItem"></param>
+        /// <returns></returns>
+        private bool Filter(object objItem)
+        {
+            if (!IsFilter) { return true; }
+            MCMail item = (MCMail)((MailCheckedListViewItem)(objItem)).Tag;
+            if (item != null)
+            {
+                string strValue = item.Address;
+                if (item.DisplayName != null)
+                {
+                    strValue += item.DisplayName;
+                }
+                if (strValue.ToLower().Contains(this.txtFilter.Text.ToLower()))
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// 键盘事件
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Window_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.F)
+            {
+                if (Keyboard.IsKeyDown(Key.LeftCtrl) ||
+                    Keyboard.IsKeyDown(Key.RightCtrl))
+                {
+                    txtFilter.Focus();
+                    IsFilter = true;
+                }
+            }
+            if (e.Key == Key.Escape)
+            {
+                txtFilter.Text = "";
+                IsFilter = false;
+                mFilterValue = "";
+                lvMail.Focus();
+            }
+        }
+
+        #endregion
+
+        private void txtFilter_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            //通过鼠标输入修改listview会闪烁
+            IsFilter = true;
+
+            txtFilter.Focus();
+            txtFilter.SelectAll();
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// 全选列表
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnSelectAll_Click(object sender, RoutedEventArgs e)
+        {
+            for (int i = 0; i < lvMail.Items.Count; i++)
+            {
+                ((MailCheckedListViewItem)(lvMail.Items[i])).IsChecked = true;
+            }
+
+            RefreshCheckedCount();
+        }
+
+    }
+}

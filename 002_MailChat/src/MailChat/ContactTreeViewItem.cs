@@ -1,0 +1,7 @@
+namespace MailChat
+{
+    public enum ContactTreeViewItemType
+    {
+        None, Company, Mail, Group
+    }
+}

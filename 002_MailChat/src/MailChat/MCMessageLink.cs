@@ -1,0 +1,90 @@
+using Newtonsoft.Json.Linq;
+using System;
+using System.Security.Cryptography.X509Certificates;
+using System.Timers;
+using Tools;
+namespace MailChatControl
+{
+    /// <summary>
+    /// 推送链接类型
+    /// </summary>
+    public class MCMessageLink : MCMessage
+    {
+
+        #region String mTitle;title字段
+        private String mTitle;
+        public String Title
+        {
+            get { return this.mTitle; }
+            set { this.mTitle = value; }
+        }
+        #endregion
+
+        #region String mContent;content字段
+        private String mContent;
+        public String Content
+        {
+            get { return this.mContent; }
+            set { this.mContent = value; }
+        }
+        #endregion
+
+        #region String mUrl; url字段
+        private String mUrl;
+        public String Url
+        {
+            get { return mUrl; }
+        }
+        #endregion
+
+        #region MCMessageLink():普通构造函数
+        public MCMessageLink() : base()
+        {
+
+        }
+        public MCMessageLink(MCMessage msg) : base(msg)
+        {
+        }
+        #endregion
+        #region void Retry()
+        /// <summary>
+        /// 重新发送该消息
+        /// </summary>
+        public override void Retry()
+        {
+            try
+            {
+                if (this.MessageId != null && !this.MessageId.Equals(""))
+                {
+
+                    //重试消息的时候 如果消息id为空时不允许重试
+                    MCChatLinkMgr.Instance.PublishHint(new MCMessageLink(this));
+                    MCChatLocalMgr.Instance.DeleteChatMessage(this.MessageId);
+                    MCChatLocalMgr.Instance.InsertChatMessage(this);
+                }
+            }
+            catch (Exception e)
+            {
+                try
+                {
+                    WriteLog.Instance.Write(e.Source + ":" + e.Message + ":" + e.StackTrace + ":" + e.TargetSite, ToString());
+
+                }
+                catch (Exception ex)
+                {
+                    WriteLog.Instance.Write(ex.Source + ":" + ex.Message + ":" + ex.StackTrace + ":" + ex.TargetSite, ToString());
+                }
+                throw;
+            }
+        }
+
+        #endregion
+
+        #region String ToString()
+        public override String ToString()
+        {
+            return String.Format("MCMessageLink=(ID={0},Title={1},Content={2},Url={3})", this.MessageId, this.Title, this.Content, this.Url);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,124 @@
+namespace MailChatControl
+{
+    /// <summary>
+    /// 参数
+    /// </summary>
+    public class MCParameter
+    {
+        #region 实例
+        /// <summary>
+        /// 实例
+        /// </summary>
+        private static MCParameter mInstance;
+        /// <summary>
+        /// 实例锁
+        /// </summary>
+        private static object mInstanceLockObject;
+        /// <summary>
+        /// 实例
+        /// </summary>
+        public static MCParameter Instance
+        {
+            get
+            {
+                lock (mInstanceLockObject)
+                {
+                    if (mInstance == null)
+                    {
+                        mInstance = new MCParameter();
+                    }
+                }
+
+                return mInstance;
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// 静态构造函数
+        /// </summary>
+        static MCParameter()
+        {
+            mInstanceLockObject = new object();
+        }
+
+
+        #region 构造函数
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public MCParameter()
+        {
+
+        }
+        #endregion
+
+        #region 最后刷新聊天列表的时间
+        /// <summary>
+        /// 最后刷新聊天列表的时间
+        /// </summary>
+        public long RefreshChatLastTime
+        {
+            get
+            {
+                return ParameterHandle.GetParameterLong("RefreshChatLastTime", 0);
+            }
+            set
+            {
+                ParameterHandle.SetParameter("RefreshChatLastTime", value);
+            }
+        }
+        #endregion
+
+        #region 最后刷新群组列表的时间
+        /// <summary>
+        /// 最后刷新群组列表的时间
+        /// </summary>
+        public double RefreshGroupContactLastTime
+        {
+            get
+            {
+                return ParameterHandle.GetParameterDouble("RefreshGroupContactLastTime", 0);
+            }
+            set
+            {
+                ParameterHandle.SetParameter("RefreshGroupContactLastTime", value);
+            }
+        }
+        #endregion
+
+        #region 最后刷新电子邮件通讯录列表的时间
+        /// <summary>
+        /// 最后刷新电子邮件通讯录列表的时间
+        /// </summary>
+        public double RefreshMailContactLastTime
+        {
+            get
+            {
+                return ParameterHandle.GetParameterDouble("RefreshMailContactLastTime", 0);
+            }
+            set
+            {
+                ParameterHandle.SetParameter("RefreshMailContactLastTime", value);
+            }
+        }
+        #endregion
+
+        #region 最后刷新业务通讯录列表的时间
+        /// <summary>
+        /// 最后刷新业务通讯录列表的时间
+        /// </summary>
+        public double RefreshEISContactLastTime
+        {
+            get
+            {
+                return ParameterHandle.GetParameterDouble("RefreshEISContactLastTime", 0);
+            }
+            set
+            {
+                ParameterHandle.SetParameter("RefreshEISContactLastTime", value);
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,13 @@
+namespace MailChatControl
+{
+    public class MCContact : PersonalContactTreeViewItem
+    {
+        private MCMail mMail;
+
+        public MCMail Mail
+        {
+            get { return null; }
+            set { }
+        }
+    }
+}

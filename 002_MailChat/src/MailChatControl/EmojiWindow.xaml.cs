@@ -1,0 +1,112 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Effects;
+
+namespace MailChat
+{
+    /// <summary>
+    /// EmojiWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class EmojiWindow : WindowMC
+    {
+        Emoji mSelectedEmoji = null;
+        public Emoji SelectedEmoji
+        {
+            get
+            {
+                return mSelectedEmoji;
+            }
+            set
+            {
+                mSelectedEmoji = value;
+                OnSelectedEmojiChanged();
+            }
+        }
+
+        public event System.EventHandler SelectedEmojiChanged;
+        private void OnSelectedEmojiChanged() 
+        {
+            if (mSelectedEmoji == null)
+                return;
+
+            System.EventHandler handler = this.SelectedEmojiChanged;
+
+            if (null != handler)
+            {
+                handler(this, new EventArgs());
+            }
+        }
+
+        public EmojiWindow()
+        {
+            InitializeComponent();
+
+            foreach (Emoji emoji in EmojiManage.Instance.Emojis)
+            {
+                this.lvEmoji.Items.Add(emoji);
+            }
+        }
+
+        public void ShowWindows()
+        {
+            IInputElement iieElement =
+                Keyboard.FocusedElement;
+
+            Window wElement = null; ;
+            while (null != iieElement)
+            {
+                if (iieElement is Border)
+                {
+                    break;
+                }
+                if (iieElement is Window)
+                {
+                    wElement = iieElement as Window;
+                    break;
+                }
+
+                iieElement =
+                    LogicalTreeHelper.GetParent(
+                    iieElement as DependencyObject) as IInputElement;
+            }
+
+            if (null != wElement && wElement.WindowStyle != WindowStyle.ToolWindow)
+            {
+                this.Left = wElement.PointToScreen(new System.Windows.Point(0, 0)).X +
+                    wElement.ActualWidth - 4;
+                this.Top = wElement.PointToScreen(new System.Windows.Point(0, 0)).Y;
+            }
+            else
+            {
+                if (iieElement != null)
+                {
+                    this.Left = (((UIElement)iieElement).TransformToVisual(Application.Current.MainWindow))
+                        .Transform(new System.Windows.Point(0, 0)).X
+                        + Application.Current.MainWindow.Left + (iieElement as FrameworkElement).ActualWidth + 3;
+
+                    this.Top = (((UIElement)iieElement).TransformToVisual(Application.Current.MainWindow))
+                        .Transform(new System.Windows.Point(0, 0)).Y + Application.Current.MainWindow.Top+ 35;
+                }
+            }
+            this.Show();
+        }
+
+        private void Window_Deactivated(object sender, EventArgs e)
+        {
+            this.Hide();
+        }
+
+        private void lvEmoji_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (null == this.lvEmoji.SelectedItem) return;
+            if (this.lvEmoji.SelectedItem is Emoji)
+            { 
+                this.SelectedEmoji = this.lvEmoji.SelectedItem as Emoji;
+            }
+            this.Hide();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Runtime.CompilerServices;
+using MimeKit;
+using WPFToolkit.MsgBox;
+
+namespace MailChatControl
+{
+    public class MCServerErrorEventArgs : EventArgs
+    {
+        MCServerErrorType mType;
+        string mMessage;
+
+        public MCServerErrorType Type
+        {
+            get { return mType; }
+            set { mType = value; }
+        }
+        public string Message
+        {
+            get { return mMessage; }
+            set { mMessage = value; }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string ToString()
+        {
+            if (mMessage != null)
+                return mMessage + "_" + (int)mType;
+            return "un" + (int)mType;
+        }
+    }
+}

@@ -1,0 +1,454 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using
+	System.Data;
+
+using Newtonsoft.Json.Linq;
+
+using Tools;
+
+namespace MailChatControl
+{
+	public class MCGroup : NotifyPropertyClass
+	{
+		#region 属性
+
+		public const int NameMaxLength = 50;
+		public const int NoticeMaxLength = 1000;
+
+		private string mId;
+		private bool mRename;
+		private string mName;
+		private string mNotice;
+
+		private string mCreator;
+		private Int64 mCreatetime;
+
+		/// <summary>
+		/// 群管理员list
+		/// </summary>
+		private List<MCMail> mGroupAdmins;
+		
+		private bool mIsAdmin;
+		private bool mIsCreator;
+		private bool mIsBanned;
+		private bool mIsUserBanned;
+		private bool mOnlyAdminCanAdd;
+		private bool mOnlyInternal;
+
+		private List<MCMail> mMembers;
+		private List<MCMail> mInvites;
+
+		private string mSubscribeTopic;
+
+		private bool mIsContact;
+		private bool mChangedContact;
+
+		private bool mNoDisturb;
+
+		private MCIcon mIcon;
+		private string mChecksum;
+
+		private static Dictionary<string, MCGroup> mGroupDictionary = new Dictionary<string, MCGroup>();
+
+		private Int64 mLastRefreshMCGroup;
+		
+		#endregion
+
+		#region get set
+
+		public string Id { get => mId; set => mId = value; }
+		public bool Rename { get => mRename; set => mRename = value; }
+		public string Name { get => mName; set => mName = value; }
+		public string Notice { get => mNotice; set => mNotice = value; }
+
+		public string Creator { get => mCreator; set => mCreator = value; }
+		public Int64 Createtime { get => mCreatetime; set => mCreatetime = value; }
+
+		/// <summary>
+		/// 群管理员
+		/// </summary>
+		public List<MCMail> GroupAdmins { get => mGroupAdmins; set => mGroupAdmins = value; }
+
+		/// <summary>
+		/// 判断用户是否为群管理员
+		/// </summary>
+		/// <param name="user"></param>
+		/// <returns></returns>
+		public bool UserIsAdmin(MCMail user)
+		{
+			return GroupAdmins.Any(d => d.Email == user.Email);
+		}
+
+		public bool IsAdmin { get => mIsAdmin; set => mIsAdmin = value; }
+		public bool IsCreator { get => mIsCreator; set => mIsCreator = value; }
+		public bool IsBanned { get => mIsBanned; set => mIsBanned = value; }
+		public bool IsUserBanned { get => mIsUserBanned; set => mIsUserBanned = value; }
+		public bool OnlyAdminCanAdd { get => mOnlyAdminCanAdd; set => mOnlyAdminCanAdd = value; }
+		public bool OnlyInternal { get => mOnlyInternal; set => mOnlyInternal = value; }
+		public List<MCMail> Members { get => mMembers; set => mMembers = value; }
+		public List<MCMail> Invites { get => mInvites; set => mInvites = value; }
+		public Int32 MemberCount => mMembers.Count;
+		public string SubscribeTopic { get => mSubscribeTopic; set => mSubscribeTopic = value; }
+
+		public bool IsMember(string email)
+		{
+			var m = mMembers.Find(d => d.Email == email);
+			return m == null ? false : true;
+		}
+
+		public bool IsContact { get => mIsContact; set => mIsContact = value; }
+		public bool ChangedContact { get => mChangedContact; set => mChangedContact = value; }
+		public bool NoDisturb { get => mNoDisturb; set => mNoDisturb = value; }
+		public MCIcon Icon { get => mIcon; set => mIcon = value; }
+		public string Checksum { get => mChecksum; set => mChecksum = value; }
+
+		#endregion
+
+		#region 图标和订阅向
+
+		private void RefreshIcon()
+		{
+			List<MCIcon> listIcons = new List<MCIcon>();
+
+			if (listIcons.Count == 0)
+				mIcon = null;
+			else
+				mIcon = MCIcon.GetGroupIcon(listIcons, mId);
+		}
+
+		private void RefreshTopic()
+		{
+			if (mIsContact)
+			{
+				mSubscribeTopic = mId;
+			}
+			else
+			{
+				mSubscribeTopic = null;
+			}
+		}
+
+		#endregion
+
+		#region 构造
+
+		public MCGroup()
+		{
+		}
+		#endregion
+
+		#region 方法
+
+		public static MCGroup MCGroupFromId(string strId)
+		{
+			if (string.IsNullOrEmpty(strId))
+				return null;
+
+			MCGroup mcgGroup;
+			if (mGroupDictionary.TryGetValue(strId, out mcgGroup))
+				return mcgGroup;
+
+			return CreatMCGroup(strId);
+		}
+
+		public static MCGroup CreatMCGroup(string strId, bool isRemove = false)
+		{
+			if (string.IsNullOrEmpty(strId))
+				return null;
+
+			MCGroup mcgGroup;
+			if (!mGroupDictionary.TryGetValue(strId, out mcgGroup))
+			{
+				mcgGroup = new MCGroup();
+				mGroupDictionary[strId] = mcgGroup;
+			}
+			else
+			{
+				if (mcgGroup.mId != strId)
+					mcgGroup = new MCGroup();
+				else
+				{
+					if (mcgGroup.mMembers != null)
+						foreach (var m in mcgGroup.mMembers)
+							m.BeforeRemove();
+
+					if (mcgGroup.mGroupAdmins != null)
+						foreach (var m in mcgGroup.mGroupAdmins)
+							m.BeforeRemove();
+				}
+			}
+
+			if (isRemove)
+				mcgGroup.EndNotifyCollectionProperty();
+
+			mcgGroup.mId = strId;
+			mcgGroup.mRename = true;
+			mcgGroup.mName = strId;
+			mcgGroup.mNotice = "";
+			mcgGroup.mCreator = "";
+			mcgGroup.mCreatetime = 0;
+			mcgGroup.mIsAdmin = false;
+			mcgGroup.mIsUserBanned = false;
+			mcgGroup.mOnlyAdminCanAdd = false;
+			mcgGroup.mOnlyInternal = false;
+			mcgGroup.mMembers = new List<MCMail>();
+			mcgGroup.mInvites = new List<MCMail>();
+			mcgGroup.mSubscribeTopic = null;
+			mcgGroup.mIsContact = false;
+			mcgGroup.mNoDisturb = false;
+			mcgGroup.mIcon = null;
+			mcgGroup.mChecksum = "";
+
+			mcgGroup.NotifyProperty("Name");
+			mcgGroup.NotifyProperty("Notice");
+			mcgGroup.NotifyProperty("Creator");
+			mcgGroup.NotifyProperty("Createtime");
+			mcgGroup.NotifyProperty("OnlyInternal");
+			mcgGroup.NotifyProperty("OnlyAdminCanAdd");
+			mcgGroup.NotifyProperty("Members");
+			mcgGroup.NotifyProperty("Invites");
+			mcgGroup.NotifyProperty("SubscribeTopic");
+			mcgGroup.NotifyProperty("IsContact");
+			mcgGroup.NotifyProperty("NoDisturb");
+			mcgGroup.NotifyProperty("IsAdmin");
+			mcgGroup.NotifyProperty("IsCreator");
+			mcgGroup.NotifyProperty("IsBanned");
+			mcgGroup.NotifyProperty("Icon");
+			mcgGroup.NotifyProperty("Checksum");
+
+			return mcgGroup;
+		}
+
+		public static MCGroup CreatMCGroup(JObject joGroup)
+		{
+			if (joGroup == null)
+				return null;
+
+			string strId = (string)joGroup["id"];
+			MCGroup mcgGroup = CreatMCGroup(strId);
+			mcgGroup.Name = (string)joGroup["name"];
+			mcgGroup.Notice = (string)joGroup["notice"];
+			mcgGroup.Creator = (string)joGroup["creator"];
+			mcgGroup.Createtime = (int)joGroup["createtime"];
+			mcgGroup.mIsAdmin = (bool)joGroup["isadmin"];
+			mcgGroup.OnlyInternal = (bool)joGroup["onlyinternal"];
+			mcgGroup.OnlyAdminCanAdd = (bool)joGroup["onlyadmincanadd"];
+			mcgGroup.Members = new List<MCMail>();
+			mcgGroup.NotifyProperty("Members");
+
+			return mcgGroup;
+		}
+
+		/// <summary>
+		/// 通过数据源转换
+		/// </summary>
+		/// <param name="drGroup"></param>
+		/// <returns></returns>
+		public static MCGroup DataRowToMCGroup(DataRow drGroup)
+		{
+			if (drGroup == null)
+				return null;
+
+			string strId = drGroup.Field<string>("id");
+			MCGroup mcgGroup = CreatMCGroup(strId);
+			mcgGroup.mRename = drGroup.Field<int>("rename") == 1 ? true : false;
+			mcgGroup.Name = drGroup.Field<string>("group_name");
+			mcgGroup.Notice = drGroup.Field<string>("group_notice");
+			mcgGroup.Creator = drGroup.Field<string>("creator");
+			mcgGroup.Createtime = drGroup.Field<Int32>("create_time");
+			mcgGroup.mIsAdmin = drGroup.Field<int>("isadmin") == 1 ? true : false;
+			mcgGroup.OnlyInternal = drGroup.Field<int>("onlyinternal") == 1 ? true : false;
+			mcgGroup.OnlyAdminCanAdd = drGroup.Field<int>("onlyadmincanadd") == 1 ? true : false;
+
+			return mcgGroup;
+		}
+		
+		/// <summary>
+		/// 从Contact代替群数据
+		/// </summary>
+		/// <param name="drGroup"></param>
+		/// <returns></returns>
+		public static MCGroup DataRowContactToMCGroup(DataRow drGroup)
+		{
+			if (drGroup == null)
+				return null;
+
+			string strId = drGroup.Field<string>("name");
+			MCGroup mcgGroup = CreatMCGroup(strId);
+			mcgGroup.mRename = false;
+			mcgGroup.Name = "";
+			mcgGroup.Notice = "";
+			mcgGroup.Creator = "";
+			mcgGroup.Createtime = drGroup.Field<Int32>("datetime");
+			mcgGroup.mIsAdmin = false;
+			mcgGroup.OnlyInternal = false;
+			mcgGroup.OnlyAdminCanAdd = false;
+			mcgGroup.Members = new List<MCMail>();
+			mcgGroup.NotifyProperty("Members");
+			mcgGroup.mSubscribeTopic = null;
+
+			return mcgGroup;
+		}
+
+		/// <summary>
+		/// 刷新群
+		/// </summary>
+		public void RefreshGroup()
+		{
+			Thread thread = new Thread(() => ThreadRefreshGroup(mId));
+			thread.Name = "MCGroup.ThreadRefreshGroup";
+			thread.Start();
+		}
+
+		/// <summary>
+		/// 刷新控件
+		/// </summary>
+		public void RefreshGroupControl()
+		{
+			RefreshIcon();
+			if (mIsContact)
+				RefreshTopic();
+
+			NotifyProperty("Id");
+			NotifyProperty("Name");
+			NotifyProperty("Notice");
+			NotifyProperty("Creator");
+			NotifyProperty("Createtime");
+			NotifyProperty("OnlyInternal");
+			NotifyProperty("OnlyAdminCanAdd");
+			NotifyProperty("SubscribeTopic");
+			NotifyProperty("IsContact");
+			NotifyProperty("ChangedContact");
+			NotifyProperty("NoDisturb");
+			NotifyProperty("IsAdmin");
+			NotifyProperty("IsBanned");
+			NotifyProperty("Icon");
+
+			EndNotifyCollectionProperty();
+		}
+
+		private static void ThreadRefreshGroup(string strGroupId)
+		{
+			JObject o = (JObject)JsonHelper.JsonDeserialize(Tools.MyWebRequest.GetResult(MCMailApp.Command.ConfigInfo.SRV_MAILGROUP_R + strGroupId));
+			if (o == null || o.Count == 0)
+				return;
+			
+			MCGroup mcgGroup = MCGroup.CreatMCGroup(strGroupId);
+
+			mcgGroup.mRename = (bool)o["rename"];
+			mcgGroup.Name = (string)o["groupname"];
+			mcgGroup.Notice = (string)o["groupnotice"];
+			mcgGroup.Creator = (string)o["creator"];
+			mcgGroup.Createtime = (Int64)o["createtime"];
+			mcgGroup.IsAdmin = (bool)o["isadmin"];
+			mcgGroup.IsCreator = (bool)o["iscreater"];
+			mcgGroup.IsBanned = (bool)o["isbanned"];
+			mcgGroup.OnlyInternal = (bool)o["onlyinternal"];
+			mcgGroup.OnlyAdminCanAdd = (bool)o["onlyadmincanadd"];
+			mcgGroup.Members = new List<MCMail>();
+			foreach (var j in (JArray)o["members"])
+			{
+				MCMail m = new MCMail((string)j);
+				mcgGroup.Members.Add(m);
+			}
+
+			mcgGroup.RefreshIcon();
+			if (mcgGroup.mIsContact)
+				mcgGroup.RefreshTopic();
+			mcgGroup.NotifyProperty("SubscribeTopic");
+			mcgGroup.NotifyProperty("Id");
+			mcgGroup.NotifyProperty("Name");
+			mcgGroup.NotifyProperty("Notice");
+			mcgGroup.NotifyProperty("Creator");
+			mcgGroup.NotifyProperty("Createtime");
+			mcgGroup.NotifyProperty("IsContact");
+			mcgGroup.NotifyProperty("OnlyInternal");
+			mcgGroup.NotifyProperty("OnlyAdminCanAdd");
+			mcgGroup.NotifyProperty("Members");
+			mcgGroup.NotifyProperty("Invites");
+			mcgGroup.NotifyProperty("IsAdmin");
+			mcgGroup.NotifyProperty("IsCreator");
+			mcgGroup.NotifyProperty("IsBanned");
+			mcgGroup.NotifyProperty("Icon");
+
+			mcgGroup.RefreshDatabase();
+		}
+
+		public void RefreshDatabase()
+		{
+			ThreadRefreshDatabase(this);
+		}
+
+		public static void ThreadRefreshDatabase(MCGroup mcgGroup)
+		{
+			List<string> listFiles;
+			MCOperLogDatabase db = new MCOperLogDatabase();
+
+			db.AddParameter("required_rename", mcgGroup.mRename ? 1 : 0);
+			db.AddParameter("required_group_name", mcgGroup.mName);
+			db.AddParameter("required_group_notice", mcgGroup.mNotice);
+			db.AddParameter("topic", mcgGroup.mId);
+			db.NonQuery("update record.session set required_rename = @required_rename, required_group_name = @required_group_name, required_group_notice = @required_group_notice where (chat_type = 1) and (topic = @topic);\n", out listFiles);
+
+			db.AddParameter("id", mcgGroup.mId);
+			db.AddParameter("rename", mcgGroup.mRename ? 1 : 0);
+			db.AddParameter("group_name", mcgGroup.mName);
+			db.AddParameter("group_notice", mcgGroup.mNotice);
+			db.AddParameter("creator", mcgGroup.mCreator);
+			db.AddParameter("create_time", mcgGroup.mCreatetime);
+			db.AddParameter("isadmin", mcgGroup.mIsAdmin ? 1 : 0);
+			db.AddParameter("onlyinternal", mcgGroup.mOnlyInternal ? 1 : 0);
+			db.AddParameter("onlyadmincanadd", mcgGroup.mOnlyAdminCanAdd ? 1 : 0);
+			db.NonQuery("replace into main.[group] (id, rename, group_name, group_notice, creator, create_time, isadmin, onlyinternal, onlyadmincanadd) values (@id, @rename, @group_name, @group_notice, @creator, @create_time, @isadmin, @onlyinternal, @onlyadmincanadd);", out listFiles);
+		}
+		
+		/// <summary>
+		/// 刷新聊天窗体中图标
+		/// </summary>
+		public void RefreshContact()
+		{
+			Thread thread = new Thread(() => ThreadRefreshContact(this));
+			thread.Name = "MCGroup.ThreadRefreshContact";
+			thread.Start();
+		}
+
+		/// <summary>
+		/// 异步操作数据库，刷新聊天窗体中图标
+		/// </summary>
+		/// <param name="mcgGroup"></param>
+		private static void ThreadRefreshContact(MCGroup mcgGroup)
+		{
+			List<string> listFiles;
+			MCOperLogDatabase db = new MCOperLogDatabase();
+			db.AddParameter("changed_contact", mcgGroup.ChangedContact ? 1 : 0);
+			db.AddParameter("no_disturb", mcgGroup.NoDisturb ? 1 : 0);
+			db.AddParameter("name", mcgGroup.Id);
+			db.NonQuery("update main.contact2 set changed_contact = @changed_contact, no_disturb = @no_disturb where (contact_type = 1) and (name = @name);", out listFiles);
+			db = null;
+						
+			MCChatWindow.ThreadRefreshGroupContact(mcgGroup);
+		}
+
+		/// <summary>
+		/// 按2字串过滤
+		/// </summary>
+		/// <param name="strFilter"></param>
+		/// <returns></returns>
+		public bool Filter(string strFilter)
+		{
+			if (mName.Contains(strFilter))
+				return true;
+
+			if (mMembers.Any(d => d.Email.Contains(strFilter)))
+				return true;
+
+			return false;
+		}
+#endregion
+	}
+}

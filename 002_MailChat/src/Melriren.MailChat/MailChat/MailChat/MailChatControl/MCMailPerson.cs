@@ -1,0 +1,168 @@
+using System.Collections.Generic;
+using EISClient.Classes;
+
+namespace MailChatControl
+{
+    /// <summary>
+    /// 作为EISClient_Integration_MailPerson收到EISClient_Integration_Mail，实际上是MCMail
+    /// 然后维护的信息，目的只是为了关联邮箱用户的个人信息而已
+    /// 个人信息：关系人，电话，其他联系方式
+    /// </summary>
+    public class MCMailPerson : NotifyPropertyClass
+    {
+        #region 属性
+        private MCMail mMail;
+        public MCMail Mail
+        {
+            get
+            {
+                return null;
+            }
+            set
+            {
+            }
+        }
+        private bool mHasInfo;
+        public bool HasInfo
+        {
+            get
+            {
+                return true;
+            }
+            private set
+            {
+            }
+        }
+        private string mName;
+        public string Name
+        {
+            get
+            {
+                return null;
+            }
+            private set
+            {
+            }
+        }
+        private List<string> mPhone;
+        public List<string> Phone
+        {
+            get
+            {
+                return null;
+            }
+            private set
+            {
+            }
+        }
+        private string mPhoneString;
+        public string PhoneString
+        {
+            get
+            {
+                return null;
+            }
+            private set
+            {
+            }
+        }
+        private string mOther;
+        public string Other
+        {
+            get
+            {
+                return null;
+            }
+            private set
+            {
+            }
+        }
+        private string mRemarkName;
+        public string RemarkName
+        {
+            get
+            {
+                return null;
+            }
+            set
+            {
+            }
+        }
+        private string mRemarkPhone;
+        public string RemarkPhone
+        {
+            get
+            {
+                return null;
+            }
+            set
+            {
+            }
+        }
+        private string mRemarkOther;
+        public string RemarkOther
+        {
+            get
+            {
+                return null;
+            }
+            set
+            {
+            }
+        }
+        private string mPName;
+        public string PName
+        {
+            get
+            {
+                return null;
+            }
+            set
+            {
+            }
+        }
+        private string mPPhone;
+        public string PPhone
+        {
+            get
+            {
+                return null;
+            }
+            set
+            {
+            }
+        }
+        private string mPOther;
+        public string POther
+        {
+            get
+            {
+                return null;
+            }
+            set
+            {
+            }
+        }
+        #endregion
+
+        #region 方法
+
+        private void RefreshHasInfo()
+        {
+        }
+        private void RefreshName()
+        {
+        }
+        private void RefreshPhone()
+        {
+        }
+        private void RefreshOther()
+        {
+        }
+        #endregion
+
+        public MCMailPerson(MCMail mcmMail)
+        {
+        }
+    }
+}

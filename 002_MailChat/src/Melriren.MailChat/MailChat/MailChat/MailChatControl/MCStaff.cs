@@ -1,0 +1,21 @@
+using EISControl;
+
+namespace MailChatControl
+{
+    public class MCStaff : EISContactTreeViewItem
+    {
+        #region 属性
+        private MCMail mMail;
+        public MCMail Mail
+        {
+            get
+            {
+                return null;
+            }
+            set
+            {
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,50 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using SydaRixControl;
+
+namespace SydaRix
+{
+    public partial class ChatlogMessageControl : UserControlMC
+    {
+        #region 字段
+        public SydaRixControl.MCMessageChatLog Message
+        {
+            get
+            {
+                return mMessage;
+            }
+            set
+            {
+                mMessage = value;
+            }
+        }
+        private SydaRixControl.MCMessageChatLog mMessage;
+
+        public bool FromOneself
+        {
+            get
+            {
+                return true;
+            }
+            set
+            {
+                this.mFromOneself = value;
+            }
+        }
+        private bool mFromOneself;
+
+        #endregion
+
+        public ChatlogMessageControl()
+        {
+            Initializedt("ChatlogMessageControl/Assembly");
+
+            InitializeComponent(); 
+        }
+
+        public void Control_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Windows.Input;
+
+namespace MailChat
+{
+    public partial class AddMemberControl : UserControlMC
+    {
+        public AddMemberControl()
+        {
+            InitializeComponent();
+        }
+
+        private void UserControl_MouseEnter(object sender, MouseEventArgs e)
+        {
+        }
+
+
+        private void UserControl_MouseLeave(object sender, MouseEventArgs e)
+        {
+        }
+
+
+        private void UserControl_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+
+        private void UserControl_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,418 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Interop;
+using System.Windows.Threading;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media.Effects;
+using System.ComponentModel;
+using System.Windows.Ink;
+using System.Runtime.InteropServices;
+using System.Linq.Expressions;
+using System.Security.Principal;
+using System.Resources;
+using System.Net.Sockets;
+using System.Management;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Converters;
+using MimeKit;
+using System.Xml.Serialization;
+using Microsoft.WindowsAPICodePack.Shell;
+using System.Diagnostics.Eventing.Reader;
+using System.Security.Policy;
+using System.Data.SQLite;
+using System.Windows.Forms.Integration;
+using System.Runtime.Remoting;
+using System.Net.Mime;
+using MailChatControl;
+using MailChatTools;
+using MailChatUmengAnalytics;
+using MailChatControl.WPFWindow;
+
+namespace MailChat
+{
+    /// <summary>
+    /// MainWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class MainWindow : WindowMC, IRealityWindowState
+    {
+        private static MainWindow mInstance = null;
+        private static object mInstanceLockObject = new object();
+
+        public static MainWindow Instance
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return null; }
+        }
+
+        //解决RDP远程桌面竞速的问题，打开时错误的会使用最早的实例
+        public static MainWindow CurrentInstance
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return null; }
+        }
+
+        [DllImport("user32.dll", CharSet = CharSet.Auto)]
+        private static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private MainWindow()
+        {
+            // 初始化化所有组件 默认参数init
+            InitializeComponent();
+
+            InitResize();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void doOtherProcess()
+        {
+            if (
+                WindowState == System.Windows.WindowState.Minimized ||
+                Visibility != System.Windows.Visibility.Visible
+            )
+            {
+                ShowActivateNoChangedWidth();
+                JitterWindow();
+                BlinkTask();
+            }
+            else
+            {
+                Topmost = true;
+                Focus();
+                BlinkTask();
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Instance_MCUserOnSystemNoticeCallback(object sender, MCUserMessageEventArgs<MCNotice> e)
+        {
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void SystemEvents_PowerModeChanged(object sender, Microsoft.Win32.PowerModeChangedEventArgs e)
+        {
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void LoginMail_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+        }
+
+
+        #region Window 拖拽大小调整 手动BIND
+
+        /// <summary>
+        /// Raises the System.Windows.Window.Loaded event.
+        /// </summary>
+        /// <param name="e">A System.Windows.RoutedEventArgs that contains the event
+        /// data.</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_Loaded(object sender, RoutedEventArgs e) { }
+
+        /// <summary>
+        /// Raises the System.Windows.Window.Closing event.
+        /// </summary>
+        /// <param name="e">A System.ComponentModel.CancelEventArgs that contains the event
+        /// data.</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e) { }
+
+        /// <summary>
+        /// Raises the System.Windows.Window.Closed event.
+        /// </summary>
+        /// <param name="e">A System.EventArgs that contains the event data.</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_Closed(object sender, System.EventArgs e) { }
+        #endregion
+
+        #region 拖拽移动 MainWindow Position
+
+        /// <summary>
+        /// Raises the System.Windows.UIElement.MouseMove attached event reports that the
+        /// mouse Position has changed.
+        /// </summary>
+        /// <param name="e">The event data.</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Border_MouseMove(object sender, System.Windows.Input.MouseEventArgs e) { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void LeftDragMove() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void TopDragMove() { }
+        #endregion
+
+        #region 拖拽调整MainWindow大小
+
+        private static Dictionary<ResizeDirection, Cursor> mCursors = new Dictionary<ResizeDirection, Cursor>()
+        {
+            { ResizeDirection.Top,          Cursors.SizeNS },
+            { ResizeDirection.Bottom,       Cursors.SizeNS },
+            { ResizeDirection.Left,         Cursors.SizeWE },
+            { ResizeDirection.Right,        Cursors.SizeWE },
+            { ResizeDirection.TopLeft,      Cursors.SizeNWSE },
+            { ResizeDirection.BottomRight,  Cursors.SizeNWSE },
+            { ResizeDirection.TopRight,     Cursors.SizeNESW },
+            { ResizeDirection.BottomLeft,   Cursors.SizeNESW },
+        };
+
+        private bool mCanResize = true;
+        private HwndSource _HwndSource;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void InitResize() { }
+        #endregion
+
+        #region 拖拽调整MainWindow大小（简约）
+
+        /// <summary>
+        /// Raises the System.Windows.UIElement.MouseMove attached event reports that the
+        /// mouse Position has changed.
+        /// </summary>
+        /// <param name="e">The event data.</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_MouseMove(object sender, MouseEventArgs e) { }
+
+        /// <summary>
+        /// Raises the System.Windows.UIElement.MouseDown attached event reports that the mouse
+        /// Button has been pressed down.
+        /// </summary>
+        /// <param name="e">The event data.</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void ResizePressed(object sender, MouseEventArgs e) { }
+
+        /// <summary>
+        /// Perform an action related to the resizing direction.
+        /// </summary>
+        /// <param name="direction">The resizing direction.</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void ResizeWindow(ResizeDirection direction)
+        {
+        }
+
+        #endregion Window拖拽2 拖拽大小调整
+
+        #region WindowVisibility 处理
+
+        /// <summary>
+        /// 当前窗体真实的状态改变时发生
+        /// </summary>
+        public event EventHandler RealityWindowStateChanged;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void InitRealityWindowState() { }
+
+        /// <summary>
+        /// 当前窗体真实的状态
+        /// </summary>
+        public System.Windows.WindowState RealityWindowState
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return default(System.Windows.WindowState); }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { }
+        }
+
+        /// <summary>
+        /// 当 RealityWindowState_Changed 当前窗体的真实状态改变时
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void OnRealityWindowStateChanged() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Minimized() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Maxmized() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Normal() { }
+        #endregion
+
+        #region 窗口改变相关
+
+        Size mNormalSize;
+        Point mNormalLocation;
+        bool mIsMaximized = false;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Border_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// 任务栏应用按钮最小化时 经过RealityWindowState_Changed 事件 修改了属性 后触发 StateChanged 事件
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_StateChanged(object sender, EventArgs e) { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e) { }
+
+        /// <summary>
+        /// 显示置顶 不会激动
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ShowActivateNoChangedWidth() { }
+
+        /// <summary>
+        /// 显示激活
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ShowActivate() { }
+
+        /// <summary>
+        /// 窗口震动
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void JitterWindow() { }
+        #endregion
+
+        #region PreviewKeyDown 全局
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e) { }
+        #endregion
+
+        #region LogProcessInfo 输出程序运行相关信息
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void LogProcessInfo() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void LogMemory() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void LogMainWindowsIsEnabled() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void LogUnreadMessages() { }
+        #endregion
+
+        #region MCUser MCModule RadionBtn 处理
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void CheckedModule(MCModule mcmModule) { }
+
+        /// <summary>
+        /// MCUser CurrModule
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void RefreshCheckedModule() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_Activated(object sender, EventArgs e) { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_Deactivated(object sender, EventArgs e) { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Module_CheckedChanged(object sender, RoutedEventArgs e) { }
+        #endregion
+
+        #region MCUser MCModule.CHAT 处理
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void cbChat_MouseDoubleClick(object sender, MouseButtonEventArgs e) { }
+        #endregion
+
+        #region MCUser MCModule.CRM 处理
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void btnCRM_Click(object sender, RoutedEventArgs e) { }
+        #endregion
+
+        #region MCUser MCModule.OA 处理
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void btnOA_Click(object sender, RoutedEventArgs e) { }
+        #endregion
+
+        #region MCUser MCModule.MAIL 处理
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void btnMail_Click(object sender, RoutedEventArgs e) { }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void SelectedEISContact(EISContactTreeViewItem eisItem) { }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void SelectedMail(MCMail mcmMail) { }
+        #endregion
+
+        #region MCUser MCModule.SETTINGS 处理
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void cbSettings_Click(object sender, RoutedEventArgs e) { }
+        #endregion
+
+        #region SDK: ChatManage RtbTextBox (Drag) 等 处理
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void InitDragHandler() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void rtbTextBox_Drop(object sender, System.Windows.DragEventArgs e) { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void rtbTextBox_DragOver(object sender, System.Windows.DragEventArgs e) { }
+        #endregion
+
+        #region SDK: ChatManage RtbTextBox (Paste) 等 处理
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void InitPastingHandler() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_Paste(object sender, ExecutedRoutedEventArgs e) { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Window_CanPaste(object sender, CanExecuteRoutedEventArgs e) { }
+
+        #endregion
+
+        #region MCUser MCModule.SETTINGS CmdExecut 处理
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void UnSelectChat() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void UnSelectAllChat() { }
+        #endregion
+
+        #region MCUser MCModule.NOTICE 处理
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void btnNotice_Click(object sender, RoutedEventArgs e) { }
+        #endregion
+
+        #region MCUser MCModule.NETDISK 处理
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void InitNetDisk() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void StartNetDisk() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void StopNetDisk() { }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public bool HasNetDiskTask() { return true; }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void btnCloud_Click(object sender, RoutedEventArgs e) { }
+        #endregion
+
+        #region MCMail IsPreviewOK
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void AnythingSeensOK() { }
+        #endregion
+
+        #region MCMail 消息引用快
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void ChatManage_CheckQuoteHandler(object sender, EventArgs e) { }
+        #endregion
+
+        #region MCModule.SIDEBAR_OKR
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void btnSidebarOKR_Click(object sender, RoutedEventArgs e) { }
+        #endregion
+    }
+}
