@@ -12,15 +12,16 @@ namespace Tools
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return default(T);
+                return value;
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            set { }
+            set { this.value = value; }
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public EventArgs(T tValue)
         {
+            value = tValue;
         }
     }
 
@@ -35,10 +36,10 @@ namespace Tools
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return default(T1);
+                return value1;
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            set { }
+            set { value1 = value; }
         }
 
         public T2 Value2
@@ -46,15 +47,17 @@ namespace Tools
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return default(T2);
+                return value2;
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            set { }
+            set { value2 = value; }
         } 
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public EventArgs(T1 tValue1, T2 tValue2)
         {
+            value1 = tValue1;
+            value2 = tValue2;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Data.SQLite;
-using Tools.JSon;
 
 public enum MCDBInfoKey
 {

@@ -1,4 +1,3 @@
-using MailChatHelper.controls;
 using Newtonsoft.Json;
 using System.Net.Sockets;
 using System.Windows.Forms;

@@ -1,0 +1,14 @@
+namespace Tools
+{
+    /// <summary>
+    /// 通话类型
+    /// </summary>
+    public enum CallType
+    {
+        Internet,
+        AudioPhoneCallIn,
+        AudioPhoneCallOut,
+        AudioMailDialIn,
+        AudioMailDialOut,
+    }
+}

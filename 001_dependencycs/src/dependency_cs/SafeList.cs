@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+
+namespace Tools
+{
+    /// <summary>
+    /// 加锁访问的列表
+    /// </summary>
+    public class SafeList<T> : List<T>
+    {
+        public object Lock { get; } = new object();
+
+        public void AddByLock(T item)
+        {
+            lock (Lock)
+            {
+                Add(item);
+            }
+        }
+
+        public int CountByLock()
+        {
+            lock (Lock)
+            {
+                return Count;
+            }
+        }
+    }
+}

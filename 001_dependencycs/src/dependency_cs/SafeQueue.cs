@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+
+namespace Tools
+{
+    /// <summary>
+    /// 加锁访问的队列
+    /// </summary>
+    public class SafeQueue<T> : Queue<T>
+    {
+        public object Lock { get; } = new object();
+
+        public void EnqueueByLock(T item)
+        {
+            lock (Lock)
+            {
+                Enqueue(item);
+            }
+        }
+
+        /// <summary>
+        /// 取出队首元素，队列为空时返回默认值
+        /// </summary>
+        public T DequeueByLock()
+        {
+            lock (Lock)
+            {
+                return Count > 0 ? Dequeue() : default(T);
+            }
+        }
+
+        public bool IsEmpty()
+        {
+            lock (Lock)
+            {
+                return Count == 0;
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace MailChatControl
+{
+    /// <summary>
+    /// 客户端类型
+    /// </summary>
+    public enum MCClientType
+    {
+        None,
+        PC,
+        Phone,
+    }
+}

@@ -1,0 +1,10 @@
+namespace MailChatControl
+{
+    /// <summary>
+    /// 登录方式
+    /// </summary>
+    public enum MCLoginType
+    {
+        IMAP,
+    }
+}

@@ -1,0 +1,30 @@
+namespace MailChatControl
+{
+    /// <summary>
+    /// 消息类型
+    /// </summary>
+    public enum MCMessageType
+    {
+        None,
+        ChatText,
+        ChatImage,
+        ChatEmoji,
+        ChatFile,
+        ChatCommand,
+        ChatVoice,
+        ChatVFS,
+        ChatApply,
+        ChatNotice,
+        HINT,
+        NOTICE,
+        JITTER,
+        REPEAL,
+        COPY,
+        GROUP_SETTING,
+        UNIT,
+        GROUP,
+        Image,
+        GroupMessage,
+        All,
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelteRo
+{
+    /// <summary>
+    /// 加密方式
+    /// </summary>
+    public enum EncryptionType
+    {
+        EncryptionNone,
+        EncryptionSSL,
+    }
+}
