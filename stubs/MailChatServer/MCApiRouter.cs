@@ -259,7 +259,7 @@ namespace MailChatServer
             {
                 pending.Data = UserJson(Verify(r));
             }
-            catch (MCApiError error) when (error.Code == MCApiState.WRONG_PASSWORD)
+            catch (MCApiError error)
             {
                 pending.Code = error.Code;
                 pending.Text = error.Message;
@@ -435,13 +435,14 @@ namespace MailChatServer
         #region 邮箱
 
         /// <summary>
-        /// 邮箱信息：地址、所属用户与保存的设置
+        /// 邮箱信息：地址、所属用户、所有邮箱共用的设置与此邮箱保存的设置
         /// </summary>
         private JObject MailJson(string mail)
         {
             User owner = mState.OwnerOf(mail);
             User user = mState.UserByMail(mail);
             JObject json = new JObject { ["Mail"] = mail, ["Name"] = user != null ? user.Name : mail.Split('@')[0], ["IsOneself"] = owner != null && owner.Mail == mail };
+            json.Merge(mState.MailDefaults);
             if (mState.MailSettings.TryGetValue(mail, out JObject settings))
                 json.Merge(settings);
             return json;

@@ -69,6 +69,10 @@ namespace MailChatServer
         private long mNextId = 10000;
 
         public Dictionary<string, User> Users = new Dictionary<string, User>();
+        /// <summary>
+        /// 邮箱设置：所有邮箱共用的（如收发服务器）与按邮箱保存的（/mail/setting）
+        /// </summary>
+        public JObject MailDefaults = new JObject();
         public Dictionary<string, JObject> MailSettings = new Dictionary<string, JObject>();
         public Dictionary<string, Pending> Requests = new Dictionary<string, Pending>();
         public Dictionary<string, Group> Groups = new Dictionary<string, Group>();
