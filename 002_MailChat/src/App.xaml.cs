@@ -1,4 +1,6 @@
+using System.IO;
 using System.Windows;
+using SydaRix;
 
 namespace MailChat
 {
@@ -7,5 +9,20 @@ namespace MailChat
     /// </summary>
     public partial class App : Application
     {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+
+            // 首次运行（程序旁没有 Server.txt）先设置服务器
+            this.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            if (!File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "Server.txt"))
+            {
+                new ShortcutInfoWindow().ShowDialog();
+            }
+
+            this.MainWindow = MailChat.MainWindow.Instance;
+            this.ShutdownMode = ShutdownMode.OnMainWindowClose;
+            this.MainWindow.Show();
+        }
     }
 }

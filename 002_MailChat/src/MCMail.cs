@@ -1,4 +1,5 @@
 using Aliyun.OSS;
+using Aliyun.OSS.Common;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,6 +62,28 @@ namespace MailChatControl
             {
                 mCompany = value;
                 this.RefreshDisplayCompany();
+            }
+        }
+
+        private MCMailHead mMailHead = new MCMailHead();
+        /// <summary>
+        /// 通讯录抬头（部门、职位）
+        /// </summary>
+        public MCMailHead MailHead
+        {
+            get { return mMailHead; }
+            set { mMailHead = value; }
+        }
+
+        /// <summary>
+        /// 邮箱地址（无效地址时为 null）
+        /// </summary>
+        public MimeKit.MailboxAddress Pop3Account
+        {
+            get
+            {
+                MimeKit.MailboxAddress mbaAddress;
+                return MimeKit.MailboxAddress.TryParse(mMail ?? "", out mbaAddress) ? mbaAddress : null;
             }
         }
 

@@ -1,4 +1,3 @@
-using SharedLib;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;

@@ -21,7 +21,6 @@ using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Converters;
 using MimeKit;
 using System.Xml.Serialization;
-using Microsoft.WindowsAPICodePack.Shell;
 using System.Diagnostics.Eventing.Reader;
 using System.Security.Policy;
 using System.Data.SQLite;
@@ -29,9 +28,7 @@ using System.Windows.Forms.Integration;
 using System.Runtime.Remoting;
 using System.Net.Mime;
 using MailChatControl;
-using MailChatTools;
-using MailChatUmengAnalytics;
-using MailChatControl.WPFWindow;
+using SydaRix;
 
 namespace MailChat
 {
@@ -46,14 +43,38 @@ namespace MailChat
         public static MainWindow Instance
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            get { return null; }
+            get
+            {
+                if (mInstance == null)
+                {
+                    lock (mInstanceLockObject)
+                    {
+                        if (mInstance == null)
+                        {
+                            mInstance = new MainWindow();
+                        }
+                    }
+                }
+                return mInstance;
+            }
+        }
+
+        public static MainWindow mainHandle
+        {
+            get { return Instance; }
         }
 
         //解决RDP远程桌面竞速的问题，打开时错误的会使用最早的实例
         public static MainWindow CurrentInstance
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            get { return null; }
+            get
+            {
+                lock (mInstanceLockObject)
+                {
+                    return mInstance;
+                }
+            }
         }
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
@@ -85,6 +106,20 @@ namespace MailChat
                 Topmost = true;
                 Focus();
                 BlinkTask();
+            }
+        }
+
+        [DllImport("user32.dll")]
+        private static extern bool FlashWindow(IntPtr hWnd, bool bInvert);
+
+        /// <summary>
+        /// 任务栏闪烁提醒
+        /// </summary>
+        private void BlinkTask()
+        {
+            if (!this.IsActive)
+            {
+                FlashWindow(new WindowInteropHelper(this).Handle, true);
             }
         }
 
@@ -232,6 +267,37 @@ namespace MailChat
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void Normal() { }
+
+        public void ChanageWindowStateToMini()
+        {
+            this.WindowState = System.Windows.WindowState.Minimized;
+        }
+
+        public void ChanageWindowStateToMax()
+        {
+            this.WindowState = System.Windows.WindowState.Maximized;
+        }
+
+        public void ChanageWindowStateToNormal()
+        {
+            this.WindowState = System.Windows.WindowState.Normal;
+        }
+
+        /// <summary>
+        /// 还原
+        /// </summary>
+        public void Restore()
+        {
+            ChanageWindowStateToNormal();
+        }
+
+        /// <summary>
+        /// 真正关闭
+        /// </summary>
+        public void RealityClose()
+        {
+            this.Close();
+        }
         #endregion
 
         #region 窗口改变相关
@@ -341,7 +407,10 @@ namespace MailChat
 
         #region MCUser MCModule.SETTINGS 处理
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void cbSettings_Click(object sender, RoutedEventArgs e) { }
+        private void cbSettings_Click(object sender, RoutedEventArgs e)
+        {
+            new ShortcutInfoWindow() { Owner = this }.ShowDialog();
+        }
         #endregion
 
         #region SDK: ChatManage RtbTextBox (Drag) 等 处理

@@ -382,5 +382,51 @@ namespace MailChatControl
             this.mMail = mcmMail;
             this.RefreshDisplayCompany();
         }
+
+        private List<string> mContacts = new List<string>();
+        /// <summary>
+        /// 本公司里是联系人的邮箱
+        /// </summary>
+        public List<string> Contacts
+        {
+            get { return mContacts; }
+        }
+
+        public void AddContact(string strMail)
+        {
+            if (!mContacts.Contains(strMail))
+            {
+                mContacts.Add(strMail);
+                this.OnPropertyChanged("Contacts");
+            }
+        }
+
+        public void RemoveContact(string strMail)
+        {
+            if (mContacts.Remove(strMail))
+            {
+                this.OnPropertyChanged("Contacts");
+            }
+        }
+
+        public void RemoveMCMail(MCMail mcmMail)
+        {
+            RemoveContact(mcmMail.Mail);
+            if (this.mMail == mcmMail)
+            {
+                this.mMail = null;
+            }
+        }
+
+        /// <summary>
+        /// 重新计算显示的公司信息
+        /// </summary>
+        public void RefreshCompanyVisibility()
+        {
+            if (this.mMail != null)
+            {
+                this.RefreshDisplayCompany();
+            }
+        }
     }
 }

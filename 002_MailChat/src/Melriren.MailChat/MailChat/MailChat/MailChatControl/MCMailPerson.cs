@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EISClient.Classes;
 
 namespace MailChatControl
 {
@@ -163,6 +162,63 @@ namespace MailChatControl
 
         public MCMailPerson(MCMail mcmMail)
         {
+            mMail = mcmMail;
+            UpdateUse();
+        }
+
+        /// <summary>
+        /// 个人信息所属的邮箱
+        /// </summary>
+        public MCMail MCMail
+        {
+            get { return mMail; }
+        }
+
+        private bool mUse;
+        /// <summary>
+        /// 个人信息在使用（邮箱是联系人）
+        /// </summary>
+        public bool Use
+        {
+            get { return mUse; }
+        }
+
+        public void UpdateUse()
+        {
+            mUse = mMail != null && mMail.IsContact;
+        }
+
+        /// <summary>
+        /// 该名称对应的个人邮箱
+        /// </summary>
+        public MCMail GetPersonalMCMail(string strName)
+        {
+            return mMail;
+        }
+
+        public void RefreshPerson()
+        {
+            RefreshHasInfo();
+            RefreshName();
+            RefreshPhone();
+            RefreshOther();
+        }
+
+        public void RemoveMCMail(MCMail mcmMail)
+        {
+            if (mMail == mcmMail)
+            {
+                mMail = null;
+                UpdateUse();
+            }
+        }
+
+        /// <summary>
+        /// 通知界面刷新个人信息
+        /// </summary>
+        public void RefreshPersonControl()
+        {
+            EndNotifyCollectionProperty();
         }
     }
 }

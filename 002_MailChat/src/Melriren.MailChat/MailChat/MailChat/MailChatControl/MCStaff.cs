@@ -1,4 +1,3 @@
-using EISControl;
 
 namespace MailChatControl
 {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
+using System.Security.Cryptography;
+using Aliyun.OSS;
 
 namespace MailChatControl
 {
@@ -11,6 +13,61 @@ namespace MailChatControl
     /// </summary>
     public class MCIcon : NotifyPropertyClass
     {
+        /// <summary>
+        /// 头像文件夹（本地与 OSS 上同名）
+        /// </summary>
+        public const string IconFolder = "Icon";
+
+        /// <summary>
+        /// 上传头像用的 OSS 客户端
+        /// </summary>
+        public static OssClient UploadClient { get; set; }
+
+        public MCIcon()
+        {
+        }
+
+        public MCIcon(MCIconType itType, string strMail)
+        {
+            this.Type = itType;
+            this.IconText = strMail;
+        }
+
+        /// <summary>
+        /// 计算头像文件的 MD5，并以 MD5 为名复制到头像文件夹
+        /// </summary>
+        public static bool SetIconMD5(string strIconPath, string strIconFolder, out string strMD5)
+        {
+            strMD5 = null;
+            if (!File.Exists(strIconPath))
+            {
+                return false;
+            }
+            using (MD5 md5 = MD5.Create())
+            using (FileStream fs = File.OpenRead(strIconPath))
+            {
+                strMD5 = BitConverter.ToString(md5.ComputeHash(fs)).Replace("-", string.Empty);
+            }
+            File.Copy(strIconPath, Path.Combine(strIconFolder, strMD5.ToLower() + ".png"), true);
+            return true;
+        }
+
+        /// <summary>
+        /// 上传文件到 OSS
+        /// </summary>
+        public static bool PutObjectByFile(string strBucketName, string strKey, string strFilePath, EventHandler<EventArgs> ehProgress)
+        {
+            if (UploadClient == null || !File.Exists(strFilePath))
+            {
+                return false;
+            }
+            using (FileStream fs = File.OpenRead(strFilePath))
+            {
+                UploadClient.PutObject(new PutObjectRequest(strBucketName, strKey, fs));
+            }
+            return true;
+        }
+
         private static MCIcon mDefaultDepartment = null;
         public static MCIcon DefaultDepartment
         {

@@ -1,0 +1,20 @@
+namespace Tools
+{
+    /// <summary>
+    /// 程序日志（NLog）
+    /// </summary>
+    public static class Log
+    {
+        private static readonly NLog.Logger mLogger = NLog.LogManager.GetLogger("MailChat");
+
+        public static void Info(string strMessage)
+        {
+            mLogger.Info(strMessage);
+        }
+
+        public static void Error(string strMessage)
+        {
+            mLogger.Error(strMessage);
+        }
+    }
+}
