@@ -32,16 +32,12 @@ namespace MailChat
 
         private bool mFlatWindowStyle = true;
         /// <summary>
-        /// 扁平窗口样式（无边框）
+        /// 扁平窗口样式
         /// </summary>
         public bool FlatWindowStyle
         {
             get { return mFlatWindowStyle; }
-            set
-            {
-                mFlatWindowStyle = value;
-                this.WindowStyle = value ? WindowStyle.None : WindowStyle.SingleBorderWindow;
-            }
+            set { mFlatWindowStyle = value; }
         }
 
         public WindowMC()

@@ -33,7 +33,7 @@ namespace MailChat
         private void InitWindowSize()
         {
             int titlebarheight = (int)(ActualHeight - ActualWidth * 9 / 16);
-            Rect rt = (Application.Current.MainWindow as MetroWindow).GetMoveRect();
+            Rect rt = (Application.Current.MainWindow as MainWindow).GetMoveRect();
             double taskbarheight = System.Windows.SystemParameters.PrimaryScreenHeight - SystemParameters.WorkArea.Height;
 
             double workareaheight = System.Windows.SystemParameters.PrimaryScreenHeight - taskbarheight - rt.Top;

@@ -50,7 +50,7 @@ namespace MailChat
             Application app = Application.Current;
             if (app != null)
             {
-                var main = app.MainWindow as EmailList;
+                var main = app.MainWindow as MainWindow;
                 mShowWindow.Owner = main;
             }
 
@@ -309,7 +309,7 @@ namespace MailChat
             Application app = Application.Current;
             if (app != null)
             {
-                EmailList main = app.MainWindow as EmailList;
+                MainWindow main = app.MainWindow as MainWindow;
                 main.btnSendNotice.IsEnabled = true;
             }
         }

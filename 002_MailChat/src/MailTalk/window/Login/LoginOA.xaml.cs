@@ -131,7 +131,7 @@ namespace MailChat
             Application app = App.Current;
             if (app != null)
             {
-                var main = app.MainWindow as EmailList;
+                var main = app.MainWindow as MainWindow;
                 if (main != null)
                 {
                     main.AddAccountOA(inst.Account);//此处防止先调用，致使startServiceGetToken无执行（停留在sleep）
