@@ -1,6 +1,4 @@
-using System.Threading;
 using System.Windows;
-using System.Windows.Threading;
 using Tools;
 
 namespace MailChatControl
@@ -42,37 +40,39 @@ namespace MailChatControl
         /// <summary>
         /// 后台取数据的线程
         /// </summary>
-        public static readonly Dispatcher GetDataThreadBG = CreateDispatcher("GetDataThreadBG");
+        public static readonly InvokeThread GetDataThreadBG = new InvokeThread("GetDataThreadBG");
 
         /// <summary>
         /// 后台处理用户数据的线程
         /// </summary>
-        public static readonly Dispatcher dtcUserData = CreateDispatcher("UserData");
+        public static readonly InvokeThread dtcUserData = new InvokeThread("UserData");
+
+        // 界面类型的值存为 object：没有界面库时（测试）本类仍可加载
+        private static object mMailControlList;
+        private static object mEmoSelf;
 
         /// <summary>
         /// 显示各邮箱的控件
         /// </summary>
-        public static readonly SafeDictionary<string, NotifyCollectionClass<MCMailControl>> MailControlList = new SafeDictionary<string, NotifyCollectionClass<MCMailControl>>();
+        public static SafeDictionary<string, NotifyCollectionClass<MCMailControl>> MailControlList
+        {
+            get
+            {
+                if (mMailControlList == null)
+                {
+                    mMailControlList = new SafeDictionary<string, NotifyCollectionClass<MCMailControl>>();
+                }
+                return (SafeDictionary<string, NotifyCollectionClass<MCMailControl>>)mMailControlList;
+            }
+        }
 
         /// <summary>
         /// 显示自己的控件
         /// </summary>
-        public static FrameworkElement emoSelf;
-
-        private static Dispatcher CreateDispatcher(string strName)
+        public static FrameworkElement emoSelf
         {
-            Dispatcher dispatcher = null;
-            using (ManualResetEvent mreReady = new ManualResetEvent(false))
-            {
-                new Thread(() =>
-                {
-                    dispatcher = Dispatcher.CurrentDispatcher;
-                    mreReady.Set();
-                    Dispatcher.Run();
-                }) { IsBackground = true, Name = strName }.Start();
-                mreReady.WaitOne();
-            }
-            return dispatcher;
+            get { return mEmoSelf as FrameworkElement; }
+            set { mEmoSelf = value; }
         }
 
         /// <summary>
