@@ -1,4 +1,6 @@
+using System;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Windows.Media;
 
 namespace Tools
@@ -8,49 +10,61 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static byte[] SubArByte(this byte[] arByte, int inStart, int inLenght)
         {
-            return default(byte[]);
+            byte[] arResult = new byte[inLenght];
+            Buffer.BlockCopy(arByte, inStart, arResult, 0, inLenght);
+            return arResult;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static long ArByteToLong(byte[] arByte)
         {
-            return default(long);
+            long lonResult = 0;
+            foreach (byte bByte in arByte)
+            {
+                lonResult = (lonResult << 8) | bByte;
+            }
+            return lonResult;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static byte[] IntToArByte(int inInt, int inLength)
         {
-            return default(byte[]);
+            byte[] arResult = new byte[inLength];
+            for (int i = inLength - 1; i >= 0; i--, inInt >>= 8)
+            {
+                arResult[i] = (byte) inInt;
+            }
+            return arResult;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static byte[] IntToArByte(int inInt)
         {
-            return default(byte[]);
+            return IntToArByte(inInt, 4);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static byte[] StringToArByte(string strString)
         {
-            return default(byte[]);
+            return Encoding.UTF8.GetBytes(strString);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static byte[] CharToArByte(char cChar)
         {
-            return default(byte[]);
+            return StringToArByte(cChar.ToString());
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static byte[] LongToArByte(long lonLong)
         {
-            return default(byte[]);
+            return BitConverter.GetBytes(lonLong);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static long BytesToLong(byte[] arByte)
         {
-            return default(long);
+            return BitConverter.ToInt64(arByte, 0);
         }
     }
 
@@ -66,7 +80,7 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static int GetAvatarInt(Color clColor)
         {
-            return default(int);
+            return Math.Max(Array.IndexOf(avatarColors, clColor), 0);
         }
 
         /// <summary>
@@ -77,7 +91,7 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static Color GetAvatarColor(int inIndex)
         {
-            return default(Color);
+            return avatarColors[Math.Abs(inIndex % avatarColors.Length)];
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.CompilerServices;
 using System.Security.Principal;
 using System.Management;
@@ -14,13 +15,31 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static string GetDiskSerialNumber()
         {
-            return default(string);
+            using (ManagementObjectSearcher mosSearcher = new ManagementObjectSearcher("SELECT SerialNumber FROM Win32_PhysicalMedia"))
+            {
+                foreach (ManagementObject moDisk in mosSearcher.Get())
+                {
+                    string strSerial = Convert.ToString(moDisk["SerialNumber"]).Trim();
+                    if (strSerial.Length > 0)
+                    {
+                        return strSerial;
+                    }
+                }
+            }
+            return string.Empty;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static string GetMacAddress()
         {
-            return default(string);
+            foreach (NetworkInterface niInterface in NetworkInterface.GetAllNetworkInterfaces())
+            {
+                if (niInterface.NetworkInterfaceType != NetworkInterfaceType.Loopback && niInterface.GetPhysicalAddress().GetAddressBytes().Length == 6)
+                {
+                    return niInterface.GetPhysicalAddress().ToString();
+                }
+            }
+            return string.Empty;
         }
     }
 }

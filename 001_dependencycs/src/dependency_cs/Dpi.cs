@@ -30,10 +30,10 @@ namespace Tools
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return default(double);
+                return defaultDpi;
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            set { }
+            set { defaultDpi = value; }
         }
 
         public static double DpiX
@@ -41,10 +41,10 @@ namespace Tools
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return default(double);
+                return dpiX;
             } 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            set { }
+            set { dpiX = value; }
         }
 
         public static double DpiY
@@ -52,10 +52,10 @@ namespace Tools
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return default(double);
+                return dpiY;
             } 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            set { }
+            set { dpiY = value; }
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -93,118 +93,109 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static double ToWPFPointX(int inPixelX)
         {
-            return default(double);
-
+            return inPixelX * DefaultDpi / DpiX;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static double ToWPFPointY(int inPointY)
         {
-            return default(double);
-
+            return inPointY * DefaultDpi / DpiY;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static double ToWPFPoint(int inPoint)
         {
-            return default(double);
-
+            return inPoint * DefaultDpi / DpiX;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static double ToWPFPointX(double dbPixelX)
         {
-            return default(double);
-
+            return dbPixelX * DefaultDpi / DpiX;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static double ToWPFPointY(double dbPointY)
         {
-            return default(double);
-
+            return dbPointY * DefaultDpi / DpiY;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static double ToWPFPoint(double dbPoint)
         {
-            return default(double);
-
+            return dbPoint * DefaultDpi / DpiX;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static System.Windows.Point ToWPFPoint(System.Drawing.Point pnWF)
         {
-            return default(System.Windows.Point);
+            return new System.Windows.Point(ToWPFPointX(pnWF.X), ToWPFPointY(pnWF.Y));
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static System.Windows.Point ToWPFPoint(System.Windows.Point pnWF)
         {
-            return default(System.Windows.Point);
+            return new System.Windows.Point(ToWPFPointX(pnWF.X), ToWPFPointY(pnWF.Y));
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static System.Windows.Size ToWPFSize(System.Drawing.Size szWF)
         {
-            return default(System.Windows.Size);
+            return new System.Windows.Size(ToWPFPointX(szWF.Width), ToWPFPointY(szWF.Height));
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static System.Windows.Rect ToWPFRectangle(System.Drawing.Rectangle rectWF)
         {
-            return default(System.Windows.Rect);
+            return new System.Windows.Rect(ToWPFPointX(rectWF.X), ToWPFPointY(rectWF.Y), ToWPFPointX(rectWF.Width), ToWPFPointY(rectWF.Height));
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static int ToWFPointX(double dbPointX)
         {
-            return default(int);
-
+            return (int) Math.Round(dbPointX * DpiX / DefaultDpi);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static int ToWFPointY(double dbPointY)
         {
-            return default(int);
-
+            return (int) Math.Round(dbPointY * DpiY / DefaultDpi);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static double ToWFPoint(double dbPixel)
         {
-            return default(double);
-
+            return dbPixel * DpiX / DefaultDpi;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static System.Drawing.Point ToWFPoint(System.Windows.Point pnWPF)
         {
-            return default(System.Drawing.Point);
+            return new System.Drawing.Point(ToWFPointX(pnWPF.X), ToWFPointY(pnWPF.Y));
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static System.Drawing.Size ToWFSize(System.Windows.Size szWPF)
         {
-            return default(System.Drawing.Size);
+            return new System.Drawing.Size(ToWFPointX(szWPF.Width), ToWFPointY(szWPF.Height));
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static System.Drawing.Rectangle ToWFRectangle(System.Windows.Rect rectWPF)
         {
-            return default(System.Drawing.Rectangle);
+            return new System.Drawing.Rectangle(ToWFPointX(rectWPF.X), ToWFPointY(rectWPF.Y), ToWFPointX(rectWPF.Width), ToWFPointY(rectWPF.Height));
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static System.Windows.Point ConvertToPoint(System.Drawing.Point pnWF)
         {
-            return default(System.Windows.Point);
+            return new System.Windows.Point(pnWF.X, pnWF.Y);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static System.Drawing.Point ConvertToPoint(System.Windows.Point pnWF)
         {
-            return default(System.Drawing.Point);
+            return new System.Drawing.Point((int) pnWF.X, (int) pnWF.Y);
         }
     }
 }

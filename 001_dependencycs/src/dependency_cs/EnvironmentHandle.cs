@@ -25,7 +25,21 @@ namespace Tools
         public static OSVersion OSVersion
         {
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            get { return default(OSVersion); }
+            get
+            {
+                if (cachedOsVersion == OSVersion.None)
+                {
+                    Version vVersion = Environment.OSVersion.Version;
+                    cachedOsVersion = vVersion >= win10Version ? OSVersion.Windows10
+                        : vVersion >= win81Version ? OSVersion.Windows81
+                        : vVersion >= win8Version ? OSVersion.Windows8
+                        : vVersion >= win7Version ? OSVersion.Windows7
+                        : vVersion >= vistaVersion ? OSVersion.WindowsVista
+                        : vVersion >= winXpVersion ? OSVersion.WindowsXP
+                        : OSVersion.None;
+                }
+                return cachedOsVersion;
+            }
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]

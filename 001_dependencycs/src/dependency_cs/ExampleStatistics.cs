@@ -13,6 +13,13 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void PrintExampleStatistics()
         {
+            lock (exampleCounts)
+            {
+                foreach (KeyValuePair<string, int> kvCount in exampleCounts)
+                {
+                    AppLog.Log("ExampleStatistics", "PrintExampleStatistics", kvCount.Key + ": " + kvCount.Value);
+                }
+            }
         }
 
         /// <summary>
@@ -22,6 +29,7 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void AddExample(string strClassName)
         {
+            AddExample(strClassName, 1);
         }
 
         /// <summary>
@@ -32,6 +40,11 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void AddExample(string strClassName, int Count)
         {
+            lock (exampleCounts)
+            {
+                exampleCounts.TryGetValue(strClassName, out int inCount);
+                exampleCounts[strClassName] = inCount + Count;
+            }
         }
 
         /// <summary>
@@ -41,6 +54,7 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void RemoveExample(string strClassName)
         {
+            AddExample(strClassName, -1);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]

@@ -15,12 +15,26 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void ArgumentNull(params object[] arParameters)
         {
+            for (int i = 0; i < arParameters.Length; i++)
+            {
+                if (arParameters[i] == null)
+                {
+                    throw new System.ArgumentNullException("arParameters[" + i + "]");
+                }
+            }
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static T NullObjectReturnProperty<T>(FuncDelegate<T> funDelegate)
         {
-            return default(T);
+            try
+            {
+                return funDelegate();
+            }
+            catch (System.NullReferenceException)
+            {
+                return default(T);
+            }
         }
     }
 }

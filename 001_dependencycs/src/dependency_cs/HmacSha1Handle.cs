@@ -1,4 +1,6 @@
+using System;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Security.Cryptography;
 
 namespace Tools
@@ -8,13 +10,16 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static string Encrypt(string strEncryptText, string strEncryptKey)
         {
-            return default(string);
+            return Convert.ToBase64String(EncryptReturnBytes(Encoding.UTF8.GetBytes(strEncryptText), strEncryptKey));
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static byte[] EncryptReturnBytes(byte[] dataBuffer, string strEncryptKey)
         {
-            return default(byte[]);
+            using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes(strEncryptKey)))
+            {
+                return hmac.ComputeHash(dataBuffer);
+            }
         }
 
         /// <summary>
@@ -26,13 +31,16 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static byte[] EncryptSha256ReturnBytes(byte[] messageBytes, string secret)
         {
-            return default(byte[]);
+            using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(secret)))
+            {
+                return hmac.ComputeHash(messageBytes);
+            }
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static string EncryptSha256(byte[] messageBytes, string secret)
         {
-            return default(string);
+            return Convert.ToBase64String(EncryptSha256ReturnBytes(messageBytes, secret));
         }
     }
 }

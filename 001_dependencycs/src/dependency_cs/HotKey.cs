@@ -27,7 +27,12 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static bool CanRegisterHotKey(IntPtr hWnd, int id, KeyModifiers fsModifiers, Keys vk)
         {
-            return default(bool);
+            if (!RegisterHotKey(hWnd, id, fsModifiers, vk))
+            {
+                return false;
+            }
+            UnregisterHotKey(hWnd, id);
+            return true;
         }
     } 
 }

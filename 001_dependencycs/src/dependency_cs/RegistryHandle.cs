@@ -14,6 +14,10 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void FipsAlgorithmPolicyEnabled()
         {
+            using (RegistryKey rkKey = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\Lsa\FipsAlgorithmPolicy"))
+            {
+                rkKey.SetValue("Enabled", 1, RegistryValueKind.DWord);
+            }
         }
 
         /// <summary>
@@ -22,6 +26,10 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void AddAutoRun()
         {
+            using (RegistryKey rkKey = Registry.CurrentUser.CreateSubKey(AutoRunKey))
+            {
+                rkKey.SetValue(System.Windows.Forms.Application.ProductName, "\"" + System.Windows.Forms.Application.ExecutablePath + "\"");
+            }
         }
 
         /// <summary>
@@ -30,6 +38,10 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void RemoveAutoRun()
         {
+            using (RegistryKey rkKey = Registry.CurrentUser.OpenSubKey(AutoRunKey, true))
+            {
+                rkKey?.DeleteValue(System.Windows.Forms.Application.ProductName, false);
+            }
         }
 
         /// <summary>
@@ -39,6 +51,13 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void SetMailChatLanguage(string language)
         {
+            using (RegistryKey rkKey = Registry.CurrentUser.CreateSubKey(@"Software\" + System.Windows.Forms.Application.CompanyName + @"\" + System.Windows.Forms.Application.ProductName))
+            {
+                rkKey.SetValue("Language", language, RegistryValueKind.String);
+            }
         }
+
+        // 当前用户的自动启动项
+        private const string AutoRunKey = @"Software\Microsoft\Windows\CurrentVersion\Run";
     }
 }

@@ -9,14 +9,14 @@ namespace Tools
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static Version Parse(string strVersion)
         {
-            return default(Version);
+            return TryParse(strVersion, out Version ver) ? ver : null;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static bool TryParse(string strVersion, out Version ver)
         {
             ver = null;
-            return default(bool);
+            return strVersion != null && Version.TryParse(strVersion.Trim(), out ver);
         }
     }
 }

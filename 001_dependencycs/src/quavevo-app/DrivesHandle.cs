@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Management;
+
 namespace Tools
 {
     public class DrivesHandle
@@ -5,6 +8,22 @@ namespace Tools
         /// <summary>
         /// 获取当前所有的USB集线器
         /// </summary>
-        public static UsbHubInfo[] GetAllUsbHubs() { return null; }
+        public static UsbHubInfo[] GetAllUsbHubs()
+        {
+            List<UsbHubInfo> liHubs = new List<UsbHubInfo>();
+            using (ManagementObjectSearcher mosSearcher = new ManagementObjectSearcher("SELECT DeviceID, PNPDeviceID, Description FROM Win32_USBHub"))
+            {
+                foreach (ManagementBaseObject moHub in mosSearcher.Get())
+                {
+                    liHubs.Add(new UsbHubInfo
+                    {
+                        DeviceID = (string) moHub["DeviceID"],
+                        PnpDeviceID = (string) moHub["PNPDeviceID"],
+                        Description = (string) moHub["Description"],
+                    });
+                }
+            }
+            return liHubs.ToArray();
+        }
     }
 }

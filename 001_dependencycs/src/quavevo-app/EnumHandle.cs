@@ -1,3 +1,4 @@
+using System;
 using Newtonsoft.Json.Linq;
 
 namespace Tools
@@ -7,6 +8,11 @@ namespace Tools
         /// <summary>
         /// 尝试获取枚举，若失败会返回false
         /// </summary>
-        public static bool TryParse<T>(string strEnum, out T eEnum) { eEnum = default; return default; }
+        public static bool TryParse<T>(string strEnum, out T eEnum)
+        {
+            eEnum = default;
+            try { eEnum = (T) Enum.Parse(typeof(T), strEnum.Trim(), true); return true; }
+            catch (Exception) { return false; }
+        }
     }
 }

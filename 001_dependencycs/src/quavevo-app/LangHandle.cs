@@ -37,7 +37,16 @@ namespace Tools
         /// <summary>
         /// 语言名称
         /// </summary>
-        public static string LangName { get => null; set { } }
+        public static string LangName
+        {
+            get => mLangName;
+            set
+            {
+                mLangName = value;
+                AppIni.SetString(Obfuscation.HL7c03f2fb(13352), mLangName);
+                mLangHandle = new LangHandle(Path.Combine(FileHandle.LangDirectory, mLangName + Obfuscation.HL7c03f2fb(13372)));
+            }
+        }
 
 
         /// <summary>
@@ -45,7 +54,7 @@ namespace Tools
         /// </summary>
         public static string GetString(string strKey)
         {
-            return null;
+            return mLangHandle.GetString(strKey);
         }
     }
 
@@ -61,17 +70,29 @@ namespace Tools
         /// <summary>
         /// 语言包文件
         /// </summary>
-        public string LangFile { get => null; }
+        public string LangFile { get => mLangFile; }
 
-        public LangHandle(string strLangFile) { }
+        public LangHandle(string strLangFile)
+        {
+            mLangFile = strLangFile;
+            mCache = new Dictionary<string, string>();
+            LoadLangFile();
+        }
 
 
         // 加载资源文件
-        private void LoadLangFile() { }
+        private void LoadLangFile()
+        {
+            if (!File.Exists(mLangFile)) { return; }
+            foreach (JProperty jpItem in JObject.Parse(File.ReadAllText(mLangFile)).Properties())
+            {
+                mCache[jpItem.Name] = jpItem.Value.ToString();
+            }
+        }
 
         /// <summary>
         /// 获取资源语言
         /// </summary>
-        public string GetString(string strKey) { return null; }
+        public string GetString(string strKey) { return mCache.TryGetValue(strKey, out string strValue) ? strValue : strKey; }  // 语言包中没有时返回键
     }
 }

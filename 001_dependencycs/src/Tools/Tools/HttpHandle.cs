@@ -171,6 +171,7 @@ namespace Tools
 				{
 					hwrRequest.Headers[HttpRequestHeader.ContentEncoding] = "UTF-8";
 					biRequest = Encoding.UTF8.GetBytes(HttpEncode.GetRequestString(dicParameters));
+					hwrRequest.ContentType = "multipart/form-data; boundary=" + HttpEncode.Boundary;
 					hwrRequest.ContentLength = biRequest.Length;
 					using (Stream stream = hwrRequest.GetRequestStream())
 					{
@@ -234,7 +235,6 @@ namespace Tools
 			{
 				stream.CopyTo(msResult);
 			}
-			msResult.Close();
 			if (0 < msResult.Length)
 			{
 				msResult.Seek(0, SeekOrigin.Begin);

@@ -40,9 +40,10 @@ namespace Tools
 		private static String GetPageText(String a)
 		{
 			var request = (HttpWebRequest) WebRequest.Create("http://" + a);
-			var hwrResponse = (HttpWebResponse) request.GetResponse();
-
-			return new StreamReader(hwrResponse.GetResponseStream()).ReadToEnd();
+			using (var hwrResponse = (HttpWebResponse) request.GetResponse())
+			{
+				return new StreamReader(hwrResponse.GetResponseStream()).ReadToEnd();
+			}
 		}
 
 		public static void OpenUrl2(String strUrl)

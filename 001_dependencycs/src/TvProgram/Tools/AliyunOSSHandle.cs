@@ -412,7 +412,7 @@ namespace Tools
                 {
                     PartIndexs.EnqueueByLock(i);
                 }
-                AutoResetEvent are = new AutoResetEvent(false);
+                Semaphore are = new Semaphore(0, 5);
                 for (int i = 0; i < 5; i++)
                 {
                     Worker w = new Worker();
@@ -459,7 +459,7 @@ namespace Tools
                             muprRequest.OnUploadProgressChanged(mupeArgs);
                         }
 
-                        are.Set();
+                        are.Release();
                     });
                 }
 
@@ -584,7 +584,7 @@ namespace Tools
                 PartIndexs.EnqueueByLock(i);
             }
 
-            AutoResetEvent are = new AutoResetEvent(false);
+            Semaphore are = new Semaphore(0, 5);
             for (int i = 0; i < 5; i++)
             {
                 Worker w = new Worker();
@@ -609,7 +609,7 @@ namespace Tools
                             PartStream = new MemoryStream(uploadBytes),
                         });
                     }
-                    are.Set();
+                    are.Release();
                 });
             }
 
