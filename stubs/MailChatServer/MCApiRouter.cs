@@ -121,6 +121,9 @@ namespace MailChatServer
                 ["/api/OAgetbinding"] = r => Ok(new JObject { ["binding"] = mState.Users.Values.Any(u => u.OA) }),
                 ["/api/OAcheck"] = r => mState.Users.Count > 0 ? Ok(null) : throw new MCApiError(MCApiState.NOT_FOUND, "OA参数错误：没有OA用户"),
                 ["/ric.json"] = ServerConfig,
+                // 网页邮箱（EIS）：未读数与读信、域名信息
+                ["/eis/native"] = WebMailNative,
+                ["/eis/domain"] = WebMailDomain,
             };
         }
 
@@ -1147,6 +1150,59 @@ namespace MailChatServer
             string historyId = mState.NextId();
             mState.Histories[historyId] = new JObject { ["history_id"] = historyId, ["pid"] = pid, ["summary"] = Field(r, "summary"), ["creator"] = user.Mail, ["time"] = MCApiState.NowMs, ["messages"] = selected };
             return Ok(new JObject { ["history_id"] = historyId }, historyId);
+        }
+
+        #endregion
+
+        #region 网页邮箱
+
+        /// <summary>
+        /// 域名（domain，空时为所有域名）的网页邮件
+        /// </summary>
+        private IEnumerable<JObject> WebMails(string domain)
+        {
+            return mState.WebMails.Where(m => domain == null || m.Key.EndsWith("@" + MCApiState.MailOf(domain))).SelectMany(m => m.Value);
+        }
+
+        /// <summary>
+        /// 网页邮箱首页：未读数与地址；a=initread时读一封邮件（id），标为已读，返回登录状态与剩余未读数
+        /// </summary>
+        private object WebMailNative(MCApiRequest r)
+        {
+            string domain = Field(r, "domain");
+            if (Field(r, "a") == "initread")
+            {
+                JObject mail = WebMails(null).FirstOrDefault(m => (string)m["id"] == Need(r, "id")) ?? throw new MCApiError(MCApiState.NOT_FOUND, "没有此邮件");
+                mail["unread"] = false;
+                return new JObject
+                {
+                    ["code"] = 400000, ["mail"] = mail, ["status"] = new JObject { ["loggedin"] = Field(r, "reload") == "user" },
+                    ["avNotification"] = new JObject { ["unreadMessageCount"] = WebMails(null).Count(m => (bool)m["unread"]) }
+                };
+            }
+            return new JObject
+            {
+                ["code"] = 400000, ["eishost"] = new JObject { ["2"] = new Uri(r.BaseUrl).Host }, ["domaincn4e"] = domain ?? "", ["isbeian"] = false,
+                ["realdomain"] = domain ?? "", ["shortversion"] = "1", ["unreadcount"] = WebMails(domain).Count(m => (bool)m["unread"])
+            };
+        }
+
+        /// <summary>
+        /// 域名的网页邮箱信息（domain，空时为第一个用户的域名）；有此域名的用户时为已备案
+        /// </summary>
+        private object WebMailDomain(MCApiRequest r)
+        {
+            string domain = MCApiState.MailOf(Field(r, "domain")) ?? mState.Users.Values.Select(u => u.Domain).FirstOrDefault() ?? "";
+            string host = new Uri(r.BaseUrl).Host;
+            return new JObject
+            {
+                ["code"] = 400000,
+                ["data"] = new JObject
+                {
+                    ["webmail_host"] = host, ["eishost"] = new JObject { ["2"] = host }, ["apihost"] = r.BaseUrl, ["apifronthost"] = r.BaseUrl, ["domaincn4e"] = domain,
+                    ["isbeian"] = mState.Users.Values.Any(u => u.Domain == domain), ["realdomain"] = domain, ["shortversion"] = "1"
+                }
+            };
         }
 
         #endregion

@@ -75,6 +75,10 @@ namespace MailChatServer
         public JObject MailDefaults = new JObject();
         public Dictionary<string, JObject> MailSettings = new Dictionary<string, JObject>();
         public Dictionary<string, Pending> Requests = new Dictionary<string, Pending>();
+        /// <summary>
+        /// 网页邮箱（EIS）的邮件：按邮箱地址，{id, from, subject, unread}
+        /// </summary>
+        public Dictionary<string, List<JObject>> WebMails = new Dictionary<string, List<JObject>>();
         public Dictionary<string, Group> Groups = new Dictionary<string, Group>();
         public Dictionary<string, List<JObject>> Logs = new Dictionary<string, List<JObject>>();
         public Dictionary<string, JObject> Histories = new Dictionary<string, JObject>();
@@ -123,6 +127,22 @@ namespace MailChatServer
                 user.Mails.Add(user.Mail);
                 Users[user.Uid] = user;
                 return user;
+            }
+        }
+
+        /// <summary>
+        /// 网页邮箱收到一封未读邮件，返回其id
+        /// </summary>
+        public string AddWebMail(string strMail, string strFrom, string strSubject)
+        {
+            lock (this)
+            {
+                strMail = MailOf(strMail);
+                if (!WebMails.TryGetValue(strMail, out List<JObject> mails))
+                    WebMails[strMail] = mails = new List<JObject>();
+                string id = NextId();
+                mails.Add(new JObject { ["id"] = id, ["from"] = strFrom, ["subject"] = strSubject, ["unread"] = true });
+                return id;
             }
         }
 

@@ -7,6 +7,11 @@ namespace Tools
     public static class JObjectExtend
     {
         /// <summary>
+        /// 是否有此属性
+        /// </summary>
+        public static bool Contains(this JObject joJson, string strProperty) { return joJson.ContainsKey(strProperty); }
+
+        /// <summary>
         /// 尝试获取string，若失败会返回false
         /// </summary>
         public static bool TryGetString(this JObject joJson, string strProperty, out string strValue) { return TryGet(joJson, strProperty, out strValue); }

@@ -5,10 +5,8 @@ using MailKit;
 using System.Windows.Threading;
 using MailKit.Search;
 using System.Windows.Controls;
-using PelteRo.Helper;
 using System.Threading;
 using System.Threading.Tasks;
-using PelteRo.lang;
 using System.Data;
 using System.Data.SQLite;
 using System.Net.Sockets;
@@ -17,14 +15,9 @@ using System.ComponentModel;
 using Newtonsoft.Json.Linq;
 using System.Text;
 using Tools;
-using MustMessageBox;
+using MailChatControl;
 using MimeKit;
-using static PelteRo.Common;
 using System.IO;
-using PelteRo.Model;
-using PelteRo.Vendors;
-using static PelteRo.MCMailboxConversation;
-using Tools.Base64;
 
 namespace PelteRo
 {
@@ -613,7 +606,7 @@ namespace PelteRo
                 if (message.Envelope.ReplyTo != null && message.Envelope.ReplyTo.Count > 0) mail.ReplyTo = message.Envelope.ReplyTo[0].ToString();
 
                 //处理头部的已读状态
-                DBFlags newFlags = MCCommon.ParseDBFlags(message.UserFlags.ToList());
+                DBFlags newFlags = MCCommon.ParseDBFlags(message.Keywords.ToList());
                 mail.DBFlags = newFlags;
 
                 string flags = JObject.FromObject(newFlags).ToString();
@@ -884,7 +877,7 @@ namespace PelteRo
                         IList<IMessageSummary> nSummaries = parameter.folder.FetchFolderSummaries(MessageSummaryItems.UniqueId | MessageSummaryItems.Size | MessageSummaryItems.Flags, (parameter.folder.Folder.Count - parameter.n + 1), parameter.folder.Folder.Count);
                         parameter.folder.RefreshUnread(nSummaries);
 
-                        if (MCPublic.Explorer.MyCurrentFolder == parameter.folder)
+                        if (MCMailbox.Instance.CurrentFolder == parameter.folder)
                         {
                             if (OnFlagsUpdate != null) OnFlagsUpdate(nSummaries, MCMailboxMail.GenerateMCMailboxMailVisualState(parameter.folder.Account.Setting.RemindFlags, nSummaries));
 
@@ -1092,6 +1085,30 @@ namespace PelteRo
     {
         private bool _isSuccess = false;
         private string _msg;
+
+        public ResponseArgs()
+        {
+        }
+
+        /// <summary>
+        /// 带代码、消息与数据的应答
+        /// </summary>
+        public ResponseArgs(string code, string message, object data)
+        {
+            Code = code;
+            _msg = message;
+            Data = data;
+        }
+
+        /// <summary>
+        /// 应答代码
+        /// </summary>
+        public string Code { get; set; }
+
+        /// <summary>
+        /// 附带的数据
+        /// </summary>
+        public object Data { get; set; }
         /// <summary>
         /// 登录验证是否成功
         /// </summary>

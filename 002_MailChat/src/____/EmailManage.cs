@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tools;
+using MailChatControl;
 using Newtonsoft.Json.Linq;
 using System.Data;
 using Newtonsoft.Json;
@@ -420,7 +421,7 @@ namespace PelteRo
                             ServerContent.Instance.Nativeinfo.InsertOrReplace(0, item);
                         }
                         EisHost = DomainCn4e = ServerContent.Instance.EmailManage.GetList()[0].Domain;
-                        string strSql = string.Format(@"Insert or update Into SydaRix_Nativeinfo(DomainCn4e,Domain) Values('{0}','{1}')",
+                        string strSql = string.Format(@"Insert or replace Into SydaRix_Nativeinfo(DomainCn4e,Domain) Values('{0}','{1}')",
                             DataBase.StrTqSql(JsonHelper.GetValue<string>("domaincn4e", objResultData)), DataBase.StrTqSql(objResultData["eishost"].ToObject<JObject>()["2"].ToString().Trim().ToLower()));
                         DataBase.ExecuteSql(ServerContent.Instance.Nativeinfo, strSql);
                     }

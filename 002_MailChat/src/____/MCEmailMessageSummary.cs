@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Xml;
 using System.Data;
 using System.Data.SQLite;
 using MailKit;
@@ -11,10 +10,9 @@ using MailKit.Net.Imap;
 using MimeKit.Utils;
 using MailKit.Security;
 using Tools;
-using Microsoft.WindowsAPICodePack.Dialogs;
+using MailChatControl;
 using Newtonsoft.Json.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
-using nPOP3;
 
 namespace PelteRo
 {
@@ -169,7 +167,7 @@ namespace PelteRo
         {
             MCEmailMessageSummary mcEmailMessageSummary = new MCEmailMessageSummary();
 
-            mcEmailMessageSummary.MessageId = msg.MessageId;
+            mcEmailMessageSummary.MessageId = msg.Envelope.MessageId;
             mcEmailMessageSummary.UniqueId = msg.UniqueId;
             foreach (InternetAddress t in msg.Envelope.From)
             {
@@ -263,7 +261,7 @@ namespace PelteRo
         private static MCEmailMessageSummary GetMessageSummary(DataRow drRow)
         {
             return MCPublic.CovertJSONToMessageSummary("{\"seek-id\":\"" + drRow["Id"] + "\",\"title\":\"" + drRow["Title"] + "\"" +
-                ",\"isUnRead\":\"" + drRow["IsUnRead"] + "\",\"time\":\"" + drRow["Time"] + "\",\"hasAttachment\":\"false\",\"priority\":\"0\"" +
+                ",\"isUnRead\":\"" + drRow["IsUnRead"] + "\",\"time\":\"" + (Convert.ToInt64(drRow["Time"]) - new DateTime(1970, 1, 1).Ticks) / 10000 + "\",\"hasAttachment\":\"false\",\"priority\":\"0\"" +
                 ",\"address\":\"" + drRow["FromAddress"] + "\",\"name\":\"" + drRow["FromName"] + "\",\"subject\":\"" + drRow["Title"] + "\"}");
         }
         public void RefreshDataBase()

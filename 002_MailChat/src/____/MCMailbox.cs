@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Tools;
+using MailChatControl;
 using MailKit;
 using MimeKit;
 using System.Data;
-using PelteRo.Base;
 using Newtonsoft.Json.Linq;
-using nPOP3;
 
 namespace PelteRo
 {
@@ -108,7 +107,7 @@ namespace PelteRo
             }
         }
 
-        private Dictionary<int, MCMailboxAccount> mAllAccounts;
+        private Dictionary<int, MCMailboxAccount> mAllAccounts = new Dictionary<int, MCMailboxAccount>();
 
         public string CurrentAccount
         {
@@ -219,7 +218,7 @@ namespace PelteRo
                 {
                     continue;
                 }
-                AddAccount(GetFromDataRow(drRow).AccountName,
+                AddAccount(GetFromDataRow(drRow).User,
                     GetFromDataRow(drRow).Email,
                     GetFromDataRow(drRow).Password);
             }
@@ -241,11 +240,11 @@ namespace PelteRo
                     MCMailbox.Instance.DataChanged();
                 }
             });
-            if (a.Folders.Count == 0)
+            if (a.Childs.Count == 0)
             {
                 return ;
             }
-            if (a.Folders[0].Folders == null || a.Folders[0].Folders.Count == 0)
+            if (a.Childs[0].Childs == null || a.Childs[0].Childs.Count == 0)
             {
                 return ;
             }
@@ -256,7 +255,7 @@ namespace PelteRo
             else
             {
                 SourceAccounts = new List<MCMailboxAccount>(new MCMailboxAccount[] { a, a });
-                CurrentFolder = MCMailboxFolder.GetDefaultFolder(a.UserName);
+                CurrentFolder = MCMailboxFolder.GetDefaultFolder(a.User);
             }
             AllAccounts[a.StrCid.ToInt()] = a;
         }

@@ -22,7 +22,23 @@ namespace PelteRo
         private string mSmtpDomain;
         private int mSmtpPort;
         private EncryptionType mSmtpEncryptionType;
+        private MessageFlags mRemindFlags = MessageFlags.Seen;
         #endregion
+
+        /// <summary>
+        /// 邮件缺少这些标记时提醒（默认：未读）
+        /// </summary>
+        public MessageFlags RemindFlags
+        {
+            get
+            {
+                return this.mRemindFlags;
+            }
+            set
+            {
+                this.mRemindFlags = value;
+            }
+        }
 
         /// <summary>
         /// get or set domain
@@ -243,7 +259,7 @@ namespace PelteRo
                 sPort = SmtpPort;
             }
 
-            string strSql = string.Format(@"Insert or update Into SydaRix_UserInfo(Domain,EmailType,
+            string strSql = string.Format(@"Insert or replace Into SydaRix_UserInfo(Domain,EmailType,
             popDomain,popPort,ImapDomain,ImapPort,ImapEncryptionType,
             SmtpDomain,SmtpPort,SmtpEncryptionType) Values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}')",
                         DataBase.StrTqSql(Domain), DataBase.StrTqSql(EmailType),

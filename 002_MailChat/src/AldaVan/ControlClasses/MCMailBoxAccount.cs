@@ -17,6 +17,7 @@ namespace PelteRo
     using System.Security.Cryptography.X509Certificates;
     using MailKit.Security;
     using System.Windows;
+    using MailChatControl;
 
     public class MCMailboxAccount : NotifyPropertyClass
     {
@@ -177,7 +178,7 @@ namespace PelteRo
             }
             OnResponse(this, new ResponseArgs()
             {
-                Success = success,
+                IsSuccess = success,
                 Message = message
             });
         }
@@ -237,6 +238,7 @@ namespace PelteRo
             this.SourceFolders = new List<MCMailboxFolder>();
             this.AllFolders = new Dictionary<int, MCMailboxFolder>();
             this.LoadDB();
+            this.ResetFolders();
         }
 
         public static void RefreshFolders(MCMailboxAccount acc)
@@ -263,7 +265,7 @@ namespace PelteRo
             });
         }
 
-        private int GetFolderSortId(FolderAttributes att)
+        internal int GetFolderSortId(FolderAttributes att)
         {
             if (att.HasFlag(FolderAttributes.Inbox))
             {
@@ -292,7 +294,7 @@ namespace PelteRo
             return 6;
         }
 
-        private string GetSysFolderName(FolderAttributes att, string name)
+        internal string GetSysFolderName(FolderAttributes att, string name)
         {
             if (att.HasFlag(FolderAttributes.Inbox))
             {
@@ -331,8 +333,8 @@ namespace PelteRo
             localFolder.Name = remoteFolder.Name;
             localFolder.SysName = remoteFolder.SysName;
             localFolder.FullName = remoteFolder.FullName;
-            localFolder.MessageCount = remoteFolder.MessageCount;
-            localFolder.UnreadCount = remoteFolder.UnreadCount;
+            localFolder.Count = remoteFolder.Count;
+            localFolder.Unread = remoteFolder.Unread;
             localFolder.Attributes = remoteFolder.Attributes;
             localFolder.SetAttributes();
             localFolder.IsVirtual = remoteFolder.IsVirtual;
@@ -395,20 +397,20 @@ namespace PelteRo
             ret.SysName = folder.Name;
             ret.FullName = folder.FullName;
             ret.Folder = folder;
-            ret.MessageCount = folder.Count;
-            ret.UnreadCount = folder.Unread;
+            ret.Count = folder.Count;
+            ret.Unread = folder.Unread;
             ret.Attributes = folder.Attributes;
             ret.SetAttributes();
-            ret.IsVirtual = folder.IsVirtual;
+            ret.IsVirtual = folder.Attributes.HasFlag(FolderAttributes.NonExistent);
             ret.HasChildren = ret.Attributes.HasFlag(FolderAttributes.HasChildren);
-            ret.UidValidity = this.Client.SelectedFolder.UidValidity;
+            ret.UidValidity = folder.UidValidity;
             ret.IsLocalFolder = false;
             ret.IsSelectable = false;
             ret.IsExist = true;
             ret.ParentId = 0;
 
             IMailFolder f = folder as IMailFolder;
-            if (f.IsOpen == false && (folder.Attributes.HasFlag(FolderAttributes.NoSelect) == false))
+            if (f.IsOpen == false && (folder.Attributes.HasFlag(FolderAttributes.NoSelect) == false) && folder.IsNamespace == false)
             {
                 f.Open(FolderAccess.ReadOnly);
             }
@@ -442,13 +444,13 @@ namespace PelteRo
             ret.SysName = folder.Name;
             ret.FullName = folder.FullName;
             ret.Folder = folder;
-            ret.MessageCount = folder.Count;
-            ret.UnreadCount = folder.Unread;
+            ret.Count = folder.Count;
+            ret.Unread = folder.Unread;
             ret.Attributes = folder.Attributes;
             ret.SetAttributes();
-            ret.IsVirtual = folder.IsVirtual;
+            ret.IsVirtual = folder.Attributes.HasFlag(FolderAttributes.NonExistent);
             ret.HasChildren = ret.Attributes.HasFlag(FolderAttributes.HasChildren);
-            ret.UidValidity = this.Client.SelectedFolder.UidValidity;
+            ret.UidValidity = folder.UidValidity;
             ret.IsLocalFolder = false;
             ret.IsSelectable = false;
             ret.IsExist = true;
@@ -548,11 +550,11 @@ namespace PelteRo
             ret.Folder = folder;
             ret.Attributes = folder.Attributes;
             ret.SetAttributes();
-            ret.MessageCount = folder.Count;
-            ret.UnreadCount = folder.Unread;
-            ret.IsVirtual = folder.IsVirtual;
+            ret.Count = folder.Count;
+            ret.Unread = folder.Unread;
+            ret.IsVirtual = folder.Attributes.HasFlag(FolderAttributes.NonExistent);
             ret.HasChildren = folder.Attributes.HasFlag(FolderAttributes.HasChildren);
-            ret.UidValidity = this.Client.SelectedFolder.UidValidity;
+            ret.UidValidity = folder.UidValidity;
             ret.IsExist = true;
             List<IMailFolder> ress_list = folder.GetSubfolders(false).ToList<IMailFolder>();
             for (int i = 0; i < ress_list.Count; i++)
@@ -647,5 +649,131 @@ namespace PelteRo
             }
         }
 
+    
+
+        public const string MailFolderTypePush = "Push";
+        public const string MailFolderTypeVirtual = "Virtual";
+        public const string MailFolderTypeIMAPWindow = "IMAPWindow";
+        public const string MailFolderTypeIMAP = "IMAP";
+        public const string MailFolderTypeExchange = "Exchange";
+        public const string MailFolderTypePop3 = "Pop3";
+        public const string MailFolderTypeTencent = "Tencent";
+
+        public const string ClientIDMailKitImap = "MailKitImap";
+        public const string ClientIDMailKitPop3 = "MailKitPop3";
+        public const string ClientIDMailKitHotmail = "MailKitHotmail";
+
+        public const string SQL_SELECT_ACCOUNT_BY_ID = "Select * From M_ACCOUNT Where M_ID = @ID";
+
+        /// <summary>
+        /// 指定类型（MCLoginType）的账户
+        /// </summary>
+        public MCMailboxAccount(int accountType) : this()
+        {
+            this.EmailType = ((MCLoginType)accountType).ToString();
+        }
+
+        /// <summary>
+        /// 所属公司
+        /// </summary>
+        public string StrCid { get; set; }
+
+        public string ClientID { get; set; } = ClientIDMailKitImap;
+
+        /// <summary>
+        /// 服务器支持的同步扩展（登录后取得）
+        /// </summary>
+        public MCMailboxCapabilities Capabilities { get; set; }
+
+        /// <summary>
+        /// 邮箱服务器设置
+        /// </summary>
+        public MCEmailSetting Setting { get; set; } = new MCEmailSetting();
+
+        /// <summary>
+        /// 文件夹树重建后
+        /// </summary>
+        public event Action OnResetFolders;
+
+        /// <summary>
+        /// 文件夹树：根（账户）之下为顶层文件夹
+        /// </summary>
+        private void ResetFolders()
+        {
+            MCMailboxFolder root = new MCMailboxFolder(this) { Name = this.Email, DisplayName = this.Email, FullName = "", IsSelectable = false };
+            foreach (MCMailboxFolder folder in this.SourceFolders.Where(f => f.ParentId == 0 && f.IsExist).OrderBy(f => f.SortId))
+            {
+                root.AddFolder(folder);
+            }
+            this.Childs.Add(root);
+            this.OnResetFolders?.Invoke();
+        }
+
+        /// <summary>
+        /// 检测是否可进行连接：未连接时连接服务器
+        /// </summary>
+        public bool CheckConnect()
+        {
+            try
+            {
+                if (this.Client.IsConnected == false)
+                {
+                    this.Client.Connect(this.ImapHost, this.ImapPort, this.ImapSecureOption);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                this.Response(false, ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 检测账户是否已连接：连接并以账户与密码登录
+        /// </summary>
+        public bool CheckAccountConnect()
+        {
+            if (this.CheckConnect() == false)
+            {
+                return false;
+            }
+            try
+            {
+                if (this.Client.IsAuthenticated == false)
+                {
+                    this.Client.Authenticate(this.Account, this.Password);
+                    this.Capabilities = (this.Client.Capabilities.HasFlag(ImapCapabilities.CondStore) ? MCMailboxCapabilities.CONDSTORE : MCMailboxCapabilities.None)
+                        | (this.Client.Capabilities.HasFlag(ImapCapabilities.QuickResync) ? MCMailboxCapabilities.QRESYNC : MCMailboxCapabilities.None);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                this.Response(false, ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 从M_ACCOUNT的行实例化
+        /// </summary>
+        public static MCMailboxAccount InitFromDataRow(DataRow row)
+        {
+            MCMailboxAccount ret = new MCMailboxAccount(Convert.ToInt32(row["M_ACCOUNT_TYPE"]));
+            ret.Id = Convert.ToInt32(row["M_ID"]);
+            ret.User = Convert.ToString(row["M_USER"]);
+            ret.Email = ret.Account = ret.SmtpAccount = Convert.ToString(row["M_EMAIL"]);
+            ret.StrCid = Convert.ToString(row["M_CID"]);
+            ret.ImapHost = Convert.ToString(row["M_IMAP_HOST"]);
+            ret.ImapPort = Convert.ToInt32(row["M_IMAP_PORT"]);
+            ret.ImapSecureOption = (SecureSocketOptions)Convert.ToInt32(row["M_IMAP_SECURE"]);
+            ret.SmtpHost = Convert.ToString(row["M_SMTP_HOST"]);
+            ret.SmtpPort = Convert.ToInt32(row["M_SMTP_PORT"]);
+            ret.SmtpSecureOption = (SecureSocketOptions)Convert.ToInt32(row["M_SMTP_SECURE"]);
+            ret.CreatedAt = Convert.ToInt64(row["M_CREATED_AT"]);
+            ret.LastActivate = Convert.ToInt64(row["M_LAST_ACTIVATE"]);
+            return ret;
+        }
     }
 }
