@@ -50,6 +50,13 @@ namespace MailChat.Tests.Support
         {
             Server.Stop();
             Dovecot.Dispose();
+            try
+            {
+                Directory.Delete(mProfile, true);
+            }
+            catch (IOException)
+            {
+            }
         }
     }
 }
