@@ -23,6 +23,9 @@ namespace MailChat
             this.MainWindow = MailChat.MainWindow.Instance;
             this.ShutdownMode = ShutdownMode.OnMainWindowClose;
             this.MainWindow.Show();
+
+            // 在主窗口上登录
+            LoginOA.ShowLogin(null);
         }
     }
 }

@@ -932,6 +932,7 @@ namespace MailChatControl
                 mcm = new MCMail();
                 mcm.Mail = strMail;
                 mcm.Name = strMail;
+                MCMail.AllMail[strMail] = mcm;
             }
             else
             {
@@ -1377,5 +1378,110 @@ namespace MailChatControl
             mcMail.RefreshIsPersonal();
             return mcMail;
         }
+
+        #region 服务器与登录使用的成员
+        public MCMail(string strMail) : this()
+        {
+            this.Mail = strMail;
+            this.Name = strMail;
+        }
+
+        /// <summary>
+        /// 邮箱地址（同 Mail）
+        /// </summary>
+        public string Email
+        {
+            get { return Mail; }
+            set { Mail = value; }
+        }
+        public string Address
+        {
+            get { return Mail; }
+            set { Mail = value; }
+        }
+
+        /// <summary>
+        /// 邮箱用户名（@ 之前）
+        /// </summary>
+        public string Uid
+        {
+            get { return Mail == null ? null : Mail.Split('@')[0]; }
+        }
+
+        /// <summary>
+        /// 显示名（同 Name）
+        /// </summary>
+        public string Alias
+        {
+            get { return Name; }
+            set { Name = value; }
+        }
+
+        private string mPinyin2;
+        public string Pinyin2
+        {
+            get { return mPinyin2; }
+            set { mPinyin2 = value; }
+        }
+
+        private string mPhoneIndex;
+        public string PhoneIndex
+        {
+            get { return mPhoneIndex; }
+            set { mPhoneIndex = value; }
+        }
+
+        private string mPop3Server;
+        /// <summary>
+        /// 收信服务器
+        /// </summary>
+        public string Pop3Server
+        {
+            get { return mPop3Server; }
+            set { mPop3Server = value; }
+        }
+
+        private MCMailSmtp mSmtp = new MCMailSmtp();
+        /// <summary>
+        /// 发信服务器
+        /// </summary>
+        public MCMailSmtp Smtp
+        {
+            get { return mSmtp; }
+        }
+
+        /// <summary>
+        /// 移除前通知绑定的界面
+        /// </summary>
+        public void BeforeRemove()
+        {
+            this.EndNotifyCollectionProperty();
+        }
+
+        /// <summary>
+        /// 读取服务器返回的邮箱（应答的 data 或邮箱本身）：地址、姓名、收发信服务器
+        /// </summary>
+        public void parseResult(JObject joResult)
+        {
+            JObject joMail = joResult["data"] as JObject ?? joResult;
+            this.Mail = (string)(joMail["Mail"] ?? joMail["email"]);
+            this.Name = (string)joMail["Name"] ?? this.Mail;
+            this.Pop3Server = (string)joMail["Pop3Server"];
+            this.Smtp.Server = (string)joMail["Smtp"];
+        }
+
+        /// <summary>
+        /// 更新邮箱设置的参数
+        /// </summary>
+        public Dictionary<string, string> toDictionary()
+        {
+            Dictionary<string, string> dicParameter = new Dictionary<string, string>();
+            dicParameter["email"] = this.Mail;
+            dicParameter["Name"] = this.Name;
+            dicParameter["Pop3Server"] = this.Pop3Server;
+            dicParameter["Smtp"] = this.Smtp.Server;
+            return dicParameter;
+        }
+        #endregion
     }
 }

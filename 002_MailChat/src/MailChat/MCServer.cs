@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Reflection;
 using System.Threading;
 using MimeKit;
 using Newtonsoft.Json;
@@ -16,9 +18,16 @@ namespace MailChatControl
     /// </summary>
     public class MCServer
     {
+        // 服务器设置：程序旁的 Server.txt（<api地址>[split]<推送地址>，由服务器设置窗口写入），没有时用内置域名
+        private static string[] SERVER_SETTING = File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Server.txt")
+            ? File.ReadAllText(AppDomain.CurrentDomain.BaseDirectory + "Server.txt").Trim().Split(new string[] { "[split]" }, StringSplitOptions.None) : new string[0];
         // 域名 ***修改域名时需注意路由是否存在***
         private static string TEST_DOMAIN = "https://testapi.service.example";
-        public static string DOMAIN = "https://api.service.example";
+        public static string DOMAIN = SERVER_SETTING.Length > 0 && SERVER_SETTING[0].Trim() != "" ? SERVER_SETTING[0].Trim().TrimEnd('/') : "https://api.service.example";
+        /// <summary>
+        /// 推送（MQTT）地址：Server.txt 的推送部分，没有时为 null
+        /// </summary>
+        public static string PUSH_DOMAIN = SERVER_SETTING.Length > 1 && SERVER_SETTING[1].Trim() != "" ? SERVER_SETTING[1].Trim() : null;
         // 用户注册/修改 路由
         private static string USER_VERIFY_EIS        = CURRENT_DOMAIN + "/user/verify/eis";
         private static string ASYNC_USER_VERIFY_EIS  = CURRENT_DOMAIN + "/user/verify/eis_async";
@@ -1072,7 +1081,7 @@ namespace MailChatControl
         {
             Dictionary<string, string> dicParameter = new Dictionary<string, string>();
             dicParameter["remote_key"] = strRemoteKey;
-            new Thread(delegate {
+            new Thread(delegate () {
                 MCChatManager.Instance.ProRecieveFile(CHAT_FILE_DOWNLOAD_URL, strSaveFilePath, -1, hroOut, dicParameter);
             }).Start();
             return true;
@@ -1107,7 +1116,7 @@ namespace MailChatControl
         {
             Dictionary<string, string> dicParameter = new Dictionary<string, string>();
             dicParameter["remote_key"] = strRemoteKey;
-            new Thread(delegate {
+            new Thread(delegate () {
                 MCChatManager.Instance.ProRecieveFile(CHAT_FILE_DOWNLOAD_URL, strSaveFilePath, -1L, hroOut, dicParameter);
             }).Start();
             return true;
@@ -1139,7 +1148,7 @@ namespace MailChatControl
             Dictionary<string, string> dicParameter = new Dictionary<string, string>();
             dicParameter["remote_key"] = strRemoteKey;
             dicParameter["mail"] = DataManager.Instance.MMail.Mail;
-            new Thread(delegate {
+            new Thread(delegate () {
                 MCChatManager.Instance.ProRecieveFile(CHAT_FILE_DOWNLOAD_URL, strSaveFilePath, -1L, hroOut, dicParameter);
             }).Start();
             return true;
@@ -1933,11 +1942,56 @@ namespace MailChatControl
 
         private void ParseResult(JObject joResult, MCServerResult mcsrResult)
         {
-            JObject joStatus = joResult["status"] as JObject;
+            JObject joStatus = joResult == null ? null : joResult["status"] as JObject;
+            if (joStatus == null)
+            {
+                // 请求失败或服务器没有应答
+                mcsrResult.code = -1;
+                mcsrResult.msg = mcsrResult.message = "服务器无应答";
+                mcsrResult.result = "";
+                return;
+            }
             mcsrResult.code = (int)joStatus["code"];
             mcsrResult.msg = ((joStatus["text"] == null) ? "" : joStatus["text"].ToString());
             mcsrResult.message = ((joStatus["message"] == null) ? "" : joStatus["message"].ToString());
             mcsrResult.result = ((joResult["result"] == null) ? "" : joResult["result"].ToString());
+            mcsrResult.isSucceed = mcsrResult.code == 0;
+            mcsrResult.attach = joResult["attach"];
+        }
+
+        /// <summary>
+        /// 解析请求结果，data 放入 obj：有 parseResult 的类型由它解析（列表逐项），其他类型直接转换
+        /// </summary>
+        private void ParseResult<T>(JObject joResult, MCServerResult<T> mcsrResult)
+        {
+            ParseResult(joResult, (MCServerResult)mcsrResult);
+            JToken jtData = joResult == null ? null : joResult["data"];
+            if (!mcsrResult.isSucceed)
+            {
+                return;
+            }
+            Type tpItem = typeof(T).IsGenericType && typeof(T).GetGenericTypeDefinition() == typeof(List<>) ? typeof(T).GetGenericArguments()[0] : typeof(T);
+            MethodInfo miParse = tpItem.GetMethod("parseResult", new Type[] { typeof(JObject) });
+            if (miParse == null)
+            {
+                mcsrResult.obj = (jtData == null || jtData.Type == JTokenType.Null) ? default(T) : jtData.ToObject<T>();
+            }
+            else if (tpItem == typeof(T))
+            {
+                mcsrResult.obj = (T)Activator.CreateInstance(tpItem);
+                miParse.Invoke(mcsrResult.obj, new object[] { joResult });
+            }
+            else
+            {
+                System.Collections.IList listObj = (System.Collections.IList)Activator.CreateInstance(typeof(T));
+                foreach (JObject joItem in (jtData as JArray ?? new JArray()).OfType<JObject>())
+                {
+                    object objItem = Activator.CreateInstance(tpItem);
+                    miParse.Invoke(objItem, new object[] { joItem });
+                    listObj.Add(objItem);
+                }
+                mcsrResult.obj = (T)listObj;
+            }
         }
     }
 }

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Tools;
 using System.Xml.Serialization;
 
@@ -56,6 +58,14 @@ namespace MailChatControl
             {
                 this.m_uploadUrl = value;
             }
+        }
+
+        /// <summary>
+        /// 读取服务器的应答（其 data 或对象本身）
+        /// </summary>
+        public void parseResult(JObject joResult)
+        {
+            JsonSerializer.CreateDefault().Populate((joResult["data"] as JObject ?? joResult).CreateReader(), this);
         }
     }
     

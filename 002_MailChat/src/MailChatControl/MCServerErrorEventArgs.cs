@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using MimeKit;
-using WPFToolkit.MsgBox;
 
 namespace MailChatControl
 {

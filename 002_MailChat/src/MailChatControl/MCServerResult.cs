@@ -37,11 +37,52 @@ namespace MailChatControl
             get { return mErrorMessage; }
             set { mErrorMessage = value; }
         }
+
+        /// <summary>
+        /// 服务器状态码（status.code），0 为成功
+        /// </summary>
+        public int code
+        {
+            get { return mErrorCode; }
+            set { mErrorCode = value; }
+        }
+        /// <summary>
+        /// 是否成功
+        /// </summary>
+        public bool isSucceed
+        {
+            get { return mIsSucceed; }
+            set { mIsSucceed = value; }
+        }
+        /// <summary>
+        /// 状态说明（status.text）
+        /// </summary>
+        public string msg { get; set; }
+        /// <summary>
+        /// 状态消息（status.message）
+        /// </summary>
+        public string message { get; set; }
+        /// <summary>
+        /// 结果（result）
+        /// </summary>
+        public string result { get; set; }
+        /// <summary>
+        /// 附加值（attach，或调用方放入的请求id等）
+        /// </summary>
+        public JToken attach { get; set; }
     }
     public class MCServerResult<T> : MCServerResult
     {
         T mData;
         public T Data
+        {
+            get { return mData; }
+            set { mData = value; }
+        }
+        /// <summary>
+        /// 数据（data）
+        /// </summary>
+        public T obj
         {
             get { return mData; }
             set { mData = value; }

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using Tools;
 
@@ -175,6 +177,14 @@ namespace MailChatControl
         }
         public MCNetDiskFile()
         {
+        }
+
+        /// <summary>
+        /// 读取服务器的应答（其 data 或对象本身）
+        /// </summary>
+        public void parseResult(JObject joResult)
+        {
+            JsonSerializer.CreateDefault().Populate((joResult["data"] as JObject ?? joResult).CreateReader(), this);
         }
     }
 }

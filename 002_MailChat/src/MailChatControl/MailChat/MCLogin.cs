@@ -72,7 +72,7 @@ namespace MailChatControl
 		/// <returns></returns>
 		public static MCLogin GetLoginFromRow(DataRow drLogin)
 		{
-			MCMail mcmMail = MCMail.CreatMail(drLogin.Field<string>("email"));
+			MCMail mcmMail = MCMail.CreatMCMail(drLogin.Field<string>("email"));
 			mcmMail.Alias = drLogin.Field<string>("name");
 			mcmMail.Pinyin2 = drLogin.Field<string>("pinyin");
 			mcmMail.PhoneIndex = drLogin.Field<string>("phone_id");

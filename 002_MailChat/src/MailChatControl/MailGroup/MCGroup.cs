@@ -449,6 +449,67 @@ namespace MailChatControl
 
 			return false;
 		}
+
+		private Int64 mUpdatetime;
+		/// <summary>
+		/// 更新时间
+		/// </summary>
+		public Int64 Updatetime { get => mUpdatetime; set => mUpdatetime = value; }
+
+		/// <summary>
+		/// 群主转让给的成员
+		/// </summary>
+		public string transferTo;
+
+		/// <summary>
+		/// 读取服务器返回的群（应答的 data 或群本身）
+		/// </summary>
+		public void parseResult(JObject joResult)
+		{
+			JObject joGroup = joResult["data"] as JObject ?? joResult;
+			mId = (string)joGroup["id"];
+			mRename = (bool?)joGroup["rename"] ?? false;
+			mName = (string)joGroup["name"];
+			mNotice = (string)joGroup["notice"] ?? "";
+			mCreator = (string)joGroup["creator"];
+			mCreatetime = (Int64?)joGroup["createtime"] ?? 0;
+			mUpdatetime = (Int64?)joGroup["updatetime"] ?? 0;
+			mIsAdmin = (bool?)joGroup["isadmin"] ?? false;
+			mIsCreator = (bool?)joGroup["iscreater"] ?? false;
+			mIsBanned = (bool?)joGroup["isbanned"] ?? false;
+			mOnlyInternal = (bool?)joGroup["onlyinternal"] ?? false;
+			mOnlyAdminCanAdd = (bool?)joGroup["onlyadmincanadd"] ?? false;
+			mMembers = MailsFromJson(joGroup["members"]);
+			mGroupAdmins = MailsFromJson(joGroup["admins"]);
+			mInvites = MailsFromJson(joGroup["invites"]);
+		}
+
+		private static List<MCMail> MailsFromJson(JToken jtMails)
+		{
+			List<MCMail> listMails = new List<MCMail>();
+			if (jtMails is JArray)
+				foreach (var j in (JArray)jtMails)
+					listMails.Add(new MCMail((string)j));
+			return listMails;
+		}
+
+		/// <summary>
+		/// 创建时间设为现在
+		/// </summary>
+		public void updateCreateTime()
+		{
+			Createtime = DateTimeHelper.Instance.getCurrentTimestampSceond();
+			NotifyProperty("Createtime");
+		}
+
+		/// <summary>
+		/// 更新时间设为现在
+		/// </summary>
+		public void updateUpdateTime()
+		{
+			Updatetime = DateTimeHelper.Instance.getCurrentTimestampSceond();
+			NotifyProperty("Updatetime");
+		}
 #endregion
 	}
 }

@@ -466,6 +466,55 @@ namespace MailChat
         private void btnCloud_Click(object sender, RoutedEventArgs e) { }
         #endregion
 
+        #region 登录的账号
+        private List<MailTalk.Login.Account> mAccounts = new List<MailTalk.Login.Account>();
+        private MailTalk.Login.Account mCurrentAccount;
+
+        /// <summary>
+        /// 登录的账号
+        /// </summary>
+        public List<MailTalk.Login.Account> Accounts
+        {
+            get { return mAccounts; }
+        }
+
+        /// <summary>
+        /// 选中的账号
+        /// </summary>
+        public MailTalk.Login.Account CurrentAccount
+        {
+            get { return mCurrentAccount; }
+        }
+
+        /// <summary>
+        /// 加入登录成功的账号
+        /// </summary>
+        public void AddAccountOA(MailTalk.Login.Account account)
+        {
+            if (!mAccounts.Contains(account))
+            {
+                mAccounts.Add(account);
+            }
+        }
+
+        /// <summary>
+        /// 模块栏是否可用（登录后可用）
+        /// </summary>
+        public void SetXMEnabled(bool blnEnabled)
+        {
+            spModule.IsEnabled = blnEnabled;
+        }
+
+        /// <summary>
+        /// 选中账号：标题显示其用户名
+        /// </summary>
+        public void ClickQDAccount(MailTalk.Login.Account account)
+        {
+            mCurrentAccount = account;
+            this.Title = "MailChat - " + account.UserName;
+        }
+        #endregion
+
         #region MCMail IsPreviewOK
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

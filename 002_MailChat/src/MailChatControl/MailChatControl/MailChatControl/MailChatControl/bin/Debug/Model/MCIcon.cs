@@ -68,6 +68,16 @@ namespace MailChatControl
             return true;
         }
 
+        /// <summary>
+        /// 群图标：由成员的图标组成
+        /// </summary>
+        public static MCIcon GetGroupIcon(List<MCIcon> listIcons, string strGroupId)
+        {
+            MCIcon mciGroup = new MCIcon();
+            mciGroup.Icons = listIcons;
+            return mciGroup;
+        }
+
         private static MCIcon mDefaultDepartment = null;
         public static MCIcon DefaultDepartment
         {

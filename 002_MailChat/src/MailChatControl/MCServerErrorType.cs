@@ -1,0 +1,10 @@
+namespace MailChatControl
+{
+    /// <summary>
+    /// 服务器错误类型
+    /// </summary>
+    public enum MCServerErrorType
+    {
+        None,
+    }
+}

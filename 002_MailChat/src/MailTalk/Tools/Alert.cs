@@ -1,0 +1,19 @@
+using System.Windows;
+using MailChat;
+
+namespace MailTalk.Tools
+{
+    /// <summary>
+    /// 提示框
+    /// </summary>
+    public static class Alert
+    {
+        /// <summary>
+        /// 在界面线程上显示提示，不等待关闭
+        /// </summary>
+        public static void ShowAlertAsync(string strMessage)
+        {
+            Application.Current.Dispatcher.BeginInvoke(new System.Action(() => MessageBoxMC.ShowMessage(strMessage, Application.Current.MainWindow)));
+        }
+    }
+}
