@@ -1965,11 +1965,11 @@ namespace MailChatControl
         private void ParseResult<T>(JObject joResult, MCServerResult<T> mcsrResult)
         {
             ParseResult(joResult, (MCServerResult)mcsrResult);
-            JToken jtData = joResult == null ? null : joResult["data"];
             if (!mcsrResult.isSucceed)
             {
                 return;
             }
+            JToken jtData = joResult["data"];
             Type tpItem = typeof(T).IsGenericType && typeof(T).GetGenericTypeDefinition() == typeof(List<>) ? typeof(T).GetGenericArguments()[0] : typeof(T);
             MethodInfo miParse = tpItem.GetMethod("parseResult", new Type[] { typeof(JObject) });
             if (miParse == null)
