@@ -11,7 +11,7 @@ namespace MailChat.Tests.Support
     /// <summary>
     /// The MailChat API replacement (stubs/MailChatServer) shared by every test that goes through MCServer: started once,
     /// in-process on 127.0.0.1, before MCServer is first used, with Server.txt beside the test assembly pointing MCServer
-    /// at it and the user data folder (AppConfig.UserProfile) in a temporary folder.
+    /// at it and the user data folder (AppConfig.UserProfile: settings, SQLite files) in a new temporary folder.
     /// A test class joins with [Collection(ServerFixture.Collection)]; the collection also runs those classes one after
     /// another, as the logged-in uid (MCDataSave) is one for the process.
     /// </summary>
@@ -68,7 +68,6 @@ namespace MailChat.Tests.Support
         public void Dispose()
         {
             Server.Stop();
-            Directory.Delete(AppConfig.UserProfile, true);
         }
     }
 
