@@ -18,21 +18,15 @@ namespace Tools
         }
 
         /// <summary>
-        /// 取出队首元素，队列为空时返回默认值
+        /// 取出队首元素，队列为空时返回 false
         /// </summary>
-        public T DequeueByLock()
+        public bool TryDequeueByLock(out T item)
         {
             lock (Lock)
             {
-                return Count > 0 ? Dequeue() : default(T);
-            }
-        }
-
-        public bool IsEmpty()
-        {
-            lock (Lock)
-            {
-                return Count == 0;
+                bool blnHasItem = Count > 0;
+                item = blnHasItem ? Dequeue() : default(T);
+                return blnHasItem;
             }
         }
     }

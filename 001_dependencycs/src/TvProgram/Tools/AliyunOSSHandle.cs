@@ -178,9 +178,9 @@ namespace Tools
                             (DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss.ffff") + " " + stopWatch.ElapsedMilliseconds + "ms" + " " + "[" + w.Name + "]" + " " + (StackTraceHelper.GetCallPath(1) + "\t" + StackTraceHelper.GetStackFrameFileLocation())).Replace("\0", string.Empty).Replace("\n", "<br />").Replace("\r\n", "<br />"),
                         true, s =>
                                 {
-                                    while (!PartIndexs.IsEmpty())
+                                    int partIndex;
+                                    while (PartIndexs.TryDequeueByLock(out partIndex))
                                     {
-                                        int partIndex = PartIndexs.DequeueByLock();
 
                                         long partSize = Math.Min(muprRequest.PartSize, muprRequest.Length - muprRequest.PartSize * partIndex);
                                         byte[] uploadBytes = new byte[partSize];
@@ -423,9 +423,9 @@ namespace Tools
                         (DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss.ffff") + " " + stopWatch.ElapsedMilliseconds + "ms" + " " + "[" + w.Name + "]" + " " + (StackTraceHelper.GetCallPath(1) + "\t" + StackTraceHelper.GetStackFrameFileLocation())).Replace("\0", string.Empty).Replace("\n", "<br />").Replace("\r\n", "<br />"),
                     true, s =>
                     {
-                        while (!PartIndexs.IsEmpty())
+                        int partIndex;
+                        while (PartIndexs.TryDequeueByLock(out partIndex))
                         {
-                            int partIndex = PartIndexs.DequeueByLock();
 
                             long partSize = Math.Min(muprRequest.PartSize, muprRequest.Length - muprRequest.PartSize * partIndex);
                             byte[] uploadBytes = new byte[partSize];
@@ -595,9 +595,9 @@ namespace Tools
                     + (DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss.ffff") + " " + stopWatch.ElapsedMilliseconds + "ms" + " " + "[" + w.Name + "]" + " " + (StackTraceHelper.GetCallPath(1) + "\t" + StackTraceHelper.GetStackFrameFileLocation())).Replace("\0", string.Empty).Replace("\n", "<br />").Replace("\r\n", "<br />"),
                 true, s =>
 				{
-					while (!PartIndexs.IsEmpty())
+					int partIndex;
+					while (PartIndexs.TryDequeueByLock(out partIndex))
 					{
-                        int partIndex = PartIndexs.DequeueByLock();
 
                         long partSize = Math.Min(mudrRequest.PartSize, fsBytes.Length - mudrRequest.PartSize * partIndex);
                         byte[] uploadBytes = new byte[partSize];
