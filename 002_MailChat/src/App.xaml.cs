@@ -24,6 +24,9 @@ namespace MailChat
             this.ShutdownMode = ShutdownMode.OnMainWindowClose;
             this.MainWindow.Show();
 
+            // 稍候检查更新
+            MailChatControl.MCUpdate.Instance.StartUpdate(true);
+
             // 在主窗口上登录
             LoginOA.ShowLogin(null);
         }

@@ -64,6 +64,28 @@ namespace Tools
 			}
 		}
 
+		/// <summary>
+		/// 进度的最大值
+		/// </summary>
+		public Int32 MaxValue
+		{
+			get
+			{
+				return 100;
+			}
+		}
+
+		/// <summary>
+		/// 按名取值："DL" 为下载进度
+		/// </summary>
+		public Object this[String strKey]
+		{
+			get
+			{
+				return strKey == "DL" ? (Object)Progress : null;
+			}
+		}
+
 		public Int64 DownloadLength
 		{
 			get

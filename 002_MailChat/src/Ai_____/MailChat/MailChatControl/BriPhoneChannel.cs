@@ -69,7 +69,14 @@ namespace MailChatControl {
         /// 初始化磁盘器SDK
         /// </summary>
         public void Init (nint mHandle) {
+            this.mHandle = mHandle;
             mInstance = this;
+            mDialObject = new object();
+            mDriverobject = new object();
+            mQueueEventData = new SafeQueue<BriSDKLib.TBriEvent_Data>();
+            mWaitMessage = new AutoResetEvent(false);
+            if (InitDriver())
+                OpenDevice();
         }
         #endregion
 
@@ -118,7 +125,14 @@ namespace MailChatControl {
         /// 打开虚拟设备
         /// </summary>
         public bool OpenDevice() {
-            return true;
+            int inChannels = 0;
+            bool blnFunctionFailure;
+            mOpenDevice = RunFunctionHandleResult(delegate { return inChannels = BriSDKLib.OpenDevice(mHandle); }, out blnFunctionFailure);
+            List<BriChannel> listChannel = new List<BriChannel>();
+            for (short i = 0; i < inChannels; i++)
+                listChannel.Add(new BriChannel { Id = i });
+            ChannelList = listChannel;
+            return mOpenDevice;
         }
         #endregion
 
@@ -127,7 +141,11 @@ namespace MailChatControl {
         /// 关闭虚拟设备
         /// </summary>
         public bool CloseDevice() {
-            return true;
+            bool blnFunctionFailure;
+            bool blnResult = RunFunctionHandleResult(BriSDKLib.CloseDevice, out blnFunctionFailure);
+            mOpenDevice = false;
+            ChannelList = null;
+            return blnResult;
         }
         #endregion
 
@@ -136,8 +154,8 @@ namespace MailChatControl {
         /// 判断Remoting 函数的执行情况
         /// </summary>
         private bool HandleResultFailure(int inResult, out bool blnHandleResult) {
-            blnHandleResult = false;
-            return true;
+            blnHandleResult = inResult > 0;
+            return blnHandleResult == false;
         }
         #endregion
 
@@ -146,7 +164,9 @@ namespace MailChatControl {
         /// 带锁执行函数
         /// </summary>
         private int RunFunction(FuncDelegate<int> predicate) {
-            return 0;
+            lock (mDriverobject) {
+                return predicate();
+            }
         }
         #endregion
 
@@ -157,8 +177,9 @@ namespace MailChatControl {
         /// <param name="predicate">执行函数</param>
         /// <param name="blnFunctionFailure">函数执行是否成功</param>
         private bool RunFunctionHandleResult(FuncDelegate<int> predicate, out bool blnFunctionFailure) {
-            blnFunctionFailure = false;
-            return true;
+            bool blnHandleResult;
+            blnFunctionFailure = HandleResultFailure(RunFunction(predicate), out blnHandleResult);
+            return blnHandleResult;
         }
         #endregion
 
@@ -175,6 +196,19 @@ namespace MailChatControl {
         /// 发起拨号
         /// </summary>
         public void StartDial(DialResult drResult) {
+            lock (mDialObject) {
+                if (mOpenDevice == false)
+                    OpenDevice();
+                if (DefaultChannel == null) {
+                    drResult.EndTime = DateTimeHelper.Instance.getCurrentTimestampSceond();
+                    Task.Run(() => ModelHelper.sysNotify("没有检测到磁盘器设备，无法拨打" + drResult.DailPhone));
+                    SendBriPhoneResult(drResult);
+                    return;
+                }
+                mDialing = true;
+                mDialResult = drResult;
+                StartDial(DefaultChannel, drResult);
+            }
         }
 
         /// <summary>
@@ -191,6 +225,13 @@ namespace MailChatControl {
         /// 获取拨号结果
         /// </summary>
         public void StartDial(BriChannel bcChannel, DialResult drDialResult) {
+            bool blnFunctionFailure;
+            bcChannel.DialType = BriDialType.DialOut;
+            if (RunFunctionHandleResult(delegate { return BriSDKLib.StartDial(bcChannel.Id, CheckPhone(drDialResult.DailPhone)); }, out blnFunctionFailure) == false) {
+                mDialing = false;
+                drDialResult.EndTime = DateTimeHelper.Instance.getCurrentTimestampSceond();
+                SendBriPhoneResult(drDialResult);
+            }
         }
         #endregion
 
@@ -220,11 +261,16 @@ namespace MailChatControl {
         /// 停止拨打
         /// </summary>
         public void StopDial() {
+            if (DefaultChannel != null)
+                StopDial(DefaultChannel);
         }
         /// <summary>
         /// 停止拨打
         /// </summary>
         private void StopDial(BriChannel bcChannel) {
+            RunFunction(delegate { return BriSDKLib.StopDial(bcChannel.Id); });
+            bcChannel.DialType = BriDialType.None;
+            mDialing = false;
         }
         #endregion
 
@@ -241,12 +287,22 @@ namespace MailChatControl {
         /// 发起拨打
         /// </summary>
         public void Dial(string strChat, string strDialId, string strPhone, string strDailPhone) {
+            DialResult drResult = new DialResult();
+            drResult.Chat = strChat;
+            drResult.DialId = strDialId;
+            drResult.Phone = strPhone;
+            drResult.DailPhone = strDailPhone;
+            drResult.CallType = CallType.AudioPhoneCallOut;
+            drResult.Caller = strPhone;
+            drResult.Called = strDailPhone;
+            StartDial(drResult);
         }
 
         /// <summary>
         /// 发起关闭拨打
         /// </summary>
         public void DialClose(string strChat, string strDialId, string strPhone, string strDailPhone) {
+            StopDial();
         }
         #endregion
 
@@ -260,6 +316,9 @@ namespace MailChatControl {
         /// 发送近端拨打结果到界面
         /// </summary>
         private void SendBriPhoneResult(DialResult drResult) {
+            EventHandler<EventArgs<DialResult>> handler = BriPhoneDialResult;
+            if (handler != null)
+                handler(this, new EventArgs<DialResult>(drResult));
         }
         #endregion
 

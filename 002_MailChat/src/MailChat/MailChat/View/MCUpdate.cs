@@ -1,5 +1,6 @@
 using MailChatControl;
 using Microsoft.Win32;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -11,6 +12,28 @@ namespace MailChatControl
     /// </summary>
     public partial class MCUpdate : NotifyPropertyClass
     {
+        #region 实例
+        private static MCUpdate mInstance;
+        private static object mInstanceLockObject = new object();
+        /// <summary>
+        /// 实例
+        /// </summary>
+        public static MCUpdate Instance
+        {
+            get
+            {
+                lock (mInstanceLockObject)
+                {
+                    if (mInstance == null)
+                    {
+                        mInstance = new MCUpdate();
+                    }
+                }
+                return mInstance;
+            }
+        }
+        #endregion
+
         #region 私有属性
         /// <summary>
         /// 是否成功
@@ -76,6 +99,10 @@ namespace MailChatControl
         /// 下载失败提示
         /// </summary>
         private string mDownloadFailureHint;
+        /// <summary>
+        /// 下载进度
+        /// </summary>
+        private Tools.HttpRequestOut mHroOut = new Tools.HttpRequestOut();
         #endregion
 
         #region Succeed
@@ -317,6 +344,7 @@ namespace MailChatControl
                     {
                         Thread.Sleep(2000);
                     }
+                    this.CheckUpdate();
 
                     if (this.Update == true
                     && this.SettingLaterOn == false)
@@ -351,6 +379,74 @@ namespace MailChatControl
                     }
                 }
             ).Start();
+        }
+        #endregion
+
+        #region CheckUpdate
+        /// <summary>
+        /// 检查更新：服务器对当前版本的回答填入更新信息，返回是否有更新
+        /// </summary>
+        public bool CheckUpdate()
+        {
+            this.IsLoading = true;
+            MCServerResult<JObject> mcsrResult = MCServer.Instance.AppUpdate();
+            this.Succeed = mcsrResult.isSucceed;
+            if (this.Succeed == true)
+            {
+                this.Forced = (bool)mcsrResult.obj["force"];
+                this.Version = new Version((string)mcsrResult.obj["version_code"]);
+                this.Url = (string)mcsrResult.obj["url"];
+                this.Log = (string)mcsrResult.obj["description"];
+                this.Channel = (string)mcsrResult.obj["platform"];
+                this.Type = (string)mcsrResult.obj["abi"];
+                this.Update = (bool)mcsrResult.obj["update"];
+            }
+            this.IsLoading = false;
+            return this.Update;
+        }
+        #endregion
+
+        #region SettingLaterOn
+        /// <summary>
+        /// 设置：稍后升级
+        /// </summary>
+        public bool SettingLaterOn
+        {
+            get
+            {
+                return ParameterHandle.GetParameterBool("UpdateLaterOn");
+            }
+            set
+            {
+                ParameterHandle.SetParameter("UpdateLaterOn", value);
+                this.RaisePropertyChanged("LaterOn");
+            }
+        }
+        #endregion
+
+        #region HroOut
+        /// <summary>
+        /// 下载进度（UpdateDownload 写入）
+        /// </summary>
+        public Tools.HttpRequestOut HroOut
+        {
+            get
+            {
+                return this.mHroOut;
+            }
+        }
+        #endregion
+
+        #region UmengSDK
+        /// <summary>
+        /// 统计
+        /// </summary>
+        private global::MailChat.UMengHelper.UmengSdk UmengSDK
+        {
+            get
+            {
+                return global::MailChat.UMengHelper.UmengSdk.Instance;
+            }
         }
         #endregion
 
@@ -495,6 +591,7 @@ namespace MailChatControl
                     rkAobject.Close();
                 }
             }
+            this.DownloadSetupPath = ulAobject.Path;
             ulAobject.TimerEnd();
             ulAobject = null;
 
