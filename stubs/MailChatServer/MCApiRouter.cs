@@ -825,7 +825,7 @@ namespace MailChatServer
             string content = Need(r, "content");
             JObject notice = new JObject
             {
-                ["id"] = mState.NextId(), ["subject"] = Need(r, "subject"), ["content"] = content, ["datatype"] = content.Contains("<") ? "html" : "text",
+                ["id"] = mState.NextId(), ["subject"] = Need(r, "subject"), ["content"] = content, ["datatype"] = 0,
                 ["type"] = Number(r, "type"), ["sender"] = user.Mail, ["time"] = MCApiState.NowSeconds, ["receivers"] = new JArray(receivers)
             };
             mState.Notices.Add(notice);

@@ -1,6 +1,7 @@
 using System;
 using MailChat.Tests.Support;
 using MailChatControl;
+using MailTalk;
 using Xunit;
 
 namespace MailChat.Tests
@@ -8,6 +9,23 @@ namespace MailChat.Tests
     [Collection(ServerFixture.Collection)]
     public class MiscTests
     {
+        [Fact]
+        public void ASentNoticeIsFetchedIntoTheNoticeList()
+        {
+            ServerFixture.AddUser("notice@misc.test");
+            Assert.True(ServerFixture.Login("notice@misc.test").Success);
+
+            MCServerResult mcsrSend = MCServer.Instance.SendSystemNotice("Maintenance", "<p>Down at 22:00</p>", "notice@misc.test", false, false);
+            bool blnLoaded = GlobalVariables.NoticeManage.LoadMore(false);
+
+            Assert.True(mcsrSend.isSucceed, mcsrSend.msg);
+            Assert.True(blnLoaded);
+            MCNotice mcnNotice = Assert.Single(GlobalVariables.NoticeManage.Datas);
+            Assert.Equal("Maintenance", mcnNotice.Subject);
+            Assert.Equal("<p>Down at 22:00</p>", mcnNotice.HtmlContent);
+            Assert.Equal(1, GlobalVariables.NoticeManage.TotalPageFlagBool);
+        }
+
         [Fact]
         public void AnUpdateIsOfferedToAnOlderVersionOnly()
         {

@@ -5,6 +5,7 @@ namespace MailChatControl
     /// </summary>
     public enum MCUserMessageType
     {
-        None
+        None,
+        SystemNotice
     }
 }

@@ -12,5 +12,23 @@ namespace MailTalk
         {
             return global::Tools.MCDataSave.Instance._IsDebug;
         }
+
+        /// <summary>
+        /// 系统通知
+        /// </summary>
+        public static MCNoticeManage NoticeManage { get; } = new MCNoticeManage();
+
+        /// <summary>
+        /// 登录账号的 uid（未登录为 0）
+        /// </summary>
+        public static long AccountId
+        {
+            get
+            {
+                long lonId;
+                long.TryParse(global::Tools.MCDataSave.Instance._Uid, out lonId);
+                return lonId;
+            }
+        }
     }
 }

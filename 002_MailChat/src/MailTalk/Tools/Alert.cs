@@ -15,5 +15,17 @@ namespace MailTalk.Tools
         {
             Application.Current.Dispatcher.BeginInvoke(new System.Action(() => MessageBoxMC.ShowMessage(strMessage, Application.Current.MainWindow)));
         }
+
+        /// <summary>
+        /// 在界面线程上显示提示，关闭后执行 acClosed
+        /// </summary>
+        public static void ShowAlertAsync(string strMessage, System.Action acClosed)
+        {
+            Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
+            {
+                MessageBoxMC.ShowMessage(strMessage, Application.Current.MainWindow);
+                acClosed();
+            }));
+        }
     }
 }

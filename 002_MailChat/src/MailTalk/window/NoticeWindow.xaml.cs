@@ -5,6 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using MailChatControl;
+using MailTalk;
+using MailTalk.Tools;
 
 namespace MailChat
 {
@@ -62,6 +64,28 @@ namespace MailChat
             mShowWindow.ReBind();
         }
 
+
+        /// <summary>
+        /// 重新绑定通知列表，选中要打开的通知（没有时保持当前的或第一条）
+        /// </summary>
+        public void ReBind()
+        {
+            this.ExcuteInUIThread(() =>
+            {
+                MCNotice mcnSelected = lvNotice.SelectedItem as MCNotice;
+                string strId = InitSelectedId ?? (mcnSelected != null ? mcnSelected.Id : null);
+                bool blnHasData = GlobalVariables.NoticeManage.Datas.Count > 0;
+                lvNotice.ItemsSource = null;
+                lvNotice.ItemsSource = GlobalVariables.NoticeManage.Datas;
+                gdContent.Visibility = blnHasData ? Visibility.Visible : Visibility.Hidden;
+                tbNoData.Visibility = blnHasData ? Visibility.Hidden : Visibility.Visible;
+                lvNotice.SelectedItem = GlobalVariables.NoticeManage.Datas.FirstOrDefault(a => a.Id == strId) ?? GlobalVariables.NoticeManage.Datas.FirstOrDefault();
+                if (lvNotice.SelectedItem != null)
+                {
+                    lvNotice.ScrollIntoView(lvNotice.SelectedItem);
+                }
+            });
+        }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {

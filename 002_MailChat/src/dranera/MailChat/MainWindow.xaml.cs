@@ -446,7 +446,10 @@ namespace MailChat
 
         #region MCUser MCModule.NOTICE 处理
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void btnNotice_Click(object sender, RoutedEventArgs e) { }
+        private void btnNotice_Click(object sender, RoutedEventArgs e)
+        {
+            NoticeWindow.ShowNotices();
+        }
         #endregion
 
         #region MCUser MCModule.NETDISK 处理
