@@ -1,7 +1,9 @@
 using System;
 using MailChat.Tests.Support;
 using MailChatControl;
+using MailKit.Security;
 using MailTalk;
+using PelteRo;
 using Xunit;
 
 namespace MailChat.Tests
@@ -24,6 +26,29 @@ namespace MailChat.Tests
             Assert.Equal("Maintenance", mcnNotice.Subject);
             Assert.Equal("<p>Down at 22:00</p>", mcnNotice.HtmlContent);
             Assert.Equal(1, GlobalVariables.NoticeManage.TotalPageFlagBool);
+        }
+
+        [Fact]
+        public void FeedbackIsMailedToTheAssistantThroughTheSendersSmtpServer()
+        {
+            using (MiscSmtp smtp = new MiscSmtp())
+            {
+                MCMailboxAccount mcmaAccount = MCMailboxAccount.Create("feedback@misc.test", "feedback@misc.test", "secret");
+                mcmaAccount.SmtpHost = "127.0.0.1";
+                mcmaAccount.SmtpPort = smtp.Port;
+                mcmaAccount.SmtpSecureOption = SecureSocketOptions.None;
+                MCMailbox.Instance.AllAccounts[int.MaxValue] = mcmaAccount;
+                Language.MailFeedbackPost = "The chat list flickers";
+
+                bool blnSent = Language.SendMail(mcmaAccount.Email, PhysicsMail.mMailTo, Language.MailFeedback, Language.MailFeedbackPost, "", "");
+                MCMailbox.Instance.AllAccounts.Remove(int.MaxValue);
+
+                Assert.True(blnSent);
+                string strMail = Assert.Single(smtp.Received());
+                Assert.Contains("X-RcptTo: assistant@service.example", strMail);
+                Assert.Contains("From: feedback@misc.test", strMail);
+                Assert.Contains("The chat list flickers", strMail);
+            }
         }
 
         [Fact]

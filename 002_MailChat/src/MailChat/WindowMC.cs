@@ -14,6 +14,13 @@ namespace MailChat
         protected static readonly NLog.Logger mLog = NLog.LogManager.GetLogger("WindowMC");
 
         /// <summary>
+        /// 界面文字（MailChat.Language；在窗口中代替 FrameworkElement.Language）
+        /// </summary>
+        public new class Language : global::MailChat.Language
+        {
+        }
+
+        /// <summary>
         /// 可拖动的标题（默认是窗口本身）
         /// </summary>
         protected Window mTitle;

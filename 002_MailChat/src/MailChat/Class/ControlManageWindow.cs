@@ -13,6 +13,8 @@ namespace MailChat
         {
             CommandManager.RegisterClassCommandBinding(typeof(ControlManageWindow), new CommandBinding(AppCommand.Settings,
                 (sender, e) => new ShortcutInfoWindow() { Owner = sender as Window }.ShowDialog()));
+            CommandManager.RegisterClassCommandBinding(typeof(ControlManageWindow), new CommandBinding(AppCommand.Feedback,
+                (sender, e) => FeedBackWindow.ShowFeedBack()));
             CommandManager.RegisterClassCommandBinding(typeof(ControlManageWindow), new CommandBinding(AppCommand.Exit,
                 (sender, e) => Application.Current.Shutdown()));
         }

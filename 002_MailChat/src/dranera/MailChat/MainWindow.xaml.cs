@@ -337,6 +337,14 @@ namespace MailChat
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void JitterWindow() { }
+
+        /// <summary>
+        /// 模块内容区在屏幕上的位置（设备像素）
+        /// </summary>
+        public Rect GetMoveRect()
+        {
+            return new Rect(ccModule.PointToScreen(new Point(0, 0)), ccModule.PointToScreen(new Point(ccModule.ActualWidth, ccModule.ActualHeight)));
+        }
         #endregion
 
         #region PreviewKeyDown 全局

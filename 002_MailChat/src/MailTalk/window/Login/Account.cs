@@ -10,6 +10,14 @@ namespace MailTalk.Login
     {
         public string UserName { get; set; }
         public string Uid { get; set; }
+
+        /// <summary>
+        /// 用户 id（即 uid）
+        /// </summary>
+        public string UserId
+        {
+            get { return Uid; }
+        }
         public List<MCMail> Mails { get; set; } = new List<MCMail>();
 
         /// <summary>
