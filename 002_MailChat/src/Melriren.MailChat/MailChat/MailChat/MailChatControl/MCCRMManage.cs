@@ -6,7 +6,6 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows;
 using System.Net.NetworkInformation;
-using EISClient;
 using Tools;
 
 namespace MailChatControl
@@ -77,7 +76,14 @@ namespace MailChatControl
         {
             get
             {
-                return null;
+                lock (mInstanceLockObject)
+                {
+                    if (mInstance == null)
+                    {
+                        mInstance = new MCCRMManage();
+                    }
+                }
+                return mInstance;
             }
         }
         #endregion
@@ -123,13 +129,22 @@ namespace MailChatControl
         }
         public void HandleDial(string strDialId, string strTelephone, string strDialTelephone)
         {
+            InitDriver();
+            BriPhoneHandle.Instance.Dial(mCRMChatId, strDialId, strTelephone, strDialTelephone);
         }
         public void HandleDialClose(string strDialId, string strTelephone, string strDialTelephone)
         {
+            InitDriver();
+            BriPhoneHandle.Instance.DialClose(mCRMChatId, strDialId, strTelephone, strDialTelephone);
         }
 
         public void InitDriver()
         {
+            if (BriPhoneHandle.Instance == null)
+            {
+                new BriPhoneHandle().Init(new System.Windows.Interop.WindowInteropHelper(Application.Current.MainWindow).Handle);
+                BriPhoneHandle.Instance.BriPhoneDialResult += Instance_BriPhoneDialResult;
+            }
         }
         private void Instance_BriPhoneDialResult(object sender, EventArgs<DialResult> e)
         {
