@@ -21,7 +21,11 @@ namespace MailChatControl
         public string Mail//邮箱地址
         {
             get { return mMail; }
-            set { mMail = value; }
+            set
+            {
+                mMail = value;
+                if (value != null) this.RefreshDomain();
+            }
         }
 
         private string mGroupID;
@@ -482,7 +486,7 @@ namespace MailChatControl
 
                         }
                     }
-                    else
+                    else if (!string.IsNullOrEmpty(this.GroupID))
                     {
                         this.Changed = false;
                         this.Mail = this.GroupID;
@@ -496,23 +500,17 @@ namespace MailChatControl
 
         private void RefreshNamePinYin()
         {
-            if (this.Changed)
+            if (!string.IsNullOrEmpty(this.Name))
             {
-                if (!string.IsNullOrEmpty(this.Name))
-                {
-                    this.NamePinYin = StringHelper.GetJianPinMCMail(StringHelper.GetPinyin(this.Name));
-                }
+                this.NamePinYin = StringHelper.GetJianPinMCMail(StringHelper.GetPinyin(this.Name));
             }
         }
 
         private void RefreshFirstPinYin()
         {
-            if (this.Changed)
+            if (!string.IsNullOrEmpty(this.Name))
             {
-                if (!string.IsNullOrEmpty(this.Name))
-                {
-                    this.FirstPinYin = StringHelper.GetPinyin(Name);
-                }
+                this.FirstPinYin = StringHelper.GetPinyin(Name);
             }
         }
 
@@ -817,6 +815,7 @@ namespace MailChatControl
                             if (dtEmailAndPassword.Rows.Count > 0)
                             {
                                 mcmMaildb = MCMail.DataRowToMCMail(dtEmailAndPassword.Rows[0]);
+                                MCMail.AllMail[mail] = mcmMaildb;
                             }
                         }
                         if (mcmMaildb == null)
@@ -860,6 +859,7 @@ namespace MailChatControl
                 if (MCMail.AllMail.TryAdd(mail, new MCMail()))
                 {
                     mcmMail = MCMail.CreateAndRefreshPersonalContact(drContact);
+                    MCMail.AllMail[mail] = mcmMail;
                 }
                 else
                 {
@@ -894,6 +894,7 @@ namespace MailChatControl
                         if (dtEmailAndPassword.Rows.Count > 0)
                         {
                             mcmMaildb = MCMail.DataRowToMCMail(dtEmailAndPassword.Rows[0]);
+                            MCMail.AllMail[strMail] = mcmMaildb;
                         }
                     }
                     if (mcmMaildb == null)
@@ -927,7 +928,7 @@ namespace MailChatControl
         public static MCMail CreatMCMail(string strMail, bool isRemove = false)
         {
             MCMail mcm;
-            if (MCMail.AllMail.TryAdd(strMail, new MCMail()))
+            if (MCMail.AllMail.TryAdd(strMail, new MCMail()) || MCMail.AllMail[strMail].Mail == null)
             {
                 mcm = new MCMail();
                 mcm.Mail = strMail;
@@ -947,14 +948,7 @@ namespace MailChatControl
             MCMail mcmMail = MCMail.AllMail.GetValueOrDefault(strMail);
             if (mcmMail == null)
             {
-                if (MCMail.AllMail.TryAdd(strMail, new MCMail()))
-                {
-                    mcmMail = MCMail.CreatePersonalContactMCMail(joMail);
-                }
-                else
-                {
-                    mcmMail = MCMail.AllMail.GetValueOrDefault(strMail);
-                }
+                mcmMail = MCMail.CreatePersonalContactMCMail(joMail);
             }
             return mcmMail;
         }
@@ -965,6 +959,7 @@ namespace MailChatControl
             if (MCMail.AllMail.TryAdd(joMail["Mail"].ToString(), new MCMail()))
             {
                 mcmMail = MCMail.CreatMCMail(joMail);
+                MCMail.AllMail[joMail["Mail"].ToString()] = mcmMail;
             }
             else
             {
@@ -1023,6 +1018,7 @@ namespace MailChatControl
                     mcmMail.NoDisturb = StringHelper.JArrayToBoolean(joMail["NoDisturb"] as JArray);
                 }
                 mcmMail.Changed = true;
+                MCMail.AllMail[mcmMail.Mail] = mcmMail;
             }
             else
             {
@@ -1060,6 +1056,7 @@ namespace MailChatControl
                 if (MCMail.AllMail.TryAdd(mail, new MCMail()))
                 {
                     mcmMail = MCMail.CreateAndRefreshPersonalContact(drContact);
+                    MCMail.AllMail[mail] = mcmMail;
                 }
                 else
                 {
@@ -1154,7 +1151,7 @@ namespace MailChatControl
             {
                 return;
             }
-            string strSQL = string.Format("update Mail set GroupId = '{0}', Name = '{1}', IsContact = {2}, IsImport = {3},IsCommon = {4}, IsUser = {5},NoDisturb={6} where Mail = '{7}';", new object[] { EscapeSql(mcmMail.GroupID), EscapeSql(mcmMail.Name), DBHelper.SOME_BOOLEAN[(mcmMail.IsContact ? 1 : 0)], DBHelper.SOME_BOOLEAN[(mcmMail.IsImportant ? 1 : 0)], DBHelper.SOME_BOOLEAN[(mcmMail.IsCommon ? 1 : 0)], DBHelper.SOME_BOOLEAN[(mcmMail.Use ? 1 : 0)], DBHelper.SOME_BOOLEAN[(mcmMail.NoDisturb ? 1 : 0)], EscapeSql(mcmMail.Mail) });
+            string strSQL = string.Format("INSERT OR IGNORE INTO Mail (Mail) VALUES('{7}');update Mail set GroupId = '{0}', Name = '{1}', IsContact = {2}, IsImport = {3},IsCommon = {4}, IsUser = {5},NoDisturb={6} where Mail = '{7}';", new object[] { EscapeSql(mcmMail.GroupID), EscapeSql(mcmMail.Name), DBHelper.SOME_BOOLEAN[(mcmMail.IsContact ? 1 : 0)], DBHelper.SOME_BOOLEAN[(mcmMail.IsImportant ? 1 : 0)], DBHelper.SOME_BOOLEAN[(mcmMail.IsCommon ? 1 : 0)], DBHelper.SOME_BOOLEAN[(mcmMail.Use ? 1 : 0)], DBHelper.SOME_BOOLEAN[(mcmMail.NoDisturb ? 1 : 0)], EscapeSql(mcmMail.Mail) });
             DBHelper.ExecuteSqlServerOnlyFirstInQueue(strSQL);
             mcmMail.Changed = false;
         }
@@ -1333,7 +1330,7 @@ namespace MailChatControl
                 {
                     return true;
                 }
-                return this.mName.StartsWith(strFilter);
+                return this.mName.StartsWith(strFilter) || this.FilterNamePinYin(strFilter);
             }
             return this.mNamePinYin.Any(x => x.StartsWith(strPinyin)) || this.FirstPinYin.Any(x => x.StartsWith(strPinyin)) || Domain.StartsWith(strPinyin);
         }
@@ -1378,6 +1375,34 @@ namespace MailChatControl
             mcMail.RefreshIsPersonal();
             return mcMail;
         }
+
+        #region 通讯录使用的成员
+        private bool mIsCheck;
+        /// <summary>
+        /// 在选择联系人时被勾选
+        /// </summary>
+        public bool IsCheck
+        {
+            get { return mIsCheck; }
+            set { this.RefreshProperty("IsCheck", ref mIsCheck, value); }
+        }
+
+        /// <summary>
+        /// 有通讯录里的公司信息（按公司分组显示）
+        /// </summary>
+        public bool IsCompany
+        {
+            get { return this.Company != null && !string.IsNullOrEmpty(this.Company.EISCompany) && this.Company.EISAllDepartment != null; }
+        }
+
+        /// <summary>
+        /// 姓名第一个字的拼音（A–Z 分组用）
+        /// </summary>
+        public string FirstNamePY
+        {
+            get { return MCTools.GetPinyinFirstWord(this.Name) ?? ""; }
+        }
+        #endregion
 
         #region 服务器与登录使用的成员
         public MCMail(string strMail) : this()

@@ -233,7 +233,7 @@ namespace MailChatServer
 
         private static JObject ContactJson(User user)
         {
-            return new JObject { ["Mail"] = user.Mail, ["Name"] = user.Name, ["GroupID"] = user.Domain, ["Uid"] = user.Uid, ["Avatar"] = user.Avatar, ["CreateTime"] = user.Updated };
+            return new JObject { ["Mail"] = user.Mail, ["Name"] = user.Name, ["GroupID"] = user.Domain, ["Uid"] = user.Uid, ["Avatar"] = user.Avatar, ["CreateTime"] = user.Updated, ["DepartmentId"] = user.DepartmentId, ["Title"] = user.Title };
         }
 
         /// <summary>
@@ -405,7 +405,10 @@ namespace MailChatServer
             User user = Caller(r);
             long timestamp = Number(r, "timestamp");
             JArray contacts = new JArray(mState.Users.Values.Where(u => u.Domain == user.Domain && u.Updated >= timestamp).Select(ContactJson));
-            return Ok(new JObject { ["contacts"] = contacts, ["timestamp"] = MCApiState.NowSeconds });
+            List<JObject> domainDepartments = mState.Departments.Values.Where(d => (string)d["Domain"] == user.Domain).ToList();
+            JArray departments = new JArray(domainDepartments.Select(d => new JObject { ["Id"] = d["Id"], ["Name"] = d["Name"], ["SuperiorId"] = d["SuperiorId"],
+                ["StaffCount"] = mState.Users.Values.Count(u => u.DepartmentId == (string)d["Id"]), ["ChildDepartmentCount"] = domainDepartments.Count(c => (string)c["SuperiorId"] == (string)d["Id"]) }));
+            return Ok(new JObject { ["company"] = user.Domain, ["contacts"] = contacts, ["departments"] = departments, ["timestamp"] = MCApiState.NowSeconds });
         }
 
         private object ContactAsyncEIS(MCApiRequest r)

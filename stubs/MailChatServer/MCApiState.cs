@@ -30,7 +30,7 @@ namespace MailChatServer
 
         public class User
         {
-            public string Uid, Mail, Name, Password, Avatar;
+            public string Uid, Mail, Name, Password, Avatar, DepartmentId, Title;
             public bool LoggedIn, OA;
             public long Updated;
             public List<string> Mails = new List<string>();
@@ -80,6 +80,10 @@ namespace MailChatServer
         /// </summary>
         public Dictionary<string, List<JObject>> WebMails = new Dictionary<string, List<JObject>>();
         public Dictionary<string, Group> Groups = new Dictionary<string, Group>();
+        /// <summary>
+        /// 通讯录的部门：{Id, Name, SuperiorId, Domain}
+        /// </summary>
+        public Dictionary<string, JObject> Departments = new Dictionary<string, JObject>();
         public Dictionary<string, List<JObject>> Logs = new Dictionary<string, List<JObject>>();
         public Dictionary<string, JObject> Histories = new Dictionary<string, JObject>();
         public List<JObject> Notices = new List<JObject>(), AppLogs = new List<JObject>(), Reports = new List<JObject>();
@@ -127,6 +131,19 @@ namespace MailChatServer
                 user.Mails.Add(user.Mail);
                 Users[user.Uid] = user;
                 return user;
+            }
+        }
+
+        /// <summary>
+        /// 在域名的通讯录中添加部门，返回其id
+        /// </summary>
+        public string AddDepartment(string strDomain, string strName, string strSuperiorId = "")
+        {
+            lock (this)
+            {
+                string id = NextId();
+                Departments[id] = new JObject { ["Id"] = id, ["Name"] = strName, ["SuperiorId"] = strSuperiorId, ["Domain"] = MailOf(strDomain) };
+                return id;
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Web;
 using Newtonsoft.Json.Linq;
@@ -25,8 +26,8 @@ namespace MailChatControl
 
         public bool IsRefresh
         {
-            get { return false; }
-            set { }
+            get { return mIsRefresh; }
+            set { mIsRefresh = value; }
         }
 
         /// <summary>
@@ -34,8 +35,8 @@ namespace MailChatControl
         /// </summary>
         public int Level
         {
-            get { return 0; }
-            set { }
+            get { return mLevel; }
+            set { mLevel = value; }
         }
 
         /// <summary>
@@ -43,8 +44,8 @@ namespace MailChatControl
         /// </summary>
         public int SortId
         {
-            get { return 0; }
-            set { }
+            get { return mSortId; }
+            set { mSortId = value; }
         }
 
         /// <summary>
@@ -52,14 +53,14 @@ namespace MailChatControl
         /// </summary>
         public int IsTop
         {
-            get { return 0; }
-            set { }
+            get { return mIsTop; }
+            set { mIsTop = value; }
         }
 
         public bool IsLeader
         {
-            get { return false; }
-            set { }
+            get { return mIsLeader; }
+            set { mIsLeader = value; }
         }
 
         /// <summary>
@@ -67,8 +68,8 @@ namespace MailChatControl
         /// </summary>
         public string SuperiorDepartment
         {
-            get { return null; }
-            set { }
+            get { return mSuperiorDepartment; }
+            set { mSuperiorDepartment = value; }
         }
 
         /// <summary>
@@ -76,8 +77,8 @@ namespace MailChatControl
         /// </summary>
         public EISContactTreeViewItem Parent
         {
-            get { return null; }
-            set { }
+            get { return mParent; }
+            set { mParent = value; }
         }
 
         /// <summary>
@@ -85,8 +86,8 @@ namespace MailChatControl
         /// </summary>
         public BindingList<EISContactTreeViewItem> Childs
         {
-            get { return null; }
-            set { }
+            get { return mChilds; }
+            set { mChilds = value; }
         }
 
         /// <summary>
@@ -94,48 +95,115 @@ namespace MailChatControl
         /// </summary>
         public int ChildCount
         {
-            get { return 0; }
+            get { return mChilds == null ? 0 : mChilds.Count; }
         }
 
         public void StartRefresh()
-        { }
+        {
+            mIsRefresh = true;
+            mNewChilds = new List<EISContactTreeViewItem>();
+        }
 
         /// <summary>
         /// 加上子项
         /// </summary>
         /// <param name="ctviChild"></param>
         public void AddChild(EISContactTreeViewItem ctviChild)
-        { }
+        {
+            if (mChilds == null)
+            {
+                mChilds = new BindingList<EISContactTreeViewItem>();
+            }
+            if (ctviChild.Parent != null)
+            {
+                ctviChild.Parent.RemoveChild(ctviChild);
+            }
+            ctviChild.Parent = this;
+            ctviChild.Level = mLevel + 1;
+            ctviChild.ShowChecked = mShowChecked;
+            mChilds.Add(ctviChild);
+            if (mNewChilds != null)
+            {
+                mNewChilds.Add(ctviChild);
+            }
+        }
 
         /// <summary>
         /// 移出子级
         /// </summary>
         /// <param name="ctviChild"></param>
         public void RemoveChild(EISContactTreeViewItem ctviChild)
-        { }
+        {
+            if (mChilds != null && mChilds.Remove(ctviChild))
+            {
+                ctviChild.Parent = null;
+            }
+        }
 
+        /// <summary>
+        /// 按排序编码（置顶在前）整理子项
+        /// </summary>
         public virtual void HandleFrame()
-        { }
+        {
+            if (mChilds == null) return;
+            List<EISContactTreeViewItem> listChild = mChilds.OrderByDescending(c => c.IsTop).ThenBy(c => c.SortId).ToList();
+            mChilds.RaiseListChangedEvents = false;
+            mChilds.Clear();
+            listChild.ForEach(mChilds.Add);
+            mChilds.RaiseListChangedEvents = true;
+            mChilds.ResetBindings();
+        }
 
+        /// <summary>
+        /// 结束刷新：去掉本次刷新没有再加入的子项
+        /// </summary>
         public virtual void EndRefresh()
-        { }
+        {
+            if (mNewChilds != null && mChilds != null)
+            {
+                foreach (EISContactTreeViewItem ctviOld in mChilds.Where(c => !mNewChilds.Contains(c)).ToList())
+                {
+                    RemoveChild(ctviOld);
+                }
+            }
+            mNewChilds = null;
+            mIsRefresh = false;
+            HandleFrame();
+        }
 
         public bool ShowChecked
         {
-            get { return false; }
-            set { }
+            get { return mShowChecked; }
+            set { mShowChecked = value; }
         }
 
         public void SetShowChecked()
-        { }
+        {
+            ShowChecked = true;
+            ForChilds(c => c.SetShowChecked());
+        }
 
         public void SetUnshowChecked()
-        { }
+        {
+            ShowChecked = false;
+            ForChilds(c => c.SetUnshowChecked());
+        }
+
+        private void ForChilds(System.Action<EISContactTreeViewItem> actChild)
+        {
+            if (mChilds != null)
+            {
+                foreach (EISContactTreeViewItem ctviChild in mChilds)
+                {
+                    actChild(ctviChild);
+                }
+            }
+        }
 
         public MCCheckedState CheckedState
         {
-            get { return MCCheckedState.UnChecked; }
-            set { }
+            get { return mCheckedState; }
+            set { if (RefreshProperty("CheckedState", ref mCheckedState, value)) OnPropertyChanged("IsChecked"); }
         }
 
         /// <summary>
@@ -143,54 +211,108 @@ namespace MailChatControl
         /// </summary>
         public bool IsChecked
         {
-            get { return false; }
+            get { return mCheckedState == MCCheckedState.Checked; }
         }
 
         public bool IsAllchecked
         {
-            get { return false; }
+            get { return ChildCount > 0 && mChilds.All(c => c.IsChecked); }
         }
 
         public virtual void SetDefaultChecked(List<MCMail> listDefaultChecked)
-        { }
+        {
+            SetClearChecked();
+            CheckedMail(listDefaultChecked);
+        }
 
         public void SetClearChecked()
-        { }
+        {
+            CheckedState = MCCheckedState.UnChecked;
+            ForChilds(c => c.SetClearChecked());
+        }
 
+        /// <summary>
+        /// 按子项刷新勾选状态，并通知上级
+        /// </summary>
         public void SetChecked()
-        { }
+        {
+            RefreshChecked();
+            if (mParent != null)
+            {
+                mParent.SetChecked();
+            }
+        }
 
         private void RefreshChecked()
-        { }
+        {
+            if (ChildCount == 0) return;
+            if (IsAllchecked)
+                CheckedState = MCCheckedState.Checked;
+            else if (mChilds.Any(c => c.CheckedState != MCCheckedState.UnChecked))
+                CheckedState = MCCheckedState.Partly;
+            else
+                CheckedState = MCCheckedState.UnChecked;
+        }
 
         #region 相关方法
 
         public virtual void CheckedMail(List<MCMail> listMail)
-        { }
+        {
+            listMail.ForEach(CheckedMail);
+        }
 
         public virtual void CheckedMail(MCMail mcmMail)
-        { }
+        {
+            SetStaffChecked(mcmMail, MCCheckedState.Checked);
+        }
 
         public virtual void UncheckedMail(List<MCMail> listMail)
-        { }
+        {
+            listMail.ForEach(UncheckedMail);
+        }
 
         public virtual void UncheckedMail(MCMail mcmMail)
-        { }
+        {
+            SetStaffChecked(mcmMail, MCCheckedState.UnChecked);
+        }
 
+        private void SetStaffChecked(MCMail mcmMail, MCCheckedState csState)
+        {
+            EISContactTreeViewItem ctviStaff = GetStaff(mcmMail);
+            if (ctviStaff != null)
+            {
+                ctviStaff.CheckedState = csState;
+                if (ctviStaff.Parent != null) ctviStaff.Parent.SetChecked();
+            }
+        }
+
+        /// <summary>
+        /// 树中该邮箱的职员
+        /// </summary>
         public virtual MCStaff GetStaff(MCMail mcmMail)
         {
-            return null;
+            MCStaff mcsStaff = this as MCStaff;
+            if (mcsStaff != null && mcsStaff.Mail == mcmMail) return mcsStaff;
+            if (mChilds == null) return null;
+            return mChilds.Select(c => c.GetStaff(mcmMail)).FirstOrDefault(c => c != null);
         }
 
         #endregion
 
         public void UnCheckAll()
-        { }
+        {
+            SetClearChecked();
+            if (mParent != null) mParent.SetChecked();
+        }
 
         /// <summary>
         /// 全部选中
         /// </summary>
         public void CheckAll()
-        {}
+        {
+            CheckedState = MCCheckedState.Checked;
+            ForChilds(c => c.CheckAll());
+            if (mParent != null) mParent.SetChecked();
+        }
     }
 }

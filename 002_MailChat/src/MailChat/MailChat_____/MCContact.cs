@@ -6,8 +6,8 @@ namespace MailChatControl
 
         public MCMail Mail
         {
-            get { return null; }
-            set { }
+            get { return mMail; }
+            set { mMail = value; }
         }
     }
 }

@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Linq;
 using System.Data;
 
 namespace MailChatControl
@@ -20,8 +21,8 @@ namespace MailChatControl
         /// </summary>
         public string Id
         {
-            get { return null; }
-            set { }
+            get { return mId; }
+            set { mId = value; }
         }
 
         /// <summary>
@@ -29,8 +30,8 @@ namespace MailChatControl
         /// </summary>
         public string Name
         {
-            get { return null; }
-            set { }
+            get { return mName; }
+            set { mName = value; }
         }
 
         /// <summary>
@@ -38,8 +39,8 @@ namespace MailChatControl
         /// </summary>
         public string SuperiorId
         {
-            get { return null; }
-            set { }
+            get { return mSuperiorId; }
+            set { mSuperiorId = value; }
         }
 
         /// <summary>
@@ -47,8 +48,8 @@ namespace MailChatControl
         /// </summary>
         public int StaffCount
         {
-            get { return 0; }
-            set { }
+            get { return mStaffCount; }
+            set { mStaffCount = value; }
         }
 
         /// <summary>
@@ -56,13 +57,13 @@ namespace MailChatControl
         /// </summary>
         public int ChildDepartmentCount
         {
-            get { return 0; }
-            set { }
+            get { return mChildDepartmentCount; }
+            set { mChildDepartmentCount = value; }
         }
 
         public MCIcon Icon
         {
-            get { return null; }
+            get { return MCIcon.DefaultDepartment; }
         }
 
         /// <summary>
@@ -70,15 +71,15 @@ namespace MailChatControl
         /// </summary>
         public bool IsDepartment
         {
-            get { return false; }
-            set { }
+            get { return mIsDepartment; }
+            set { mIsDepartment = value; }
         }
 
         public string StaffCountString
         {
             get
             {
-                return null;
+                return "（共" + StaffCount + "人）";
             }
         }
 
@@ -86,7 +87,7 @@ namespace MailChatControl
         {
             get
             {
-                return null;
+                return mAllDepartment;
             }
         }
 
@@ -96,12 +97,25 @@ namespace MailChatControl
         /// <param name="joStaff"></param>
         public static MCPersonalContactGroup Parse(JObject joStaff)
         {
-            return null;
+            return Parse((string)joStaff["Id"], (string)joStaff["Name"], (string)joStaff["SuperiorId"]);
         }
 
         public static MCPersonalContactGroup Parse(DataRow joStaff)
         {
-            return null;
+            return Parse(joStaff["Id"].ToString(), joStaff["Name"].ToString(), joStaff["SuperiorId"].ToString());
+        }
+
+        private static MCPersonalContactGroup Parse(string strId, string strName, string strSuperiorId)
+        {
+            MCPersonalContactGroup mcpcgGroup;
+            if (!mAllDepartment.TryGetValue(strId, out mcpcgGroup))
+            {
+                mcpcgGroup = new MCPersonalContactGroup { Id = strId, IsDepartment = true, MailsList = new List<MCMail>() };
+                mAllDepartment[strId] = mcpcgGroup;
+            }
+            mcpcgGroup.Name = strName;
+            mcpcgGroup.SuperiorId = strSuperiorId;
+            return mcpcgGroup;
         }
 
         /// <summary>
@@ -110,12 +124,12 @@ namespace MailChatControl
         /// <returns></returns>
         public List<MCContact> GetStaff()
         {
-            return null;
+            return Childs == null ? new List<MCContact>() : Childs.OfType<MCContact>().ToList();
         }
 
         public List<MCMail> GetStaffMail()
         {
-            return null;
+            return GetStaff().Select(c => c.Mail).ToList();
         }
 
         /// <summary>
@@ -125,16 +139,27 @@ namespace MailChatControl
         /// <returns></returns>
         public bool Filter(string strFilter)
         {
-            return false;
+            return strFilter == string.Empty || Id == strFilter || (Name ?? "").Contains(strFilter);
         }
 
         public List<MCMail> MailsList
         {
-            get { return null; }
-            set { }
+            get { return mMailsList; }
+            set { mMailsList = value; }
         }
 
         public void AddMail(MCMail mcmMail)
-        { }
+        {
+            if (!mMailsList.Contains(mcmMail))
+            {
+                mMailsList.Add(mcmMail);
+                AddChild(new MCContact { Mail = mcmMail });
+            }
+            else if (mNewChilds != null)
+            {
+                mNewChilds.Add(GetStaff2(mcmMail));
+            }
+            StaffCount = mMailsList.Count;
+        }
     }
 }

@@ -1,7 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Threading;
-using ToolsFunction;
 
 namespace MailChatControl
 {
@@ -68,7 +68,20 @@ namespace MailChatControl
         /// </summary>
         public static MCPersonalContactManage Instance
         {
-            get { return null; }
+            get
+            {
+                if (mInstance == null)
+                {
+                    lock (mInstanceLockObject)
+                    {
+                        if (mInstance == null)
+                        {
+                            mInstance = new MCPersonalContactManage();
+                        }
+                    }
+                }
+                return mInstance;
+            }
         }
 
         /// <summary>
@@ -77,15 +90,53 @@ namespace MailChatControl
         private MCPersonalContactManage()
         { }
 
+        /// <summary>
+        /// 读取个人通讯录应答：联系人按分组（GroupID）放进各组，并记为联系人
+        /// </summary>
         public void Parse(JObject joCompany)
         {
+            StartRefresh();
+            foreach (JObject joMail in (joCompany["contacts"] as JArray ?? new JArray()))
+            {
+                MCMail mcmMail = MCMail.CreatUserMCMail(joMail);
+                string strGroupId = (string)joMail["GroupID"] ?? "";
+                MCPersonalContactGroup mcpcgGroup = MCPersonalContactGroup.Parse(new JObject { ["Id"] = strGroupId, ["Name"] = strGroupId, ["SuperiorId"] = "" });
+                if (mcpcgGroup.Parent != this)
+                {
+                    AddChild(mcpcgGroup);
+                }
+                else if (mNewChilds != null && !mNewChilds.Contains(mcpcgGroup))
+                {
+                    mNewChilds.Add(mcpcgGroup);
+                }
+                mcpcgGroup.AddMail(mcmMail);
+                if (!mcmMail.IsContact)
+                {
+                    mcmMail.IsContact = true;
+                    mcmMail.RefreshMCMail();
+                }
+            }
+            EndRefresh();
+            RefreshTimes++;
+            OnPropertyChanged("Childs");
         }
 
         /// <summary>
         /// 获取通讯录信息
         /// </summary>
         public void GetContact()
-        { }
+        {
+            if (IsLoading) return;
+            IsLoading = true;
+            try
+            {
+                GetServerContact();
+            }
+            finally
+            {
+                IsLoading = false;
+            }
+        }
 
         public void Test()
         { }
@@ -94,7 +145,15 @@ namespace MailChatControl
         /// 获取服务器通信录
         /// </summary>
         public void GetServerContact()
-        { }
+        {
+            MCServerResult<JObject> mcsrResult = MCServer.Instance.PersonalContactAsync();
+            if (!mcsrResult.isSucceed || mcsrResult.obj == null) return;
+            MCServerResult<JObject> mcsrContact = MCServer.Instance.CheckAsyncResult((string)mcsrResult.obj["requestId"]);
+            if (mcsrContact.isSucceed && mcsrContact.obj != null)
+            {
+                Parse(mcsrContact.obj);
+            }
+        }
 
         #region 过滤策略
 
@@ -105,11 +164,13 @@ namespace MailChatControl
         /// <returns></returns>
         public List<MCMail> GetMailFilter(string strFilter, int intMaxCount)
         {
-            return null;
+            return MCPersonalContactGroup.mAllDepartment.Values.SelectMany(g => g.MailsList).Where(m => m.Filter(strFilter)).Distinct().Take(intMaxCount).ToList();
         }
 
         public List<MCPersonalContactGroup> GetFilter(string strFilter, int inMaxCount)
-        { return null; }
+        {
+            return MCPersonalContactGroup.mAllDepartment.Values.Where(g => g.Filter(strFilter)).Take(inMaxCount).ToList();
+        }
         #endregion
     }
 }

@@ -10,14 +10,14 @@ namespace MailChatControl
 
         public bool ShowChecked
         {
-            get { return false; }
-            set { }
+            get { return mShowChecked; }
+            set { mShowChecked = value; }
         }
 
         public MCCheckedState CheckedState
         {
-            get { return MCCheckedState.UnChecked; }
-            set { }
+            get { return mCheckedState; }
+            set { if (RefreshProperty("CheckedState", ref mCheckedState, value)) OnPropertyChanged("IsChecked"); }
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace MailChatControl
         /// </summary>
         public bool IsChecked
         {
-            get { return false; }
+            get { return mCheckedState == MCCheckedState.Checked; }
         }
     }
 }

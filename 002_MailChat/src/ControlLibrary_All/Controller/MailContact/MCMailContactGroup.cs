@@ -28,6 +28,24 @@ namespace MailChatControl
 
         private List<MCMail> mMailsList = null;
 
+        private bool mIsCheck;
+        /// <summary>
+        /// 整组勾选：组内联系人随之勾选
+        /// </summary>
+        public bool IsCheck
+        {
+            get { return mIsCheck; }
+            set
+            {
+                mIsCheck = value;
+                foreach (MCMailContact mcContact in this.Mails)
+                {
+                    mcContact.IsCheck = value;
+                }
+                this.OnPropertyChanged("IsCheck");
+            }
+        }
+
         public int StaffCount
         {
             get

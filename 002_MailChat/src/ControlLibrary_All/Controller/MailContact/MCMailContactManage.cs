@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
+using System.Linq;
 
 namespace MailChatControl
 {
@@ -595,6 +597,39 @@ namespace MailChatControl
 
         public void SetShowChecked()
         {
+            foreach (MCMailContact mcContact in this.AllMailContact())
+            {
+                mcContact.ShowChecked = true;
+            }
+        }
+
+        private IEnumerable<MCMailContact> AllMailContact()
+        {
+            IEnumerable<MCMailContactGroup> listGroup = (this.Groups ?? new BindingList<MCMailContactGroup>()).Concat(this.CompanyGroups ?? new BindingList<MCMailContactGroup>()).Concat(this.ImportantGroups ?? new List<MCMailContactGroup>());
+            return listGroup.SelectMany(g => g.Mails);
+        }
+
+        /// <summary>
+        /// 从数据库读出联系人邮箱，按 A–Z、公司、重要分组
+        /// </summary>
+        public void RefreshMails()
+        {
+            this.IsLoading = true;
+            List<string> listMail = new List<string>();
+            foreach (DataRow drMail in DBHelper.ExecuteDataTable("SELECT Mail FROM Mail WHERE IsContact = 1 UNION SELECT Mail FROM Contact").Rows)
+            {
+                listMail.Add(drMail["Mail"].ToString());
+            }
+            this.Mails = MCMail.MCMailsFromMails(listMail);
+            foreach (MCMail mcmMail in this.Mails.Where(m => m.Company == null))
+            {
+                mcmMail.Company = new MCMailCompany(mcmMail);
+            }
+            this.GetMailContact();
+            this.GetCompanyGroups();
+            this.GetImportantMailContact();
+            this.IsLoading = false;
+            this.OnPropertyChanged("Mails");
         }
 
         public void SetUnshowChecked()
@@ -615,11 +650,16 @@ namespace MailChatControl
 
         public void SetDefaultChecked(List<MCMail> listDefaultChecked)
         {
+            this.SetClearChecked();
+            this.CheckedMail(listDefaultChecked);
         }
 
         public void SetClearChecked()
         {
-
+            foreach (MCMailContact mcContact in this.AllMailContact())
+            {
+                mcContact.IsCheck = false;
+            }
         }
         
         public void CheckedMail(List<MCMail> listMail)

@@ -68,6 +68,7 @@ namespace MailTalk.Login
                 }
                 Account.Uid = (string)mcsrCheck.obj["uid"];
                 global::Tools.MCDataSave.Instance._Uid = Account.Uid;
+                ElectronicID.EID = UserName;
                 if (!SetError(MCServer.Instance.UserPCLogin(UserName)))
                 {
                     return;

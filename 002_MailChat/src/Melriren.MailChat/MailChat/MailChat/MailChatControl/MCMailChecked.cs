@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 
 namespace MailChatControl
 {
@@ -18,11 +19,23 @@ namespace MailChatControl
         {
             get
             {
-                return null;
+                if (mInstance == null)
+                {
+                    lock (mInstanceLockObject)
+                    {
+                        if (mInstance == null)
+                        {
+                            mInstance = new MCMailChecked();
+                        }
+                    }
+                }
+                return mInstance;
             }
         }
         private MCMailChecked()
         {
+            mAllCheckedMail = new BindingList<MCMail>();
+            mDefaultCheckedMail = new List<MCMail>();
         }
         #endregion
 
@@ -32,10 +45,11 @@ namespace MailChatControl
         {
             get
             {
-                return true;
+                return mIsChecked;
             }
             private set
             {
+                this.RefreshProperty("IsChecked", ref mIsChecked, value);
             }
         }
 
@@ -48,10 +62,11 @@ namespace MailChatControl
         {
             get
             {
-                return null;
+                return mAllCheckedMail;
             }
             set
             {
+                mAllCheckedMail = value;
             }
         }
         /// <summary>
@@ -63,10 +78,11 @@ namespace MailChatControl
         {
             get
             {
-                return null;
+                return mDefaultCheckedMail;
             }
             set
             {
+                mDefaultCheckedMail = value;
             }
         }
        
@@ -77,22 +93,37 @@ namespace MailChatControl
 
         public void OnCheckedMailToMax()
         {
+            if (CheckedMailToMax != null)
+            {
+                CheckedMailToMax(this, EventArgs.Empty);
+            }
         }
         public string GetCheckedMailName()
         {
-            return null;
+            return string.Join("、", mAllCheckedMail.Select(m => MCMailParse.GetMailName(m)));
         }
         /// <summary>
         /// 启动开启聊天
         /// </summary>
         public void StartChecked(List<MCMail> listDefaultChecked)
         {
+            mDefaultCheckedMail = new List<MCMail>(listDefaultChecked ?? new List<MCMail>());
+            mAllCheckedMail.Clear();
+            CheckedMail(mDefaultCheckedMail);
+            IsChecked = true;
         }
         /// <summary>
         /// 结束开启聊天
         /// </summary>
         public void StopChecked()
         {
+            foreach (MCMail mcmMail in mAllCheckedMail)
+            {
+                mcmMail.IsCheck = false;
+            }
+            mAllCheckedMail.Clear();
+            mDefaultCheckedMail.Clear();
+            IsChecked = false;
         }
 
         /// <summary>
@@ -100,20 +131,45 @@ namespace MailChatControl
         /// </summary>
         public void SwitchMail(MCMail mcmMail)
         {
+            mSwitchMail = mAllCheckedMail.FirstOrDefault(m => m.Mail == mcmMail.Mail) ?? mcmMail;
         }
+        private MCMail mSwitchMail;
 
         public void CheckedMail(List<MCMail> listMail)
         {
+            foreach (MCMail mcmMail in listMail)
+            {
+                if (!CheckedMail(mcmMail)) break;
+            }
         }
+        /// <summary>
+        /// 勾选邮箱；已到最多人数时不勾选并触发 CheckedMailToMax
+        /// </summary>
         public bool CheckedMail(MCMail mcmMail)
         {
+            if (mAllCheckedMail.Contains(mcmMail)) return true;
+            if (mAllCheckedMail.Count >= MaxCount)
+            {
+                OnCheckedMailToMax();
+                return false;
+            }
+            mcmMail.IsCheck = true;
+            mAllCheckedMail.Add(mcmMail);
             return true;
         }
+        /// <summary>
+        /// 取消勾选；开始时已勾选的邮箱不能取消
+        /// </summary>
         public void UncheckedMail(MCMail mcmMail)
         {
+            if (mSwitchMail != null && mSwitchMail.Mail == mcmMail.Mail) mcmMail = mSwitchMail;
+            if (mDefaultCheckedMail.Contains(mcmMail)) return;
+            mcmMail.IsCheck = false;
+            mAllCheckedMail.Remove(mcmMail);
         }
         public void UncheckedMail(List<MCMail> listMail)
         {
+            listMail.ForEach(UncheckedMail);
         }
         #endregion
     }

@@ -13,134 +13,74 @@ namespace MailChatControl
         private MCMail mMail;
         public MCMail Mail
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mMail; }
+            set { mMail = value; }
         }
         private bool mHasInfo;
         public bool HasInfo
         {
-            get
-            {
-                return true;
-            }
-            private set
-            {
-            }
+            get { return mHasInfo; }
+            private set { mHasInfo = value; }
         }
         private string mName;
         public string Name
         {
-            get
-            {
-                return null;
-            }
-            private set
-            {
-            }
+            get { return mName; }
+            private set { mName = value; }
         }
         private List<string> mPhone;
         public List<string> Phone
         {
-            get
-            {
-                return null;
-            }
-            private set
-            {
-            }
+            get { return mPhone; }
+            private set { mPhone = value; }
         }
         private string mPhoneString;
         public string PhoneString
         {
-            get
-            {
-                return null;
-            }
-            private set
-            {
-            }
+            get { return mPhoneString; }
+            private set { mPhoneString = value; }
         }
         private string mOther;
         public string Other
         {
-            get
-            {
-                return null;
-            }
-            private set
-            {
-            }
+            get { return mOther; }
+            private set { mOther = value; }
         }
         private string mRemarkName;
         public string RemarkName
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mRemarkName; }
+            set { mRemarkName = value; }
         }
         private string mRemarkPhone;
         public string RemarkPhone
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mRemarkPhone; }
+            set { mRemarkPhone = value; }
         }
         private string mRemarkOther;
         public string RemarkOther
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mRemarkOther; }
+            set { mRemarkOther = value; }
         }
         private string mPName;
         public string PName
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mPName; }
+            set { mPName = value; }
         }
         private string mPPhone;
         public string PPhone
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mPPhone; }
+            set { mPPhone = value; }
         }
         private string mPOther;
         public string POther
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mPOther; }
+            set { mPOther = value; }
         }
         #endregion
 

@@ -7,13 +7,8 @@ namespace MailChatControl
         private MCMail mMail;
         public MCMail Mail
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mMail; }
+            set { mMail = value; }
         }
         #endregion
     }

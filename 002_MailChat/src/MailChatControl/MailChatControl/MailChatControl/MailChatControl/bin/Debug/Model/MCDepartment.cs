@@ -58,6 +58,24 @@ namespace MailChatControl
 
         public MCIcon Icon { get { return MCIcon.DefaultDepartment; } }
 
+        private string mDeartmentLevel;
+        /// <summary>
+        /// 部门级别
+        /// </summary>
+        public string DeartmentLevel
+        {
+            get { return mDeartmentLevel; }
+            set { mDeartmentLevel = value; }
+        }
+
+        /// <summary>
+        /// 名称简拼
+        /// </summary>
+        public string SpellCode
+        {
+            get { return StringHelper.GetJianPinMCMail(StringHelper.GetPinyin(Name))[0]; }
+        }
+
         private bool mIsDepartment = true;
         /// <summary>
         /// 是否是部门
@@ -123,7 +141,19 @@ namespace MailChatControl
         /// <returns></returns>
         public List<MCStaff> GetStaff()
         {
-            return null;
+            List<MCStaff> listStaff = new List<MCStaff>();
+            if (Childs != null)
+            {
+                foreach (EISContactTreeViewItem ctviChild in Childs)
+                {
+                    MCDepartment mcdChild = ctviChild as MCDepartment;
+                    if (mcdChild != null)
+                        listStaff.AddRange(mcdChild.GetStaff());
+                    else if (ctviChild is MCStaff)
+                        listStaff.Add((MCStaff)ctviChild);
+                }
+            }
+            return listStaff;
         }
 
         /// <summary>
@@ -132,7 +162,7 @@ namespace MailChatControl
         /// <returns></returns>
         public List<MCMail> GetStaffMail()
         {
-            return null;
+            return GetStaff().Select(s => s.Mail).Distinct().ToList();
         }
 
         /// <summary>
