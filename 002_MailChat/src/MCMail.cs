@@ -1404,6 +1404,95 @@ namespace MailChatControl
         }
         #endregion
 
+        #region 界面使用的成员
+        private string mTag;
+        /// <summary>
+        /// 界面标记（如搜索结果中选中时为 "Blue"）
+        /// </summary>
+        public string Tag
+        {
+            get { return mTag; }
+            set { this.RefreshProperty("Tag", ref mTag, value); }
+        }
+
+        private MailType mMailType = MailType.USER;
+        public MailType MailType
+        {
+            get { return mMailType; }
+            set { mMailType = value; }
+        }
+
+        private object mSelectedMailInfo;
+        /// <summary>
+        /// 选择邮箱时对应的已选项
+        /// </summary>
+        public object SelectedMailInfo
+        {
+            get { return mSelectedMailInfo; }
+            set { mSelectedMailInfo = value; }
+        }
+
+        private bool mIsSelected;
+        public bool IsSelected
+        {
+            get { return mIsSelected; }
+            set { this.RefreshProperty("IsSelected", ref mIsSelected, value); }
+        }
+
+        private bool mIsEmployeeQuitted;
+        /// <summary>
+        /// 已离职的员工
+        /// </summary>
+        public bool IsEmployeeQuitted
+        {
+            get { return mIsEmployeeQuitted; }
+            set { mIsEmployeeQuitted = value; }
+        }
+
+        public string MMailAddress
+        {
+            get { return Mail; }
+            set { Mail = value; }
+        }
+
+        public string MPersonName
+        {
+            get { return Name; }
+            set { Name = string.IsNullOrEmpty(value) ? Mail : value; }
+        }
+
+        private bool mDeductedNumberIsShow = true;
+        public bool MDeductedNumberIsShow
+        {
+            get { return mDeductedNumberIsShow; }
+            set { mDeductedNumberIsShow = value; }
+        }
+
+        /// <summary>
+        /// 头像上显示的名称（没有姓名时为邮箱）
+        /// </summary>
+        public string MNameOrMailad
+        {
+            get { return string.IsNullOrEmpty(Name) ? Mail : Name; }
+        }
+
+        /// <summary>
+        /// 头像底色（按邮箱固定）
+        /// </summary>
+        public System.Windows.Media.Color MBackGround
+        {
+            get { return MCIcon.BackGroundOf(Mail); }
+        }
+
+        /// <summary>
+        /// 头像文件
+        /// </summary>
+        public string MIcon
+        {
+            get { return Icon == null ? null : Icon.MIcon; }
+        }
+        #endregion
+
         #region 服务器与登录使用的成员
         public MCMail(string strMail) : this()
         {

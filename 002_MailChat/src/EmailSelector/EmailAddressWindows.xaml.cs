@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 
-using SydaRixControl;
+using MailChatControl;
+using MailChat;
 using System.Collections;
 using System.ComponentModel;
 namespace SydaRix
@@ -46,14 +46,30 @@ namespace SydaRix
         public static void ShowSelectorWindow(Window opener, EventHandler<MyEventArgs> _myHandler
             , List<MCMail> _myReceivers)
         {
-          
+            EmailAddressWindows eawWindow = new EmailAddressWindows();
+            eawWindow.Owner = opener;
+            eawWindow.MyHandler += _myHandler;
+            MCMailChecked.Instance.StartChecked(_myReceivers);
+            MCMailChecked.Instance.AllCheckedMail.ListChanged += eawWindow.AllCheckedMail_ListChanged;
+            MCMailChecked.Instance.CheckedMailToMax += eawWindow.ContactTreeViewItem_CheckedMailToMax;
+            eawWindow.lvMaill.ItemsSource = MCMailChecked.Instance.AllCheckedMail;
+            eawWindow.ShowDialog();
+        }
 
-
+        /// <summary>
+        /// 已到最多可选的数量
+        /// </summary>
+        private void SetMaxCount(int inMaxCount)
+        {
+            this.lblItemCount.Text = string.Format("最多只能选择{0}个", MCMailChecked.Instance.MaxCount);
         }
 
 
         private void Window_Closed(object sender, EventArgs e)
         {
+            MCMailChecked.Instance.AllCheckedMail.ListChanged -= AllCheckedMail_ListChanged;
+            MCMailChecked.Instance.CheckedMailToMax -= ContactTreeViewItem_CheckedMailToMax;
+            MCMailChecked.Instance.StopChecked();
         }
 
 
@@ -103,7 +119,7 @@ namespace SydaRix
 
         private void ToClose()
         {
-
+            this.Close();
         }
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
@@ -112,6 +128,9 @@ namespace SydaRix
 
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
+            if (mMyHandler != null)
+                mMyHandler.Invoke(this, new MyEventArgs(new List<MCMail>(MCMailChecked.Instance.AllCheckedMail)));
+            ToClose();
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
@@ -121,6 +140,8 @@ namespace SydaRix
 
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
+            MCMail mcmMail = (sender as FrameworkElement).DataContext as MCMail;
+            if (mcmMail != null) MCMailChecked.Instance.UncheckedMail(mcmMail);
         }
         #endregion
 
@@ -143,22 +164,35 @@ namespace SydaRix
             else
             {
                 this.lblItemCount.Text = "";
-
-
+                if (mFilterChat == null)
+                {
+                    mFilterChat = new FilterContactControl { CanFilterMail = true, CanFilterDepartment = true, MaxShowCount = 10 };
+                    mFilterChat.SelectedContactChanged += MFilterChat_SelectedContactChanged;
+                    popFilter.Child = mFilterChat;
+                }
+                popFilter.IsOpen = strFilter.Length > 0;
+                mFilterChat.Filter(strFilter);
             }
 
         }
 
         private void MFilterChat_SelectedContactChanged(object sender, EventArgs e)
         {
-
+            if (mFilterChat.SelectedContact is MCMail)
+            {
+                MCMailChecked.Instance.CheckedMail((MCMail)mFilterChat.SelectedContact);
+            }
+            else if (mFilterChat.SelectedContact is MCDepartment)
+            {
+                SelectedEISContact((MCDepartment)mFilterChat.SelectedContact);
+            }
         }
 
         #endregion
 
         public void SelectedEISContact(MCDepartment mcdDepartment)
         {
-
+            MCMailChecked.Instance.CheckedMail(mcdDepartment.GetStaffMail());
         }
 
         #region "KeyDown"

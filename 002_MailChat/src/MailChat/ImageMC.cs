@@ -31,6 +31,15 @@ namespace MailChat
         /// <param name="rcCrop">裁剪区域，Rect.Empty 为整张图</param>
         /// <param name="strUrl">本地路径或网址</param>
         /// <param name="stretch">拉伸方式</param>
+        /// <summary>
+        /// 显示的图片（同 Source）
+        /// </summary>
+        public ImageSource ImageSource
+        {
+            get { return this.Source; }
+            set { this.Source = value; }
+        }
+
         public void Show(bool showLoading, Rect rcCrop, string strUrl, Stretch stretch)
         {
             this.Stretch = stretch;

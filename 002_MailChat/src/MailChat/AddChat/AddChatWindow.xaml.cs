@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.ComponentModel;
 
 using MailChatControl;
-using MailChatControlForWPF;
 using MailChat.Properties;
 
 

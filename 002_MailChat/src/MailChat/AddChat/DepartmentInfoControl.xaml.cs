@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 
 using MailChatControl;
-using MailChatControlForWPF;
 using System.Web;
 
 namespace MailChat

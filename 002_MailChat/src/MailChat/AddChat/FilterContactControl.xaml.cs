@@ -9,7 +9,6 @@ using System.Threading;
 
 
 using MailChatControl;
-using MailChatControlForWPF;
 using MailChat.Properties;
 
 namespace MailChat

@@ -23,5 +23,18 @@ namespace MailChat
 
             set { mFilterValue = value; }
         }
+
+        /// <summary>
+        /// 过滤文字（同 FilterValue）
+        /// </summary>
+        public string FilterText
+        {
+            get { return mFilterValue; }
+        }
+
+        public string FilterKey
+        {
+            get { return mFilterValue; }
+        }
     }
 }

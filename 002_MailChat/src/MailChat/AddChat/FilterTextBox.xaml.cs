@@ -6,7 +6,6 @@ using System.Windows.Input;
 
 
 using MailChatControl;
-using MailChatControlForWPF;
 using System.Windows.Threading;
 
 namespace MailChat

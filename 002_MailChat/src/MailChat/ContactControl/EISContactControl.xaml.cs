@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using MailChatControl;
 using System.Windows.Threading;
-using MailChatControl.Logic;
 
 namespace MailChat
 {

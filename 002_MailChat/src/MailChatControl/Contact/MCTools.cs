@@ -3,7 +3,7 @@ namespace MailChatControl
     /// <summary>
     /// 字符串比较与整理、拼音排序
     /// </summary>
-    public static class MCTools
+    public static partial class MCTools
     {
         /// <summary>
         /// 第一个字的拼音（小写）；空串时为 null

@@ -65,6 +65,14 @@ namespace MailChatControl
         }
 
         /// <summary>
+        /// 两个字符串相同（忽略首尾空白）
+        /// </summary>
+        public static bool IsStringSame(this string strLeft, string strRight)
+        {
+            return string.Equals((strLeft ?? "").Trim(), (strRight ?? "").Trim());
+        }
+
+        /// <summary>
         /// JSON 数组的第一个值作布尔
         /// </summary>
         public static bool JArrayToBoolean(JArray jaValue)

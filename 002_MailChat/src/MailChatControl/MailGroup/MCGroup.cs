@@ -62,6 +62,19 @@ namespace MailChatControl
 		#region get set
 
 		public string Id { get => mId; set => mId = value; }
+		/// <summary>
+		/// 同 Id
+		/// </summary>
+		public string ID { get => mId; set => mId = value; }
+		private string mTag;
+		/// <summary>
+		/// 界面标记（如搜索结果中选中时为 "Blue"）
+		/// </summary>
+		public string Tag { get => mTag; set { mTag = value; OnPropertyChanged("Tag"); } }
+		/// <summary>
+		/// 已加载的群
+		/// </summary>
+		public static List<MCGroup> AllGroup { get { lock (mGroupDictionary) return mGroupDictionary.Values.ToList(); } }
 		public bool Rename { get => mRename; set => mRename = value; }
 		public string Name { get => mName; set => mName = value; }
 		public string Notice { get => mNotice; set => mNotice = value; }

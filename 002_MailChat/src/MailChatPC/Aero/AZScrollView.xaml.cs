@@ -1,5 +1,4 @@
 using MailChatControl;
-using MailChatControl.Db;
 using System;
 using System.Collections.Generic;
 using System.Linq;

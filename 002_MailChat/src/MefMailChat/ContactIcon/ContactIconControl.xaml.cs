@@ -10,6 +10,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using MailChat.Properties;
+using MailChatControl;
 
 namespace MailChat
 {

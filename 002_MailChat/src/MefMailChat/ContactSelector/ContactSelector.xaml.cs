@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
+using MailChatControl;
 
 namespace MailChat
 {
@@ -14,6 +15,20 @@ namespace MailChat
     /// </summary>
     public partial class ContactSelector : UserControlMC
     {
+        /// <summary>
+        /// ContactIconControl 的数据类型：群、群头像的小图标位置、成员列表
+        /// </summary>
+        public const int TYPE_GROUP = 3;
+        public const int TYPE_GROUP_WIDTH = 8;
+        public const int TYPE_GROUP_RIGHT = 16;
+        public const int TYPE_GROUP_BOTTON = 32;
+        public const int TYPE_GROUP_RIGHTTOP = 64;
+        public const int TYPE_GROUP_TOP = 128;
+        /// <summary>
+        /// 离职员工头像的边框颜色
+        /// </summary>
+        public const string SCI_BORDER_BRUSH = "#FFB0B0B0";
+
         private System.Windows.Window mMyWindow;//我的父窗口
         private EventHandler<MyEventArgs> mMyHandler;//自定义事件
 

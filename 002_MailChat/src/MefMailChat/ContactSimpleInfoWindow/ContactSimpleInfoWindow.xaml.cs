@@ -175,6 +175,10 @@ namespace MailChat
         /// <param name="e"></param>
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
+            MailChatControl.MCMail mcmMail = (MailChatControl.MCMail)DataContext;
+            mcmMail.IsContact = true;
+            mcmMail.RefreshMCMail();
+            MailChatControl.MCMailContactManage.Instance.RefreshMails();
         }
         /// <summary>
         /// 点击聊天按钮
@@ -233,6 +237,20 @@ namespace MailChat
         /// <param name="e"></param>
         private void cbIsImportant_Unchecked(object sender, RoutedEventArgs e)
         {
+            SetImportant(false);
+        }
+
+        private void SetImportant(bool blnImportant)
+        {
+            MailChatControl.MCMail mcmMail = (MailChatControl.MCMail)DataContext;
+            if (mcmMail.IsImportant == blnImportant) return;
+            mcmMail.IsImportant = blnImportant;
+            mcmMail.RefreshMCMail();
+            if (MailChatControl.MCMailContactManage.Instance.ImportantGroups == null) return;
+            if (blnImportant)
+                MailChatControl.MCMailContactManage.Instance.AddMailToImportantGroups(mcmMail);
+            else
+                MailChatControl.MCMailContactManage.Instance.RemoveMailToImportantGroups(mcmMail);
         }
         /// <summary>
         /// 勾选重要时
@@ -241,6 +259,7 @@ namespace MailChat
         /// <param name="e"></param>
         private void cbIsImportant_Checked(object sender, RoutedEventArgs e)
         {
+            SetImportant(true);
         }
         #endregion
     }

@@ -8,7 +8,7 @@ namespace SydaRix
     {
         #region 字段
 
-        private SydaRixControl.MCMail mMail;
+        private MailChatControl.MCMail mMail;
 
         /// <summary>  
         /// 最小间隔距离  
@@ -78,6 +78,11 @@ namespace SydaRix
         private void MsicCountrol_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             this.Close();
+        }
+
+        private void Mail_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            this.RefreshDataContext();
         }
 
         protected override void RemoveOldDataContext(object objOld)

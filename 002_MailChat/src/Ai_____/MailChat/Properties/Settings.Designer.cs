@@ -12,5 +12,27 @@ namespace MailChat.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("msyhl.ttc")]
+        public string FontDefaultPath {
+            get {
+                return ((string)(this["FontDefaultPath"]));
+            }
+            set {
+                this["FontDefaultPath"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("msyh.ttc")]
+        public string FontDefaultPathBackup {
+            get {
+                return ((string)(this["FontDefaultPathBackup"]));
+            }
+            set {
+                this["FontDefaultPathBackup"] = value;
+            }
+        }
     }
 }

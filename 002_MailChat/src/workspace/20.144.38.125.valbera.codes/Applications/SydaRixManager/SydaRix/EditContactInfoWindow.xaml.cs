@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Diagnostics;
-using SydaRixControl;
+using MailChatControl;
 using Tools;
 using MimeKit;
 

@@ -11,7 +11,7 @@ using System.IO;
 using Microsoft.WindowsAPICodePack;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Tools;
-using SydaRixControl;
+using MailChatControl;
 
 namespace SydaRix
 {

@@ -58,6 +58,16 @@ namespace MailChatControl
 
         public MCIcon Icon { get { return MCIcon.DefaultDepartment; } }
 
+        private string mTag;
+        /// <summary>
+        /// 界面标记（如搜索结果中选中时为 "Blue"）
+        /// </summary>
+        public string Tag
+        {
+            get { return mTag; }
+            set { RefreshProperty("Tag", ref mTag, value); }
+        }
+
         private string mDeartmentLevel;
         /// <summary>
         /// 部门级别

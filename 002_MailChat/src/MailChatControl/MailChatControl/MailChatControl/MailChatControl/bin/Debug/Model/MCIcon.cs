@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
@@ -179,6 +180,75 @@ namespace MailChatControl
         {
             get { return mIconBackground; }
             private set { mIconBackground = value; }
+        }
+
+        /// <summary>
+        /// 头像文件属性名（监听用）
+        /// </summary>
+        public const string MICON = "MIcon";
+
+        /// <summary>
+        /// 可用的头像文件，没有时为 null
+        /// </summary>
+        public string MIcon
+        {
+            get { return HasIcon ? IconFullPath : null; }
+        }
+
+        /// <summary>
+        /// 头像上显示的名称
+        /// </summary>
+        public string MCNameOrMailad
+        {
+            get { return IconText; }
+        }
+
+        /// <summary>
+        /// 头像底色
+        /// </summary>
+        public Color MBackGround
+        {
+            get { return BackGroundOf(IconText); }
+        }
+
+        private static readonly Color[] mBackGrounds = { Color.FromRgb(0x4A, 0x90, 0xE2), Color.FromRgb(0x50, 0xB8, 0x8E), Color.FromRgb(0xF5, 0xA6, 0x23), Color.FromRgb(0xD0, 0x5C, 0x5C), Color.FromRgb(0x8E, 0x6C, 0xC8) };
+
+        /// <summary>
+        /// 按文字固定的头像底色
+        /// </summary>
+        public static Color BackGroundOf(string strText)
+        {
+            int inHash = 0;
+            foreach (char ch in strText ?? "")
+            {
+                inHash = inHash * 31 + ch;
+            }
+            return mBackGrounds[(inHash & 0x7fffffff) % mBackGrounds.Length];
+        }
+
+        /// <summary>
+        /// 监听头像（或列表中各项的头像）属性的变化
+        /// </summary>
+        public static void AddListener(object objSource, IWeakEventListener welListener, string strPropertyName)
+        {
+            foreach (System.ComponentModel.INotifyPropertyChanged npcSource in Sources(objSource))
+            {
+                System.ComponentModel.PropertyChangedEventManager.AddListener(npcSource, welListener, strPropertyName);
+            }
+        }
+
+        public static void RemoveListener(object objSource, IWeakEventListener welListener)
+        {
+            foreach (System.ComponentModel.INotifyPropertyChanged npcSource in Sources(objSource))
+            {
+                System.ComponentModel.PropertyChangedEventManager.RemoveListener(npcSource, welListener, MICON);
+            }
+        }
+
+        private static IEnumerable<System.ComponentModel.INotifyPropertyChanged> Sources(object objSource)
+        {
+            System.Collections.IEnumerable ieSource = objSource as System.Collections.IEnumerable;
+            return ieSource != null && !(objSource is string) ? ieSource.OfType<System.ComponentModel.INotifyPropertyChanged>() : new[] { objSource as System.ComponentModel.INotifyPropertyChanged }.Where(s => s != null);
         }
 
         private List<MCIcon> mIcons;
