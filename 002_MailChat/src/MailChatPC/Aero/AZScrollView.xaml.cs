@@ -15,6 +15,11 @@ namespace MailChat
     /// </summary>
     public partial class AZScrollView : UserControlMC
     {
+        /// <summary>
+        /// 随 A–Z 选择滚动的联系人树的滚动条
+        /// </summary>
+        public ScrollViewer TreeViewScrollViewer { get; set; }
+
         public AZScrollView()
         {
             InitializeComponent();

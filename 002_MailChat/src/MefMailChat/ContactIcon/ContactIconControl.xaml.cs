@@ -94,7 +94,7 @@ namespace MailChat
                     RefreshMemberWidthHeight(this.mIconLeftTop);
                     break;
                 default:
-                    throw new Exception("未知类型错误！");
+                    break;
             }
         }
         protected override void RefreshDataContext()
@@ -122,7 +122,7 @@ namespace MailChat
                     RefreshMember();
                     break;
                 default:
-                    throw new Exception("未知类型错误！");
+                    break;
             }
         }
 
@@ -423,7 +423,7 @@ namespace MailChat
                     MailChatControl.MCIcon.RemoveListener(((IList)objOld)[0], this);
                     break;
                 default:
-                    throw new Exception("未知数据类型！");
+                    break;
             }
         }
 
@@ -432,6 +432,9 @@ namespace MailChat
         /// </summary>
         protected override void SetNewDataContext()
         {
+            // 数据类型：邮箱 1，群头像 TYPE_GROUP，其他图标（部门）4，成员列表 TYPE_GROUP_WIDTH
+            MailChatControl.MCIcon mciIcon = mMyDataContext as MailChatControl.MCIcon;
+            this.mMyDataContextType = mMyDataContext is MailChatControl.MCMail ? 1 : mciIcon != null ? (mciIcon.Icons != null ? ContactSelector.TYPE_GROUP : 4) : mMyDataContext is IList ? ContactSelector.TYPE_GROUP_WIDTH : 0;
             switch (this.mMyDataContextType)
             {
                 case ContactSelector.TYPE_GROUP_WIDTH:
@@ -443,7 +446,7 @@ namespace MailChat
                     MailChatControl.MCIcon.AddListener(((IList)mMyDataContext)[0], this, MailChatControl.MCIcon.MICON);
                     return;
                 default:
-                    throw new Exception("未知数据类型！");
+                    break;
             }
         }
     }
