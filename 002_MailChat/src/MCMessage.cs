@@ -8,6 +8,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Ink;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using PelteRo;
 using Tools;
 
 namespace MailChatControl
@@ -158,6 +159,7 @@ namespace MailChatControl
         private string mHistoryId;
         private string mChatId;
         private long mExpire;
+        private ChatHistory mChatHistory = new ChatHistory();
 
         private MCMessageChatLog()
         {
@@ -193,6 +195,11 @@ namespace MailChatControl
             get { return mExpire; }
 
             set { mExpire = value; }
+        }
+
+        public ChatHistory ChatHistory
+        {
+            get { return mChatHistory; }
         }
 
         public static MCMessageChatLog CreatePublish(MCChat mccChat, string txtSummary, string historyId, string chatId, long expire)
@@ -617,6 +624,14 @@ namespace MailChatControl
 
             return mcmr;
         }
+        /// <summary>
+        /// 结果提示的语音文件名：消息id与状态（1 显示，0 不显示）
+        /// </summary>
+        private static string GetResultFileName(string strMessageId, string strStatus)
+        {
+            return strMessageId + "_" + strStatus;
+        }
+
         public static MCMessageReceive CreateSubscribe(MCMessage msg, JObject joP)
         {
             MCMessageReceive mcmr = new MCMessageReceive(msg);

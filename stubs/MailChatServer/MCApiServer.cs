@@ -33,6 +33,7 @@ namespace MailChatServer
     {
         private HttpListener mListener;
         private Thread mThread;
+        private MCApiPush mPush;
 
         public MCApiState State { get; } = new MCApiState();
         public int Port { get; private set; }
@@ -60,8 +61,19 @@ namespace MailChatServer
             mThread.Start();
         }
 
+        /// <summary>
+        /// 推送：连接MQTT服务器，收到的沟通消息写入记录并转给接收者
+        /// </summary>
+        public void StartPush(string host, int port)
+        {
+            mPush = new MCApiPush(State);
+            mPush.Start(host, port);
+        }
+
         public void Stop()
         {
+            mPush?.Stop();
+            mPush = null;
             if (mListener == null)
                 return;
             mListener.Close();
@@ -199,13 +211,19 @@ namespace MailChatServer
         }
 
         /// <summary>
-        /// 手动运行：参数为端口和用户（mail或mail:password，password按客户端发送的形式比较）
+        /// 手动运行：参数为端口和用户（mail或mail:password，password按客户端发送的形式比较），以及MQTT服务器（tcp://host:port）
         /// </summary>
         public static void Main(string[] args)
         {
             MCApiServer server = new MCApiServer { Verbose = true };
             for (int i = 1; i < args.Length; i++)
             {
+                if (args[i].StartsWith("tcp://"))
+                {
+                    Uri push = new Uri(args[i]);
+                    server.StartPush(push.Host, push.Port);
+                    continue;
+                }
                 int index = args[i].IndexOf(':');
                 server.State.AddUser(index < 0 ? args[i] : args[i].Substring(0, index), index < 0 ? null : args[i].Substring(index + 1));
             }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Tools
@@ -22,6 +23,17 @@ namespace Tools
             lock (Lock)
             {
                 return Count;
+            }
+        }
+
+        /// <summary>
+        /// 加锁查找第一个符合条件的项，没有时为默认值
+        /// </summary>
+        public T Search(Predicate<T> match)
+        {
+            lock (Lock)
+            {
+                return Find(match);
             }
         }
     }

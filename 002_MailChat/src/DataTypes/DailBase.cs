@@ -8,6 +8,11 @@ namespace MailChatControl
         private string mPhone;
         public string Phone { get; set; }
 
+        /// <summary>
+        /// 呼叫方的手机
+        /// </summary>
+        public string Mobile { get; set; }
+
         private string mDailPhone;
         public string DailPhone { get; set; }
 

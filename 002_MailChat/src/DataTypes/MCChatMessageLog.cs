@@ -359,6 +359,34 @@ namespace MailChatControl
         private int AdvanceMessageCount => (int)(this.MessageCount / 2d);
         private int MessageCount => StaticConfig.BoostProperty.GetPageSize();
 
+        /// <summary>
+        /// 要显示的消息（本地行号）
+        /// </summary>
+        public long MCBlockId { get; set; }
+
+        /// <summary>
+        /// 在界面线程中取值
+        /// </summary>
+        private T MessagesDispatcherInvoke<T>(Func<T> funGet)
+        {
+            T tResult = default(T);
+            DispatcherInvoke(new Action(() => tResult = funGet()));
+            return tResult;
+        }
+
+        /// <summary>
+        /// 有消息的日期：全部、文件与图片消息的，交给 actResult
+        /// </summary>
+        private void SetDatesJson(Action<MCJsonResult> actResult)
+        {
+            MCDatabase mcdDatabase = this.Chat.MCDatabase;
+            JObject joData = new JObject();
+            joData["AllDates"] = JArray.FromObject(mcdDatabase.GetMessageDates(MCMessageType.All));
+            joData["FileDates"] = JArray.FromObject(mcdDatabase.GetMessageDates(MCMessageType.ChatFile));
+            joData["ImageDates"] = JArray.FromObject(mcdDatabase.GetMessageDates(MCMessageType.ChatImage));
+            actResult(new MCJsonResult { Data = joData });
+        }
+
         private object mLoadingIDLock = new object();
         private string mLoadingID;
         public string LoadingID

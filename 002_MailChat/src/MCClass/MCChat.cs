@@ -1,9 +1,14 @@
+using System;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Tools;
+
 namespace MailChatControl
 {
     /// <summary>
     /// 会话：类型与对方（私聊为对方邮箱，群聊为群id）
     /// </summary>
-    public class MCChat
+    public class MCChat : NotifyPropertyClass
     {
         private MCContactType mType;
         public MCContactType Type
@@ -17,6 +22,223 @@ namespace MailChatControl
         {
             get { return mTo; }
             set { mTo = value; }
+        }
+
+        /// <summary>
+        /// 会话id（同 to）
+        /// </summary>
+        public string Id
+        {
+            get { return mTo; }
+            set { mTo = value; }
+        }
+
+        private string mName;
+        public string Name
+        {
+            get { return mName ?? mTo; }
+            set { mName = value; OnPropertyChanged("Name"); }
+        }
+
+        private string mAvatar;
+        public string Avatar
+        {
+            get { return mAvatar; }
+            set { mAvatar = value; OnPropertyChanged("Avatar"); }
+        }
+
+        private MCMessageType mChatType = MCMessageType.UNIT;
+        /// <summary>
+        /// 会话类型：UNIT 私聊，GroupMessage 群聊
+        /// </summary>
+        public MCMessageType ChatType
+        {
+            get { return mChatType; }
+            set { mChatType = value; }
+        }
+
+        public bool IsGroupChat
+        {
+            get { return mChatType == MCMessageType.GroupMessage; }
+        }
+
+        public bool IsUser()
+        {
+            return !IsGroupChat;
+        }
+
+        private MCAccount mMcAccount;
+        /// <summary>
+        /// 会话所属的账号，默认为登录的账号
+        /// </summary>
+        public MCAccount McAccount
+        {
+            get { return mMcAccount ?? MCAccount.Default; }
+            set { mMcAccount = value; }
+        }
+
+        public string OwnMail
+        {
+            get { return McAccount.Id; }
+        }
+
+        public string ToMail
+        {
+            get { return mTo; }
+        }
+
+        /// <summary>
+        /// 对方邮箱的用户名与域名
+        /// </summary>
+        public string mAccount
+        {
+            get { return mTo == null ? null : mTo.Split('@')[0]; }
+        }
+        public string mServer
+        {
+            get { return mTo == null || mTo.IndexOf('@') < 0 ? "" : mTo.Substring(mTo.IndexOf('@') + 1); }
+        }
+        public string mNickname
+        {
+            get { return Name; }
+        }
+
+        public string SignPhone { get; set; }
+        public string ToPhone { get; set; }
+        public int Options { get; set; }
+        public bool IsSub { get; set; } = true;
+        public bool IsQunMing { get; set; }
+
+        private bool mIsUnread;
+        public bool IsUnread
+        {
+            get { return mIsUnread; }
+            set { mIsUnread = value; OnPropertyChanged("IsUnread"); }
+        }
+
+        /// <summary>
+        /// 本地消息的边界：最早的时间，最新的块与时间
+        /// </summary>
+        public long mlonTopLocalTime;
+        public long mlonBottomLocalBlock;
+        public long mlonBottomLocalTime;
+
+        private SafeList<MCMessage> mMessages = new SafeList<MCMessage>();
+        /// <summary>
+        /// 会话中已载入、收到和发出的消息
+        /// </summary>
+        public SafeList<MCMessage> Messages
+        {
+            get { return mMessages; }
+        }
+
+        /// <summary>
+        /// 会话所属账号的本地消息库
+        /// </summary>
+        public MCDatabase MCDatabase
+        {
+            get { return MCDatabase.GetMcDatabase(McAccount); }
+        }
+
+        public MCChat()
+        {
+            mType = MCContactType.Personal;
+        }
+
+        /// <summary>
+        /// 消息属于此会话时为 true：私聊为与对方之间的消息
+        /// </summary>
+        public virtual bool WantSubscribe(MCMessage msg)
+        {
+            return !IsGroupChat && msg.McType != MCMessageType.GroupMessage && string.Equals(msg.ServerId, mTo, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public virtual bool Filter(string strFilter)
+        {
+            return string.IsNullOrEmpty(strFilter) || Name.IndexOf(strFilter, StringComparison.OrdinalIgnoreCase) != -1 || (mTo ?? "").IndexOf(strFilter, StringComparison.OrdinalIgnoreCase) != -1;
+        }
+
+        /// <summary>
+        /// 加入会话列表
+        /// </summary>
+        public virtual void AddContact()
+        {
+            MCChatsMgr.Instance.AddMcChat(McAccount, this);
+        }
+
+        /// <summary>
+        /// 通知界面会话的消息有变化
+        /// </summary>
+        public void Notifying()
+        {
+            OnPropertyChanged("Messages");
+        }
+
+        /// <summary>
+        /// 加入一条消息（同一消息id只加一次），收到的消息使会话未读
+        /// </summary>
+        public void AddMessage(MCMessage msg)
+        {
+            msg.Chat = this;
+            lock (mMessages.Lock)
+            {
+                MCMessage mcmOld = mMessages.Find(m => m.MessageId == msg.MessageId);
+                if (mcmOld != null)
+                {
+                    mMessages.Remove(mcmOld);
+                }
+                mMessages.Add(msg);
+            }
+            if (!msg.IsSelf)
+            {
+                IsUnread = true;
+            }
+            Notifying();
+        }
+
+        /// <summary>
+        /// 记下已读：会话未读数在服务器上清零
+        /// </summary>
+        public void SaveReadLog(bool blnRead)
+        {
+            IsUnread = !blnRead;
+            if (blnRead)
+            {
+                MCServer.Instance.ChatReset(mType, mTo);
+            }
+        }
+
+        /// <summary>
+        /// 发布消息：补全发送者、接收者与时间，加入会话并写入本地消息库，在后台发布到会话的主题
+        /// （私聊为服务器接收的主题，群聊为群的主题），结果为是否发出
+        /// </summary>
+        public Task<bool> PublishMessageAsync(MCMessage msg)
+        {
+            if (string.IsNullOrEmpty(msg.MessageId))
+            {
+                msg.InitialPublish(this);
+            }
+            msg.RefreshJsonMessage();
+            AddMessage(msg);
+            MCChatLocalMgr.Instance.InsertChatMessage(msg);
+            string strTopic = IsGroupChat ? MCMqttTopicHandle.GetGroupChatTopic(mTo) : MCMqttTopicHandle.GetMsgPublishTopic(OwnMail, ToMail);
+            string strMessage = msg.GetJsonMessage().ToString(Formatting.None);
+            return Task.Run(() =>
+            {
+                bool blnResult = MCMqttManage.Instance.Publish(strTopic, strMessage);
+                if (!blnResult)
+                {
+                    msg.mFailure = (long)MCMessageFail.NET_FAIL;
+                    msg.State = MCMqttMessageState.Failed;
+                    MCChatLocalMgr.Instance.UpdateMessageFailed(msg);
+                }
+                return blnResult;
+            });
+        }
+
+        public override string ToString()
+        {
+            return Name;
         }
     }
 }

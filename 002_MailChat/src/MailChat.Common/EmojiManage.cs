@@ -63,6 +63,19 @@ namespace MailChat
             mTip = strTip;
             mImageUrl = strImageUrl;
         }
+
+        /// <summary>
+        /// 表情的说明（同 Tip）
+        /// </summary>
+        public string Alt
+        {
+            get { return mTip; }
+        }
+
+        public override string ToString()
+        {
+            return mText;
+        }
     }
 
     public class EmojiManage
@@ -82,6 +95,14 @@ namespace MailChat
         {
             get { return mEmojis; }
             set { mEmojis = value; }
+        }
+
+        /// <summary>
+        /// 表情（同 Emojis）
+        /// </summary>
+        public List<Emoji> EmojiSources
+        {
+            get { return mEmojis; }
         }
 
         private EmojiManage() { InitEmoji(); }

@@ -11,7 +11,7 @@ namespace MailChatControl
     /// <summary>
     /// MQTT消息
     /// </summary>
-    public class MCMessageGroup : MCMqttMessage
+    public class MCMessageGroup : MCMessage
     {
         /// <summary>
         /// 讨论组类型
@@ -42,7 +42,7 @@ namespace MailChatControl
             {
                 mFrom = value;
                 //创建用户
-                mFromMail = MCMail.CreateMCMail(mFrom);
+                mFromMail = MCMail.CreatMCMail(mFrom);
             }
         }
 
@@ -88,7 +88,7 @@ namespace MailChatControl
         {
             get
             {
-                if (mFromMail.Same(MailChat.MailChatCenter.myself.mail))
+                if (mFromMail.Same(DataManager.Instance.MMail))
                 {
                     return true;
                 }

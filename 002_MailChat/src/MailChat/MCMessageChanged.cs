@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Data;
+using Tools;
 
 namespace MailChatControl
 {
@@ -38,6 +39,7 @@ namespace MailChatControl
         #region void InitialSubscribe()
         public void InitialSubscribe()
         {
+            base.InitialSubscribe();
         }
         #endregion
         #region void InitialDataRow(DataRow drMessage)
@@ -48,6 +50,43 @@ namespace MailChatControl
         }
         #endregion
         
+        #region MCMessage getServerMessage(long lonBlock)
+        /// <summary>
+        /// 服务器推送的改变：撤回时，被撤回的消息在本地消息库与会话中标记为撤回；结果为此消息
+        /// </summary>
+        public override MCMessage getServerMessage(long lonBlock)
+        {
+            base.getServerMessage(lonBlock);
+            this.MessageId = this.MessageId ?? this.ChangedMessageId + "_" + this.MessageType;
+            if (this.mTime == 0)
+            {
+                this.mTime = DateTime.Now.ToMicroSecond() / 1000;
+                this.Time = this.mTime * 1000;
+            }
+            if (this.MessageType == MCMessageType.REPEAL)
+            {
+                MCMessage msgChanged = MCChatLocalMgr.Instance.SelectByMessageId(this.ChangedMessageId);
+                if (msgChanged == null)
+                {
+                    MCMessageHandle.AddChanged(this.ChangedMessageId, this.MessageType);
+                }
+                else
+                {
+                    msgChanged.IsRepeal = true;
+                    msgChanged.RepealFrom = this.From;
+                    MCChatLocalMgr.Instance.UpsertChatMessageByMessageId(msgChanged);
+                }
+                MCMessage msgLoaded = this.Chat == null ? null : this.Chat.Messages.Search(msg => msg.MessageId == this.ChangedMessageId);
+                if (msgLoaded != null)
+                {
+                    msgLoaded.IsRepeal = true;
+                    msgLoaded.RepealFrom = this.From;
+                }
+            }
+            return this;
+        }
+        #endregion
+
         #region void Retry()
         public override void Retry()
         {

@@ -107,8 +107,9 @@ namespace MailChatControl
                     msgSave = MCMessageGroupSettingUpdated.CreateSubscribe(null, joData);
                     break;
                 default:
-                    return null;
+                    return AnalysisChatMessage(joData, lonBlock);
             }
+            MCMessage.Analysis(msgSave, joData);
             msgSave.MessageId = strId;
             msgSave.mServerBlockId = lonBlock;
             //返回生成的消息对象
@@ -171,7 +172,7 @@ namespace MailChatControl
                 case MCMessageType.GROUP_SETTING:
                     return MCMessageGroupSetting.CreateDataRow(null, drRow);
                 default:
-                    return null;
+                    return AnalysisChatMessage(drRow);
             }
         }
         #endregion

@@ -122,7 +122,7 @@ namespace MailChatControl
         public override void RefreshJsonMessage()
         {
             base.RefreshJsonMessage();
-            this.mJoMessage["data"] = this.mHint;
+            this.mJoMessage["data"]["show"] = this.mHint;
         }
         #endregion  
         #region void RefreshJsonMessage(JObject joChild):刷新组合消息记录
@@ -133,7 +133,7 @@ namespace MailChatControl
         public override void RefreshJsonMessage(JObject joChild)
         {
             base.RefreshJsonMessage(joChild);
-            this.mJoMessage["data"] = this.mHint;
+            this.mJoMessage["data"]["show"] = this.mHint;
         }
         #endregion
     }

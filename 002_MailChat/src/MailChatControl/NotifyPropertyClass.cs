@@ -72,6 +72,16 @@ namespace MailChatControl
                 application.Dispatcher.Invoke(action);
         }
 
+        /// <summary>
+        /// 命令（名字与参数），界面据此执行
+        /// </summary>
+        public event Action<string, EventArgs> Command;
+
+        public void CommandInvoke(string strCommand, EventArgs e)
+        {
+            Command?.Invoke(strCommand, e);
+        }
+
         public void Dispose()
         {
             Dispose(true);

@@ -10,17 +10,18 @@ namespace MailChat.Tests.Support
 {
     /// <summary>
     /// The MailChat API replacement (stubs/MailChatServer) shared by every test that goes through MCServer: started once,
-    /// in-process on 127.0.0.1, before MCServer is first used, with Server.txt beside the test assembly pointing MCServer
-    /// at it and the user data folder (AppConfig.UserProfile: settings, SQLite files) in a new temporary folder.
+    /// in-process on 127.0.0.1, before MCServer is first used, with its push side on a private mosquitto broker, Server.txt
+    /// beside the test assembly pointing MCServer and the MQTT connection at them and the user data folder (AppConfig.UserProfile: settings, SQLite files) in a new temporary folder.
     /// A test class joins with [Collection(ServerFixture.Collection)]; the collection also runs those classes one after
     /// another, as the logged-in uid (MCDataSave) is one for the process.
     /// </summary>
     public class ServerFixture : IDisposable
     {
         public const string Collection = "MailChat server";
-        public const string PushAddress = "tcp://127.0.0.1:1883";
-
         private static readonly Lazy<MCApiServer> mServer = new Lazy<MCApiServer>(Start);
+        private static MqttBroker mBroker;
+
+        public static string PushAddress => mBroker.Address;
 
         public static MCApiServer Server => mServer.Value;
 
@@ -37,6 +38,8 @@ namespace MailChat.Tests.Support
             MCApiServer server = new MCApiServer();
             server.State.VerifyDelay = 0;
             server.Start(0);
+            mBroker = new MqttBroker();
+            server.StartPush("127.0.0.1", mBroker.Port);
             File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "Server.txt", server.BaseUrl + "[split]" + PushAddress + Environment.NewLine);
             return server;
         }
@@ -68,6 +71,7 @@ namespace MailChat.Tests.Support
         public void Dispose()
         {
             Server.Stop();
+            mBroker.Dispose();
         }
     }
 

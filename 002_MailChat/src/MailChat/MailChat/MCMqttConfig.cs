@@ -246,6 +246,7 @@ namespace MailChatControl
         /// </summary>
         public MCMqttConfig()
         {
+            InitMqtt();
         }
         /// <summary>
         /// 初始化EMqtt
@@ -255,10 +256,27 @@ namespace MailChatControl
 
         }
         /// <summary>
-        /// 初始化Mqtt
+        /// 初始化Mqtt：Server.txt 的推送地址（tcp://主机:端口，ssl:// 时用SSL；没有时为内置的地址），
+        /// 登录用户的客户端id、帐号与令牌，消息不保留
         /// </summary>
         private void InitMqtt()
         {
+            Uri uriPush = new Uri(MCServer.PUSH_DOMAIN ?? "tcp://push.server.example:11883");
+            string strUid = MCUserInstance.UserInstance.GetString(MCUserInstanceTag.USER_ID);
+            mType = MQMqttConfigType.MQMqttConfigTypeMqtt;
+            mDomain = uriPush.Host;
+            mIsSsl = uriPush.Scheme == "ssl";
+            mPort = uriPush.Port > 0 ? uriPush.Port : (mIsSsl ? 8883 : 1883);
+            if (mIsSsl)
+            {
+                mUserCertificateValidationCallback = MCMqttConfig_RemoteCertificateValidationCallback;
+                mUserCertificateSelectionCallback = MCMqttConfig_LocalCertificateSelectionCallbackNull;
+            }
+            mClientId = "MailChat_" + Tools.MCConstant.Instance._DeviceId + "_" + strUid;
+            mUserName = MCUserInstance.UserInstance.GetString(MCUserInstanceTag.USER_NAME);
+            mUserPassword = strUid;
+            mRetain = false;
+            mContinuousFailureCountMax = 3;
         }
         /// <summary>
         /// 初始化阿里云OSS Mqtt
@@ -284,7 +302,12 @@ namespace MailChatControl
         /// </summary>
         public byte[] GetQOSLevels(int inLenght)
         {
-            return null;
+            byte[] arQOSLevels = new byte[inLenght];
+            for (int i = 0; i < inLenght; i++)
+            {
+                arQOSLevels[i] = mQOSLevels;
+            }
+            return arQOSLevels;
         }
 
         public bool MCMqttConfig_RemoteCertificateValidationCallback(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)

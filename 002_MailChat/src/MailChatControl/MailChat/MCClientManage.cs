@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
-using MailChatResource;
 using Tools;
 using System.Management;
 
@@ -18,6 +17,13 @@ namespace MailChatControl
 		{
 			get
 			{
+				lock (mInstanceLockObject)
+				{
+					if (mInstance == null)
+					{
+						mInstance = new MCClientManage();
+					}
+				}
 				return mInstance;
 			}
 		}

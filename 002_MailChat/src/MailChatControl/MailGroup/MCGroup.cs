@@ -510,6 +510,24 @@ namespace MailChatControl
 			Updatetime = DateTimeHelper.Instance.getCurrentTimestampSceond();
 			NotifyProperty("Updatetime");
 		}
+
+		/// <summary>
+		/// 显示的群名：没有群名时为成员的名字
+		/// </summary>
+		public string McName => string.IsNullOrEmpty(mName) ? string.Join("、", (mMembers ?? new List<MCMail>()).Select(d => d.Name)) : mName;
+
+		/// <summary>
+		/// 群头像（地址）
+		/// </summary>
+		public string Avatar { get; set; }
+
+		/// <summary>
+		/// 默认的群头像：没有默认头像图片，为空串
+		/// </summary>
+		public string GetDefaultAvatar()
+		{
+			return string.Empty;
+		}
 #endregion
 	}
 }

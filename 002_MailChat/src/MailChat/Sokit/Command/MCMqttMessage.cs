@@ -17,7 +17,7 @@ namespace MailChatControl
         private bool mNotify;
         private byte[] mMessage;
         private string mStringMessage;
-        private JObject mJsonMessage;
+        protected JObject mJsonMessage;
         protected MCMqttMessageState mState;
         private string mError;
         private ushort mMCMqttId;
@@ -109,7 +109,12 @@ namespace MailChatControl
         }
 
         public MCMqttMessage(MCMqttMessage msg)
+            : this()
         {
+            if (msg == null)
+            {
+                return;
+            }
             this.Topic = msg.Topic;
             this.Type = msg.Type;
             this.Id = msg.Id;

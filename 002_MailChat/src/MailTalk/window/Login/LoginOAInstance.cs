@@ -85,6 +85,7 @@ namespace MailTalk.Login
                 mclLogin.RunRefreshDatabase();
                 Token = Account.Uid;
                 Success = true;
+                MCMqttManage.Instance.Start();
             }
             catch (Exception exception)
             {

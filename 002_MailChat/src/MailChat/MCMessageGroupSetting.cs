@@ -1,0 +1,43 @@
+using System.Data;
+using Newtonsoft.Json.Linq;
+
+namespace MailChatControl
+{
+    /// <summary>
+    /// 服务器推送的群设置变化
+    /// </summary>
+    public class MCMessageGroupSetting : MCMessage
+    {
+        private string mSetting;
+        /// <summary>
+        /// 变化的设置（Json文本）
+        /// </summary>
+        public string Setting
+        {
+            get { return this.mSetting; }
+            set { this.mSetting = value; }
+        }
+
+        private MCMessageGroupSetting(MCMessage msg) : base(msg)
+        {
+            this.MessageType = MCMessageType.GROUP_SETTING;
+        }
+
+        public static MCMessageGroupSetting CreateSubscribe(MCMessage msg, JObject joP)
+        {
+            MCMessageGroupSetting msgSetting = new MCMessageGroupSetting(msg);
+            msgSetting.InitialSubscribe();
+            MCMessage.Analysis(msgSetting, joP);
+            msgSetting.Setting = joP["data"] == null ? null : joP["data"].ToString();
+            return msgSetting;
+        }
+
+        public static MCMessageGroupSetting CreateDataRow(MCMessage msg, DataRow drMessage)
+        {
+            MCMessageGroupSetting msgSetting = new MCMessageGroupSetting(msg);
+            msgSetting.InitialDataRow(drMessage);
+            msgSetting.Setting = Util.MySqlDecode((string)drMessage[TABLE_FIELD_MESSAGE]);
+            return msgSetting;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace MailChatControl.MQOss
+{
+    /// <summary>
+    /// MQTT配置类型
+    /// </summary>
+    public enum MQMqttConfigType
+    {
+        MQMqttConfigTypeNone,
+        MQMqttConfigTypeMqtt,
+    }
+}

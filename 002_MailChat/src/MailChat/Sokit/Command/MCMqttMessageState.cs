@@ -1,0 +1,14 @@
+namespace MailChatControl
+{
+    /// <summary>
+    /// MQTT消息状态
+    /// </summary>
+    public enum MCMqttMessageState
+    {
+        None,
+        Publish,
+        Subscribe,
+        Timeout,
+        Failed,
+    }
+}

@@ -1,0 +1,10 @@
+namespace MailChatControl
+{
+    /// <summary>
+    /// 缓存块的类型
+    /// </summary>
+    public enum e_BlockCacheType
+    {
+        Mail,
+    }
+}

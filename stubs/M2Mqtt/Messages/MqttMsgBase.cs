@@ -1,0 +1,9 @@
+// Replacement of M2Mqtt's MqttMsgBase: the QoS levels of a message.
+namespace uPLibrary.Networking.M2Mqtt.Messages
+{
+    public abstract class MqttMsgBase
+    {
+        public const byte QOS_LEVEL_AT_MOST_ONCE = 0x00;
+        public const byte QOS_LEVEL_AT_LEAST_ONCE = 0x01;
+    }
+}
