@@ -33,13 +33,6 @@ namespace MailChatServer
             mClient.Subscribe(new[] { "eip/email/client/receive/#", "eip/email/client/group/+/chat" }, new byte[] { 0, 0 });
         }
 
-        public void Stop()
-        {
-            if (mClient != null && mClient.IsConnected)
-                mClient.Disconnect();
-            mClient = null;
-        }
-
         private void Received(object sender, MqttMsgPublishEventArgs e)
         {
             JObject message;

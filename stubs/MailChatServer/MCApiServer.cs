@@ -33,7 +33,6 @@ namespace MailChatServer
     {
         private HttpListener mListener;
         private Thread mThread;
-        private MCApiPush mPush;
 
         public MCApiState State { get; } = new MCApiState();
         public int Port { get; private set; }
@@ -66,14 +65,14 @@ namespace MailChatServer
         /// </summary>
         public void StartPush(string host, int port)
         {
-            mPush = new MCApiPush(State);
-            mPush.Start(host, port);
+            new MCApiPush(State).Start(host, port);
         }
 
+        /// <summary>
+        /// 停止HTTP（推送仍连着MQTT服务器）
+        /// </summary>
         public void Stop()
         {
-            mPush?.Stop();
-            mPush = null;
             if (mListener == null)
                 return;
             mListener.Close();

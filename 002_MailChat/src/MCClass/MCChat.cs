@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Tools;
@@ -137,7 +139,7 @@ namespace MailChatControl
         /// </summary>
         public MCDatabase MCDatabase
         {
-            get { return MCDatabase.GetMcDatabase(McAccount); }
+            get { return MCDatabase.GetMcDatabase(McAccount, mTo); }
         }
 
         public MCChat()
@@ -234,6 +236,15 @@ namespace MailChatControl
                 }
                 return blnResult;
             });
+        }
+
+        /// <summary>
+        /// 发送输入的文本，@ 的为这些邮箱
+        /// </summary>
+        public Task<bool> SendMessage(string strText, List<string> listAts)
+        {
+            Dictionary<string, string> dicAts = listAts.Distinct().ToDictionary(strMail => strMail, strMail => MCMail.CreatMCMail(strMail).Name);
+            return PublishMessageAsync(MCMessageText.CreatePublish(this, strText, dicAts));
         }
 
         public override string ToString()

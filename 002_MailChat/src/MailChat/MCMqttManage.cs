@@ -101,15 +101,15 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// 连接并订阅，结果为是否已连接
+        /// 启动后连接并订阅，结果为是否已连接
         /// </summary>
         public bool Connect()
         {
             lock (mConnectLockObject)
             {
-                if (mIsConnected)
+                if (!mRun || mIsConnected)
                 {
-                    return true;
+                    return mIsConnected;
                 }
                 try
                 {
@@ -127,6 +127,7 @@ namespace MailChatControl
                     List<string> listTopics = GetTopics();
                     mqcClient.Subscribe(listTopics.ToArray(), mConfig.GetQOSLevels(listTopics.Count));
                     mConfig.ContinuousFailureCount = 0;
+                    mIsConnected = true;
                 }
                 catch (Exception exception)
                 {
@@ -135,20 +136,33 @@ namespace MailChatControl
                     return false;
                 }
             }
-            SetConnected(true, MCMqttDisconnectCause.None);
+            OnIsConnectedChanged(MCMqttDisconnectCause.None);
             return true;
         }
 
+        /// <summary>
+        /// 停止：断开连接，不再重连
+        /// </summary>
         public void Disconnect()
         {
-            mRun = false;
-            MqttClient mqcClient = mClient;
-            mClient = null;
+            MqttClient mqcClient;
+            bool blnWasConnected;
+            lock (mConnectLockObject)
+            {
+                mRun = false;
+                mqcClient = mClient;
+                mClient = null;
+                blnWasConnected = mIsConnected;
+                mIsConnected = false;
+            }
             if (mqcClient != null && mqcClient.IsConnected)
             {
                 mqcClient.Disconnect();
             }
-            SetConnected(false, MCMqttDisconnectCause.Disconnect);
+            if (blnWasConnected)
+            {
+                OnIsConnectedChanged(MCMqttDisconnectCause.Disconnect);
+            }
         }
 
         /// <summary>
@@ -209,24 +223,23 @@ namespace MailChatControl
             return listTopics.Where(strTopic => strTopic != null).Distinct().ToList();
         }
 
-        private void SetConnected(bool blnIsConnected, MCMqttDisconnectCause mdcCause)
+        private void OnIsConnectedChanged(MCMqttDisconnectCause mdcCause)
         {
-            if (mIsConnected == blnIsConnected)
-            {
-                return;
-            }
-            mIsConnected = blnIsConnected;
-            IsConnectedChanged?.Invoke(this, new MCMqttConnectStateEventArgs(blnIsConnected, mdcCause));
+            IsConnectedChanged?.Invoke(this, new MCMqttConnectStateEventArgs(mIsConnected, mdcCause));
         }
 
         private void Client_ConnectionClosed(object sender, EventArgs e)
         {
-            if (sender != mClient)
+            lock (mConnectLockObject)
             {
-                return;
+                if (sender != mClient)
+                {
+                    return;
+                }
+                mClient = null;
+                mIsConnected = false;
             }
-            mClient = null;
-            SetConnected(false, MCMqttDisconnectCause.ConnectionClosed);
+            OnIsConnectedChanged(MCMqttDisconnectCause.ConnectionClosed);
             if (mRun)
             {
                 StartConnect();

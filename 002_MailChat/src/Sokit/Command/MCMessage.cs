@@ -562,6 +562,7 @@ namespace MailChatControl
         public const string FIELD_RECALL = "recall";
         public const string FIELD_RETRY = "retry";
         public const string FIELD_DATA = "data";
+        public const string FIELD_AT = "at";
         /// <summary>
         /// 按名取值的消息字段（Util.GetListFieldValue、MCUtil.GetChatFromMessage）
         /// </summary>
@@ -807,6 +808,7 @@ namespace MailChatControl
                 msg.Time = msg.mTime * 1000;
             }
             msg.IsRepeal = (bool?)joP[FIELD_RECALL] == true;
+            msg.At = joP[FIELD_AT] is JObject ? joP[FIELD_AT].ToObject<Dictionary<string, string>>() : msg.At;
             msg.IsSelf = Util.CompareString(msg.mFrom, MCAccount.GetDefaultAccountId(), (int)StringComparison.OrdinalIgnoreCase);
             msg.mChatId = msg.ServerId;
             msg.Chat = MCChatLocalMgr.Instance.SelectById(msg.mChatId);
@@ -831,18 +833,22 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// 完整的Json消息：消息的Json加上id、类型、发送者、接收者、会话类型与时间
+        /// 完整的Json消息：消息的Json加上id（Json中已有时不变，如撤回的是被撤回消息的id）、类型、发送者、接收者、会话类型与时间
         /// </summary>
         public JObject GetJsonMessage()
         {
             JObject jo = this.JsonMessage == null ? new JObject() : (JObject)this.JsonMessage.DeepClone();
-            jo[FIELD_ID] = this.MessageId;
+            jo[FIELD_ID] = jo[FIELD_ID] ?? this.MessageId;
             jo[FIELD_TYPE] = this.MessageType.ToString();
             jo[FIELD_MSG_TYPE] = (int)this.MessageType;
             jo[FIELD_FROM] = this.From;
             jo[FIELD_TO] = this.To;
             jo[FIELD_CHAT_TYPE] = this.McType == MCMessageType.GroupMessage ? 1 : 0;
             jo[FIELD_TIME] = this.mTime;
+            if (this.At != null)
+            {
+                jo[FIELD_AT] = JObject.FromObject(this.At);
+            }
             if (!(jo[FIELD_DATA] is JObject))
             {
                 jo[FIELD_DATA] = new JObject();
