@@ -6,11 +6,11 @@ namespace MailChatControl
     {
         public bool Equals(MCMessage x, MCMessage y)
         {
-            return true; }
+            return x?.Id == y?.Id; }
 
         public int GetHashCode(MCMessage obj)
         {
-            return 0; 
+            return obj.Id == null ? 0 : obj.Id.GetHashCode(); 
         }
     }
 }

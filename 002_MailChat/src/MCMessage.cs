@@ -118,6 +118,13 @@ namespace MailChatControl
         
         public static void Analysis(MCMessageOA mcmo, JObject joP)
         {
+            MCMessage.Analysis(mcmo, joP);
+            mcmo.OAId = (string)joP["OAId"];
+            mcmo.EventType = (string)joP["EventType"];
+            mcmo.OATitle = (string)joP["OATitle"];
+            mcmo.OAFrom = (string)joP["OAFrom"];
+            mcmo.OAFromName = (string)joP["OAFromName"];
+            mcmo.OAUrl = (string)joP["OAUrl"];
         }
 
         public override void RefreshJsonMessage()

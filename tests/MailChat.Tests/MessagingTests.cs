@@ -109,6 +109,27 @@ namespace MailChat.Tests
         }
 
         [Fact]
+        public async Task TextSentWithoutConnectionIsKeptAsFailed()
+        {
+            MCChat chat = MCChatsMgr.Instance.GetChat("b-offline@messaging.test");
+            MCMessageText sent = MCMessageText.CreatePublish(chat, "没有连接");
+            MCMqttManage.Instance.Disconnect();
+            try
+            {
+                Assert.False(await chat.PublishMessageAsync(sent));
+            }
+            finally
+            {
+                MCMqttManage.Instance.Start();
+            }
+
+            Assert.Equal(MCMqttMessageState.Failed, sent.State);
+            Assert.True(MCMessageHandle.TryGetChatLocalFailureMessages(chat, 0, long.MaxValue, 10, out List<MCMessage> failed));
+            Assert.Equal(sent.MessageId, failed.Single().MessageId);
+            MessagingPeer.Until(() => MCMqttManage.Instance.IsConnected);
+        }
+
+        [Fact]
         public async Task HintAndShakeRoundTrip()
         {
             using (MessagingPeer b = new MessagingPeer("b-hint@messaging.test"))

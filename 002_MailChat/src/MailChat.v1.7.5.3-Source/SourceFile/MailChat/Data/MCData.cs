@@ -18,6 +18,10 @@ namespace MailChatControl
             set
             {
                 mId = value;
+                lock (mIdToData)
+                {
+                    mIdToData[value] = this;
+                }
             }
         }
 
