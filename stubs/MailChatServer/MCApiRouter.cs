@@ -545,7 +545,7 @@ namespace MailChatServer
                 ["createtime"] = group.CreateTime, ["updatetime"] = group.UpdateTime, ["rename"] = group.Rename,
                 ["members"] = new JArray(group.Members), ["admins"] = new JArray(group.Admins), ["invites"] = new JArray(group.Invites),
                 ["banned"] = new JArray(group.Banned), ["banall"] = group.BanAll,
-                ["isadmin"] = isAdmin, ["iscreater"] = group.Creator == mail, ["isbanned"] = (group.BanAll && !isAdmin) || group.Banned.Contains(mail),
+                ["isadmin"] = isAdmin, ["iscreater"] = group.Creator == mail, ["isbanned"] = group.BanAll,
                 ["onlyinternal"] = group.OnlyInternal, ["onlyadmincanadd"] = group.OnlyAdminCanAdd, ["settings"] = group.Settings
             };
         }

@@ -123,10 +123,58 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// 无参数构造函数
+        /// 操作者的邮箱
+        /// </summary>
+        private String mMemberMail;
+
+        /// <summary>
+        /// 操作者的邮箱
+        /// </summary>
+        public String MemberMail
+        {
+            get { return mMemberMail; }
+            set { mMemberMail = value; }
+        }
+
+        /// <summary>
+        /// 无参数构造函数：群事件消息（类型 GROUP），其字段写在消息的Json中
         /// </summary>
         public MCMessageGroup()
         {
+            this.MessageType = MCMessageType.GROUP;
+            this.JsonMessage = new JObject();
+        }
+
+        /// <summary>
+        /// 由收到的消息构造
+        /// </summary>
+        /// <param name="msg">收到的消息</param>
+        public MCMessageGroup(MCMessage msg) : base(msg)
+        {
+        }
+
+        /// <summary>
+        /// 按消息中标明的事件创建群事件消息（加入、踢出、退出、解散、改名、公告、转让、禁言），不是群事件时为 null
+        /// </summary>
+        public static MCMessageGroup CreateGroupSubscribe(MCMessageGroup msg, JObject joc)
+        {
+            if (joc[MCMessageContent.MEMBER_GROUP_JOIN] != null)
+                return MCMessageGroupJoin.CreateSubscribe(msg, joc);
+            if (joc[MCMessageContent.MEMBER_GROUP_KICKOUT] != null)
+                return MCMessageGroupKickOut.CreateSubscribe(msg, joc);
+            if (joc[MCMessageContent.MEMBER_GROUP_LEAVE] != null)
+                return MCMessageGroupLeave.CreateSubscribe(msg, joc);
+            if (joc[MCMessageContent.MEMBER_GROUP_DELETE] != null)
+                return MCMessageGroupDelete.CreateSubscribe(msg, joc);
+            if (joc[MCMessageContent.MEMBER_GROUP_RENAME] != null)
+                return MCMessageGroupRename.CreateSubscribe(msg, joc);
+            if (joc[MCMessageContent.MEMBER_GROUP_NOTICE] != null)
+                return MCMessageGroupNotice.CreateSubscribe(msg, joc);
+            if (joc[MCMessageContent.MEMBER_GROUP_TRANSFER] != null)
+                return MCMessageGroupTransfer.CreateSubscribe(msg, joc);
+            if (joc[MCMessageContent.MEMBER_GROUP_BANNED] != null)
+                return MCMessageGroupBanned.CreateSubscribe(msg, joc);
+            return null;
         }
 
         /// <summary>

@@ -78,10 +78,14 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// 收到的消息交给想要它的会话（没有时为消息所属的会话），并写入本地消息库
+        /// 收到的消息交给想要它的会话（没有时为消息所属的会话），并写入本地消息库；群事件先交给群管理
         /// </summary>
         public void Receive(MCMessage mcmMessage)
         {
+            if (mcmMessage is MCMessageGroup)
+            {
+                MCGroupManage.Instance.ReceiveMessage((MCMessageGroup)mcmMessage);
+            }
             MCChat mccChat = Chats.FirstOrDefault(chat => chat.WantSubscribe(mcmMessage)) ?? GetChat(mcmMessage.ServerId);
             mcmMessage.mChatId = mccChat.Id;
             mccChat.AddMessage(mcmMessage);

@@ -32,6 +32,15 @@ namespace MailChatControl
             return msgSetting;
         }
 
+        /// <summary>
+        /// 服务器推送的群事件：按其内容为加入、踢出、退出、解散、改名、公告、转让或禁言的消息
+        /// </summary>
+        public override MCMessage getServerMessage(long lonBlock)
+        {
+            base.getServerMessage(lonBlock);
+            return (MCMessage)MCMessageGroup.CreateGroupSubscribe(new MCMessageGroup(this), this.JsonMessage) ?? this;
+        }
+
         public static MCMessageGroupSetting CreateDataRow(MCMessage msg, DataRow drMessage)
         {
             MCMessageGroupSetting msgSetting = new MCMessageGroupSetting(msg);

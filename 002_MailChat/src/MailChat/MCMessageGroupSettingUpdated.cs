@@ -14,12 +14,13 @@ namespace MailChatControl
         #region private MCMessageGroupSettingUpdated():私有构造函数
         private MCMessageGroupSettingUpdated() : base()
         {
+            this.MessageType = MCMessageType.GROUP_SETTING_UPDATED;
         }
         #endregion
         #region private MCMessageGroupSettingUpdated(MCMessageGroup msg):私有构造函数
         private MCMessageGroupSettingUpdated(MCMessageGroup msg) : base(msg)
         {
-
+            this.MessageType = MCMessageType.GROUP_SETTING_UPDATED;
         }
         #endregion
 

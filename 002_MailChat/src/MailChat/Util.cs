@@ -49,5 +49,21 @@ namespace MailChatControl
         {
             return string.Join("、", listItems);
         }
+
+        /// <summary>
+        /// 列表连接为以逗号分隔的字符串
+        /// </summary>
+        public static string ListStringToSplitString(List<string> listItems)
+        {
+            return string.Join(",", listItems);
+        }
+
+        /// <summary>
+        /// 以逗号分隔的字符串拆为列表（去掉空项）
+        /// </summary>
+        public static List<string> SplitStringToListString(string strItems)
+        {
+            return strItems.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        }
     }
 }

@@ -26,5 +26,6 @@ namespace MailChatControl
         Image,
         GroupMessage,
         All,
+        GROUP_SETTING_UPDATED,
     }
 }

@@ -163,6 +163,7 @@ namespace MailChatControl
 				return null;
 
 			MCGroup mcgGroup;
+			lock (mGroupDictionary)
 			if (mGroupDictionary.TryGetValue(strId, out mcgGroup))
 				return mcgGroup;
 
@@ -175,6 +176,7 @@ namespace MailChatControl
 				return null;
 
 			MCGroup mcgGroup;
+			lock (mGroupDictionary)
 			if (!mGroupDictionary.TryGetValue(strId, out mcgGroup))
 			{
 				mcgGroup = new MCGroup();
@@ -495,6 +497,32 @@ namespace MailChatControl
 			mMembers = MailsFromJson(joGroup["members"]);
 			mGroupAdmins = MailsFromJson(joGroup["admins"]);
 			mInvites = MailsFromJson(joGroup["invites"]);
+			mBannedMember = joGroup["banned"] is JArray ? joGroup["banned"].ToObject<List<string>>() : new List<string>();
+		}
+
+		private List<string> mBannedMember = new List<string>();
+		/// <summary>
+		/// 被禁言的成员（邮箱）
+		/// </summary>
+		public List<string> BannedMember { get => mBannedMember; set => mBannedMember = value; }
+
+		/// <summary>
+		/// 放入已加载的群（同id的被替换）
+		/// </summary>
+		public static MCGroup AddMCGroup(MCGroup mcgGroup)
+		{
+			lock (mGroupDictionary)
+				mGroupDictionary[mcgGroup.mId] = mcgGroup;
+			return mcgGroup;
+		}
+
+		/// <summary>
+		/// 从已加载的群中去掉
+		/// </summary>
+		public static void RemoveMCGroup(string strId)
+		{
+			lock (mGroupDictionary)
+				mGroupDictionary.Remove(strId);
 		}
 
 		private static List<MCMail> MailsFromJson(JToken jtMails)

@@ -86,6 +86,7 @@ namespace MailTalk.Login
                 mclLogin.RunRefreshDatabase();
                 Token = Account.Uid;
                 Success = true;
+                MCGroupManage.Instance.RefreshAllGroups();
                 MCMqttManage.Instance.Start();
             }
             catch (Exception exception)

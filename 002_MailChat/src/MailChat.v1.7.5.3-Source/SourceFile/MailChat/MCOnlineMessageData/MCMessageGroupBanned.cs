@@ -1,6 +1,4 @@
 using Aliyun.OSS;
-using MailChatControl.MCSettings;
-using MailChatControl.OssService;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 
@@ -14,9 +12,8 @@ namespace MailChatControl
 
         private MCMessageGroupBanned() { }
 
-        private MCMessageGroupBanned(MCMessageGroup msg)
+        private MCMessageGroupBanned(MCMessageGroup msg) : base(msg)
         {
-
         }
 
         /// <summary>
@@ -91,6 +88,8 @@ namespace MailChatControl
         static public MCMessageGroupBanned CreateSubscribe(MCMessageGroup msg, JObject joc)
         {
             MCMessageGroupBanned res = new MCMessageGroupBanned(msg);
+            res.InitialSubscribe();
+            res.RefreshJsonMessage(joc);
 
             return res;
         }
@@ -100,8 +99,8 @@ namespace MailChatControl
             mJsonMessage[MCMessageContent.MEMBER_GROUP_BANNED] = MessageGroupBanned.MemberGroupChatroomBanned;
             mJsonMessage[MCMessageContent.GroupId] = GroupId;
             mJsonMessage[MCMessageContent.IsGroupBanned] = IsGroupBanned;
-            mJsonMessage[MCMessageContent.BannedMembers] = (BannedMembers != null) ? Tools.ListStringToSplitString(BannedMembers) : "";
-            mJsonMessage[MCMessageContent.UnBannedMembers] = (UnBannedMembers != null) ? Tools.ListStringToSplitString(UnBannedMembers) : "";
+            mJsonMessage[MCMessageContent.BannedMembers] = (BannedMembers != null) ? Util.ListStringToSplitString(BannedMembers) : "";
+            mJsonMessage[MCMessageContent.UnBannedMembers] = (UnBannedMembers != null) ? Util.ListStringToSplitString(UnBannedMembers) : "";
         }
 
         public override void RefreshJsonMessage(JObject joChild)
@@ -111,12 +110,12 @@ namespace MailChatControl
 
             JToken jt;
             if (joChild.TryGetValue(MCMessageContent.BannedMembers, out jt))
-                BannedMembers = Tools.SplitStringToListString(jt.ToString());
+                BannedMembers = Util.SplitStringToListString(jt.ToString());
             else
                 BannedMembers = new List<string>();
 
             if (joChild.TryGetValue(MCMessageContent.UnBannedMembers, out jt))
-                UnBannedMembers = Tools.SplitStringToListString(jt.ToString());
+                UnBannedMembers = Util.SplitStringToListString(jt.ToString());
             else
                 UnBannedMembers = new List<string>();
         }

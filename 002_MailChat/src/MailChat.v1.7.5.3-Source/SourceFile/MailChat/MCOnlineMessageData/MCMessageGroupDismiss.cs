@@ -1,6 +1,4 @@
 using Aliyun.OSS;
-using MailChatControl.MCSettings;
-using MailChatControl.OssService;
 using Newtonsoft.Json.Linq;
 
 namespace MailChatControl
@@ -9,9 +7,8 @@ namespace MailChatControl
     {
         private MCMessageGroupDelete() { }
 
-        private MCMessageGroupDelete(MCMessageGroup msg)
+        private MCMessageGroupDelete(MCMessageGroup msg) : base(msg)
         {
-
         }
 
         /// <summary>
@@ -32,6 +29,8 @@ namespace MailChatControl
         static public MCMessageGroupDelete CreateSubscribe(MCMessageGroup msg, JObject joBody)
         {
             MCMessageGroupDelete res = new MCMessageGroupDelete(msg);
+            res.InitialSubscribe();
+            res.RefreshJsonMessage(joBody);
 
             return res;
         }

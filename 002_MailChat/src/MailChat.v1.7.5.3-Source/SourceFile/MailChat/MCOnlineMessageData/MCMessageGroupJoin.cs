@@ -1,6 +1,4 @@
 using Aliyun.OSS;
-using MailChatControl.MCSettings;
-using MailChatControl.OssService;
 using Newtonsoft.Json.Linq;
 
 namespace MailChatControl
@@ -42,9 +40,8 @@ namespace MailChatControl
 
         private MCMessageGroupJoin() { }
 
-        private MCMessageGroupJoin(MCMessageGroup msg)
+        private MCMessageGroupJoin(MCMessageGroup msg) : base(msg)
         {
-
         }
 
         /// <summary>
@@ -70,6 +67,8 @@ namespace MailChatControl
         static public MCMessageGroupJoin CreateSubscribe(MCMessageGroup msg, JObject joBody)
         {
             MCMessageGroupJoin res = new MCMessageGroupJoin(msg);
+            res.InitialSubscribe();
+            res.RefreshJsonMessage(joBody);
 
             return res;
         }

@@ -1,6 +1,4 @@
 using Aliyun.OSS;
-using MailChatControl.MCSettings;
-using MailChatControl.OssService;
 using Newtonsoft.Json.Linq;
 
 namespace MailChatControl
@@ -9,9 +7,8 @@ namespace MailChatControl
     {
         private MCMessageGroupLeave() { }
 
-        private MCMessageGroupLeave(MCMessageGroup msg)
+        private MCMessageGroupLeave(MCMessageGroup msg) : base(msg)
         {
-
         }
 
         /// <summary>
@@ -32,6 +29,8 @@ namespace MailChatControl
         static public MCMessageGroupLeave CreateSubscribe(MCMessageGroup msg, JObject joc)
         {
             MCMessageGroupLeave res = new MCMessageGroupLeave(msg);
+            res.InitialSubscribe();
+            res.RefreshJsonMessage(joc);
 
             return res;
         }

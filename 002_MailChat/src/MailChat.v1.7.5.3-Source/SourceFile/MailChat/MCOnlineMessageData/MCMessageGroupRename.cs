@@ -1,6 +1,4 @@
 using Aliyun.OSS;
-using MailChatControl.MCSettings;
-using MailChatControl.OssService;
 using Newtonsoft.Json.Linq;
 
 namespace MailChatControl
@@ -26,9 +24,8 @@ namespace MailChatControl
 
         private MCMessageGroupRename() { }
 
-        private MCMessageGroupRename(MCMessageGroup msg)
+        private MCMessageGroupRename(MCMessageGroup msg) : base(msg)
         {
-
         }
 
         /// <summary>
@@ -51,6 +48,8 @@ namespace MailChatControl
         static public MCMessageGroupRename CreateSubscribe(MCMessageGroup msg, JObject joc)
         {
             MCMessageGroupRename res = new MCMessageGroupRename(msg);
+            res.InitialSubscribe();
+            res.RefreshJsonMessage(joc);
 
             return res;
         }

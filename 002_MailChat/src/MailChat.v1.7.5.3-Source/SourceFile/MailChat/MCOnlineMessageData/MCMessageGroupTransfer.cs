@@ -1,6 +1,4 @@
 using Aliyun.OSS;
-using MailChatControl.MCSettings;
-using MailChatControl.OssService;
 using Newtonsoft.Json.Linq;
 
 namespace MailChatControl
@@ -42,9 +40,8 @@ namespace MailChatControl
 
         private MCMessageGroupTransfer() { }
 
-        private MCMessageGroupTransfer(MCMessageGroup msg)
+        private MCMessageGroupTransfer(MCMessageGroup msg) : base(msg)
         {
-
         }
 
         /// <summary>
@@ -69,6 +66,8 @@ namespace MailChatControl
         static public MCMessageGroupTransfer CreateSubscribe(MCMessageGroup msg, JObject joc)
         {
             MCMessageGroupTransfer res = new MCMessageGroupTransfer(msg);
+            res.InitialSubscribe();
+            res.RefreshJsonMessage(joc);
 
             return res;
         }

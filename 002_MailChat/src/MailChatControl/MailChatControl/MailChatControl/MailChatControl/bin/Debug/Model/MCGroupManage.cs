@@ -33,8 +33,21 @@ namespace MailChatControl
 
         private bool mIsConnected = false;
 
+        /// <summary>
+        /// 已加载的群所属的账号
+        /// </summary>
+        private string mAccount;
+
+        /// <summary>
+        /// 上次取群时服务器的时间（之后变化的群在下次增量刷新时取）
+        /// </summary>
+        private double mRefreshTime;
+
+        private object mLockObject = new object();
+
         private MCGroupManage()
         {
+            mGroups = new BindingList<MCGroup>();
             MCMqttManage.Instance.IsConnectedChanged += Instance_IsConnectedChanged;
         }
 
@@ -45,7 +58,10 @@ namespace MailChatControl
         /// <param name="e"></param>
         private void Instance_IsConnectedChanged(object sender, EventArgs e)
         {
-           
+            bool blnConnected = MCMqttManage.Instance.IsConnected;
+            if (blnConnected && !mIsConnected)
+                RefreshIncrementGroups();
+            mIsConnected = blnConnected;
         }
 
         private bool mIsLoading = false;
@@ -71,6 +87,11 @@ namespace MailChatControl
         /// </summary>
         public void InitGroup(Newtonsoft.Json.Linq.JObject joData)
         {
+            BindingList<MCGroup> listGroups = new BindingList<MCGroup>();
+            AnalysisGroups(joData, listGroups);
+            lock (mLockObject)
+                Groups = listGroups;
+            NotifyProperty("Groups");
         }
 
         private void InitLocalGroup(BindingList<MCGroup> listGroups)
@@ -78,17 +99,143 @@ namespace MailChatControl
         }
         public void RefreshIncrementGroups()
         {
+            if (mAccount != MCAccount.GetDefaultAccountId())
+            {
+                RefreshAllGroups();
+                return;
+            }
+            MCServerResult<Newtonsoft.Json.Linq.JObject> mcsrGroups = MCServer.Instance.ChatGetGroups(mAccount, mRefreshTime);
+            if (mcsrGroups.isSucceed && mcsrGroups.obj != null)
+                AnalysisGroups(mcsrGroups.obj, Groups);
         }
         public void RefreshAllGroups()
         {
+            IsLoading = true;
+            string strAccount = MCAccount.GetDefaultAccountId();
+            MCServerResult<Newtonsoft.Json.Linq.JObject> mcsrGroups = MCServer.Instance.ChatGetGroups(strAccount, 0);
+            if (mcsrGroups.isSucceed && mcsrGroups.obj != null)
+            {
+                mAccount = strAccount;
+                InitGroup(mcsrGroups.obj);
+            }
+            IsLoading = false;
         }
 
         public void AnalysisGroups(Newtonsoft.Json.Linq.JObject joGroups, BindingList<MCGroup> listGroups)
         {
+            foreach (var joGroup in (joGroups["groups"] as Newtonsoft.Json.Linq.JArray ?? new Newtonsoft.Json.Linq.JArray()).OfType<Newtonsoft.Json.Linq.JObject>())
+            {
+                MCGroup mcgGroup = MCGroup.CreatMCGroup((string)joGroup["id"]);
+                mcgGroup.parseResult(joGroup);
+                SetGroup(listGroups, mcgGroup);
+                foreach (string strProperty in new[] { "Name", "Notice", "Members", "IsAdmin", "IsBanned", "OnlyAdminCanAdd", "OnlyInternal" })
+                    mcgGroup.NotifyProperty(strProperty);
+            }
+            if (joGroups["time"] != null)
+                mRefreshTime = (double)joGroups["time"];
         }
+
+        /// <summary>
+        /// 接受群邀请：加入邀请自己的群
+        /// </summary>
         public void GetGroupInvitations()
         {
-            
+            MCServerResult<Newtonsoft.Json.Linq.JArray> mcsrInvitations = MCServer.Instance.ChatGetInvitations();
+            if (!mcsrInvitations.isSucceed || mcsrInvitations.obj == null)
+                return;
+            foreach (var joInvitation in mcsrInvitations.obj.OfType<Newtonsoft.Json.Linq.JObject>())
+            {
+                string strGroupId = (string)joInvitation["group_id"];
+                if (!MCServer.Instance.ChatJoinGroup(strGroupId).isSucceed)
+                    continue;
+                AddGroup(strGroupId);
+                PublishGroupMessage(strGroupId, MCMessageGroupJoin.CreatePublish(strGroupId, (string)joInvitation["name"], MCAccount.GetDefaultAccountId()));
+            }
+        }
+
+        /// <summary>
+        /// 群在列表中时替换，否则加入
+        /// </summary>
+        private void SetGroup(BindingList<MCGroup> listGroups, MCGroup mcgGroup)
+        {
+            MCGroup.AddMCGroup(mcgGroup);
+            lock (mLockObject)
+            {
+                MCGroup mcgOld = listGroups.FirstOrDefault(g => g.Id == mcgGroup.Id);
+                if (mcgOld == null)
+                    listGroups.Add(mcgGroup);
+                else if (mcgOld != mcgGroup)
+                    listGroups[listGroups.IndexOf(mcgOld)] = mcgGroup;
+            }
+        }
+
+        /// <summary>
+        /// 列表中的群，没有时为 null
+        /// </summary>
+        public MCGroup GetGroup(string strGroupId)
+        {
+            lock (mLockObject)
+                return Groups.FirstOrDefault(g => g.Id == strGroupId);
+        }
+
+        private static bool IsSelf(string strMail)
+        {
+            return string.Equals(strMail, MCAccount.GetDefaultAccountId(), StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// 在群的会话中发布群事件消息（群的聊天主题）
+        /// </summary>
+        private void PublishGroupMessage(string strGroupId, MCMessage msg)
+        {
+            MCChat mccChat = MCChatGroup.GetMCChatGroup(strGroupId) ?? MCChatsMgr.Instance.FindMcChat(strGroupId);
+            if (mccChat != null && mccChat.IsGroupChat)
+                mccChat.PublishMessageAsync(msg);
+        }
+
+        /// <summary>
+        /// 收到的群事件消息：改变列表中的群
+        /// </summary>
+        public void ReceiveMessage(MCMessageGroup msg)
+        {
+            // 本客户端发出的群事件在发出时已改变了群
+            MCChat mccChat = MCChatsMgr.Instance.FindMcChat(msg.To);
+            if (mccChat != null && mccChat.Messages.Search(m => m.MessageId == msg.MessageId && m.Type == MCMqttMessageType.Publish) != null)
+                return;
+            switch (msg)
+            {
+                case MCMessageGroupJoin msgJoin:
+                    ReceiveJoinChatGroup(msgJoin.GroupId, msgJoin.GroupName, msgJoin.Join);
+                    break;
+                case MCMessageGroupKickOut msgKickOut:
+                    if (IsSelf(msgKickOut.KickOut))
+                        ReceiveKickOutChatGroup(msgKickOut.GroupId);
+                    else
+                        ReceiveLeaveChatGroup(msgKickOut.GroupId, msgKickOut.KickOut);
+                    break;
+                case MCMessageGroupLeave msgLeave:
+                    ReceiveLeaveChatGroup(msgLeave.GroupId, msgLeave.SenderId);
+                    break;
+                case MCMessageGroupDelete msgDelete:
+                    ReceiveDeleteChatGroup(msgDelete.GroupId);
+                    break;
+                case MCMessageGroupRename msgRename:
+                    ReceiveRenameChatGroup(msgRename.GroupId, msgRename.GroupName);
+                    break;
+                case MCMessageGroupNotice msgNotice:
+                    ReceiveNoticeChatGroup(msgNotice.GroupId, msgNotice.GroupNotice);
+                    break;
+                case MCMessageGroupTransfer msgTransfer:
+                    ReceiveTransferGroup(msgTransfer.GroupId, msgTransfer.TransferToName, msgTransfer.TransferToMail);
+                    break;
+                case MCMessageGroupBanned msgBanned:
+                    int intBanned = msgBanned.BannedMembers.Count > 0 ? 3 : msgBanned.UnBannedMembers.Count > 0 ? 4 : msgBanned.IsGroupBanned == 1 ? 1 : 2;
+                    ReceiveBannedGroup(msgBanned.GroupId, intBanned, msgBanned.BannedMembers, msgBanned.UnBannedMembers);
+                    break;
+                case MCMessageGroupSettingUpdated msgSetting:
+                    ReceiveSettingUpdated(msgSetting.To, msgSetting.Key, msgSetting.Val);
+                    break;
+            }
         }
 
         /// <summary>
@@ -97,10 +244,15 @@ namespace MailChatControl
         /// <param name="strGroupId"></param>
         public void AddGroup(string strGroupId)
         {
-
+            MCServerResult<MCGroup> mcsrGroup = MCServer.Instance.ChatGetGroupInfo(strGroupId);
+            if (mcsrGroup.isSucceed && mcsrGroup.obj != null)
+                AddGroup(mcsrGroup.obj);
         }
         public void AddGroup(MCGroup mcgGroup)
         {
+            SetGroup(Groups, mcgGroup);
+            MCChatGroup.GetMCChatGroup(mcgGroup);
+            MCMqttManage.Instance.SubscribeGroup(MCAccount.Default, mcgGroup.Id);
         }
 
         /// <summary>
@@ -109,12 +261,20 @@ namespace MailChatControl
         /// <param name="strGroupId"></param>
         public void DeleteGroup(string strGroupId)
         {
+            MCGroup.RemoveMCGroup(strGroupId);
+            lock (mLockObject)
+            {
+                MCGroup mcgGroup = Groups.FirstOrDefault(g => g.Id == strGroupId);
+                if (mcgGroup != null)
+                    Groups.Remove(mcgGroup);
+            }
         }
         /// <summary>
         /// 删除群组
         /// </summary>
         public void DeleteGroup(MCGroup mcgGroup)
         {
+            DeleteGroup(mcgGroup.Id);
         }
 
         /// <summary>
@@ -122,8 +282,16 @@ namespace MailChatControl
         /// </summary>
         /// <param name="strGroupId"></param>
         /// <param name="listMail"></param>
-        public void GroupAddMembers(string strGroupId, string strGroupName, List<MCMail> listMail)
+        public MCServerResult GroupAddMembers(string strGroupId, string strGroupName, List<MCMail> listMail)
         {
+            MCServerResult mcsrResult = MCServer.Instance.ChatGroupAddMember(strGroupId, listMail.Select(m => m.Email).ToList());
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            AddGroup(strGroupId);
+            MCGroup mcgGroup = GetGroup(strGroupId);
+            foreach (MCMail mcmMail in listMail.Where(m => mcgGroup != null && mcgGroup.IsMember(m.Email)))
+                PublishGroupMessage(strGroupId, MCMessageGroupJoin.CreatePublish(strGroupId, strGroupName, mcmMail.Email));
+            return mcsrResult;
         }
         /// <summary>
         /// 收到加入群组的通知
@@ -132,15 +300,31 @@ namespace MailChatControl
         /// <param name="strMail"></param>
         public void ReceiveJoinChatGroup(string strGroupId, string strGroupName, string strMail)
         {
+            MCGroup mcgGroup = GetGroup(strGroupId);
+            if (IsSelf(strMail))
+            {
+                if (mcgGroup == null)
+                    AddGroup(strGroupId);
+                return;
+            }
+            if (mcgGroup == null || mcgGroup.IsMember(strMail))
+                return;
+            mcgGroup.Members.Add(new MCMail(strMail));
+            mcgGroup.NotifyProperty("Members");
         }
 
         /// <summary>
         /// 退出群组
         /// </summary>
         /// <param name="strGroupId"></param>
-        public void LeaveChatGroup(string strGroupId)
+        public MCServerResult LeaveChatGroup(string strGroupId)
         {
-
+            MCServerResult mcsrResult = MCServer.Instance.ChatLeaveGroup(strGroupId);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            PublishGroupMessage(strGroupId, MCMessageGroupLeave.CreatePublish(strGroupId));
+            DeleteGroup(strGroupId);
+            return mcsrResult;
         }
 
         /// <summary>
@@ -150,6 +334,18 @@ namespace MailChatControl
         /// <param name="strMail"></param>
         public void ReceiveLeaveChatGroup(string strGroupId, string strMail)
         {
+            if (IsSelf(strMail))
+            {
+                DeleteGroup(strGroupId);
+                return;
+            }
+            MCGroup mcgGroup = GetGroup(strGroupId);
+            if (mcgGroup == null)
+                return;
+            mcgGroup.Members.RemoveAll(m => m.Email == strMail);
+            mcgGroup.GroupAdmins?.RemoveAll(m => m.Email == strMail);
+            mcgGroup.BannedMember.Remove(strMail);
+            mcgGroup.NotifyProperty("Members");
         }
 
         /// <summary>
@@ -158,8 +354,14 @@ namespace MailChatControl
         /// <param name="strGroupId"></param>
         /// <param name="strSettingKey"></param>
         /// <param name="strSettingValue"></param>
-        public void UpdateGroupSetting(string strGroupId, string strSettingKey, string strSettingValue)
+        public MCServerResult UpdateGroupSetting(string strGroupId, string strSettingKey, string strSettingValue)
         {
+            MCServerResult mcsrResult = MCServer.Instance.UpdateGroupSetting(strGroupId, strSettingKey, strSettingValue);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            ReceiveSettingUpdated(strGroupId, strSettingKey, strSettingValue);
+            PublishGroupMessage(strGroupId, MCMessageGroupSettingUpdated.CreatePublish(strGroupId, strSettingKey, strSettingValue));
+            return mcsrResult;
         }
 
         /// <summary>
@@ -167,9 +369,14 @@ namespace MailChatControl
         /// </summary>
         /// <param name="strGroupId"></param>
         /// <param name="isBanned"></param>
-        public void SetBannedGroup(string strGroupId, bool isBanned)
+        public MCServerResult SetBannedGroup(string strGroupId, bool isBanned)
         {
-           
+            MCServerResult mcsrResult = MCServer.Instance.GroupSetBanAll(strGroupId, isBanned);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            ReceiveBannedGroup(strGroupId, isBanned ? 1 : 2, null, null);
+            PublishGroupMessage(strGroupId, MCMessageGroupBanned.CreatePublish(strGroupId, isBanned));
+            return mcsrResult;
         }
 
         /// <summary>
@@ -178,9 +385,20 @@ namespace MailChatControl
         /// <param name="strGroupId"></param>
         /// <param name="banList"></param>
         /// <param name="unbanList"></param>
-        public void SetBannedGroup(string strGroupId, List<string> banList, List<string> unbanList)
+        public MCServerResult SetBannedGroup(string strGroupId, List<string> banList, List<string> unbanList)
         {
-            
+            MCServerResult mcsrResult = MCServer.Instance.GroupSetBanMembers(strGroupId, banList, unbanList);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            MCServerResult<List<string>> mcsrBanned = MCServer.Instance.GetGroupBannedList(strGroupId);
+            MCGroup mcgGroup = GetGroup(strGroupId);
+            if (mcsrBanned.isSucceed && mcgGroup != null)
+            {
+                mcgGroup.BannedMember = mcsrBanned.obj ?? new List<string>();
+                mcgGroup.NotifyProperty("BannedMember");
+            }
+            PublishGroupMessage(strGroupId, MCMessageGroupBanned.CreatePublish(strGroupId, banList, unbanList));
+            return mcsrResult;
         }
 
         /// <summary>
@@ -188,8 +406,14 @@ namespace MailChatControl
         /// </summary>
         /// <param name="strGroupId"></param>
         /// <param name="mcMail"></param>
-        public void TransferGroup(string strGroupId, MCMail mcMail)
+        public MCServerResult TransferGroup(string strGroupId, MCMail mcMail)
         {
+            MCServerResult mcsrResult = MCServer.Instance.TransferGroup(strGroupId, mcMail.Email);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            ReceiveTransferGroup(strGroupId, mcMail.Name, mcMail.Email);
+            PublishGroupMessage(strGroupId, MCMessageGroupTransfer.CreatePublish(strGroupId, mcMail.Name, mcMail.Email));
+            return mcsrResult;
         }
 
         /// <summary>
@@ -197,8 +421,17 @@ namespace MailChatControl
         /// </summary>
         /// <param name="strGroupId"></param>
         /// <param name="listMail"></param>
-        public void GroupRemoveMembers(string strGroupId, List<MCMail> listMail)
+        public MCServerResult GroupRemoveMembers(string strGroupId, List<MCMail> listMail)
         {
+            MCServerResult mcsrResult = MCServer.Instance.ChatGroupRemoveMember(strGroupId, listMail.Select(m => m.Email).ToList());
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            foreach (MCMail mcmMail in listMail)
+            {
+                ReceiveLeaveChatGroup(strGroupId, mcmMail.Email);
+                PublishGroupMessage(strGroupId, MCMessageGroupKickOut.CreatePublish(strGroupId, mcmMail.Email));
+            }
+            return mcsrResult;
         }
 
         /// <summary>
@@ -207,6 +440,7 @@ namespace MailChatControl
         /// <param name="strGroupId"></param>
         public void ReceiveKickOutChatGroup(string strGroupId)
         {
+            DeleteGroup(strGroupId);
         }
 
 
@@ -215,8 +449,14 @@ namespace MailChatControl
         /// </summary>
         /// <param name="strGroupId"></param>
         /// <param name="strGroupdName"></param>
-        public void GroupRename(string strGroupId, string strGroupdName)
+        public MCServerResult GroupRename(string strGroupId, string strGroupdName)
         {
+            MCServerResult mcsrResult = MCServer.Instance.ChatGroupRename(strGroupId, strGroupdName);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            ReceiveRenameChatGroup(strGroupId, strGroupdName);
+            PublishGroupMessage(strGroupId, MCMessageGroupRename.CreatePublish(strGroupId, strGroupdName));
+            return mcsrResult;
         }
 
         /// <summary>
@@ -226,6 +466,12 @@ namespace MailChatControl
         /// <param name="strName"></param>
         public void ReceiveRenameChatGroup(string strGroupId, string strName)
         {
+            MCGroup mcgGroup = GetGroup(strGroupId);
+            if (mcgGroup == null)
+                return;
+            mcgGroup.Name = strName;
+            mcgGroup.Rename = true;
+            mcgGroup.NotifyProperty("Name");
         }
 
         /// <summary>
@@ -236,6 +482,20 @@ namespace MailChatControl
         /// <param name="strValue"></param>
         public void ReceiveSettingUpdated(string strGroupId, string strKey, string strValue)
         {
+            MCGroup mcgGroup = GetGroup(strGroupId);
+            if (mcgGroup == null)
+                return;
+            bool blnValue = strValue == "1" || string.Equals(strValue, "true", StringComparison.OrdinalIgnoreCase);
+            if (string.Equals(strKey, "onlyadmincanadd", StringComparison.OrdinalIgnoreCase))
+            {
+                mcgGroup.OnlyAdminCanAdd = blnValue;
+                mcgGroup.NotifyProperty("OnlyAdminCanAdd");
+            }
+            else if (string.Equals(strKey, "onlyinternal", StringComparison.OrdinalIgnoreCase))
+            {
+                mcgGroup.OnlyInternal = blnValue;
+                mcgGroup.NotifyProperty("OnlyInternal");
+            }
         }
 
         /// <summary>
@@ -247,6 +507,17 @@ namespace MailChatControl
         /// <param name="unbanList"></param>
         public void ReceiveBannedGroup(string strGroupId, int intBanned, List<string> banList, List<string> unbanList)
         {
+            MCGroup mcgGroup = GetGroup(strGroupId);
+            if (mcgGroup == null)
+                return;
+            if (intBanned == 1 || intBanned == 2)
+            {
+                mcgGroup.IsBanned = intBanned == 1;
+                mcgGroup.NotifyProperty("IsBanned");
+                return;
+            }
+            mcgGroup.BannedMember = mcgGroup.BannedMember.Union(banList ?? new List<string>()).Except(unbanList ?? new List<string>()).ToList();
+            mcgGroup.NotifyProperty("BannedMember");
         }
 
         /// <summary>
@@ -256,6 +527,18 @@ namespace MailChatControl
         /// <param name="strTransferToMail"></param>
         public void ReceiveTransferGroup(string strGroupId, string strTransferToName, string strTransferToMail)
         {
+            MCGroup mcgGroup = GetGroup(strGroupId);
+            if (mcgGroup == null)
+                return;
+            mcgGroup.Creator = strTransferToMail;
+            mcgGroup.IsCreator = IsSelf(strTransferToMail);
+            if (mcgGroup.IsCreator)
+                mcgGroup.IsAdmin = true;
+            if (mcgGroup.GroupAdmins != null && !mcgGroup.GroupAdmins.Any(m => m.Email == strTransferToMail))
+                mcgGroup.GroupAdmins.Add(new MCMail(strTransferToMail));
+            mcgGroup.NotifyProperty("Creator");
+            mcgGroup.NotifyProperty("IsCreator");
+            mcgGroup.NotifyProperty("IsAdmin");
         }
 
         /// <summary>
@@ -263,8 +546,14 @@ namespace MailChatControl
         /// </summary>
         /// <param name="strGroupId"></param>
         /// <param name="strGroupdNotice"></param>
-        public void GroupNotice(string strGroupId, string strGroupdNotice)
+        public MCServerResult GroupNotice(string strGroupId, string strGroupdNotice)
         {
+            MCServerResult mcsrResult = MCServer.Instance.ChatGroupNotice(strGroupId, strGroupdNotice);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            ReceiveNoticeChatGroup(strGroupId, strGroupdNotice);
+            PublishGroupMessage(strGroupId, MCMessageGroupNotice.CreatePublish(strGroupId, strGroupdNotice));
+            return mcsrResult;
         }
 
         /// <summary>
@@ -274,7 +563,11 @@ namespace MailChatControl
         /// <param name="strNotice"></param>
         public void ReceiveNoticeChatGroup(string strGroupId, string strNotice)
         {
-
+            MCGroup mcgGroup = GetGroup(strGroupId);
+            if (mcgGroup == null)
+                return;
+            mcgGroup.Notice = strNotice;
+            mcgGroup.NotifyProperty("Notice");
         }
 
         /// <summary>
@@ -283,8 +576,17 @@ namespace MailChatControl
         /// <param name="group"></param>
         /// <param name="addAdmins"></param>
         /// <param name="removeAdmins"></param>
-        public void UpdateGroupAdmin(MCGroup group, List<string> addAdmins, List<string> removeAdmins)
+        public MCServerResult UpdateGroupAdmin(MCGroup group, List<string> addAdmins, List<string> removeAdmins)
         {
+            List<string> listAdmins = group.GroupAdmins.Select(m => m.Email).Union(addAdmins).Except(removeAdmins).ToList();
+            MCServerResult mcsrResult = MCServer.Instance.UpdateGroupAdmin(group.Id, listAdmins);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            group.GroupAdmins = new[] { group.Creator }.Union(listAdmins).Select(strMail => new MCMail(strMail)).ToList();
+            group.IsAdmin = group.GroupAdmins.Any(m => IsSelf(m.Email));
+            group.NotifyProperty("GroupAdmins");
+            group.NotifyProperty("IsAdmin");
+            return mcsrResult;
         }
 
         /// <summary>
@@ -293,16 +595,33 @@ namespace MailChatControl
         /// <param name="group"></param>
         /// <param name="user"></param>
         /// <param name="isRemove"></param>
-        public void SetGroupAdmin(MCGroup group, MCMail user, bool isRemove = false)
+        public MCServerResult SetGroupAdmin(MCGroup group, MCMail user, bool isRemove = false)
         {
+            MCServerResult mcsrResult = MCServer.Instance.SetGroupAdmin(group.Id, user.Email, isRemove);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            group.GroupAdmins.RemoveAll(m => m.Email == user.Email);
+            if (!isRemove)
+                group.GroupAdmins.Add(user);
+            if (IsSelf(user.Email))
+                group.IsAdmin = !isRemove;
+            group.NotifyProperty("GroupAdmins");
+            group.NotifyProperty("IsAdmin");
+            return mcsrResult;
         }
 
         /// <summary>
         /// 解散群
         /// </summary>
         /// <param name="strGroupId"></param>
-        public void DeleteChatGroup(string strGroupId)
+        public MCServerResult DeleteChatGroup(string strGroupId)
         {
+            MCServerResult mcsrResult = MCServer.Instance.ChatDeleteGroup(strGroupId);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            PublishGroupMessage(strGroupId, MCMessageGroupDelete.CreatePublish(strGroupId));
+            DeleteGroup(strGroupId);
+            return mcsrResult;
         }
         /// <summary>
         /// 收到群解散
@@ -310,6 +629,7 @@ namespace MailChatControl
         /// <param name="strGroupId"></param>
         public void ReceiveDeleteChatGroup(string strGroupId)
         {
+            DeleteGroup(strGroupId);
         }
 
         /// <summary>
@@ -318,8 +638,15 @@ namespace MailChatControl
         /// <param name="strName"></param>
         /// <param name="listMail"></param>
         /// <param name="isRenamed">是否已经命名了</param>
-        public void CreateChatGroup(string strName, List<MCMail> listMail, bool isRenamed = false)
+        public MCServerResult<MCGroup> CreateChatGroup(string strName, List<MCMail> listMail, bool isRenamed = false)
         {
+            MCServerResult<MCGroup> mcsrResult = MCServer.Instance.ChatCreateGroup("", strName, listMail.Select(m => m.Email).ToList(), isRenamed);
+            if (!mcsrResult.isSucceed)
+                return mcsrResult;
+            AddGroup(mcsrResult.obj);
+            foreach (MCMail mcmMail in listMail.Where(m => !IsSelf(m.Email)))
+                PublishGroupMessage(mcsrResult.obj.Id, MCMessageGroupJoin.CreatePublish(mcsrResult.obj.Id, mcsrResult.obj.Name, mcmMail.Email));
+            return mcsrResult;
         }
 
         /// <summary>
