@@ -1515,6 +1515,30 @@ namespace MailChatControl
         }
 
         /// <summary>
+        /// 显示名（同 Name）
+        /// </summary>
+        public string DisplayName
+        {
+            get { return Name; }
+        }
+
+        /// <summary>
+        /// 发件人地址（同 Mail）
+        /// </summary>
+        public string FromAddress
+        {
+            get { return Mail; }
+        }
+
+        /// <summary>
+        /// 发件人名字（同 Name）
+        /// </summary>
+        public string FromPerson
+        {
+            get { return Name; }
+        }
+
+        /// <summary>
         /// 邮箱用户名（@ 之前）
         /// </summary>
         public string Uid

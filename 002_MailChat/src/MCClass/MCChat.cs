@@ -148,6 +148,31 @@ namespace MailChatControl
         }
 
         /// <summary>
+        /// 会话id（同 Id，没有时为空串）
+        /// </summary>
+        public string ID
+        {
+            get { return mTo ?? ""; }
+            set { mTo = value; }
+        }
+
+        /// <summary>
+        /// 会话的成员：私聊为对方
+        /// </summary>
+        public virtual List<MCMail> MailList
+        {
+            get { return mTo != null && mTo.IndexOf('@') > 0 ? new List<MCMail> { MCMail.CreatMCMail(mTo) } : new List<MCMail>(); }
+        }
+
+        /// <summary>
+        /// 加人时是否新建群（私聊加人成为新的群聊，群聊加人只加入本群）
+        /// </summary>
+        public bool CanUpdateAdd
+        {
+            get { return !IsGroupChat; }
+        }
+
+        /// <summary>
         /// 消息属于此会话时为 true：私聊为与对方之间的消息
         /// </summary>
         public virtual bool WantSubscribe(MCMessage msg)

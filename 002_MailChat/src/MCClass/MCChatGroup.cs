@@ -92,6 +92,70 @@ namespace MailChatControl
             base.AddContact();
         }
 
+        /// <summary>
+        /// 群成员
+        /// </summary>
+        public List<MCMail> Members
+        {
+            get { return this.Group == null ? new List<MCMail>() : this.Group.Members; }
+        }
+
+        /// <summary>
+        /// 会话的成员（同 Members）
+        /// </summary>
+        public override List<MCMail> MailList
+        {
+            get { return this.Members; }
+        }
+
+        /// <summary>
+        /// 被禁言的成员（邮箱）
+        /// </summary>
+        public List<string> BannedMember
+        {
+            get { return this.Group == null ? new List<string>() : this.Group.BannedMember; }
+        }
+
+        /// <summary>
+        /// 群主
+        /// </summary>
+        public MCMail FromMail
+        {
+            get { return this.Group == null || string.IsNullOrEmpty(this.Group.Creator) ? null : this.GetMailByMail(this.Group.Creator) ?? new MCMail(this.Group.Creator); }
+        }
+
+        /// <summary>
+        /// 全部成员
+        /// </summary>
+        public List<MCMail> AllMails()
+        {
+            return this.Members;
+        }
+
+        /// <summary>
+        /// 邮箱对应的成员，不是成员时为 null
+        /// </summary>
+        public MCMail GetMailByMail(string strMail)
+        {
+            return this.Members.FirstOrDefault(m => m.Email == strMail);
+        }
+
+        /// <summary>
+        /// 是否为群成员
+        /// </summary>
+        public bool FindAttendMember(MCMail mcmMail)
+        {
+            return this.Group != null && this.Group.IsMember(mcmMail.Email);
+        }
+
+        /// <summary>
+        /// 成员的权限：管理员或普通成员
+        /// </summary>
+        public MCChatMemberRight GetChatMemberRight(MCMail mcmMail)
+        {
+            return this.Group != null && this.Group.GroupAdmins != null && this.Group.GroupAdmins.Any(m => m.Email == mcmMail.Email) ? MCChatMemberRight.Manager : MCChatMemberRight.Member;
+        }
+
         public MCChatGroup()
         {
             this.ChatType = MCMessageType.GroupMessage;

@@ -121,6 +121,7 @@ namespace MailChat
         public static void ShowBanned(MCChatGroup mccgGroup)
         {
             BannedMembersWindow bmwWindow = new BannedMembersWindow();
+            List<string> listOldBanned = new List<string>(mccgGroup.BannedMember);
             bmwWindow.Chat = mccgGroup;
             bmwWindow.mCurrentBannedList = mccgGroup.BannedMember;
             bmwWindow.InitMemberList(mccgGroup.Members);
@@ -135,7 +136,7 @@ namespace MailChat
             }
             for (int i = 0; i < listMail.Count; i++)
             {
-                bmwWindow.lvMail.SelectedItems.Add(Tools.FindNameToListViewItem(bmwWindow.lvMail, MCChatManage.GetChatListViewItemContent(bmwWindow.Chat.FromMail, listMail[i])));
+                bmwWindow.lvMail.SelectedItems.Add(Tools.WPFElementHelper.FindNameToListViewItem(bmwWindow.lvMail, MCChatManage.GetChatListViewItemContent(bmwWindow.Chat.FromMail, listMail[i])));
             }
             bmwWindow.RefreshCheckedCount();
             bmwWindow.ShowDialog();
@@ -166,7 +167,12 @@ namespace MailChat
                 }
             }
 
-            Config.Instance.Save();
+            MCServerResult mcsrResult = MCGroupManage.Instance.SetBannedGroup(mccgGroup.Id, mccgGroup.BannedMember.Except(listOldBanned).ToList(), listOldBanned.Except(mccgGroup.BannedMember).ToList());
+            if (!mcsrResult.isSucceed)
+            {
+                mccgGroup.Group.BannedMember = listOldBanned;
+                MessageBoxMC.ShowDialog(mcsrResult.msg, WindowState.Normal);
+            }
         }
         #endregion
         /// <summary>
@@ -251,7 +257,7 @@ namespace MailChat
                         List<string> listDisplay;
                         MCChatManage.GetIM(listSource[i], out strMail, out strDisplay, out listDisplay);
 
-                        if (strMail.ToLower() == MCMail.CreateMail(Config.Instance.Leader).ToLower())
+                        if (strMail.ToLower() == Config.Instance.Leader.ToLower())
                         {
                             isSuper = true;
                         }
@@ -536,7 +542,7 @@ namespace MailChat
         /// <param name="e"></param>
         private void txtFilter_Filter(object sender, FilterEventArgs e)
         {
-            if (e.Type == FilterType.TextChanged)
+            if (e.Type == FilterEventType.Text)
             {
                 mFilterValue = txtFilter.Text;
                 //为空时关闭过滤
@@ -547,7 +553,7 @@ namespace MailChat
                 }
                 IsFilter = true;
             }
-            if (e.Type == FilterType.EnterPressed)
+            if (e.Type == FilterEventType.Enter)
             {
                 IsFilter = false;
             }

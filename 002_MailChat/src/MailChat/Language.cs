@@ -20,6 +20,30 @@ namespace MailChat
         }
 
         /// <summary>
+        /// 选中数的按钮文字（{0} 为数目）
+        /// </summary>
+        public static string IDSpecified_
+        {
+            get { return "确定({0})"; }
+        }
+
+        /// <summary>
+        /// 界面文字的格式
+        /// </summary>
+        public static string Format(string strText)
+        {
+            return strText;
+        }
+
+        /// <summary>
+        /// 文字是否含有过滤的关键字（不分大小写，关键字为空时含有）
+        /// </summary>
+        public static bool CheckKey(string strKey, string strText)
+        {
+            return string.IsNullOrEmpty(strKey) || (strText != null && strText.IndexOf(strKey, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        /// <summary>
         /// 反馈的内容（反馈窗口中填写）
         /// </summary>
         public static string MailFeedbackPost { get; set; } = "";

@@ -131,7 +131,7 @@ namespace MailChat
                 return;
             }
             List<MCMail> listRemoveMail = rmwWindow.CheckedMails;
-            MCChatManage.RemoveMailFromGroup(mccgGroup.Name, listRemoveMail);
+            MCChatManage.RemoveMailFromGroup(mccgGroup.Id, listRemoveMail);
         }
         #endregion
 
@@ -343,7 +343,7 @@ namespace MailChat
         /// <param name="e"></param>
         private void txtFilter_Filter(object sender, FilterEventArgs e)
         {
-            if (e.Type == FilterType.TextChanged)
+            if (e.Type == FilterEventType.Text)
             {
                 mFilterValue = txtFilter.Text;
                 //为空时关闭过滤
@@ -354,7 +354,7 @@ namespace MailChat
                 }
                 IsFilter = true;
             }
-            if (e.Type == FilterType.EnterPressed)
+            if (e.Type == FilterEventType.Enter)
             {
                 IsFilter = false;
             }

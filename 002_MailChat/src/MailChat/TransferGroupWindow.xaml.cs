@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Controls;
 using System.Windows.Input;
 using MailChatControl;
@@ -93,9 +96,7 @@ namespace MailChat
       MailCheckedListViewItem mItem = null;
       foreach (MCMail mTag in mMails)
       {
-        FlowDocument flowDocument = MessageRichText.Format(null, mTag.Text, "");
-        string sTag = flowDocument.Text;
-        sTag = MessageRichText.ReplaceNewlineChar(sTag);
+        string sTag = MCChatManage.GetChatListViewItemContent(mChat.FromMail, mTag);
         mItem = new MailCheckedListViewItem(sTag);
         mItem.TreeModel.Mail = mTag;
         mItem.TreeModel.Checked = false;
@@ -105,6 +106,38 @@ namespace MailChat
       ClearTreeViewItemFilter();
       lvMail.ItemsSource = tviItems;
       RefreshCheckedCount();
+    }
+    /// <summary>
+    /// 按名字排列的列表项
+    /// </summary>
+    /// <param name="listItems"></param>
+    private List<MailCheckedListViewItem> ItemsOrder(List<MailCheckedListViewItem> listItems)
+    {
+      return listItems.OrderBy(i => i.TreeModel.Mail.Name).ToList();
+    }
+    /// <summary>
+    /// 取消过滤
+    /// </summary>
+    private void ClearTreeViewItemFilter()
+    {
+      mIsFilter = false;
+      mFilterValue = "";
+    }
+    /// <summary>
+    /// 按过滤框的文字过滤列表
+    /// </summary>
+    /// <param name="lvList"></param>
+    /// <param name="e"></param>
+    private void ListViewFilter(ListView lvList, FilterEventArgs e)
+    {
+      mFilterValue = e.FilterValue;
+      mIsFilter = !string.IsNullOrEmpty(mFilterValue);
+      ICollectionView icvItems = CollectionViewSource.GetDefaultView(lvList.ItemsSource);
+      if (icvItems != null)
+      {
+        icvItems.Filter = Filter;
+        icvItems.Refresh();
+      }
     }
     /// <summary>
     /// 刷新选择数量

@@ -83,6 +83,20 @@ namespace MailChat
             }
         }
         /// <summary>
+        /// 群成员数
+        /// </summary>
+        public int DataCount
+        {
+            get { return mGroup == null ? 0 : mGroup.MemberCount; }
+        }
+        /// <summary>
+        /// 群名
+        /// </summary>
+        public string Title
+        {
+            get { return mGroup == null ? "" : mGroup.McName; }
+        }
+        /// <summary>
         /// 设置当前对话框的按钮是隐藏还是显示
         /// </summary>
         public bool ChatVisible
@@ -114,6 +128,7 @@ namespace MailChat
         public GroupInfoControl()
         {
             InitializeComponent();
+            InitAdminManage();
         }
 
         public void RefresNotice()
@@ -133,8 +148,10 @@ namespace MailChat
                 string strNotice = "";
                 if (EditInfoWindows.ShowEditInfoWindow(mGroup.Name, mGroup.Notice, 1000, 200, true, out strNotice))
                 {
-                    MCGroup.ModifyGroupNotice(mGroup.GroupId, strNotice);
-                    mGroup.Notice = strNotice;
+                    if (ShowRefused(MCGroupManage.Instance.GroupNotice(mGroup.Id, strNotice)))
+                    {
+                        return;
+                    }
                     if (string.IsNullOrEmpty(strNotice))
                     {
                         rtbGroupNotice.Document = null;
@@ -250,21 +267,21 @@ namespace MailChat
             {
                 m.IsSelected = true;
             }
-            MCGroup.SetGroupAdmin(mGroup.GroupId, mGroup.Members, true);
+            MCGroupManage.Instance.UpdateGroupAdmin(mGroup, mGroup.Members.Select(m => m.Email).ToList(), new List<string>());
             RefreshMembers();
         }
         //管理员-只保留创建者和自己
         private void MRemoveAdmin_Click(object sender, RoutedEventArgs e)
         {
             MCMail creator = this.mGroup.GetCreator();
-            List<MCMailAddress> lst_Addr = new List<MCMailAddress>();
+            List<string> lst_Addr = new List<string>();
             foreach (MailSimpleInfo m in wpMaillInfo.Children)
             {
                 if (m.CurrentMail == creator)
                 {
                     m.IsSelected = true;
                 }
-                else if (m.CurrentMail.Address.Address == MCGlobal.CurrentAccount.Address)
+                else if (m.CurrentMail.Address == MCAccount.GetDefaultAccountId())
                 {
                     m.IsSelected = true;
                     lst_Addr.Add(m.CurrentMail.Address);
@@ -274,7 +291,7 @@ namespace MailChat
                     m.IsSelected = false;
                 }
             }
-            MCGroup.SetGroupAdmin(mGroup.GroupId, lst_Addr, true);
+            MCGroupManage.Instance.UpdateGroupAdmin(mGroup, lst_Addr, mGroup.GroupAdmins.Select(m => m.Email).Except(lst_Addr).Where(m => m != mGroup.Creator).ToList());
             RefreshMembers();
         }
         //AT管理员
@@ -282,7 +299,7 @@ namespace MailChat
         {
             foreach (MailSimpleInfo m in wpMaillInfo.Children)
             {
-                m.IsSelected = m.CurrentMail.IsAdmin;
+                m.IsSelected = mGroup.UserIsAdmin(m.CurrentMail);
             }
             RefreshMembers();
         }
@@ -300,74 +317,27 @@ namespace MailChat
         }
         private void InitAdminManage()
         {
+            mAdminManageButton = btnAdminManage;
         }
         //右键菜单-解除/免去管理员
         private void MAdminManageButton_Click(object sender, RoutedEventArgs e)
         {
             if (!(sender is MenuItem))
                 return;
-            if (((sender as MenuItem).Tag as MailSimpleInfo).CurrentMail.IsAdmin)
+            MCMail mcmMail = ((sender as MenuItem).Tag as MailSimpleInfo).CurrentMail;
+            if (mGroup.UserIsAdmin(mcmMail))
             {
-                MCGroup.SetGroupAdmin(mGroup.GroupId, new List<MCMailAddress>() { ((sender as MenuItem).Tag as MailSimpleInfo).CurrentMail.Address }, false);
+                ShowRefused(MCGroupManage.Instance.SetGroupAdmin(mGroup, mcmMail, true));
             }
             else
             {
-                MCGroup.SetGroupAdmin(mGroup.GroupId, new List<MCMailAddress>() { ((sender as MenuItem).Tag as MailSimpleInfo).CurrentMail.Address }, true);
+                ShowRefused(MCGroupManage.Instance.SetGroupAdmin(mGroup, mcmMail));
             }
         }
         //选择按钮-邀请组成员
         private void BtnAll_Click(object sender, RoutedEventArgs e)
         {
-            MContactSelect m_Control = new MContactSelect();
-            WindowMC win = new MCContain(null, m_Control, false, "邀请组成员", true, new Size(500, 490));
-            win.ShowInTaskbar = false;
-            win.Owner = this.GetTopWindow();
-            m_Control.IsCommitionControl = false;
-            win.ShowDialog();
-            if (win.WindowResult)
-            {
-                ContactSelect cs = m_Control.SelectedContact;
-                if (cs == null || cs.MailChecked == null || cs.MailChecked.Count == 0)
-                    return;
-                string member = null;
-                foreach (MCMailAddress ma in cs.MailChecked)
-                {
-                    if (!mGroup.Members.Contains(ma))
-                    {
-                        mGroup.Members.Add(ma);
-                        MailSimpleInfo ms = null;
-
-                        ms = new MailSimpleInfo();
-                        ms.Height = 50;
-                        ms.Width = mMailSimpleInfoWidth;
-                        ms.Margin = new Thickness(mRowInterval / 2, 0, mRowInterval / 2, 0);
-                        if (ma == null || ma.Address == null)
-                            continue;
-                        MCMail mcmMail = MCGlobal.CurrentAccount.ContactMails.FirstOrDefault(delegate (MCMail m)
-                        {
-                            return MCGlobal.AreTheSame(m.Address.Address, ma.Address);
-                        });
-                        if (mcmMail == null)
-                        {
-                            continue;
-                        }
-                        if (member != mcmMail.Address.Address)
-                        {
-                            member = mcmMail.Address.Address;
-                            MCGroup.AddGroupMember(this.mGroup.GroupInfo, member);
-                        }
-
-                        ms.CheckedVisible = true;
-                        ms.IsSelected = false;
-                        ms.CurrentMail = mcmMail;
-                        wpMaillInfo.Children.Add(ms);
-                    }
-                }
-            }
-            else
-            {
-                return;
-            }
+            BtnAdd_Click(sender, e);
         }
         //添加按钮-添加群成员
         private void BtnAdd_Click(object sender, RoutedEventArgs e)
@@ -376,453 +346,71 @@ namespace MailChat
             {
                 return;
             }
-            MContactSelect m_Control = new MContactSelect();
-            WindowMC m_Win = new MCContain(null, m_Control, false, "添加群成员", true, new Size(500, 490));
-            m_Win.ShowInTaskbar = false;
-            m_Win.Owner = this.GetTopWindow();
-            m_Control.IsCommitionControl = false;
-            m_Win.ShowDialog();
-            if (!m_Win.WindowResult)
+            MCGroup mcgGroup = mGroup;
+            SydaRix.EmailAddressWindows.ShowSelectorWindow(this.GetTopWindow(), delegate (object objSender, MyEventArgs args)
             {
-                return;
-            }
-            ContactSelect cs = m_Control.SelectedContact;
-            if (cs == null || cs.MailChecked == null || cs.MailChecked.Count == 0)
-                return;
-
-            List<MailSimpleInfo> lstMMSF = new List<MailSimpleInfo>();
-
-            bool m_Bool = false;
-            string member = null;
-            MCGlobal.DoEvents();
-            foreach (MCMailAddress address in cs.MailChecked)
-            {
-                if (mGroup.Members.Contains(address))
+                List<MCMail> listMail = args.Mails.Where(m => !mcgGroup.IsMember(m.Email)).ToList();
+                if (listMail.Count == 0)
                 {
-                    lstMMSF.Add(wpMaillInfo.Children.Cast<MailSimpleInfo>().First(delegate (MailSimpleInfo m)
-                    {
-                        return m.CurrentMail.Address.Address == address.Address;
-                    }));
-                    continue;
+                    return;
                 }
-                else
+                MCServerResult mcsrResult = MCGroupManage.Instance.GroupAddMembers(mcgGroup.Id, mcgGroup.Name, listMail);
+                if (!mcsrResult.isSucceed)
                 {
-                    if (mGroup.Members.Any(delegate (MCMailAddress ga) { return ga.Address == address.Address; }))
-                    {
-                        lstMMSF.Add(wpMaillInfo.Children.Cast<MailSimpleInfo>().First(delegate (MailSimpleInfo m)
-                        {
-                            return m.CurrentMail.Address.Address == address.Address;
-                        }));
-                        continue;
-                    }
-                    MCMailAddress ma = MCMailAddress.Get(address.Address, address.Name);
-                    if (ma == null)
-                    {
-                        continue;
-                    }
-                    m_Bool = true;
-                    mGroup.Members.Add(ma);
-                    MailSimpleInfo ms = new MailSimpleInfo();
-                    lstMMSF.Add(ms);
-                    ms.Height = 50;
-                    ms.Width = mMailSimpleInfoWidth;
-                    ms.Margin = new Thickness(mRowInterval / 2, 0, mRowInterval / 2, 0);
-                    if (ma == null || ma.Address == null)
-                        continue;
-                    MCMail mcmMail = MCGlobal.CurrentAccount.ContactMails.FirstOrDefault(delegate (MCMail m)
-                    {
-                        if (MCGlobal.AreTheSame(m.Address.Address, ma.Address))
-                        {
-                            return true;
-                        }
-                        else if (m.Address.Address.ToLower() == "mailchat_group")
-                        {
-                            return true;
-                        }
-                        else
-                        {
-                            return false;
-                        }
-                    });
-                    if (mcmMail == null)
-                    {
-                        continue;
-                    }
-                    if (member != mcmMail.Address.Address)
-                    {
-                        member = mcmMail.Address.Address;
-                        MCGroup.AddGroupMember(this.mGroup.GroupInfo, member);
-                    }
-
-                    ms.CheckedVisible = true;
-                    ms.IsSelected = false;
-                    ms.CurrentMail = mcmMail;
-                    wpMaillInfo.Children.Add(ms);
+                    MessageBoxMC.ShowMessage(mcsrResult.msg, this.GetTopWindow());
                 }
-            }
-
-            m_Control = null;
-
-            if (m_Bool)
-            {
-                for (int i = 0; i < wpMaillInfo.Children.Count; ++i)
-                {
-                    MailSimpleInfo m = wpMaillInfo.Children[i] as MailSimpleInfo;
-                    if (m == null)continue;
-                    m.IsSelected = false;
-                }
-                foreach (MailSimpleInfo m in lstMMSF)
-                {
-                    m.IsSelected = true;
-                }
-            }
-            int ml_RowCount = (int)((wpMaillInfo.Children.Count + 1) / (wpMaillInfo.ActualWidth / mMailSimpleInfoWidth));
-
-            if (ml_RowCount * (int)(wpMaillInfo.ActualWidth / mMailSimpleInfoWidth) < wpMaillInfo.Children.Count + 1)
-            {
-                ml_RowCount++;
-            }
-
-            double height = 0;
-            if (ml_RowCount < mShowPartRowCount)
-            {
-                height = 90;
-                this.dbScrollviewer.Height = 90;
-
-                this.Margin = new Thickness(this.Margin.Left, this.Margin.Top, this.Margin.Right, 350-90);
-                this.dbScrollviewer.AllowDrop = false;
-            }
-            else
-            {
-                this.dbScrollviewer.Height = 90;
-                this.Margin = new Thickness(this.Margin.Left, this.Margin.Top, this.Margin.Right, 350-90);
-                this.dbScrollviewer.AllowDrop = true;
-            }
-            if (m_Bool)
-            {
-                btnEditGroupNotice.Margin = new Thickness(0, height + 188, 0, 0);
-                grOpenCloseGroupNotice.Margin = new Thickness(0, height + 208, 0, 0);
-                rtbGroupNotice.Margin = new Thickness(0, height + 238, 0, 0);
-
-                MCGroup.Push(mGroup.GroupId, "#" + MCGlobal.CurrentAccount.Address + " 邀请 " + string.Join(" ", lstMMSF.GetNames().Select(delegate (string n)
-                {
-                    if (string.IsNullOrEmpty(n))
-                    {
-                        return null;
-                    }
-                    if (MCMailNameLongKey.GetNameFirstKey(n) != MCGlobal.CurrentAccount.Address)
-                    {
-                        return n;
-                    }
-                    else
-                    {
-                        return null;
-                    }
-                }).Where(delegate (string s)
-                {
-                    return null != s;
-                }).Select(delegate (string n)
-                {
-                    return "#" + n;
-                })));
-            }
-            else
-            {
-                MCGroup.Push(mGroup.GroupId, "#" + MCGlobal.CurrentAccount.Address + " 已被邀请");
-            }
+                Group = MCGroupManage.Instance.GetGroup(mcgGroup.Id) ?? mcgGroup;
+            }, new List<MCMail>());
         }
         //删除按钮-删除群成员
         private void BtnRemove_Click(object sender, RoutedEventArgs e)
         {
-            if (this.GetTopWindow() is MailChatWindows)
+            if (mGroup == null)
             {
-                MailSimpleInfo m_MailSimpleInfo = (this.GetTopWindow() as MailChatWindows).wpMaillInfo.Children.Cast<MailSimpleInfo>().FirstOrDefault(delegate (MailSimpleInfo m) { return m.CurrentMail == (sender as MailSimpleInfo).CurrentMail; });
-                IEnumerable<MCMail> lst_Mail = null;
-                if (m_MailSimpleInfo == null)
-                {
-                    if (MCGlobal.AreTheSame((sender as MailSimpleInfo).CurrentMail.Address.Address, MCGlobal.CurrentAccount.Address))
-                    {
-                        lst_Mail = MCGlobal.CurrentAccount.ContactMails.Where(delegate (MCMail m) { return MCGlobal.AreTheSame(m.Address.Address, MCGlobal.CurrentAccount.Address); });
-                    }
-                    else
-                    {
-                        lst_Mail = new MCMail[] { (sender as MailSimpleInfo).CurrentMail };
-                    }
-                }
-                else
-                {
-                    lst_Mail = new MCMail[] { m_MailSimpleInfo.CurrentMail };
-                }
-
-                MCChat m_Chat = new MCChat(new MCParameter(MCGlobal.CurrentAccount), MCGlobal.CurrentUser, lst_Mail);
-                m_Chat.TemporaryId = MCGlobal.CurrentAccount.GetInstantMessageId(m_Chat.To);
-                MCGroup.ModifyGroupMember(mGroup.GroupId, lst_Mail.Select(delegate (MCMail m) { return m.Address.Address; }), false);
-                MailEditControl m_MailEditControl = new MailEditControl(m_Chat);
-                m_MailEditControl.Editer.IsGroup = true;
-                m_MailEditControl.m_CommitionContorl = (this.GetTopWindow() as CommitionControlMCGroup);
-
-                WindowMC m_WindowMC = new MCContain(null, m_MailEditControl, false, "消息回复", true, new Size(800, 500));
-
-                m_WindowMC.Owner = this.GetTopWindow();
-
-                m_MailEditControl.BeforeSend += new EventHandler<ItemEventArgs<Object>>(delegate (Object controlc, ItemEventArgs<Object> args)
-                {
-                    string gname = mGroup.Name == null ? "" : mGroup.Name.Value;
-                    if (!MailEditControl.OnBeforeSend(m_Chat, args.Item, gname, MCMailAddress.Total(mGroup.Members), lst_Mail.Select(delegate (MCMail m) { return m.Address; })))
-                    {
-                        args.Cancel = true;
-                    }
-                });
-                RedirectEventHandler re_Editor = null;
-                re_Editor = new RedirectEventHandler(delegate (object o, DataSourceEventArgs de)
-                {
-                    if (de == null || de.NavigateUri == null || de.NavigateUri.Action == null)
-                        return;
-                    switch (de.NavigateUri.Action)
-                    {
-                        case MCDataSource.MCDataSourceViewGroupInfo:
-                            MCGroup m_ViewGroup = de.NavigateUri.DataSource as MCGroup;
-                            if (m_ViewGroup == null)
-                            {
-                                return;
-                            }
-
-                            m_WindowMC.Close();
-                            m_Chat.Editer.Document = null;
-                            m_Chat.Editer.Document = m_MailEditControl.Editer.Document;
-                            if(this.GetTopWindow() is MailChatWindows)
-                            (this.GetTopWindow() as MailChatWindows).ShowMail(m_Chat);
-
-                            m_Chat.Editer.Redirect -= re_Editor;
-                            break;
-                        default:
-                            break;
-                    }
-                });
-                m_MailEditControl.Editer.Redirect += re_Editor;
-
-               m_WindowMC.ShowDialog();
+                return;
             }
-            else if (this.GetTopWindow() is ChatWindow)
-            {
-                IEnumerable<MCMail> lst_Mail = (sender as MailSimpleInfo).CurrentMail.Address.Address==MCGlobal.CurrentAccount.Address?MCGlobal.CurrentAccount.ContactMails.Where(delegate(MCMail m) { return m.IsMyMail; }):new MCMail[] { (sender as MailSimpleInfo).CurrentMail };
-                MCChat m_Chat = new MCChat(new MCParameter(MCGlobal.CurrentAccount), MCGlobal.CurrentUser, lst_Mail);
-                m_Chat.TemporaryId = MCGlobal.CurrentAccount.GetInstantMessageId(m_Chat.To);
-                MCGroup.ModifyGroupMember(mGroup.GroupId, lst_Mail.Select(delegate(MCMail m) { return m.Address.Address; }), false);
-                MailEditControl m_MailEditControl = new MailEditControl(m_Chat);
-                m_MailEditControl.Editer.IsGroup = true;
-                m_MailEditControl.m_CommitionContorl = (this.GetTopWindow() as CommitionControlMCGroup);
-
-                WindowMC m_WindowMC = new MCContain(null, m_MailEditControl, false, "消息回复", true, new Size(800, 500));
-
-                m_WindowMC.Owner = this.GetTopWindow();
-
-                m_MailEditControl.BeforeSend += new EventHandler<ItemEventArgs<Object>>(delegate(Object controlc, ItemEventArgs<Object> args)
-                    {
-                        if (!MailEditControl.OnBeforeSend(m_Chat, args.Item, mGroup.Name==null?"":mGroup.Name.Value, MCMailAddress.Total(mGroup.Members), lst_Mail.Select(delegate(MCMail m) { return m.Address; })))
-                        {
-                            args.Cancel = true;
-                        }
-                    });
-                RedirectEventHandler re_Editor = null;
-                re_Editor = new RedirectEventHandler(delegate(object o, DataSourceEventArgs de)
-                {
-                    if (de == null || de.NavigateUri == null || de.NavigateUri.Action == null)
-                        return;
-                    switch (de.NavigateUri.Action)
-                    {
-                        case MCDataSource.MCDataSourceViewGroupInfo:
-                            MCGroup m_ViewGroup = de.NavigateUri.DataSource as MCGroup;
-                            if (m_ViewGroup == null)
-                            {
-                                return;
-                            }
-
-                            m_WindowMC.Close();
-                            m_Chat.Editer.Document = null;
-                            m_Chat.Editer.Document = m_MailEditControl.Editer.Document;
-                            (this.GetTopWindow() as ChatWindow).SetChat(m_Chat);
-                            if (String.IsNullOrEmpty(m_Chat.To.Longkey) || m_Chat.To.Longkey == (MCGlobal.CurrentAccount == null ? "" : MCGlobal.CurrentAccount.Address))
-                            {
-                                if (m_Chat.To.Longkey == (MCGlobal.CurrentAccount == null ? "" : MCGlobal.CurrentAccount.Address))
-                                {
-                                            new ChatWindow(MCInstantMessageCollection.GetInfos(m_Chat.To)).Show();
-                                }
-                                else
-                                {
-                                    MailChatWindows m_MailChatWindows = this.GetTopWindow() as MailChatWindows;
-                                    if (m_MailChatWindows != null)
-                                    {
-                                        for (int i = 0; i < m_MailChatWindows.wpMailContact.Children.Count; ++i)
-                                        {
-                                            if (m_MailChatWindows.wpMailContact.Children[i] is MailSimpleInfo)
-                                            {
-                                                if ((m_MailChatWindows.wpMailContact.Children[i] as MailSimpleInfo).CurrentMail.IsMyMail)
-                                                {
-                                                    (m_MailChatWindows.wpMailContact.Children[i] as MailSimpleInfo).IsSelected = true;
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-                            }
-                            else
-                            {
-                                MailChatWindows m_MailChatWindows = this.GetTopWindow() as MailChatWindows;
-                                if (m_MailChatWindows != null)
-                                {
-                                    MCMail mail = MCGlobal.CurrentAccount.ContactMails[0];
-                                    if (MCGlobal.CurrentAccount.ContactMails.Any(delegate (MCMail m1)
-                                    {
-                                        return MCGlobal.AreTheSame(m1.Address.LongKey.Value, m_Chat.To.Longkey);
-                                    }))
-                                    {
-                                        mail = MCGlobal.CurrentAccount.ContactMails.First(delegate (MCMail m1)
-                                        {
-                                            return MCGlobal.AreTheSame(m1.Address.LongKey.Value, m_Chat.To.Longkey);
-                                        });
-                                    }
-
-                                    for (int i = 0; i < m_MailChatWindows.wpMailContact.Children.Count; ++i)
-                                    {
-                                        if (m_MailChatWindows.wpMailContact.Children[i] is MailSimpleInfo)
-                                        {
-                                            if ((m_MailChatWindows.wpMailContact.Children[i] as MailSimpleInfo).CurrentMail == mail)
-                                            {
-                                                (m_MailChatWindows.wpMailContact.Children[i] as MailSimpleInfo).IsSelected = true;
-                                            }
-                                        }
-                                    }
-                                }
-                            }
-
-                            m_Chat.Editer.Redirect -= re_Editor;
-                            break;
-                        default:
-                            break;
-                    }
-                });
-                m_MailEditControl.Editer.Redirect += re_Editor;
-                m_WindowMC.ShowDialog();
-            }
+            RemoveMembersWindow.ShowRemove(GroupChat);
         }
         //解散-离开群
         private void btnDeleteLeave_Click(object sender, RoutedEventArgs e)
         {
-            TryRun.DoWork(delegate ()
+            if (mGroup == null)
             {
-                if (mGroup.Members.Any(delegate(MCMailAddress ma) { return ma.Address == MCGlobal.CurrentAccount.Address; }))
-                {
-                    if (mGroup != null && MCGlobal.BoxShowYesNo("确定要离开本群", false, owner: this.GetTopWindow()))
-                    {
-                        MCGroup.ModifyGroupMember(mGroup.GroupId, new string[] { MCGlobal.CurrentAccount.Address }, false);
-                    }
-                    else
-                    {
-                        return;
-                    }
-                }
-                else
-                {
-                    if (mGroup != null && MCGlobal.BoxShowYesNo("确定要删除本群", false, owner: this.GetTopWindow()))
-                    {
-                        MCGroup.DeleteGroup(mGroup.GroupId);
-                    }
-                    else
-                    {
-                        return;
-                    }
-                }
-            });
+                return;
+            }
+            bool blnDelete = mGroup.IsCreator;
+            if (MessageBoxWindow.ShowMessage(this.GetTopWindow(), MCMessageBoxButtonManage.YesNo, blnDelete ? "确定要删除本群" : "确定要离开本群") != MCMessageBoxButton.Yes)
+            {
+                return;
+            }
+            MCServerResult mcsrResult = blnDelete ? MCGroupManage.Instance.DeleteChatGroup(mGroup.Id) : MCGroupManage.Instance.LeaveChatGroup(mGroup.Id);
+            if (!mcsrResult.isSucceed)
+            {
+                MessageBoxMC.ShowMessage(mcsrResult.msg, this.GetTopWindow());
+                return;
+            }
+            this.GetTopWindow().Close();
         }
         private void btnChat_Click(object sender, RoutedEventArgs e)
         {
-            var wpMaillInfo_Children_Cast = wpMaillInfo.Children.Cast<MailSimpleInfo>();
-            if (wpMaillInfo_Children_Cast.Count() == 0)
-                return;
-
-            MCMail[] mcmMails = wpMaillInfo_Children_Cast.Select(delegate (MailSimpleInfo m) { return m.CurrentMail; }).ToArray();
-
-            if (mcmMails.Length == 1)
+            MCChatGroup mccChat = GroupChat;
+            if (mccChat == null)
             {
-                if (mcmMails[0] == null)
-                {
-                    return;
-                }
-                ChatWindow mChatWindow = (from window in Application.Current.Windows.Cast<Window>()
-                                          where window is ChatWindow && (window as ChatWindow).Chat != null
-                                          where MCGlobal.AreTheSame((window as ChatWindow).Chat.To.Longkey, mcmMails[0].Address.To().Longkey)
-                                          && (window as ChatWindow).IsMC
-                                          select window as ChatWindow).OrderByDescending((window) => window.Chat.SendRecved.Recved.DetailInfo.ReceivedDate).FirstOrDefault();
-                if (mChatWindow == null)
-                {
-                    if (MCGlobal.IsCurrent(mcmMails[0]))
-                    {
-                        new ChatWindow(MCInstantMessageCollection.GetInfos(new MCMailAddress(mcmMails[0].Address.Address, false))).Show();
-                        this.GetTopWindow().Close();
-                    }
-                    else
-                    {
-                        new ChatWindow(mcmMails[0].GetInstantMessages()).Show();
-
-                        this.GetTopWindow().Close();
-                    }
-                }
-                else
-                {
-                    mChatWindow.Focus();
-                    this.GetTopWindow().Close();
-                }
+                return;
+            }
+            ChatWindow mChatWindow = Application.Current.Windows.OfType<ChatWindow>().FirstOrDefault(delegate (ChatWindow ww)
+            {
+                return ww.Chat == mccChat && ww.IsMC;
+            });
+            if (mChatWindow == null)
+            {
+                new ChatWindow(new MCChat[] { mccChat }).Show();
             }
             else
             {
-                List<MCInstantMessageCollection> lstMCIM = new List<MCInstantMessageCollection>();
-                MCMailAddress ma = null;
-                for (int i = 0; i < mcmMails.Length; ++i)
-                {
-                    MCInstantMessageCollection m_Instant = null;
-                    if (MCGlobal.IsCurrent(mcmMails[i]))
-                    {
-                        m_Instant = MCInstantMessageCollection.GetInfos(new MCMailAddress(mcmMails[i].Address.Address, false));
-                    }
-                    else
-                    {
-                        m_Instant = mcmMails[i].GetInstantMessages();
-                    }
-
-                    if (i == 0)
-                    {
-                        ma = m_Instant.To;
-                    }
-                    else
-                    {
-                        if (ma != null && ma.ToString() != m_Instant.To.ToString())
-                        {
-                            ma = null;
-                        }
-                    }
-
-                    lstMCIM.Add(m_Instant);
-                }
-
-                if (ma != null)
-                {
-                    ChatWindow mChatWindow = Application.Current.Windows.OfType<ChatWindow>().FirstOrDefault(delegate (ChatWindow ww)
-                    {
-                        return ww.Chat != null && MCGlobal.AreTheSame(ww.Chat.To.DefaultKey, ma.DefaultKey);
-                    });
-                    if (mChatWindow == null)
-                    {
-                        new ChatWindow(lstMCIM.ToArray()).Show();
-                    }
-                }
-                else
-                {
-                    new ChatWindow(lstMCIM.ToArray()).Show();
-                }
-
-                this.GetTopWindow().Close();
+                mChatWindow.Focus();
             }
+            this.GetTopWindow().Close();
         }
         private void MsicCountrol_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
@@ -845,6 +433,10 @@ namespace MailChat
             }
             MCGroup gp = mGroup as MCGroup;
             gp.PropertyChanged += Group_PropertyChanged;
+            foreach (string strProperty in new[] { "IsAdmin", "Members", "Name", "Notice", "IsBanned", "OnlyAdminCanAdd", "OnlyInternal" })
+            {
+                Group_PropertyChanged(gp, new PropertyChangedEventArgs(strProperty));
+            }
         }
         protected override void RefreshDataContext()
         {
@@ -874,7 +466,7 @@ namespace MailChat
 
                 if (mGroup.IsAdmin)
                 {
-                    if (m.CurrentMail.Address.Address == MCGlobal.CurrentAccount.Address)
+                    if (m.CurrentMail.Address == MCAccount.GetDefaultAccountId())
                     {
                         mi_MRemoveAdmin.IsEnabled = false;
                     }
@@ -899,6 +491,11 @@ namespace MailChat
         }
         private void Group_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new Action(() => Group_PropertyChanged(sender, e)));
+                return;
+            }
             MCGroup m_Group = sender as MCGroup;
             switch (e.PropertyName)
             {
@@ -921,22 +518,30 @@ namespace MailChat
                     btnDeleteLeave.Visibility = m_Group.IsAdmin ? Visibility.Visible : Visibility.Collapsed;
                     btnBanned.Visibility = m_Group.IsAdmin ? Visibility.Visible : Visibility.Collapsed;
                     btnTransferGroup.Visibility = m_Group.IsAdmin ? Visibility.Visible : Visibility.Collapsed;
+                    conRemoveMember.Visibility = m_Group.IsAdmin ? Visibility.Visible : Visibility.Collapsed;
                     RefreshMembers();
                     break;
                 case "Members":
                     ClearMembers();
                     MailSimpleInfo m_MailSimpleInfo = null;
-                    foreach (MCMailAddress ma in m_Group.Members)
+                    foreach (MCMail ma in m_Group.Members)
                     {
                         m_MailSimpleInfo = new MailSimpleInfo();
                         m_MailSimpleInfo.Height = 50;
                         m_MailSimpleInfo.Width = 200;
                         m_MailSimpleInfo.Margin = new Thickness(15 / 2, 0, 15 / 2, 0);
-                        MCMail m_Mail = ma.Mail();
+                        MCMail m_Mail = ma;
                         m_MailSimpleInfo.CurrentMail = m_Mail;
+                        (m_MailSimpleInfo.ContextMenu.Items[0] as MenuItem).Visibility = m_Group.UserIsAdmin(m_Mail) ? Visibility.Collapsed : Visibility.Visible;
+                        (m_MailSimpleInfo.ContextMenu.Items[1] as MenuItem).Visibility = m_Group.UserIsAdmin(m_Mail) ? Visibility.Visible : Visibility.Collapsed;
+                        foreach (MenuItem mi in m_MailSimpleInfo.ContextMenu.Items)
+                        {
+                            mi.Click += MAdminManageButton_Click;
+                        }
                         wpMaillInfo.Children.Add(m_MailSimpleInfo);
                     }
                     RefreshMembers();
+                    RefreshDataContext();
                     break;
                 case "Name":
                     if (m_Group.IsAdmin)
@@ -972,8 +577,8 @@ namespace MailChat
                         rtbGroupNotice.Margin = new Thickness(0, mGroup.Members.Count * 73 + 190, 0, 0);
                     }
                     break;
-                case "Banned":
-                    cbGroupBanned.IsChecked = m_Group.Banned;
+                case "IsBanned":
+                    cbGroupBanned.IsChecked = m_Group.IsBanned;
                     break;
                 case "OnlyAdminCanAdd":
                     cbGroupOnlyAdminCanAdd.IsChecked = m_Group.OnlyAdminCanAdd;
@@ -1023,8 +628,8 @@ namespace MailChat
                     break;
             }
             var win = this.GetTopWindow();
-            if (win is GroupInfoWindows)
-                (win as GroupInfoWindows).GroupName = m_Group.Name == null ? "" : m_Group.Name.Value;
+            if (win is ChatWindow && (win as ChatWindow).Chat != null && (win as ChatWindow).Chat.Id == m_Group.Id)
+                (win as ChatWindow).ChatTitleText = m_Group.McName;
         }
         //修改组名称
         private void btnEditGroupName_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -1036,23 +641,15 @@ namespace MailChat
             if (mGroup.IsAdmin)
             {
                 string strName = "";
-                if (EditInfoWindows.ShowEditInfoWindow(mGroup.Name==null?"": mGroup.Name.Value, strName, 30, 45, false, out strName))
+                if (EditInfoWindows.ShowEditInfoWindow(mGroup.Name==null?"": mGroup.Name, strName, 30, 45, false, out strName))
                 {
-                    MCGroup.ModifyGroupName(mGroup.GroupInfo, strName);
+                    if (ShowRefused(MCGroupManage.Instance.GroupRename(mGroup.Id, strName)))
+                    {
+                        return;
+                    }
                     if (this.GetTopWindow() is ChatWindow)
                     {
-                        (this.GetTopWindow() as ChatWindow).ChatTitleText = mGroup.Name == null ? "" : mGroup.Name.Value;
-                    }
-                    else if (this.GetTopWindow() is MailChatWindows)
-                    {
-                        if ((this.GetTopWindow() as MailChatWindows).mChat != null && (this.GetTopWindow() as MailChatWindows).mChat.To == mGroup.GroupInfo)
-                        {
-                            (this.GetTopWindow() as MailChatWindows).lblChatText.Text = mGroup.Name == null ? "" : mGroup.Name.Value;
-                        }
-                    }
-                    else if (this.GetTopWindow() is GroupInfoWindows)
-                    {
-                        ((GroupInfoWindows)this.GetTopWindow()).GroupName = mGroup.Name == null ? "" : mGroup.Name.Value;
+                        (this.GetTopWindow() as ChatWindow).ChatTitleText = mGroup.Name == null ? "" : mGroup.Name;
                     }
 
                 }
@@ -1074,8 +671,10 @@ namespace MailChat
                 string strNotice = "";
                 if (EditInfoWindows.ShowEditInfoWindow("群公告", mGroup.Notice, 1000, 200, true, out strNotice))
                 {
-                    MCGroup.ModifyGroupNotice(mGroup.GroupId, strNotice);
-                    mGroup.Notice = strNotice;
+                    if (ShowRefused(MCGroupManage.Instance.GroupNotice(mGroup.Id, strNotice)))
+                    {
+                        return;
+                    }
                     if (string.IsNullOrEmpty(strNotice))
                     {
                         rtbGroupNotice.Document = null;
@@ -1107,16 +706,11 @@ namespace MailChat
 
         private void btnBanned_Click(object sender, RoutedEventArgs e)
         {
-            if (cbGroupBanned.IsChecked == true)
+            if (mGroup == null)
             {
-                mGroup.Banned = false;
-                cbGroupBanned.IsChecked = false;
+                return;
             }
-            else
-            {
-                mGroup.Banned = true;
-                cbGroupBanned.IsChecked = true;
-            }
+            BannedMembersWindow.ShowBanned(GroupChat);
         }
 
         private void btnTransferGroup_Click(object sender, RoutedEventArgs e)
@@ -1125,35 +719,36 @@ namespace MailChat
             {
                 return;
             }
-            var win = this.GetTopWindow();
-            if (win is TransferGroupsWindows)
+            TransferGroupWindow.ShowTransfer(GroupChat);
+        }
+
+        private void btnAdminManage_Click(object sender, RoutedEventArgs e)
+        {
+            if (mGroup == null)
+            {
                 return;
-            TransferGroup tg = new TransferGroup(mGroup);
-            if (tg.ShowInTaskbar == false)
-                tg.ShowInTaskbar = true;
-            try
-            {
-                tg.Owner = win;
             }
-            catch
-            {
+            SydaRix.GroupAdminsWindow.ShowManage(GroupChat);
+        }
 
-            }
-            tg.Show();
-            if (win.ShowInTaskbar)
-                win.ShowInTaskbar = false;
-            if (win.IsVisible == true)
-            {
-                try
-                {
-                    win.Close();
-                }
-                catch
-                {
-                    MCGlobal.Log("win.Close() failed");
-                }
-            }
+        /// <summary>
+        /// 当前群的会话
+        /// </summary>
+        private MCChatGroup GroupChat
+        {
+            get { return MCChatGroup.GetMCChatGroup(mGroup); }
+        }
 
+        /// <summary>
+        /// 群管理的操作被拒绝时显示原因
+        /// </summary>
+        private bool ShowRefused(MCServerResult mcsrResult)
+        {
+            if (!mcsrResult.isSucceed)
+            {
+                MessageBoxMC.ShowMessage(mcsrResult.msg, this.GetTopWindow());
+            }
+            return !mcsrResult.isSucceed;
         }
 
         private void cbGroupBanned_Click(object sender, RoutedEventArgs e)
@@ -1162,7 +757,10 @@ namespace MailChat
             {
                 return;
             }
-            mGroup.Banned = cbGroupBanned.IsChecked != false;
+            if (ShowRefused(MCGroupManage.Instance.SetBannedGroup(mGroup.Id, cbGroupBanned.IsChecked != false)))
+            {
+                cbGroupBanned.IsChecked = mGroup.IsBanned;
+            }
         }
 
         private void cbGroupOnlyAdminCanAdd_Click(object sender, RoutedEventArgs e)
@@ -1171,7 +769,10 @@ namespace MailChat
             {
                 return;
             }
-            mGroup.OnlyAdminCanAdd = cbGroupOnlyAdminCanAdd.IsChecked != false;
+            if (ShowRefused(MCGroupManage.Instance.UpdateGroupSetting(mGroup.Id, "onlyadmincanadd", cbGroupOnlyAdminCanAdd.IsChecked != false ? "1" : "0")))
+            {
+                cbGroupOnlyAdminCanAdd.IsChecked = mGroup.OnlyAdminCanAdd;
+            }
         }
 
         private void cbGroupOnlyInternal_Click(object sender, RoutedEventArgs e)
@@ -1180,7 +781,10 @@ namespace MailChat
             {
                 return;
             }
-            mGroup.OnlyInternal = cbGroupOnlyInternal.IsChecked != false;
+            if (ShowRefused(MCGroupManage.Instance.UpdateGroupSetting(mGroup.Id, "onlyinternal", cbGroupOnlyInternal.IsChecked != false ? "1" : "0")))
+            {
+                cbGroupOnlyInternal.IsChecked = mGroup.OnlyInternal;
+            }
         }
 
         private void TextBlock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -14,5 +14,22 @@ namespace SydaRix
         /// 窗口框架高度
         /// </summary>
         public const int SKINFRAME_HEIGHT = 520;
+
+        /// <summary>
+        /// 窗口框架的缩放
+        /// </summary>
+        public static double SkinFrameScale = 1.0;
+
+        public const string STR42 = "STR42";
+        public const string STR43 = "STR43";
+        public const string STR420 = "STR420";
+
+        /// <summary>
+        /// 界面文字（Lang.resx），没有时为键本身
+        /// </summary>
+        public static string GetString(string strKey)
+        {
+            return Lang.Strings.ResourceManager.GetString(strKey, Lang.Strings.Culture) ?? strKey;
+        }
     }
 }

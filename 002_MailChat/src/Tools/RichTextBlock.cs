@@ -66,6 +66,24 @@ namespace MailChat
 
         }
 
+        /// <summary>
+        /// 显示消息文字（如群公告），msg 为文字所属的消息，可为 null
+        /// </summary>
+        public void SetMSGDocument(MCMessage msg, String strText)
+        {
+            this.mTag = msg;
+            this.mText = strText;
+            this.Document = new FlowDocument(new Paragraph(new Run(strText ?? "")));
+        }
+
+        /// <summary>
+        /// 显示文字的控件（即本身）
+        /// </summary>
+        public RichTextBox GetInnerControl()
+        {
+            return this;
+        }
+
         protected override Size ArrangeOverride(Size arrangeBounds)
         {
             if (this.mAdjustWidth)

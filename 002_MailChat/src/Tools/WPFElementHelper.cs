@@ -29,5 +29,21 @@ namespace Tools
             }
             return null;
         }
+
+        /// <summary>
+        /// 列表中内容为该文字的项，没有时为 null
+        /// </summary>
+        public static System.Windows.Controls.ListViewItem FindNameToListViewItem(System.Windows.Controls.ListView lvList, string strContent)
+        {
+            foreach (object objItem in lvList.Items)
+            {
+                System.Windows.Controls.ListViewItem lviItem = objItem as System.Windows.Controls.ListViewItem ?? lvList.ItemContainerGenerator.ContainerFromItem(objItem) as System.Windows.Controls.ListViewItem;
+                if (lviItem != null && lviItem.Content as string == strContent)
+                {
+                    return lviItem;
+                }
+            }
+            return null;
+        }
     }
 }

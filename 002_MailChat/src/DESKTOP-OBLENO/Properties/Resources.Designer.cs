@@ -42,6 +42,30 @@ namespace MailChat.Properties {
             }
         }
         
+        internal static string Add {
+            get {
+                return "添加";
+            }
+        }
+        
+        internal static string lbl_User {
+            get {
+                return "成员";
+            }
+        }
+        
+        internal static string msg_error_max_chat_person {
+            get {
+                return "最多只能选择{0}个联系人";
+            }
+        }
+        
+        internal static string msg_created {
+            get {
+                return "群聊已创建";
+            }
+        }
+        
         internal static System.Drawing.Bitmap _404_en_US {
             get {
                 return null;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -21,6 +22,39 @@ namespace MailChat
 
         private FilterContactControl mFilterChat;
 
+        /// <summary>
+        /// 建群或加人
+        /// </summary>
+        private ChatThreadSql mChatThreadSql = new ChatThreadSql();
+
+        /// <summary>
+        /// 选中的部门
+        /// </summary>
+        private string mDepartment;
+
+        /// <summary>
+        /// 勾选的联系人
+        /// </summary>
+        private BindingList<MCMail> mAllCheckedMailList
+        {
+            get { return MCMailChecked.Instance.AllCheckedMail; }
+        }
+
+        /// <summary>
+        /// 勾选的联系人（同 mAllCheckedMailList）
+        /// </summary>
+        private BindingList<MCMail> mCheckedMailList
+        {
+            get { return MCMailChecked.Instance.AllCheckedMail; }
+        }
+
+        /// <summary>
+        /// 搜索结果下拉框的位置与宽度（0 为默认）
+        /// </summary>
+        public double FilterX { get; set; }
+        public double FilterY { get; set; }
+        public double FilterWidth { get; set; }
+
         public MCChat Chat
         {
             get { return mChat; }
@@ -37,6 +71,15 @@ namespace MailChat
         {
             mFilterChat = conContactSelect.FilterContactControl;
             mFilterChat.SelectedContactChanged += new EventHandler(MFilterChat_SelectedContactChanged);
+            conContactSelect.MailAdded += new EventHandler(ContactTreeviewItem_MailAdded);
+            conContactSelect.MailRemove += new EventHandler(ContactTreeviewItem_MailRemove);
+            conContactSelect.GroupChanged += new EventHandler(ContactTreeviewItem_GroupChanged);
+            conContactSelect.MailChanged += new EventHandler(conContactSelect_MailChanged);
+            conContactSelect.IsCheckAllChanged += new EventHandler(ContactTreeviewItem_IsCheckAllChanged);
+            conContactSelect.CheckedMailToMax += new EventHandler(ContactTreeViewItem_CheckedMailToMax);
+            conContactSelect.ListViewItemClick += conContactSelect_ListViewItemClick;
+            mCheckedMailList.ListChanged += new ListChangedEventHandler(AllCheckedMail_ListChanged);
+            lvMaill.ItemsSource = mCheckedMailList;
             if (mIsFilter == false)
                 UpdateItemCount();
         }
@@ -56,18 +99,20 @@ namespace MailChat
             {
                 if (wfwChat.mChat.ID != "")
                 {
-                    wfwChat.lblTitle.Text = Resources.Add + Resources.lbl_User;
-                    wfwChat.btnOk.Content = Resources.Add;
+                    wfwChat.lblTitle.Text = Properties.Resources.Add + Properties.Resources.lbl_User;
+                    wfwChat.btnOk.Content = Properties.Resources.Add;
                 }
             }
             
 
+            MCMailChecked.Instance.StartChecked(new List<MCMail>());
             wfwChat.ShowDialog();
         }
 
         public static void ShowAddChat()
         {
             AddChatWindow wfwChat = new AddChatWindow();
+            MCMailChecked.Instance.StartChecked(new List<MCMail>());
             wfwChat.ShowDialog();
         }
 
@@ -82,6 +127,50 @@ namespace MailChat
             conContactSelect.ListViewItemClick -= conContactSelect_ListViewItemClick;
 
             mCheckedMailList.ListChanged -= new ListChangedEventHandler(AllCheckedMail_ListChanged);
+            MCMailChecked.Instance.StopChecked();
+        }
+
+        /// <summary>
+        /// 显示已选人数与还可选的人数
+        /// </summary>
+        private void UpdateItemCount()
+        {
+            lblItemCount.Text = string.Format("已选{0}人，还可选{1}人", mAllCheckedMailList.Count, Math.Max(0, GetCanSelectedCount() - mAllCheckedMailList.Count));
+        }
+
+        private void ShowMessageBoxError(string strMessage)
+        {
+            MessageBoxMC.ShowMessage(strMessage, this);
+        }
+
+        private void ContactTreeviewItem_MailAdded(object sender, EventArgs e)
+        {
+            UpdateItemCount();
+        }
+
+        private void ContactTreeviewItem_MailRemove(object sender, EventArgs e)
+        {
+            UpdateItemCount();
+        }
+
+        private void ContactTreeviewItem_GroupChanged(object sender, EventArgs e)
+        {
+            UpdateItemCount();
+        }
+
+        private void ContactTreeviewItem_IsCheckAllChanged(object sender, EventArgs e)
+        {
+            UpdateItemCount();
+        }
+
+        private void conContactSelect_MailChanged(object sender, EventArgs e)
+        {
+            UpdateItemCount();
+        }
+
+        private void conContactSelect_ListViewItemClick(object sender, EventArgs e)
+        {
+            UpdateItemCount();
         }
 
         private int GetCanSelectedCount()
@@ -107,7 +196,7 @@ namespace MailChat
 
         private void ContactTreeViewItem_CheckedMailToMax(object sender, EventArgs e)
         {
-            ShowMessageBoxError(Resources.msg_error_max_chat_person.Replace("{0}", GetCanSelectedCount().ToString()));
+            ShowMessageBoxError(Properties.Resources.msg_error_max_chat_person.Replace("{0}", GetCanSelectedCount().ToString()));
         }
 
         private void RowDefinition_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -143,7 +232,7 @@ namespace MailChat
 
             if (mChat.MailList.Count + mAllCheckedMailList.Count > EISConfig.ChatMailCount)
             {
-                ShowMessageBoxError(Resources.msg_error_max_chat_person.Replace("{0}", GetCanSelectedCount().ToString()));
+                ShowMessageBoxError(Properties.Resources.msg_error_max_chat_person.Replace("{0}", GetCanSelectedCount().ToString()));
                 return ;
             }
             else
@@ -157,7 +246,7 @@ namespace MailChat
             ToClose();
 
             if (mIsFilter == true)
-                MessageBoxMC.ShowDialog(Resources.msg_created, WindowState);
+                MessageBoxMC.ShowDialog(Properties.Resources.msg_created, WindowState);
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)

@@ -88,6 +88,14 @@ namespace MailChatControl
 		public List<MCMail> GroupAdmins { get => mGroupAdmins; set => mGroupAdmins = value; }
 
 		/// <summary>
+		/// 群主（成员中的）
+		/// </summary>
+		public MCMail GetCreator()
+		{
+			return mMembers.FirstOrDefault(d => d.Email == mCreator);
+		}
+
+		/// <summary>
 		/// 判断用户是否为群管理员
 		/// </summary>
 		/// <param name="user"></param>

@@ -4,12 +4,12 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Security.Cryptography;
-using SydaRixControl;
+using MailChatControl;
+using MailChat;
 
 namespace SydaRix
 {
@@ -95,14 +95,27 @@ namespace SydaRix
 
             window.Owner = MCGlobal.wMain;
             window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            window.ShowDialog();
+            window.Chat = mccgGroup;
+            window.SetMails(mccgGroup.Members);
+            if (window.ShowDialog() != true)
+            {
+                return;
+            }
+            List<string> listAdmins = window.CheckedMails.Select(m => m.Email).ToList();
+            List<string> listOldAdmins = mccgGroup.Group.GroupAdmins.Select(m => m.Email).ToList();
+            MCServerResult mcsrResult = MCGroupManage.Instance.UpdateGroupAdmin(mccgGroup.Group, listAdmins.Except(listOldAdmins).ToList(), listOldAdmins.Except(listAdmins).Where(m => m != mccgGroup.Group.Creator).ToList());
+            if (!mcsrResult.isSucceed)
+            {
+                MCGlobal.ShowMessage(mcsrResult.msg);
+            }
         }
 
         public void SetMails(List<MCMail> listMail)
         {
             this.mMails = listMail;
             this.mIsFilter = false;
-            this.lvMail.ItemsSource = mMails;
+            this.mItems = listMail.Select(m => new MailCheckedListViewItem(MCChatManage.GetChatListViewItemContent(mChat.FromMail, m)) { User = m, IsChecked = mChat.GetChatMemberRight(m) == MCChatMemberRight.Manager }).ToList();
+            this.lvMail.ItemsSource = mItems;
             this.RefreshCheckedCount();
             this.mIsFilter = true;
         }
@@ -206,13 +219,13 @@ namespace SydaRix
             if (string.IsNullOrEmpty(strFilter))
             {
                 this.mIsFilter = false;
-                this.lvMail.ItemsSource = mMails;
+                this.lvMail.ItemsSource = mItems;
                 this.mIsFilter = true;
             }
             else
             {
                 this.mIsFilter = false;
-                this.lvMail.ItemsSource = mMails.Where(m => m.DisplayName.Contains(mFilterValue) || m.Email.Contains(mFilterValue));
+                this.lvMail.ItemsSource = mItems.Where(m => m.User.DisplayName.Contains(mFilterValue) || m.User.Email.Contains(mFilterValue));
                 this.mIsFilter = true;
             }
             this.RefreshCheckedCount();

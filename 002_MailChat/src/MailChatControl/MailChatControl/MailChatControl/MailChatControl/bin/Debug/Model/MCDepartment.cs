@@ -16,6 +16,14 @@ namespace MailChatControl
             set { mId = value; }
         }
 
+        /// <summary>
+        /// 部门编号（同 Id）
+        /// </summary>
+        public string ID
+        {
+            get { return mId; }
+        }
+
         private string mName = string.Empty;
         /// <summary>
         /// 部门名称
