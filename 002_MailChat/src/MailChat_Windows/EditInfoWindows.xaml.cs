@@ -54,7 +54,7 @@ namespace MailChat
 
         private void tbGroupName_TextChanged(object sender, TextChangedEventArgs e)
         {
-
+            lblTextCount.Text = tbGroupName.Text.Length + "/" + tbGroupName.MaxLength;
         }
 
         private void RowDefinition_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
