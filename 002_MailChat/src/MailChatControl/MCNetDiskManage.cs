@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Aliyun.OSS.Common;
 using System.Windows;
 using System.Xml.XPath;
-using Aliyun.OSS.Util;
 using Newtonsoft.Json;
 using Tools;
 
@@ -136,6 +135,14 @@ namespace MailChatControl
             }
         }
 
+        /// <summary>
+        /// 同步路径已更新（根为 strRootId）
+        /// </summary>
+        private void UpdateSyncPath(string strRootId)
+        {
+            this.OnPropertyChanged("SyncPath");
+        }
+
         public int Concurrency
         {
             get
@@ -248,5 +255,86 @@ namespace MailChatControl
             }
         }
 
+    }
+
+    /// <summary>
+    /// 网盘账号：读取网盘的目录树（MainWindow.NetDiskAccount / NetDiskRoot）
+    /// </summary>
+    public class MCNetDiskManage
+    {
+        static object mInstanceLockObject = new object();
+
+        static MCNetDiskManage mInstance = null;
+        public static MCNetDiskManage Instance
+        {
+            get
+            {
+                if (mInstance == null)
+                {
+                    lock (mInstanceLockObject)
+                    {
+                        if (mInstance == null)
+                            mInstance = new MCNetDiskManage();
+                    }
+                }
+                return mInstance;
+            }
+        }
+
+        /// <summary>
+        /// 登录账号的邮箱
+        /// </summary>
+        public string Mail
+        {
+            get { return DataManager.Instance.MMail.Mail; }
+        }
+
+        /// <summary>
+        /// 网盘根目录（读取时从网盘取其下的文件夹树）
+        /// </summary>
+        public MCNetDiskFile Root
+        {
+            get
+            {
+                MCNetDiskFile ndfRoot = new MCNetDiskFile() { virtualPath = "/", IsDirectory = true };
+                string strInfo;
+                this.GetCloudDiskFile("/", true, ref ndfRoot, out strInfo, true, false);
+                return ndfRoot;
+            }
+        }
+
+        /// <summary>
+        /// 读取网盘路径 strPath 下的文件夹（blnDirOnly 时只有文件夹）与文件到 ndfFile.Child；
+        /// blnSubDirs 时连同服务器给出的下级文件夹，blnRefresh 时下级文件夹标记为用时再读。返回服务器的结果码（0 成功）
+        /// </summary>
+        public int GetCloudDiskFile(string strPath, bool blnDirOnly, ref MCNetDiskFile ndfFile, out string strRetInfo, bool blnSubDirs, bool blnRefresh)
+        {
+            MCNetDiskResult ndrResult = MCServer.Instance.GetNetDiskFiles(this.Mail, blnDirOnly, strPath);
+            strRetInfo = ndrResult.ServerResult == null ? null : ndrResult.ServerResult.msg;
+            if (ndrResult.dirs == null)
+            {
+                return -1;
+            }
+            ndfFile.Child = new List<MCNetDiskFile>();
+            foreach (MCNetDiskFile ndfDir in ndrResult.dirs)
+            {
+                ndfDir.IsDirectory = true;
+                this.SetChild(ndfDir, blnSubDirs, blnRefresh);
+                ndfFile.Child.Add(ndfDir);
+            }
+            ndfFile.Child.AddRange(ndrResult.files ?? new List<MCNetDiskFile>());
+            return 0;
+        }
+
+        private void SetChild(MCNetDiskFile ndfDir, bool blnSubDirs, bool blnRefresh)
+        {
+            ndfDir.IsRefresh = blnRefresh || !blnSubDirs;
+            ndfDir.Child = blnSubDirs ? ndfDir.dirs : null;
+            foreach (MCNetDiskFile ndfSub in ndfDir.dirs)
+            {
+                ndfSub.IsDirectory = true;
+                this.SetChild(ndfSub, blnSubDirs, blnRefresh);
+            }
+        }
     }
 }

@@ -82,6 +82,38 @@ namespace MailChatControl
             Command?.Invoke(strCommand, e);
         }
 
+        #region 键值参数（保存在参数 Hives 中，键为“类名.键”）
+        protected bool LoadKVBoolValue(string strKey, bool blnDefault)
+        {
+            return ParameterHandle.GetParameterBool(GetType().Name + "." + strKey, blnDefault);
+        }
+
+        protected int LoadKVIntValue(string strKey, int inDefault)
+        {
+            return (int)ParameterHandle.GetParameterLong(GetType().Name + "." + strKey, inDefault);
+        }
+
+        protected string LoadKVStringValue(string strKey, string strDefault)
+        {
+            return ParameterHandle.GetParameterString(GetType().Name + "." + strKey, strDefault);
+        }
+
+        protected void SaveKVBoolValue(string strKey, bool blnValue)
+        {
+            ParameterHandle.SetParameter(GetType().Name + "." + strKey, blnValue);
+        }
+
+        protected void SaveKVValue(string strKey, long lonValue)
+        {
+            ParameterHandle.SetParameter(GetType().Name + "." + strKey, lonValue);
+        }
+
+        protected void SaveKVValue(string strKey, string strValue)
+        {
+            ParameterHandle.SetParameter(GetType().Name + "." + strKey, strValue);
+        }
+        #endregion
+
         public void Dispose()
         {
             Dispose(true);

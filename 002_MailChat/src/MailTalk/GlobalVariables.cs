@@ -19,6 +19,11 @@ namespace MailTalk
         public static MCNoticeManage NoticeManage { get; } = new MCNoticeManage();
 
         /// <summary>
+        /// 通用设置
+        /// </summary>
+        public static CommonSettingInfo CommonSettingInfo { get; } = new CommonSettingInfo();
+
+        /// <summary>
         /// 登录账号的 uid（未登录为 0）
         /// </summary>
         public static long AccountId

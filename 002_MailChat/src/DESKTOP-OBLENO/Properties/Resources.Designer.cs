@@ -1417,5 +1417,14 @@ namespace MailChat.Properties {
                 return null;
             }
         }
+        
+        /// <summary>
+        ///   网盘（网盘根目录的显示名）
+        /// </summary>
+        internal static string NetDisk {
+            get {
+                return "网盘";
+            }
+        }
     }
 }

@@ -175,6 +175,46 @@ namespace MailChatControl
                 m_files = value;
             }
         }
+        /// <summary>
+        /// 子文件夹与文件（网盘目录树）
+        /// </summary>
+        public List<MCNetDiskFile> Child { get; set; }
+        /// <summary>
+        /// 子文件夹还没有读取，用时从网盘读取
+        /// </summary>
+        public bool IsRefresh { get; set; }
+        /// <summary>
+        /// 是否文件夹（fileType 0 为文件夹）
+        /// </summary>
+        public bool IsDirectory
+        {
+            get { return m_fileType == 0; }
+            set { m_fileType = value ? 0 : 1; }
+        }
+        /// <summary>
+        /// 网盘中的完整路径
+        /// </summary>
+        public string FullName
+        {
+            get { return m_virtualPath; }
+        }
+        public string Name
+        {
+            get { return m_fileName; }
+            set { m_fileName = value; }
+        }
+        public string LocalPath
+        {
+            get { return m_localPath; }
+            set { m_localPath = value; }
+        }
+        /// <summary>
+        /// 同步路径中的一级文件夹：序号、名字、文件夹名与所在的根
+        /// </summary>
+        public string dirNum { get; set; }
+        public string name { get; set; }
+        public string dirName { get; set; }
+        public string rootId { get; set; }
         public MCNetDiskFile()
         {
         }

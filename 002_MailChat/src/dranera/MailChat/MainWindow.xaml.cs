@@ -461,20 +461,34 @@ namespace MailChat
         #endregion
 
         #region MCUser MCModule.NETDISK 处理
+        private NetDiskControl mNetDiskControl;
+
+        /// <summary>
+        /// 网盘账号与网盘根目录
+        /// </summary>
+        public MCNetDiskManage NetDiskAccount
+        {
+            get { return MCNetDiskManage.Instance; }
+        }
+
+        public MCNetDiskFile NetDiskRoot
+        {
+            get { return NetDiskAccount.Root; }
+        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void InitNetDisk() { }
+        public void InitNetDisk() { if (mNetDiskControl == null) mNetDiskControl = new NetDiskControl(); }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void StartNetDisk() { }
+        public void StartNetDisk() { InitNetDisk(); mNetDiskControl.Start(); }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void StopNetDisk() { }
+        public void StopNetDisk() { if (mNetDiskControl != null) mNetDiskControl.Stop(); }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public bool HasNetDiskTask() { return true; }
+        public bool HasNetDiskTask() { return mNetDiskControl != null && mNetDiskControl.HasUploadTask(); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void btnCloud_Click(object sender, RoutedEventArgs e) { }
+        private void btnCloud_Click(object sender, RoutedEventArgs e) { InitNetDisk(); ccModule.Content = mNetDiskControl; }
         #endregion
 
         #region 登录的账号

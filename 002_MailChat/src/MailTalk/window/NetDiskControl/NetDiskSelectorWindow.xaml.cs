@@ -8,6 +8,7 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using MailChatControl;
+using MailTalk;
 
 namespace MailChat
 {
@@ -146,6 +147,7 @@ namespace MailChat
 
         private void WindowMC_Unloaded(object sender, RoutedEventArgs e)
         {
+            mShowWindow = null;
             UpdateTimer.Stop();
             UpdateTimer.Elapsed -= UpdateTimer_Elapsed;
             UpdateTimer = null;
