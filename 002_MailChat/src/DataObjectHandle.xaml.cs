@@ -5,11 +5,17 @@ using MailChatControl;
 using System.Windows.Interop;
 using System.Windows.Forms;
 using Tools;
+using Path = MailChatControl.MCPath;
 
 namespace MailChat
 {
     public class DataObjectHandle
     {
+        /// <summary>
+        /// 剪贴板中 MailChat 数据（图片、文件、语音的 Json）的格式
+        /// </summary>
+        public const string DataFormatMailChat = "MailChat";
+
         public static System.Windows.IDataObject GetImageDataObject(MCImage mciImage)
         {
             MCImage mci = (MCImage.GetNewInstance(mciImage));

@@ -412,6 +412,24 @@ namespace MailChatControl
         {
         }
 
+        private MCMedia mMedia;
+
+        /// <summary>
+        /// 媒体的内容：消息 Json 的 Media
+        /// </summary>
+        public MCMedia Media
+        {
+            get
+            {
+                if (mMedia == null)
+                {
+                    JObject joMedia = JsonMessage == null ? null : JsonMessage["Media"] as JObject;
+                    mMedia = joMedia == null ? new MCMedia() : joMedia.ToObject<MCMedia>();
+                }
+                return mMedia;
+            }
+        }
+
         private MCMessageMedia(MCMessage msg) : base(msg)
         {
 

@@ -64,6 +64,8 @@ namespace MailChatServer
                 ["/chat/upload/image"] = r => Upload(r, "image"),
                 ["/chat/upload/avatar"] = r => Upload(r, "avatar"),
                 ["/chat/download/url"] = Download,
+                // OSS 服务的连接检查（MCOSSManaage.CheckOSS；OSS 本身是客户端设置的 stubs/Aliyun.OSS 文件夹）
+                ["/oss/connection"] = r => Ok(true),
                 // 群
                 ["/chat_group/create"] = GroupCreate,
                 ["/chat_group/member_add"] = GroupAddMember,

@@ -1,10 +1,12 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
 using MailChat.Tests.Support;
 using MailChatControl;
 using MailChatServer;
+using Newtonsoft.Json.Linq;
 using SydaRix;
 using Xunit;
 
@@ -55,6 +57,66 @@ namespace MailChat.Tests
             finally
             {
                 controller.Stop();
+            }
+        }
+
+        [Fact]
+        public void FileSentByAIsDownloadedByTheReceiverByteIdentical()
+        {
+            using (MessagingPeer b = new MessagingPeer("b-file@netdisk.test"))
+            {
+                byte[] content = new byte[300 * 1024];
+                new Random(9).NextBytes(content);
+                string path = NetDiskSupport.TempFile("文件-" + Guid.NewGuid().ToString("N") + ".bin", content);
+                MCMessageFile sent = MCMessageFile.CreatePublish(MCChatsMgr.Instance.GetChat(b.User.Mail), path);
+
+                sent.UploadFile();
+                MCMessageFile received = Assert.IsType<MCMessageFile>(MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1));
+
+                Assert.Equal(sent.File.Key, received.File.Key);
+                Assert.Equal(Path.GetFileName(path), received.File.Name);
+                NetDiskSupport.Until(() => File.Exists(received.File.Cache) && File.ReadAllBytes(received.File.Cache).SequenceEqual(content), 15);
+            }
+        }
+
+        [Fact]
+        public void ImageAndItsThumbnailRoundTripThroughOss()
+        {
+            MCOSSManaage.Instance.RefreshOSSClient();
+            using (MessagingPeer b = new MessagingPeer("b-image@netdisk.test"))
+            using (Bitmap bitmap = new Bitmap(800, 600))
+            {
+                bitmap.SetPixel(10, 20, Color.Red);
+                string path = NetDiskSupport.TempFile("图片-" + Guid.NewGuid().ToString("N") + ".png", new byte[0]);
+                bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+
+                MCMessageImage.CreatePublish(MCChatsMgr.Instance.GetChat(b.User.Mail), path);
+                MCMessageImage received = Assert.IsType<MCMessageImage>(MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1));
+
+                Assert.Equal(1, received.Image.ProgressPercent);
+                Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(received.Image.Path));
+                Assert.Equal(new Size(800, 600), new Size(received.Image.Width, received.Image.Height));
+                NetDiskSupport.Until(() => received.Image.BreviaryDownloadState == MCImageBreviaryDownloadState.SUCCESS, 10);
+                Assert.Equal(File.ReadAllBytes(Tools.Image.GetBreviaryImagePath(path)), File.ReadAllBytes(MailChatConst.GetBreviaryXLPath(received.Image.MD5)));
+                using (Image thumbnail = Image.FromFile(MailChatConst.GetBreviaryXLPath(received.Image.MD5)))
+                    Assert.Equal(new Size(MCUnit.MAX_SCREEN_WIDTH, 300), thumbnail.Size);
+            }
+        }
+
+        [Fact]
+        public void VoiceRecordingRoundTripsInTheMessage()
+        {
+            using (MessagingPeer b = new MessagingPeer("b-voice@netdisk.test"))
+            {
+                byte[] wav = NetDiskSupport.Wav(8000, 3);
+                string path = NetDiskSupport.TempFile("语音-" + Guid.NewGuid().ToString("N") + ".wav", wav);
+                MCMessageVoice sent = MCMessageVoice.CreatePublish(MCChatsMgr.Instance.GetChat(b.User.Mail), path);
+
+                sent.UploadVoice();
+                MCMessageVoice received = Assert.IsType<MCMessageVoice>(MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1));
+
+                Assert.Equal(wav, received.Voice.GetWAV());
+                Assert.Equal(3, received.Voice.SecondCount);
             }
         }
     }

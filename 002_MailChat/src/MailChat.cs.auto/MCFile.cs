@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace MailChatControl
@@ -31,6 +32,121 @@ namespace MailChatControl
             get { return downloadState; }
         }
 
+        private MCFile mAttach;
+
+        /// <summary>
+        /// 上传：发出的（本地的）文件为其本身，没有时为 null
+        /// </summary>
+        public MCFile Upload { get; set; }
+
+        /// <summary>
+        /// 下载：收到的文件为其本身，没有时为 null
+        /// </summary>
+        public MCFile Download { get; set; }
+
+        /// <summary>
+        /// 附带的文件（名字与本地缓存），默认为其本身
+        /// </summary>
+        public MCFile Attach
+        {
+            get { return mAttach ?? this; }
+            set { mAttach = value; }
+        }
+
+        /// <summary>
+        /// 本地缓存的文件路径
+        /// </summary>
+        public string Cache
+        {
+            get { return Path.Combine(mStrDirectory ?? MailChatConst.DataDirectory, mStrName ?? Name ?? string.Empty); }
+        }
+
+        /// <summary>
+        /// 已上传到服务器（有服务器上的键）
+        /// </summary>
+        public bool IsUploaded
+        {
+            get { return Key != null; }
+        }
+
+        /// <summary>
+        /// 传输状态：失败、已在服务器与本地（成功）、待传（准备）
+        /// </summary>
+        public MCFileState State
+        {
+            get
+            {
+                if (mUploadState == MCFileUploadState.FAIL || downloadState == MCFileDownloadState.FAIL)
+                {
+                    return MCFileState.Failure;
+                }
+                return IsUploaded && downloadState == MCFileDownloadState.SUCCESS ? MCFileState.Success : MCFileState.Prepare;
+            }
+        }
+
+        /// <summary>
+        /// 开始传输：还没上传的（重新）上传，否则下载到本地缓存
+        /// </summary>
+        public void Start()
+        {
+            if (!IsUploaded)
+            {
+                UploadState = MCFileUploadState.READY;
+                return;
+            }
+            mStrDirectory = mStrDirectory ?? MailChatConst.DataDirectory;
+            mStrName = mStrName ?? Name;
+            downloadState = MCFileDownloadState.NULL;
+            MCMessage.PoolFileDownloaded(this);
+        }
+
+        /// <summary>
+        /// 取消传输：标记为失败
+        /// </summary>
+        public void Cancel()
+        {
+            if (!IsUploaded)
+            {
+                UploadState = MCFileUploadState.FAIL;
+            }
+            else if (downloadState != MCFileDownloadState.SUCCESS)
+            {
+                downloadState = MCFileDownloadState.FAIL;
+                OnPropertyChanged("DownloadState");
+            }
+        }
+
+        /// <summary>
+        /// 服务器上的数据（键、MD5、名字与大小）复制到 mcfFile
+        /// </summary>
+        public void CopyTo(MCFile mcfFile)
+        {
+            mcfFile.Key = Key;
+            mcfFile.MD5 = MD5;
+            mcfFile.Name = Name;
+            mcfFile.Length = Length;
+        }
+
+        /// <summary>
+        /// 副本（不带属性变化的订阅）
+        /// </summary>
+        public static MCFile GetNewInstance(MCFile mcfFile)
+        {
+            MCFile mcfNew = GetMCFileFromKey(mcfFile.Key, mcfFile.MD5, mcfFile.Name, mcfFile.Length);
+            mcfNew.mStrDirectory = mcfFile.mStrDirectory;
+            mcfNew.mStrName = mcfFile.mStrName;
+            mcfNew.downloadState = mcfFile.downloadState;
+            mcfNew.mUploadState = mcfFile.mUploadState;
+            mcfNew.Upload = mcfFile.Upload == null ? null : mcfNew;
+            mcfNew.Download = mcfFile.Download == null ? null : mcfNew;
+            return mcfNew;
+        }
+
+        public string ToJsonString()
+        {
+            return GetJsonMessage().ToString(Formatting.None);
+        }
+
         /// <summary>
         /// 还没有下载到本地
         /// </summary>
@@ -46,7 +162,9 @@ namespace MailChatControl
 
         public static MCFile GetMCFileFromKey(string strKey, string strMD5, string strName, long lonLength)
         {
-            return new MCFile { Key = strKey, MD5 = strMD5, Name = strName, Length = lonLength, mStrName = strName };
+            MCFile mcfFile = new MCFile { Key = strKey, MD5 = strMD5, Name = strName, Length = lonLength, mStrName = strName };
+            mcfFile.Download = mcfFile;
+            return mcfFile;
         }
 
         /// <summary>
@@ -58,6 +176,7 @@ namespace MailChatControl
             mcfFile.mStrDirectory = Path.GetDirectoryName(strFilePath);
             mcfFile.mStrName = mcfFile.Name;
             mcfFile.downloadState = MCFileDownloadState.SUCCESS;
+            mcfFile.Upload = mcfFile;
             using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
             using (FileStream fs = File.OpenRead(strFilePath))
             {

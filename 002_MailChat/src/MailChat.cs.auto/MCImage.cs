@@ -409,8 +409,202 @@ namespace MailChatControl
         /// <summary>
         /// 私有构造函数
         /// </summary>
-        private MCImage() : base()
+        public MCImage() : base()
         {
+        }
+
+        /// <summary>
+        /// 本地的图片文件（待上传）
+        /// </summary>
+        /// <param name="strImagePath">图片文件路径</param>
+        public MCImage(String strImagePath) : base()
+        {
+            using (System.Drawing.Image imImage = System.Drawing.Image.FromFile(strImagePath))
+            {
+                this.mWidth = imImage.Width;
+                this.mHeight = imImage.Height;
+            }
+            this.mName = System.IO.Path.GetFileName(strImagePath);
+            this.mLength = new FileInfo(strImagePath).Length;
+            this.MD5 = Tools.Image.GetMD5(strImagePath);
+            this.Path = strImagePath;
+        }
+
+        /// <summary>
+        /// 收到的图片（待下载到 MailChatConst.GetImageXLPath）
+        /// </summary>
+        public MCImage(String strKey, String strMD5, String strName, Int64 lonLength, Int32 inWidth, Int32 inHeight) : base()
+        {
+            this.mKey = strKey;
+            GetMCImageFromKey3(this, strKey, strMD5, strName, lonLength, inWidth, inHeight);
+            this.MD5 = strMD5;
+            this.Path = MailChatConst.GetImageXLPath(strMD5);
+        }
+
+        /// <summary>
+        /// OSS 上有原图
+        /// </summary>
+        public Boolean XLAliyunOSSFileExists
+        {
+            get { return MCServer.CanDownloadAliyunOSSBreviaryImage() && AliyunOSSHandle.CheckObjectExists(AliyunOSSHandle.DownloadClient, MailChatConst.GetAliyunOSSImageXLKEY(this.MD5)); }
+        }
+
+        /// <summary>
+        /// 自定义服务器上有原图（没有自定义图片服务器）
+        /// </summary>
+        public Boolean XLCustomServerFileExists
+        {
+            get { return false; }
+        }
+
+        private double mProgressPercent;
+
+        /// <summary>
+        /// 上传或下载完成的比例（1 为完成）
+        /// </summary>
+        public double ProgressPercent
+        {
+            get { return mProgressPercent; }
+            set
+            {
+                mProgressPercent = value;
+                OnPropertyChanged("ProgressPercent");
+            }
+        }
+
+        /// <summary>
+        /// 完成的百分数
+        /// </summary>
+        public int keProgress
+        {
+            get { return (int)(mProgressPercent * 100); }
+        }
+
+        /// <summary>
+        /// 可查看的本地图片
+        /// </summary>
+        public String ImagePath
+        {
+            get { return this.MaxImagePath ?? this.Path; }
+        }
+
+        /// <summary>
+        /// 本地的图片
+        /// </summary>
+        public MCPath PathLocal
+        {
+            get { return new MCPath(this.ImagePath); }
+        }
+
+        private object mImage;
+
+        /// <summary>
+        /// 显示此图片的控件
+        /// </summary>
+        public MailChat.ImageMC Image
+        {
+            get { return (MailChat.ImageMC)(mImage ?? (mImage = new MailChat.ImageMC() { Image = this })); }
+        }
+
+        /// <summary>
+        /// 与云端同步：本地有图片文件时上传原图与略缩图，否则下载略缩图与原图；完成时 ProgressPercent 为 1
+        /// </summary>
+        public void Upload()
+        {
+            if (this.ExistsImageFile)
+            {
+                this.UploadImage();
+                if (this.UploadState == MCImageUploadState.SUCCESS)
+                {
+                    this.UploadBreviaryImage();
+                }
+                this.ProgressPercent = this.UploadState == MCImageUploadState.SUCCESS ? 1 : 0;
+            }
+            else
+            {
+                this.DownloadBreviaryImage();
+                this.DownloadImage();
+                this.ProgressPercent = this.DownloadState == MCImageDownloadState.SUCCESS ? 1 : 0;
+            }
+            MCImage.ThreadRefreshDatabase(this);
+        }
+
+        /// <summary>
+        /// 上传略缩图到阿里云OSS
+        /// </summary>
+        private void UploadBreviaryImage()
+        {
+            using (System.Drawing.Image imImage = System.Drawing.Image.FromFile(this.Path))
+            {
+                Tools.UploadObject.UploadFile(MailChatConst.BUCKET_NAME, MailChatConst.GetAliyunOSSBreviaryXLKEY(this.MD5), this.CreateBreviary(imImage)).Wait();
+            }
+        }
+
+        /// <summary>
+        /// 释放
+        /// </summary>
+        public void Free()
+        {
+            this.Dispose();
+        }
+
+        /// <summary>
+        /// 收到的消息中的图片（Json：md5、name、length、width、height）
+        /// </summary>
+        public static MCImage CreateSubscribe(JObject joData)
+        {
+            MCImage mciImage = MCImage.GetMCImageFromKey(null, (String)joData["md5"], (String)joData["name"],
+                (Int64?)joData["length"] ?? 0, (Int32?)joData["width"] ?? 0, (Int32?)joData["height"] ?? 0);
+            if (String.IsNullOrEmpty(mciImage.Path))
+            {
+                mciImage.Path = MailChatConst.GetImageXLPath(mciImage.MD5);
+            }
+            return mciImage;
+        }
+
+        /// <summary>
+        /// 字典或图片表中 MD5 的图片
+        /// </summary>
+        public static MCImage GetMCImageFromMD5(String strMD5)
+        {
+            lock (MailChat.MailChatCenter.databaseLockObject)
+            {
+                MCImage mciImage;
+                if (MCImage.mMD5MCImage.TryGetValue(strMD5, out mciImage) == false)
+                {
+                    DataRow drRow = MailChat.MailChatCenter.GetMCImageRowFromMD5(strMD5);
+                    mciImage = new MCImage();
+                    mciImage.mKey = drRow == null ? null : Convert.ToString(drRow["_id"]);
+                    mciImage.MD5 = strMD5;
+                    mciImage.mChanged = true;
+                    MCImage.mMD5MCImage[strMD5] = mciImage;
+                }
+                return mciImage;
+            }
+        }
+
+        /// <summary>
+        /// 副本（不带属性变化的订阅）
+        /// </summary>
+        public static MCImage GetNewInstance(MCImage mciImage)
+        {
+            MCImage mciNew = new MCImage(mciImage.Key, mciImage.MD5, mciImage.Name, mciImage.Length, mciImage.Width, mciImage.Height);
+            mciNew.Path = mciImage.Path;
+            mciNew.mUploadState = mciImage.mUploadState;
+            return mciNew;
+        }
+
+        public String ToJsonString()
+        {
+            return this.GetJsonMessage().ToString(Formatting.None);
+        }
+
+        /// <summary>
+        /// 图片的 Json（随图片消息发出）
+        /// </summary>
+        public override String ToString()
+        {
+            return this.ToJsonString();
         }
 
         /// <summary>

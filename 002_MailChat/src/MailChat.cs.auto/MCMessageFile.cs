@@ -40,6 +40,7 @@ namespace MailChatControl
         /// </summary>
         private MCMessageFile() : base()
         {
+            this.MessageType = MCMessageType.ChatFile;
         }
 
         /// <summary>
@@ -60,7 +61,7 @@ namespace MailChatControl
         /// <returns>创建后的下发消息</returns>
         public static MCMessageFile CreatePublish(MCChat mccChat)
         {
-            return null;
+            return MCMessageFile.CreatePublish(mccChat, new MCFile());
         }
 
         /// <summary>
@@ -75,6 +76,7 @@ namespace MailChatControl
             MCMessageFile mcmPublish = new MCMessageFile();
             mcmPublish.File = mcfFile;
             //设置聊天
+            mcmPublish.Chat = mccChat;
             mcmPublish.From = mccChat.OwnMail;
             mcmPublish.To = mccChat.ToMail;
             //创建时间
@@ -83,13 +85,13 @@ namespace MailChatControl
             if (mccChat.ChatType.Value == MCChatType.UNIT.Value)
             {
                 //标记消息为一对一消息
-                mcmPublish.MessageType = MCMessageType.UNIT;
+                mcmPublish.McType = MCMessageType.UNIT;
             }
             //讨论组
             if (mccChat.ChatType.Value == MCChatType.GROUP.Value)
             {
                 //标记消息为群消息
-                mcmPublish.MessageType = MCMessageType.GROUP;
+                mcmPublish.McType = MCChatType.GROUP;
             }
             mcmPublish.RefreshShowState();
             return mcmPublish;
@@ -222,6 +224,32 @@ namespace MailChatControl
         /// <param name="e">属性</param>
         public void File_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (e.PropertyName == "UploadState")
+            {
+                this.RefreshShowState();
+                //重新上传（Retry、MCFile.Start）
+                if (this.File.UploadState == MCFileUploadState.READY && this.File.Key == null)
+                {
+                    this.UploadFile();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 上传（发出的文件）
+        /// </summary>
+        public MCFile Upload
+        {
+            get { return this.mFile == null ? null : this.mFile.Upload; }
+        }
+
+        /// <summary>
+        /// 下载（收到的文件）
+        /// </summary>
+        public MCFile Download
+        {
+            get { return this.mFile == null ? null : this.mFile.Download; }
+            set { this.mFile.Download = value; }
         }
 
         /// <summary>

@@ -39,6 +39,7 @@ namespace MailChatControl
         /// </summary>
         private MCMessageVoice() : base()
         {
+            this.MessageType = MCMessageType.ChatVoice;
         }
 
         /// <summary>
@@ -59,7 +60,7 @@ namespace MailChatControl
         /// <returns>创建后的下发消息</returns>
         public static MCMessageVoice CreatePublish(MCChat mccChat)
         {
-            return null;
+            return MCMessageVoice.CreatePublish(mccChat, new MCVoice());
         }
 
         /// <summary>
@@ -74,6 +75,7 @@ namespace MailChatControl
             MCMessageVoice mcmPublish = new MCMessageVoice();
             mcmPublish.Voice = mcvVoice;
             //设置聊天
+            mcmPublish.Chat = mccChat;
             mcmPublish.From = mccChat.OwnMail;
             mcmPublish.To = mccChat.ToMail;
             //创建时间
@@ -82,13 +84,13 @@ namespace MailChatControl
             if (mccChat.ChatType.Value == MCChatType.UNIT.Value)
             {
                 //标记消息为一对一消息
-                mcmPublish.MessageType = MCMessageType.UNIT;
+                mcmPublish.McType = MCMessageType.UNIT;
             }
             //讨论组
             if (mccChat.ChatType.Value == MCChatType.GROUP.Value)
             {
                 //标记消息为群消息
-                mcmPublish.MessageType = MCMessageType.GROUP;
+                mcmPublish.McType = MCChatType.GROUP;
             }
             mcmPublish.RefreshShowState();
             return mcmPublish;
@@ -201,6 +203,15 @@ namespace MailChatControl
         /// <param name="e">属性</param>
         public void Voice_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (e.PropertyName == "UploadState")
+            {
+                this.RefreshShowState();
+                //重新转换（Retry）
+                if (this.Voice.UploadState == MCVoiceUploadState.READY)
+                {
+                    this.UploadVoice();
+                }
+            }
         }
 
         /// <summary>

@@ -146,6 +146,14 @@ namespace MailChat
         }
 
         /// <summary>
+        /// 可预览的图片消息：有图片且图片已在本地，否则为 null
+        /// </summary>
+        private static MCMessageImage ValidateImage(MCMessageImage mcmiImage)
+        {
+            return mcmiImage != null && mcmiImage.Image != null && File.Exists(mcmiImage.Images[0].ImagePath) ? mcmiImage : null;
+        }
+
+        /// <summary>
         /// 打开图片预览
         /// </summary>
         /// <param name="mcmiImage"></param>
@@ -258,6 +266,16 @@ namespace MailChat
             mRatioCount = (int)mInitRatioCount;
             //符合Border的大小
             MaximizeImage();
+        }
+        /// <summary>
+        /// 按当前的缩放比显示整张图片，居中
+        /// </summary>
+        private void MaximizeImage()
+        {
+            double dbRatio = GetRatio(mRatioCount);
+            double dbWidth = imImage.PixelWidth * dbRatio;
+            double dbHeight = imImage.PixelHeight * dbRatio;
+            SetImageRectangle(new Rect((CanvasWidth - dbWidth) / 2, (CanvasHeight - dbHeight) / 2, dbWidth, dbHeight));
         }
         /// <summary>
         /// Image属性变化

@@ -25,6 +25,19 @@ namespace MailChat
         public static string MailFeedbackPost { get; set; } = "";
 
         /// <summary>
+        /// 图片查看窗口的右键菜单
+        /// </summary>
+        public static string CopyImage
+        {
+            get { return "复制图片"; }
+        }
+
+        public static string TransmitImage
+        {
+            get { return "转发图片"; }
+        }
+
+        /// <summary>
         /// 反馈已发送的提示
         /// </summary>
         public static string MailFeedbackAlready

@@ -21,8 +21,21 @@ namespace MailChatControl
                 case MCMessageType.ChatText:
                     msg = MCMessageText.CreateSubscribe(msg, joData);
                     break;
+                case MCMessageType.ChatFile:
+                    msg = MCMessageFile.CreateSubscribe(msg, joData);
+                    break;
+                case MCMessageType.ChatImage:
+                    msg = MCMessageImage.CreateSubscribe(msg, joData);
+                    break;
+                case MCMessageType.ChatVoice:
+                    msg = MCMessageVoice.CreateSubscribe(msg, joData);
+                    break;
                 default:
                     return null;
+            }
+            if (msg == null)
+            {
+                return null;
             }
             msg.mServerBlockId = lonBlock;
             return msg;
@@ -39,6 +52,12 @@ namespace MailChatControl
             {
                 case MCMessageType.ChatText:
                     return MCMessageText.CreateDataRow(msg, drRow);
+                case MCMessageType.ChatFile:
+                    return MCMessageFile.CreateDataRow(msg, drRow);
+                case MCMessageType.ChatImage:
+                    return MCMessageImage.CreateDataRow(msg, drRow);
+                case MCMessageType.ChatVoice:
+                    return MCMessageVoice.CreateDataRow(msg, drRow);
                 default:
                     return null;
             }

@@ -352,6 +352,35 @@ namespace MailChatControl
             return ParseResult<bool>(joResult);
         }
 
+        /// <summary>
+        /// 图片可上传到阿里云OSS（OSS 客户端已初始化：MCOSSManaage.CheckOSS）
+        /// </summary>
+        public static bool CanUploadAliyunOSSImage()
+        {
+            return AliyunOSSHandle.UploadClient != null;
+        }
+
+        /// <summary>
+        /// 略缩图可从阿里云OSS下载
+        /// </summary>
+        public static bool CanDownloadAliyunOSSBreviaryImage()
+        {
+            return AliyunOSSHandle.DownloadClient != null;
+        }
+
+        /// <summary>
+        /// 没有自定义图片服务器：图片只经阿里云OSS
+        /// </summary>
+        public static bool CanUploadCustomeServerImage()
+        {
+            return false;
+        }
+
+        public static bool CanDownloadCustomServerBreviaryImage()
+        {
+            return false;
+        }
+
         public MCServerResult<Dictionary<string, bool>> UserOfficeBeian(List<string> domains)
         {
             Dictionary<string, string> dicParameter = new Dictionary<string, string>();

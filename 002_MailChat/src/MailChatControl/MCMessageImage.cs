@@ -11,6 +11,64 @@ namespace MailChatControl
     public class MCMessageImage : MCMessage
     {
         MCImage mImage;
+        /// <summary>
+        /// 消息Json中图片的字段（Image）
+        /// </summary>
+        MCMessageType mcmtType = MCMessageType.Image;
+
+        /// <summary>
+        /// 聊天盒子：设置时（自己发出的）消息即加入聊天，上传中就显示
+        /// </summary>
+        MCChat mccChat
+        {
+            get { return Chat; }
+            set
+            {
+                IsSelf = true;
+                value.AddMessage(this);
+            }
+        }
+
+        /// <summary>
+        /// 消息中的图片（只有一张）
+        /// </summary>
+        public System.Collections.Generic.List<MCImage> Images
+        {
+            get { return new System.Collections.Generic.List<MCImage> { mImage }; }
+        }
+
+        /// <summary>
+        /// 与此消息同列的消息（其 Messages 为聊天的消息），不在聊天中时为 null
+        /// </summary>
+        public MCMessage FirstOwner
+        {
+            get { return Chat == null ? null : this; }
+        }
+
+        /// <summary>
+        /// 在 FirstOwner.Messages 中的位置，不在其中时为 -1
+        /// </summary>
+        public int MessageIndex
+        {
+            get { return FirstOwner == null ? -1 : FirstOwner.Messages.IndexOf(this); }
+        }
+
+        /// <summary>
+        /// 发布到聊天
+        /// </summary>
+        void PublishMessage()
+        {
+            Chat.PublishMessageAsync(this);
+        }
+
+        /// <summary>
+        /// 刷新显示
+        /// </summary>
+        void RefreshShow()
+        {
+            RefreshShowState();
+            RaisePropertyChanged("ShowState");
+        }
         public MCImage Image
         {
             get { return mImage; }
@@ -51,7 +109,7 @@ namespace MailChatControl
             MCMessageImage mcmi = new MCMessageImage(default(MCMessage));
             mcmi.Image = mciImaage == null ? new MCImage() : mciImaage;
             mcmi.mccChat = mccChat;
-            mcmi.Type = MCMessageType.Image;
+            mcmi.MessageType = MCMessageType.ChatImage;
             mcmi.State = MCState.Created;
             mcmi.ShowState = MCMessageShowState.State0;
             mcmi.From = MCUser.ThisUser;
@@ -64,7 +122,7 @@ namespace MailChatControl
             MCMessageImage mcmi = new MCMessageImage(default(MCMessage));
             mcmi.Image = new MCImage(strImagePath);
             mcmi.mccChat = mccChat;
-            mcmi.Type = MCMessageType.Image;
+            mcmi.MessageType = MCMessageType.ChatImage;
             mcmi.State = MCState.Created;
             mcmi.ShowState = MCMessageShowState.State0;
             mcmi.From = MCUser.ThisUser;
@@ -77,7 +135,7 @@ namespace MailChatControl
             MCMessageImage mcmi = new MCMessageImage(default(MCMessage));
             mcmi.Image = new MCImage(strKey, strMD5, strName, lonLength, inWidth, inHeight);
             mcmi.mccChat = mccChat;
-            mcmi.Type = MCMessageType.Image;
+            mcmi.MessageType = MCMessageType.ChatImage;
             mcmi.State = MCState.Created;
             mcmi.ShowState = MCMessageShowState.State0;
             mcmi.From = MCUser.ThisUser;
@@ -106,7 +164,7 @@ namespace MailChatControl
         public static MCMessageImage CreateDataRow(MCMessage msg, DataRow drMessage)
         {
             MCMessageImage mcmi = null;
-            string strJsonImage = drMessage["MessageContent"] as string;
+            string strJsonImage = (string)msg.JsonMessage["Image"];
             JObject joData = JObject.Parse(strJsonImage);
             MCImage mciImage = MCImage.CreateSubscribe(joData);
             mcmi = new MCMessageImage(msg);
@@ -196,7 +254,7 @@ namespace MailChatControl
         public override void RefreshJsonMessage()
         {
             string strJsonMessage = MCMessageTypeHandle.MCMessageToString(mcmtType, Image.ToString());
-            mccChat.MessageIndexSet((long)mcmmType, mclvlLv.mclv3, (long)mcmtType, strJsonMessage);
+            base.RefreshJsonMessage(JObject.Parse(strJsonMessage));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void RefreshJsonMessage(JObject joChild)

@@ -26,5 +26,12 @@ namespace MailChatControl
         Image,
         GroupMessage,
         All,
+        /// <summary>
+        /// 名片、链接、会议记录、会议邀请（MCMessageMedia，MCMessageTypeStatus）
+        /// </summary>
+        ChatCard,
+        ChatLink,
+        ChatConferenceRecord,
+        ChatInviteConference,
     }
 }

@@ -11,7 +11,8 @@ namespace MailChat.Tests.Support
     /// <summary>
     /// The MailChat API replacement (stubs/MailChatServer) shared by every test that goes through MCServer: started once,
     /// in-process on 127.0.0.1, before MCServer is first used, with its push side on a private mosquitto broker, Server.txt
-    /// beside the test assembly pointing MCServer and the MQTT connection at them and the user data folder (AppConfig.UserProfile: settings, SQLite files) in a new temporary folder.
+    /// beside the test assembly pointing MCServer and the MQTT connection at them and the user data folder (AppConfig.UserProfile: settings, SQLite files) in a new temporary folder,
+    /// with the OSS setting (MailChatConst.OSS_ENDPOINT) at the folder "oss" in it.
     /// A test class joins with [Collection(ServerFixture.Collection)]; the collection also runs those classes one after
     /// another, as the logged-in uid (MCDataSave) is one for the process.
     /// </summary>
@@ -35,6 +36,7 @@ namespace MailChat.Tests.Support
         private static MCApiServer Start()
         {
             AppConfig.UserProfile = Path.Combine(Path.GetTempPath(), "MailChatTests-" + Guid.NewGuid().ToString("N"));
+            MailChatConst.OSS_ENDPOINT = Path.Combine(AppConfig.UserProfile, "oss");
             MCApiServer server = new MCApiServer();
             server.State.VerifyDelay = 0;
             server.Start(0);

@@ -72,7 +72,7 @@ namespace MailChat
         {
             if (e.OriginalSource != null)
             {
-                if (e.OriginalSource is System.Windows.Controls.Primitives.ProgressBar ||
+                if (e.OriginalSource is System.Windows.Controls.ProgressBar ||
                     e.OriginalSource is System.Windows.Documents.Run ||
                     e.OriginalSource is Button)
                 {
@@ -135,11 +135,19 @@ namespace MailChat
             }
         }
 
+        /// <summary>
+        /// 是否图片文件（按扩展名）
+        /// </summary>
+        private static bool IsPictureFileName(string strName)
+        {
+            return Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }, Path.GetExtension(strName).ToLower()) >= 0;
+        }
+
         private void UserControl_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             if (e.OriginalSource != null)
             {
-                if (e.OriginalSource is System.Windows.Controls.Primitives.ProgressBar ||
+                if (e.OriginalSource is System.Windows.Controls.ProgressBar ||
                     e.OriginalSource is System.Windows.Documents.Run ||
                     e.OriginalSource is Button||
                     e.OriginalSource is TextBlock)

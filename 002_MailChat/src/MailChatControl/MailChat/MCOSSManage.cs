@@ -9,7 +9,19 @@ namespace MailChatControl
 
         private static MCOSSManaage mInstance;
         public static MCOSSManaage Instance
-        { get => mInstance; }
+        {
+            get
+            {
+                lock (mInstanceLockObject)
+                {
+                    if (mInstance == null)
+                    {
+                        mInstance = new MCOSSManaage();
+                    }
+                }
+                return mInstance;
+            }
+        }
         private static object mInstanceLockObject = new object();
 
         private bool mCDNDownload;

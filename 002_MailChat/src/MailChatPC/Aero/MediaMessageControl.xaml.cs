@@ -12,6 +12,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Documents;
 using System.Windows.Interop;
 using Microsoft.Win32;
+using PelteRo;
 
 namespace MailChat
 {
@@ -289,6 +290,13 @@ namespace MailChat
                 return "";
             }
             return src;
+        }
+        /// <summary>
+        /// 大小的文字
+        /// </summary>
+        static string ConvertBytesSize(long lonBytes)
+        {
+            return MCCommon.ConvertBytesSize(lonBytes);
         }
         #region https
         public static bool CheckValidationResult(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)

@@ -899,6 +899,7 @@ namespace MailChatControl
                 MCServerResult<JObject> mcsrUpload = MCServer.Instance.ChatUploadFile(Path.Combine(mcmFile.File.mStrDirectory, mcmFile.File.mStrName), new HttpRequestOut());
                 mcmFile.File.Key = mcsrUpload.isSucceed ? (string)mcsrUpload.obj["key"] : mcmFile.File.Key;
                 mcmFile.File.UploadState = mcsrUpload.isSucceed ? MCFileUploadState.SUCCESS : MCFileUploadState.FAIL;
+                mcmFile.UploadIng = mcsrUpload.isSucceed;
                 mcmFile.RefreshShowState();
                 mcmFile.UploadFilePublishMessage();
             });
@@ -915,6 +916,37 @@ namespace MailChatControl
                 msg.RefreshJsonMessage();
                 msg.Chat?.PublishMessageAsync(msg);
             });
+        }
+
+        /// <summary>
+        /// 在线程池中把语音消息的录音转为数据，成功后发布消息
+        /// </summary>
+        public static void PoolUploadVoice(MCMessage msg)
+        {
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                MCMessageVoice mcmVoice = (MCMessageVoice)msg;
+                try
+                {
+                    mcmVoice.Voice.ReadWAV();
+                    mcmVoice.Voice.UploadState = MCVoiceUploadState.SUCCESS;
+                }
+                catch (IOException)
+                {
+                    mcmVoice.Voice.UploadState = MCVoiceUploadState.FAIL;
+                }
+                mcmVoice.UploadIng = mcmVoice.Voice.UploadState == MCVoiceUploadState.SUCCESS;
+                mcmVoice.RefreshShowState();
+                mcmVoice.WAVToDataPublishMessage();
+            });
+        }
+
+        /// <summary>
+        /// 在线程池中发布语音消息
+        /// </summary>
+        public static void PoolSendMessageVoice(MCMessage msg)
+        {
+            PoolSendMessageFile(msg);
         }
 
         /// <summary>

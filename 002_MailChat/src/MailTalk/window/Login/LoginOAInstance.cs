@@ -87,6 +87,7 @@ namespace MailTalk.Login
                 Token = Account.Uid;
                 Success = true;
                 MCMqttManage.Instance.Start();
+                MCOSSManaage.Instance.RefreshOSSClient();
             }
             catch (Exception exception)
             {
