@@ -42,6 +42,9 @@ namespace MailChat.Tests
             string local = MCNetDiskSetting.Instance.LocalPath;
             try
             {
+                ServerFixture.State.NetDiskEnabled = false;
+                Assert.False(controller.Start());
+                ServerFixture.State.NetDiskEnabled = true;
                 Assert.True(controller.Start());
                 Assert.Equal("网盘上的文件", File.ReadAllText(Path.Combine(local, "N2", "来自网盘.txt")));
 
