@@ -27,5 +27,12 @@ namespace MailChatControl
         GroupMessage,
         All,
         GROUP_SETTING_UPDATED,
+        /// <summary>
+        /// 名片、链接、会议记录、会议邀请（MCMessageMedia，MCMessageTypeStatus）
+        /// </summary>
+        ChatCard,
+        ChatLink,
+        ChatConferenceRecord,
+        ChatInviteConference,
     }
 }

@@ -88,6 +88,7 @@ namespace MailTalk.Login
                 Success = true;
                 MCGroupManage.Instance.RefreshAllGroups();
                 MCMqttManage.Instance.Start();
+                MCOSSManaage.Instance.RefreshOSSClient();
             }
             catch (Exception exception)
             {
