@@ -230,7 +230,7 @@ namespace MailChatServer
 
         private static JObject UserJson(User user)
         {
-            return new JObject { ["uid"] = user.Uid, ["email"] = user.Mail, ["name"] = user.Name, ["avatar"] = user.Avatar, ["is_oa"] = user.OA };
+            return new JObject { ["uid"] = user.Uid, ["email"] = user.Mail, ["name"] = user.Name, ["avatar"] = user.Avatar, ["is_oa"] = user.OA, ["rights"] = user.Rights.ToString() };
         }
 
         private static JObject ContactJson(User user)

@@ -33,6 +33,10 @@ namespace MailChatServer
             public string Uid, Mail, Name, Password, Avatar, DepartmentId, Title;
             public bool LoggedIn, OA;
             public long Updated;
+            /// <summary>
+            /// 功能权限位（登录时交给客户端），默认全部服务
+            /// </summary>
+            public ulong Rights = ulong.MaxValue;
             public List<string> Mails = new List<string>();
             public Dictionary<string, JObject> Devices = new Dictionary<string, JObject>();
             public Dictionary<string, JObject> Sessions = new Dictionary<string, JObject>();

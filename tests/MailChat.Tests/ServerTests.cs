@@ -28,6 +28,7 @@ namespace MailChat.Tests
         public void LoginVerifiesThePasswordThenSetsTheUidAndSavesTheAccount()
         {
             MCApiState.User user = ServerFixture.AddUser("login@server.test", "right");
+            user.Rights = 0x2;
 
             LoginOAInstance wrong = ServerFixture.Login("login@server.test", "wrong");
             LoginOAInstance inst = ServerFixture.Login("login@server.test", "right");
@@ -43,6 +44,8 @@ namespace MailChat.Tests
             Assert.True(user.LoggedIn);
             Assert.Contains(MCLogin.Logins, l => l.Mail.Email == "login@server.test");
             Assert.True(MCLoginHistory.Instance.Contain("login@server.test"));
+            Assert.True(PelteRo.RIMLogic.Instance.RightLogic(0x2));
+            Assert.False(PelteRo.RIMLogic.Instance.RightLogic(0xff00000000000002));
         }
 
         [Fact]

@@ -85,6 +85,7 @@ namespace MailTalk.Login
                 mclLogin.LastTime = DateTimeHelper.Instance.getCurrentTimestampSceond();
                 mclLogin.RunRefreshDatabase();
                 Token = Account.Uid;
+                PelteRo.RIMLogic.Instance.Login(UserName, UserName, Password, Token, ulong.Parse((string)mcsrCheck.obj["rights"] ?? "0"));
                 Success = true;
                 MCGroupManage.Instance.RefreshAllGroups();
                 MCMqttManage.Instance.Start();
