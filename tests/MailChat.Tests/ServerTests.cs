@@ -103,17 +103,18 @@ namespace MailChat.Tests
         }
 
         [Fact]
-        public void AppUpdateIsOfferedOnlyToAnOlderVersion()
+        public void TheServerTimeIsReadAndAReportIsRecorded()
         {
-            ServerFixture.State.AppVersion = Tools.MCConstant.Instance._CurrentVersionNumber;
-            JObject joCurrent = MCServer.Instance.AppUpdate().obj;
-            ServerFixture.State.AppVersion = "99.0.0.0";
-            ServerFixture.State.UpdateUrl = "http://127.0.0.1/MailChat-99.exe";
-            JObject joOlder = MCServer.Instance.AppUpdate().obj;
+            long lngNow = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            MCServerResult<long> mcsrTime = MCServer.Instance.AppSystemTime();
+            Assert.True(MCServer.Instance.AppReport("report@server.test", false, "no network"));
 
-            Assert.False((bool)joCurrent["update"]);
-            Assert.True((bool)joOlder["update"]);
-            Assert.Equal("http://127.0.0.1/MailChat-99.exe", (string)joOlder["url"]);
+            Assert.True(mcsrTime.isSucceed);
+            Assert.InRange(mcsrTime.obj, lngNow - 5, lngNow + 5);
+            JObject joReport = ServerFixture.State.Reports.Last(r => (string)r["mail"] == "report@server.test");
+            Assert.Equal("0", (string)joReport["state"]);
+            Assert.Equal("no network", (string)joReport["reason"]);
+            Assert.Equal(Tools.MCConstant.Instance._CurrentVersionNumber, (string)joReport["version_code"]);
         }
 
         [Fact]
