@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Log = Tools.Log;
 
 namespace MailChat
 {
@@ -17,6 +18,13 @@ namespace MailChat
         private bool InFocus_Msg = false;
 
         private bool InFocus_Popup = false;
+
+        private const string strModule = "ComplexMessageControl";
+
+        private void Data_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(RefreshDataContext));
+        }
 
         public ComplexMessageControl()
         {

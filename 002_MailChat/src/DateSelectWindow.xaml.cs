@@ -51,6 +51,22 @@ namespace MailChat
             this.Deactivated += (Window_Deactivated);
         }
 
+        /// <summary>
+        /// 从 dtDate 所在的月份开始选择日期
+        /// </summary>
+        public DateSelectWindow(DateTime dtDate) : this()
+        {
+            cdDate.DisplayDate = dtDate;
+        }
+
+        /// <summary>
+        /// 选中的日期，没有选时为今天
+        /// </summary>
+        public DateTime SelectTime
+        {
+            get { return mSelected ?? DateTime.Today; }
+        }
+
         private void Window_Deactivated(object sender, EventArgs e)
         {
             HideCancel();

@@ -396,6 +396,17 @@ namespace MailChatControl
 
     public class MCMessageMedia : MCMessage
     {
+        /// <summary>
+        /// 图片与视频项
+        /// </summary>
+        public class ImgMedia : MCMediaItem
+        {
+        }
+
+        public class VidMedia : MCMediaItem
+        {
+        }
+
 
         private int mMediaType;
         private bool mIsShare;

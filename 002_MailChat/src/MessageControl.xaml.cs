@@ -36,6 +36,15 @@ namespace MailChat
 
         private MCMessage mMessage = null;
 
+        /// <summary>
+        /// 提示的文字
+        /// </summary>
+        private static readonly Dictionary<string, string> strLocalizing = new Dictionary<string, string>
+        {
+            { "tbMessageSystem", "：系统消息" },
+            { "tbMessagePeopleEnter", "有新成员加入了群聊" }
+        };
+
         public MessageControl()
         {
             InitializeComponent();
@@ -87,6 +96,27 @@ namespace MailChat
         private void RtbText_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             Message_PreviewMouseRightButtonDown(e);
+        }
+
+        /// <summary>
+        /// 点了加载提示：重新显示消息
+        /// </summary>
+        private void Message_event_edit(MouseButtonEventArgs e)
+        {
+            RefreshDataContext();
+        }
+
+        /// <summary>
+        /// 右键：消息的菜单（选中的文字为复杂消息中的）
+        /// </summary>
+        private void Message_PreviewMouseRightButtonDown(MouseButtonEventArgs e)
+        {
+            if (mMessage == null || mGroupNoticeRichTextBlock != null && mGroupNoticeRichTextBlock.IsMouseOver)
+            {
+                return;
+            }
+            MessageMenu.RichTextBox = mComplexControl?.rtbTextBox;
+            MessageMenu.ShowMenu(mMessage);
         }
 
         private void HideHint()

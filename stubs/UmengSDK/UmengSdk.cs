@@ -29,3 +29,16 @@ namespace MailChat.UMengHelper
         }
     }
 }
+
+namespace MailChat
+{
+    /// <summary>
+    /// Stand-in for the Umeng event log of the send box: records nothing.
+    /// </summary>
+    public static class UmengAnalyticsHelper
+    {
+        public static void WriteLogByEventId(string strEventId, string strLabel, System.Collections.Generic.Dictionary<string, string> dicAttributes)
+        {
+        }
+    }
+}

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Threading;
-using SydaRixControl;
+using MailChatControl;
 using System.IO;
 namespace SydaRix
 {
@@ -109,10 +109,10 @@ namespace SydaRix
                         }
                         if (skipCount-- <= 0)
                         {
-                            SydaRixControl.DateTimeMessage dateTimeMessage = SydaRixGlobal.FS<SydaRixControl.DateTimeMessage>(line);
+                            MailChatControl.DateTimeMessage dateTimeMessage = SydaRixGlobal.FS<MailChatControl.DateTimeMessage>(line);
                             if (dateTimeMessage != null)
                             {
-                                SydaRixControl.DateTimeMessage.ChatMessageItem message = dateTimeMessage.Message;
+                                MailChatControl.DateTimeMessage.ChatMessageItem message = dateTimeMessage.Message;
                                 if (message != null)
                                 {
                                     if (message.msg_businesstype == 6)
@@ -237,6 +237,14 @@ namespace SydaRix
                 Thread.Sleep(1);
             }), new object[0]);
         }
+        /// <summary>
+        /// 图片文件的画刷，没有文件时为 null
+        /// </summary>
+        private OpenImageBrush ToOpenBrush(string strPath)
+        {
+            return File.Exists(strPath) ? new OpenImageBrush(strPath) : null;
+        }
+
         public static void CloseHistoryWindow(string history_id)
         {
             if (MyWindows.ContainsKey(history_id))

@@ -11,6 +11,84 @@ namespace MailChatControl
     {
         public string Name => this.mChat == null ? "" : this.mChat.Name;
 
+        public MCChatMessageLog()
+        {
+        }
+
+        /// <summary>
+        /// 会话的记录
+        /// </summary>
+        public MCChatMessageLog(MCChat mccChat)
+        {
+            Chat = mccChat;
+            MessageLogId = ++mLastId;
+        }
+
+        private static long mLastId;
+        /// <summary>
+        /// 记录的编号
+        /// </summary>
+        public long MessageLogId { get; private set; }
+
+        public long ID => MessageLogId;
+
+        /// <summary>
+        /// 记录中的消息（同 Messages）
+        /// </summary>
+        public List<MCMessage> MessageList => Messages;
+
+        /// <summary>
+        /// 最后一条消息（本地行号）
+        /// </summary>
+        public long LastMsg => Messages == null || Messages.Count == 0 ? -1 : MessagesMaxBlockId;
+
+        /// <summary>
+        /// 最早一条消息的日期（没有消息时为今天）
+        /// </summary>
+        public DateTime EarliestMessageCreateTime
+        {
+            get
+            {
+                List<DateTime> listDates = Chat.MCDatabase.GetMessageDates(MCMessageType.All);
+                return listDates.Count == 0 ? DateTime.Today : listDates.Min();
+            }
+        }
+
+        /// <summary>
+        /// 翻到 Date 的记录
+        /// </summary>
+        public void DateSkipLog()
+        {
+            ToDate();
+        }
+
+        /// <summary>
+        /// 最早的记录
+        /// </summary>
+        public void SkipTopMessages()
+        {
+            Date = EarliestMessageCreateTime;
+            ToDate();
+        }
+
+        public void BackwardMessages()
+        {
+            Up();
+        }
+
+        public void ForwardMessages()
+        {
+            Next();
+        }
+
+        /// <summary>
+        /// 最新的记录
+        /// </summary>
+        public void SkipFootMessages()
+        {
+            Start();
+        }
+
         private MCChat mChat;
         public MCChat Chat
         {

@@ -272,6 +272,117 @@ namespace MailChatControl
             return PublishMessageAsync(MCMessageText.CreatePublish(this, strText, dicAts));
         }
 
+        /// <summary>
+        /// 发送文件：图片经 OSS（MCMessageImage），其他文件经服务器（MCMessageFile）
+        /// </summary>
+        public void SendFile(string strPath)
+        {
+            string strExtension = System.IO.Path.GetExtension(strPath).ToLowerInvariant();
+            if (new[] { ".jpg", ".jpeg", ".gif", ".bmp", ".webp", ".png" }.Contains(strExtension))
+            {
+                MCMessageImage.CreatePublish(this, strPath);
+            }
+            else
+            {
+                MCMessageFile.CreatePublish(this, strPath);
+            }
+        }
+
+        /// <summary>
+        /// 发送表情：表情代码作为文字发送
+        /// </summary>
+        public Task<bool> SendEmoji(string strEmoji)
+        {
+            return SendMessage(strEmoji, new List<string>());
+        }
+
+        private MCGroup mChatGroup;
+        /// <summary>
+        /// 会话的群：群聊为其群，私聊为只有会话 id 与名称的群
+        /// </summary>
+        public MCGroup Group
+        {
+            get
+            {
+                if (this is MCChatGroup mccgChat)
+                {
+                    return mccgChat.Group;
+                }
+                return mChatGroup ?? (mChatGroup = new MCGroup { Id = mTo, Name = Name });
+            }
+        }
+
+        /// <summary>
+        /// 私聊的对方（群聊为 null）
+        /// </summary>
+        public MCMail Mail
+        {
+            get { return IsGroupChat || mTo == null ? null : MCMail.CreatMCMail(mTo); }
+        }
+
+        private bool mIsContinuityMsg;
+        /// <summary>
+        /// 是否连续消息（会话名旁的箭头隐藏）
+        /// </summary>
+        public bool IsContinuityMsg
+        {
+            get { return mIsContinuityMsg; }
+            set { mIsContinuityMsg = value; OnPropertyChanged("IsContinuityMsg"); }
+        }
+
+        /// <summary>
+        /// 发送框中引用的消息
+        /// </summary>
+        public string QuoteMessageId { get; set; }
+
+        /// <summary>
+        /// 会话的发送框（界面打开会话时设置）
+        /// </summary>
+        public IMessageEditor Editor { get; set; }
+
+        /// <summary>
+        /// 会话所属的账号（同 McAccount）
+        /// </summary>
+        public MCAccount OwnerMailBox
+        {
+            get { return McAccount; }
+        }
+
+        private MCChatThreadData mData;
+        /// <summary>
+        /// 会话中消息的后台操作
+        /// </summary>
+        public MCChatThreadData Data
+        {
+            get { return mData ?? (mData = new MCChatThreadData(this)); }
+        }
+
+        /// <summary>
+        /// 撤回自己的消息：服务器记下撤回，撤回消息发到会话
+        /// </summary>
+        public void RepealMessage(MCMessage msg)
+        {
+            MCServerResult mcsrResult = MCServer.Instance.ChatRecall(mType, mTo, msg.MessageId);
+            if (mcsrResult.IsSucceed)
+            {
+                msg.IsRepeal = true;
+                PublishMessageAsync(MCMessageRepeal.CreatePublish(this, msg.MessageId));
+            }
+        }
+
+        /// <summary>
+        /// 删除消息：服务器与本会话中都删除
+        /// </summary>
+        public void DeleteMessage(MCMessage msg)
+        {
+            MCServer.Instance.ChatDeleteMessage(mTo, msg.MessageId);
+            lock (mMessages.Lock)
+            {
+                mMessages.Remove(msg);
+            }
+            Notifying();
+        }
+
         public override string ToString()
         {
             return Name;

@@ -38,6 +38,11 @@ namespace MailChatControl
         #endregion
 
         #region MCMessageLink():普通构造函数
+        /// <summary>
+        /// 链接的图片（没有时为 null）
+        /// </summary>
+        public MCImage LinkImage { get; set; }
+
         public MCMessageLink() : base()
         {
 

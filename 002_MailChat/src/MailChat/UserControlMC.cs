@@ -37,7 +37,10 @@ namespace MailChat
 
         private void UserControlMC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            RemoveOldDataContext(e.OldValue);
+            if (e.OldValue != null)
+            {
+                RemoveOldDataContext(e.OldValue);
+            }
 
             mMyDataContext = e.NewValue;
             SetNewDataContext();

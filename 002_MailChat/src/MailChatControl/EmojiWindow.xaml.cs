@@ -50,6 +50,34 @@ namespace MailChat
             }
         }
 
+        /// <summary>
+        /// 会话的表情窗口，显示在发送框的表情按钮处（left、top 为位置，宽高为所在窗口的）
+        /// </summary>
+        public EmojiWindow(MailChatControl.MCChat mccChat, double dbLeft, double dbTop, double dbWidth, double dbHeight) : this()
+        {
+            this.Left = dbLeft;
+            this.Top = dbTop;
+            this.MaxWidth = dbWidth;
+            this.MaxHeight = dbHeight;
+        }
+
+        /// <summary>
+        /// 表情列表（同 lvEmoji）
+        /// </summary>
+        public ListView dgrEmojoList
+        {
+            get { return this.lvEmoji; }
+        }
+
+        /// <summary>
+        /// 自定义表情的图片（用户数据目录的 Emoticon，ResourcesRegistration 登记的）
+        /// </summary>
+        public static System.Collections.Generic.List<System.IO.FileInfo> GetEmojiResources(MailChatControl.MCChat mccChat)
+        {
+            System.IO.DirectoryInfo diEmoticon = new System.IO.DirectoryInfo(System.IO.Path.Combine(MailChatControl.AppConfig.UserProfile, "Emoticon"));
+            return diEmoticon.Exists ? new System.Collections.Generic.List<System.IO.FileInfo>(diEmoticon.GetFiles("*", System.IO.SearchOption.AllDirectories)) : new System.Collections.Generic.List<System.IO.FileInfo>();
+        }
+
         public void ShowWindows()
         {
             IInputElement iieElement =

@@ -8,6 +8,43 @@ namespace PelteRo
 {
     public static class MCCommon
     {
+        public const string FONT_DEFAULT = "微软雅黑";
+        public const double FONT_SIZE = 14;
+
+        /// <summary>
+        /// 复制的多条消息之间的分隔
+        /// </summary>
+        public const string CODING_SEPARATOR = "\r\n";
+
+        /// <summary>
+        /// 名为 strName 的第一个子控件（模板中的，如 PART_ContentHost）
+        /// </summary>
+        public static System.Windows.DependencyObject GetFirstVisualChild(System.Windows.DependencyObject dpParent, string strName)
+        {
+            if (dpParent is System.Windows.Controls.Control control)
+            {
+                control.ApplyTemplate();
+                if (control.Template?.FindName(strName, control) is System.Windows.DependencyObject dpPart)
+                {
+                    return dpPart;
+                }
+            }
+            for (int i = 0; i < System.Windows.Media.VisualTreeHelper.GetChildrenCount(dpParent); i++)
+            {
+                System.Windows.DependencyObject dpChild = System.Windows.Media.VisualTreeHelper.GetChild(dpParent, i);
+                if (dpChild is System.Windows.FrameworkElement fe && fe.Name == strName)
+                {
+                    return dpChild;
+                }
+                System.Windows.DependencyObject dpFound = GetFirstVisualChild(dpChild, strName);
+                if (dpFound != null)
+                {
+                    return dpFound;
+                }
+            }
+            return null;
+        }
+
         /// <summary>
         /// 大小的文字（B、KB、MB、GB）
         /// </summary>

@@ -16,5 +16,13 @@ namespace Tools
         {
             mLogger.Error(strMessage);
         }
+
+        /// <summary>
+        /// 某模块的错误
+        /// </summary>
+        public static void Error(string strModule, string strMessage)
+        {
+            mLogger.Error(strModule + ": " + strMessage);
+        }
     }
 }

@@ -77,6 +77,28 @@ namespace MailChat
         }
 
         /// <summary>
+        /// 显示消息的文字，其中的表情代码（EmojiManage）显示为表情图片
+        /// </summary>
+        public void LoadText(String strText, MCMessage msg)
+        {
+            this.mTag = msg;
+            this.mText = strText;
+            Paragraph paragraph = new Paragraph();
+            foreach (string strPart in System.Text.RegularExpressions.Regex.Split(strText ?? "", @"(\[[a-z0-9]+\])"))
+            {
+                if (EmojiManage.Instance.TextToImageSource.TryGetValue(strPart, out Emoji emoji))
+                {
+                    paragraph.Inlines.Add(new InlineUIContainer(new System.Windows.Controls.Image { Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/" + emoji.ImageUrl)), Width = emoji.Width, Height = emoji.Height, ToolTip = emoji.Tip }));
+                }
+                else if (strPart.Length > 0)
+                {
+                    paragraph.Inlines.Add(new Run(strPart));
+                }
+            }
+            this.Document = new FlowDocument(paragraph);
+        }
+
+        /// <summary>
         /// 显示文字的控件（即本身）
         /// </summary>
         public RichTextBox GetInnerControl()

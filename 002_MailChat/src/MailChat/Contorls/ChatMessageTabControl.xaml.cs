@@ -129,6 +129,42 @@ namespace MailChat
             return ts;
         }
 
+        /// <summary>
+        /// 会话的界面，没有时新建
+        /// </summary>
+        private ChatMessageControl GetOrCreateChatMessageControl(MCChat mccChat)
+        {
+            if (!mChatControls.TryGetValue(mccChat, out var cc))
+            {
+                cc = new ChatMessageControl(mccChat);
+                mChatControls[mccChat] = cc;
+            }
+            return cc;
+        }
+
+        /// <summary>
+        /// 在标签页中显示会话的界面（cc 为空时用会话已有的或新建的）并选中
+        /// </summary>
+        public void AddChatTabItem(MCChat mccChat, ChatMessageControl? cc)
+        {
+            cc ??= GetOrCreateChatMessageControl(mccChat);
+            mChatControls[mccChat] = cc;
+            if (!mChatToTabItem.TryGetValue(mccChat, out var tab))
+            {
+                tab = CreateChatTabItem(mccChat);
+                tab.Header = mccChat.Name;
+                tab.DataContext = mccChat;
+                tab.Tag = cc;
+                tab.Content = cc;
+                mChatToTabItem[mccChat] = tab;
+            }
+            if (!tbcMessage.Items.Contains(tab))
+            {
+                tbcMessage.Items.Add(tab);
+            }
+            tbcMessage.SelectedItem = tab;
+        }
+
         private TabItem CreateChatTabItem(MCChat mccChat)
         {
             var newTab = new TabItem();
@@ -137,6 +173,24 @@ namespace MailChat
         public ChatMessageTabControl()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// 弹出的会话窗口显示时记下，关闭（隐藏）后移除
+        /// </summary>
+        private void ChatWindow_IsShowChanged(object? sender, System.EventArgs e)
+        {
+            if (sender is ChatWindow chatWindow && chatWindow.MChat != null)
+            {
+                if (chatWindow.IsVisible)
+                {
+                    mChatWindows[chatWindow.MChat] = chatWindow;
+                }
+                else
+                {
+                    mChatWindows.Remove(chatWindow.MChat);
+                }
+            }
         }
 
         private void TbcMessage_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -36,6 +36,15 @@ namespace MailChat
         }
 
         /// <summary>
+        /// 打开会话的窗口，会话的界面 ccControl 放在 ttcMessage 中（ChatMessageTabControl 弹出的会话）
+        /// </summary>
+        public ChatWindow(MCChat mccChat, ChatMessageControl ccControl) : this()
+        {
+            ttcMessage.AddChatTabItem(mccChat, ccControl);
+            SetChat(mccChat);
+        }
+
+        /// <summary>
         /// 显示的会话
         /// </summary>
         public MCChat Chat
@@ -83,6 +92,10 @@ namespace MailChat
                 mChats.Add(mccChat);
             }
             DataContext = mccChat;
+            if (mccChat != null)
+            {
+                ttcMessage.AddChatTabItem(mccChat, null);
+            }
             ChatTitleText = mccChat == null ? "" : mccChat.Name;
         }
 

@@ -6,8 +6,7 @@
 #pragma warning disable CS8653
 #pragma warning disable CS8618
 
-using MailChat.CeShi;
-using MailChat.Tools;
+using Tools;
 using MailChatControl;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.WindowsAPICodePack.Shell;
@@ -23,7 +22,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using ResourcesHandling;
 using System.Collections;
 
 namespace MailChat
@@ -31,7 +29,7 @@ namespace MailChat
     /// <summary>
     /// SendMessageControl.xaml 的交互逻辑
     /// </summary>
-    public partial class SendMessageControl : UserControlMC
+    public partial class SendMessageControl : UserControlMC, IMessageEditor
     {
         private MCChat? mChat;
         /// <summary>
@@ -224,6 +222,11 @@ namespace MailChat
 
         private void EwWindow_SelectedEmojiChanged(object? sender, EventArgs e)
         {
+            if (sender is EmojiWindow ew && ew.SelectedEmoji != null)
+            {
+                rtbTextBox.CaretPosition.InsertTextInRun(ew.SelectedEmoji.Text);
+                rtbTextBox.Focus();
+            }
         }
         private void rtbTextBox_LostFocus(object sender, RoutedEventArgs e)
         {
@@ -678,6 +681,7 @@ namespace MailChat
 
         private void SendLog()
         {
+            SydaRix.ChatMessageLogWindow.ShowMessageLog(mChat);
         }
 
         private void btnSendMoreLog_Click(object sender, RoutedEventArgs e)
@@ -853,6 +857,60 @@ namespace MailChat
                 cloudChat.QuoteMessageId = null;
                 UpdateQuote();
             }
+        }
+        #endregion
+            #region 发送框
+        /// <summary>
+        /// 输入框的文字与其中 @ 的人（称呼 → 邮箱；@所有人 为 所有人 → 所有人）：@ 的为会话成员的称呼
+        /// </summary>
+        private void GetFormatText(RichTextBoxEx rtbText, out Dictionary<string, string> ats, out string text)
+        {
+            text = rtbText.Text;
+            ats = new Dictionary<string, string>();
+            if (text.Contains("@所有人"))
+            {
+                ats["所有人"] = "所有人";
+            }
+            foreach (MCMail mcmMember in mChat?.Group?.Members ?? mChat?.MailList ?? new List<MCMail>())
+            {
+                if (!string.IsNullOrEmpty(mcmMember.Name) && text.Contains("@" + mcmMember.Name))
+                {
+                    ats[mcmMember.Name] = mcmMember.Email;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 会话界面是否为此会话的
+        /// </summary>
+        private static bool IsCode(MCChat mccChat, ChatMessageControl cmcControl)
+        {
+            return cmcControl.DataContext == mccChat;
+        }
+
+        /// <summary>
+        /// 发送文字
+        /// </summary>
+        public void SendText(string strText)
+        {
+            PublishText(strText, new Dictionary<string, string>());
+        }
+
+        public bool IsReferSet
+        {
+            get { return mChat != null; }
+        }
+
+        /// <summary>
+        /// 在输入框中 @ 这些联系人
+        /// </summary>
+        public void AddAt(MCContact[] arrContacts)
+        {
+            foreach (MCContact mcContact in arrContacts)
+            {
+                rtbTextBox.CaretPosition.InsertTextInRun("@" + mcContact.DisplayName + " ");
+            }
+            rtbTextBox.Focus();
         }
         #endregion
     }

@@ -20,6 +20,22 @@ namespace MailChatControl
         public bool Download { get; set; }
         public string LocalPath { get; set; }
         public string Url { get; set; }
+
+        /// <summary>
+        /// 远程地址（同 Url）
+        /// </summary>
+        public string RemoteUrl
+        {
+            get { return Url; }
+        }
+
+        /// <summary>
+        /// 正在传输
+        /// </summary>
+        public bool Isloading
+        {
+            get { return State == TransmitState.TRANSMITTING; }
+        }
         public long Size { get; set; }
         /// <summary>
         /// 分片大小的序号（OSSConfig.MULTI_UPLOAD_CHUNKSIZESTRING）

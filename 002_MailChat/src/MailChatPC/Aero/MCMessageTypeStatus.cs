@@ -5,6 +5,8 @@ namespace MailChatControl
     /// </summary>
     public static class MCMessageTypeStatus
     {
+        public const MCMessageType TEXT = MCMessageType.ChatText;
+        public const MCMessageType SYNCTEXT = MCMessageType.COPY;
         public const MCMessageType IMAGE = MCMessageType.ChatImage;
         public const MCMessageType VIDEO = MCMessageType.ChatVFS;
         public const MCMessageType AUDIO = MCMessageType.ChatVoice;

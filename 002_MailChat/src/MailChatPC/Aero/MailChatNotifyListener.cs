@@ -11,6 +11,14 @@ namespace MailChat
             /// 打开媒体消息的链接
             /// </summary>
             MEDIA_LINK,
+            /// <summary>
+            /// 选择好友（转发消息）
+            /// </summary>
+            SELECT_FRIEND,
+            /// <summary>
+            /// 记录滚到搜索到的消息
+            /// </summary>
+            RICHTEXT_SCROOL_TO_MESSAGE,
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using MailChat;
+using MCCommon = PelteRo.MCCommon;
 
 namespace MailChat
 {

@@ -15,6 +15,13 @@ namespace MailChat
         /// </summary>
         public static double[] FontSize { get; } = { 12, 14, 16 };
 
+        /// <summary>
+        /// 记录中搜索的文字与搜到的消息
+        /// </summary>
+        public static string SearchKey { get; set; }
+
+        public static long SearchMessageID { get; set; }
+
         public static MCCoreParameter CoreParameter { get; } = new MCCoreParameter();
     }
 }

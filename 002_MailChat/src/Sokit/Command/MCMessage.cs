@@ -13,7 +13,7 @@ using Newtonsoft.Json.Linq;
 
 namespace MailChatControl
 {
-    public class MCMessage : MCMqttMessage
+    public partial class MCMessage : MCMqttMessage
     {
         private string mQuoteMessageId;
         private Dictionary<string, string> mAt;

@@ -12,9 +12,9 @@ namespace SydaRix
         /// <summary>  
         /// 会话  
         /// </summary>  
-        public SydaRixControl.MCChat Chat
+        public MailChatControl.MCChat Chat
         {
-            get { return (SydaRixControl.MCChat)GetValue(ChatProperty); }
+            get { return (MailChatControl.MCChat)GetValue(ChatProperty); }
             set { SetValue(ChatProperty, value); }
         }
 
@@ -22,7 +22,7 @@ namespace SydaRix
         /// 依赖属性，会话改变时，调用OnChatChanged  
         /// </summary>  
         public static readonly DependencyProperty ChatProperty =
-            DependencyProperty.Register("Chat", typeof(SydaRixControl.MCChat), typeof(ChatNameControl), new PropertyMetadata(new PropertyChangedCallback(OnChatChanged)));
+            DependencyProperty.Register("Chat", typeof(MailChatControl.MCChat), typeof(ChatNameControl), new PropertyMetadata(new PropertyChangedCallback(OnChatChanged)));
 
         /// <summary>  
         /// 回调函数  
@@ -71,7 +71,7 @@ namespace SydaRix
             UserControl_MouseLeave(new object(), null);
         }
 
-        public void SetChat(SydaRixControl.MCChat mccNewChat)
+        public void SetChat(MailChatControl.MCChat mccNewChat)
         {
             var mccOld = this.Chat;
             this.Chat = mccNewChat;
@@ -126,7 +126,7 @@ namespace SydaRix
         {
             if ("IsContinuityMsg".Equals(e.PropertyName))
             {
-                var mccChat = (SydaRixControl.MCChat)sender;
+                var mccChat = (MailChatControl.MCChat)sender;
                 if (mccChat.Mail != null)
                 {
                     if (mccChat.IsContinuityMsg)

@@ -5,7 +5,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
-using SydaRixControl;
+using MailChatControl;
+using DateSelectWindow = MailChat.DateSelectWindow;
 
 namespace SydaRix
 {
@@ -16,7 +17,7 @@ namespace SydaRix
     {
         #region 字段
 
-        private SydaRixControl.MCChatMessageLog mMessageLog;
+        private MailChatControl.MCChatMessageLog mMessageLog;
         /// <summary>  
         /// 会话改变事件  
         /// </summary>  
@@ -70,9 +71,9 @@ namespace SydaRix
         /// <summary>  
         /// 会话  
         /// </summary>  
-        public SydaRixControl.MCChatMessageLog MessageLog
+        public MailChatControl.MCChatMessageLog MessageLog
         {
-            get { return (SydaRixControl.MCChatMessageLog)GetValue(MessageLogProperty); }
+            get { return (MailChatControl.MCChatMessageLog)GetValue(MessageLogProperty); }
             set { SetValue(MessageLogProperty, value); }
         }
 
@@ -80,7 +81,7 @@ namespace SydaRix
         /// 依赖属性，会话改变时，调用OnChatChanged  
         /// </summary>  
         public static readonly DependencyProperty MessageLogProperty =
-            DependencyProperty.Register("MessageLog", typeof(SydaRixControl.MCChatMessageLog), typeof(ChatMessageLogWindow), new PropertyMetadata(new PropertyChangedCallback(OnChatChanged)));
+            DependencyProperty.Register("MessageLog", typeof(MailChatControl.MCChatMessageLog), typeof(ChatMessageLogWindow), new PropertyMetadata(new PropertyChangedCallback(OnChatChanged)));
 
         /// <summary>  
         /// 回调函数  
@@ -147,7 +148,7 @@ namespace SydaRix
         /// <summary>
         /// 显示会话窗体并设置主要会话。
         /// </summary>
-        public static void ShowMessageLog(SydaRixControl.MCChat mccChat)
+        public static void ShowMessageLog(MailChatControl.MCChat mccChat)
         {
             if (mShowWindow != null)
             {
@@ -155,7 +156,7 @@ namespace SydaRix
             }
 
             ChatMessageLogWindow win = new ChatMessageLogWindow();
-            win.MessageLog = new SydaRixControl.MCChatMessageLog(mccChat);
+            win.MessageLog = new MailChatControl.MCChatMessageLog(mccChat);
             win.txtFilter.IsEnabled = false;
             win.txtFilter.Text = string.Empty;
             win.btnDate.IsEnabled = false;

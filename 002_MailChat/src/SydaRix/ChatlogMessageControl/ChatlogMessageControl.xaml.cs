@@ -1,14 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SydaRixControl;
+using MailChatControl;
 
 namespace SydaRix
 {
     public partial class ChatlogMessageControl : UserControlMC
     {
         #region 字段
-        public SydaRixControl.MCMessageChatLog Message
+        public MailChatControl.MCMessageChatLog Message
         {
             get
             {
@@ -19,7 +19,7 @@ namespace SydaRix
                 mMessage = value;
             }
         }
-        private SydaRixControl.MCMessageChatLog mMessage;
+        private MailChatControl.MCMessageChatLog mMessage;
 
         public bool FromOneself
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -386,12 +387,31 @@ namespace MailChat
         private void Window_Deactivated(object sender, EventArgs e) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void Module_CheckedChanged(object sender, RoutedEventArgs e) { }
+        private void Module_CheckedChanged(object sender, RoutedEventArgs e) { if (sender == cbChat && ccModule != null) ccModule.Content = ChatMessageTab; }
         #endregion
 
         #region MCUser MCModule.CHAT 处理
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void cbChat_MouseDoubleClick(object sender, MouseButtonEventArgs e) { }
+        private void cbChat_MouseDoubleClick(object sender, MouseButtonEventArgs e) { MCChat mccUnread = MCChatsMgr.Instance.Chats.FirstOrDefault(c => c.IsUnread); if (mccUnread != null) OpenChat(mccUnread); }
+
+        private ChatMessageTabControl mChatMessageTab;
+
+        /// <summary>
+        /// 消息模块：会话的标签页
+        /// </summary>
+        public ChatMessageTabControl ChatMessageTab
+        {
+            get { return mChatMessageTab ?? (mChatMessageTab = new ChatMessageTabControl()); }
+        }
+
+        /// <summary>
+        /// 在消息模块中打开会话
+        /// </summary>
+        public void OpenChat(MCChat mccChat)
+        {
+            cbChat.IsChecked = true;
+            ChatMessageTab.SetChat(mccChat);
+        }
         #endregion
 
         #region MCUser MCModule.CRM 处理
