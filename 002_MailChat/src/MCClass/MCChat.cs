@@ -284,7 +284,7 @@ namespace MailChatControl
             }
             else
             {
-                MCMessageFile.CreatePublish(this, strPath);
+                MCMessageFile.CreatePublish(this, strPath).UploadFile();
             }
         }
 

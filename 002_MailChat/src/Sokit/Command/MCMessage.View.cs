@@ -98,9 +98,12 @@ namespace MailChatControl
             get { return IsAtMe; }
         }
 
+        /// <summary>
+        /// 消息的文字：文字消息为其文字
+        /// </summary>
         public string MessageDataText
         {
-            get { return Content; }
+            get { return (this as MCMessageText)?.Text ?? Content; }
         }
 
         public MCMessage DataText
@@ -118,7 +121,7 @@ namespace MailChatControl
 
         public string MessageText
         {
-            get { return Content; }
+            get { return MessageDataText; }
         }
 
         public string MessageID
