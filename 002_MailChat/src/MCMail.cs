@@ -1508,10 +1508,41 @@ namespace MailChatControl
             get { return Mail; }
             set { Mail = value; }
         }
-        public string Address
+        /// <summary>
+        /// 邮箱地址（地址为 Mail）
+        /// </summary>
+        public MCMailAddress Address
         {
-            get { return Mail; }
+            get { return new MCMailAddress(this); }
             set { Mail = value; }
+        }
+
+        /// <summary>
+        /// 是否为所在群（GroupID）的管理员
+        /// </summary>
+        public bool IsAdmin
+        {
+            get
+            {
+                MCGroup mcgGroup = MCGroupManage.Instance.GetGroup(mGroupID);
+                return mcgGroup != null && mcgGroup.UserIsAdmin(this);
+            }
+        }
+
+        /// <summary>
+        /// 是否为登录账号的邮箱
+        /// </summary>
+        public bool IsMyMail
+        {
+            get { return string.Equals(Mail, MCAccount.GetDefaultAccountId(), StringComparison.OrdinalIgnoreCase); }
+        }
+
+        /// <summary>
+        /// 与此邮箱的会话
+        /// </summary>
+        public MCInstantMessageCollection GetInstantMessages()
+        {
+            return MCInstantMessageCollection.GetInfos(Address);
         }
 
         /// <summary>

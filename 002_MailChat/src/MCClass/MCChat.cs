@@ -148,6 +148,51 @@ namespace MailChatControl
         }
 
         /// <summary>
+        /// 参数中的账号与这些邮箱的会话（mcmUser 为发起的用户）
+        /// </summary>
+        public MCChat(MCParameter mcpParameter, MCMail mcmUser, IEnumerable<MCMail> listMails) : this()
+        {
+            List<MCMail> listTo = listMails.ToList();
+            McAccount = mcpParameter.Account;
+            mTo = string.Join(",", listTo.Select(m => m.Email));
+            mName = string.Join("、", listTo.Select(m => m.Name));
+        }
+
+        /// <summary>
+        /// 会话的对方（地址为 to）
+        /// </summary>
+        [JsonIgnore]
+        public MCMailAddress To
+        {
+            get { return new MCMailAddress(mTo, mName); }
+        }
+
+        /// <summary>
+        /// 临时的会话id
+        /// </summary>
+        [JsonIgnore]
+        public string TemporaryId { get; set; }
+
+        private MCChatEditer mEditer = new MCChatEditer();
+        /// <summary>
+        /// 会话的编辑内容
+        /// </summary>
+        [JsonIgnore]
+        public MCChatEditer Editer
+        {
+            get { return mEditer; }
+        }
+
+        /// <summary>
+        /// 会话的收发
+        /// </summary>
+        [JsonIgnore]
+        public MCChatSendRecved SendRecved
+        {
+            get { return new MCChatSendRecved(this); }
+        }
+
+        /// <summary>
         /// 会话id（同 Id，没有时为空串）
         /// </summary>
         public string ID

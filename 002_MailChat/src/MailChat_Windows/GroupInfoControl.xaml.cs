@@ -7,6 +7,8 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using MailChatControl;
 using System.ComponentModel;
+using SydaRix;
+using TransferGroupsWindows = MailChat.TransferGroupWindow;
 
 namespace MailChat
 {
@@ -148,10 +150,8 @@ namespace MailChat
                 string strNotice = "";
                 if (EditInfoWindows.ShowEditInfoWindow(mGroup.Name, mGroup.Notice, 1000, 200, true, out strNotice))
                 {
-                    if (ShowRefused(MCGroupManage.Instance.GroupNotice(mGroup.Id, strNotice)))
-                    {
-                        return;
-                    }
+                    MCGroup.ModifyGroupNotice(mGroup.GroupId, strNotice);
+                    mGroup.Notice = strNotice;
                     if (string.IsNullOrEmpty(strNotice))
                     {
                         rtbGroupNotice.Document = null;
@@ -267,21 +267,21 @@ namespace MailChat
             {
                 m.IsSelected = true;
             }
-            MCGroupManage.Instance.UpdateGroupAdmin(mGroup, mGroup.Members.Select(m => m.Email).ToList(), new List<string>());
+            MCGroup.SetGroupAdmin(mGroup.GroupId, mGroup.Members, true);
             RefreshMembers();
         }
         //管理员-只保留创建者和自己
         private void MRemoveAdmin_Click(object sender, RoutedEventArgs e)
         {
             MCMail creator = this.mGroup.GetCreator();
-            List<string> lst_Addr = new List<string>();
+            List<MCMailAddress> lst_Addr = new List<MCMailAddress>();
             foreach (MailSimpleInfo m in wpMaillInfo.Children)
             {
                 if (m.CurrentMail == creator)
                 {
                     m.IsSelected = true;
                 }
-                else if (m.CurrentMail.Address == MCAccount.GetDefaultAccountId())
+                else if (m.CurrentMail.Address.Address == MCGlobal.CurrentAccount.Address)
                 {
                     m.IsSelected = true;
                     lst_Addr.Add(m.CurrentMail.Address);
@@ -291,7 +291,7 @@ namespace MailChat
                     m.IsSelected = false;
                 }
             }
-            MCGroupManage.Instance.UpdateGroupAdmin(mGroup, lst_Addr, mGroup.GroupAdmins.Select(m => m.Email).Except(lst_Addr).Where(m => m != mGroup.Creator).ToList());
+            MCGroup.SetGroupAdmin(mGroup.GroupId, lst_Addr, true);
             RefreshMembers();
         }
         //AT管理员
@@ -299,7 +299,7 @@ namespace MailChat
         {
             foreach (MailSimpleInfo m in wpMaillInfo.Children)
             {
-                m.IsSelected = mGroup.UserIsAdmin(m.CurrentMail);
+                m.IsSelected = m.CurrentMail.IsAdmin;
             }
             RefreshMembers();
         }
@@ -324,20 +324,68 @@ namespace MailChat
         {
             if (!(sender is MenuItem))
                 return;
-            MCMail mcmMail = ((sender as MenuItem).Tag as MailSimpleInfo).CurrentMail;
-            if (mGroup.UserIsAdmin(mcmMail))
+            if (((sender as MenuItem).Tag as MailSimpleInfo).CurrentMail.IsAdmin)
             {
-                ShowRefused(MCGroupManage.Instance.SetGroupAdmin(mGroup, mcmMail, true));
+                MCGroup.SetGroupAdmin(mGroup.GroupId, new List<MCMailAddress>() { ((sender as MenuItem).Tag as MailSimpleInfo).CurrentMail.Address }, false);
             }
             else
             {
-                ShowRefused(MCGroupManage.Instance.SetGroupAdmin(mGroup, mcmMail));
+                MCGroup.SetGroupAdmin(mGroup.GroupId, new List<MCMailAddress>() { ((sender as MenuItem).Tag as MailSimpleInfo).CurrentMail.Address }, true);
             }
         }
         //选择按钮-邀请组成员
         private void BtnAll_Click(object sender, RoutedEventArgs e)
         {
-            BtnAdd_Click(sender, e);
+            MContactSelect m_Control = new MContactSelect();
+            WindowMC win = new MCContain(null, m_Control, false, "邀请组成员", true, new Size(500, 490));
+            win.ShowInTaskbar = false;
+            win.Owner = this.GetTopWindow();
+            m_Control.IsCommitionControl = false;
+            win.ShowDialog();
+            if (win.WindowResult)
+            {
+                ContactSelect cs = m_Control.SelectedContact;
+                if (cs == null || cs.MailChecked == null || cs.MailChecked.Count == 0)
+                    return;
+                string member = null;
+                foreach (MCMailAddress ma in cs.MailChecked)
+                {
+                    if (!mGroup.Members.Contains(ma))
+                    {
+                        mGroup.Members.Add(ma);
+                        MailSimpleInfo ms = null;
+
+                        ms = new MailSimpleInfo();
+                        ms.Height = 50;
+                        ms.Width = mMailSimpleInfoWidth;
+                        ms.Margin = new Thickness(mRowInterval / 2, 0, mRowInterval / 2, 0);
+                        if (ma == null || ma.Address == null)
+                            continue;
+                        MCMail mcmMail = MCGlobal.CurrentAccount.ContactMails.FirstOrDefault(delegate (MCMail m)
+                        {
+                            return MCGlobal.AreTheSame(m.Address.Address, ma.Address);
+                        });
+                        if (mcmMail == null)
+                        {
+                            continue;
+                        }
+                        if (member != mcmMail.Address.Address)
+                        {
+                            member = mcmMail.Address.Address;
+                            MCGroup.AddGroupMember(this.mGroup.GroupInfo, member);
+                        }
+
+                        ms.CheckedVisible = true;
+                        ms.IsSelected = false;
+                        ms.CurrentMail = mcmMail;
+                        wpMaillInfo.Children.Add(ms);
+                    }
+                }
+            }
+            else
+            {
+                return;
+            }
         }
         //添加按钮-添加群成员
         private void BtnAdd_Click(object sender, RoutedEventArgs e)
@@ -346,71 +394,453 @@ namespace MailChat
             {
                 return;
             }
-            MCGroup mcgGroup = mGroup;
-            SydaRix.EmailAddressWindows.ShowSelectorWindow(this.GetTopWindow(), delegate (object objSender, MyEventArgs args)
+            MContactSelect m_Control = new MContactSelect();
+            WindowMC m_Win = new MCContain(null, m_Control, false, "添加群成员", true, new Size(500, 490));
+            m_Win.ShowInTaskbar = false;
+            m_Win.Owner = this.GetTopWindow();
+            m_Control.IsCommitionControl = false;
+            m_Win.ShowDialog();
+            if (!m_Win.WindowResult)
             {
-                List<MCMail> listMail = args.Mails.Where(m => !mcgGroup.IsMember(m.Email)).ToList();
-                if (listMail.Count == 0)
+                return;
+            }
+            ContactSelect cs = m_Control.SelectedContact;
+            if (cs == null || cs.MailChecked == null || cs.MailChecked.Count == 0)
+                return;
+
+            List<MailSimpleInfo> lstMMSF = new List<MailSimpleInfo>();
+
+            bool m_Bool = false;
+            string member = null;
+            MCGlobal.DoEvents();
+            foreach (MCMailAddress address in cs.MailChecked)
+            {
+                if (mGroup.Members.Contains(address))
                 {
-                    return;
+                    lstMMSF.Add(wpMaillInfo.Children.Cast<MailSimpleInfo>().First(delegate (MailSimpleInfo m)
+                    {
+                        return m.CurrentMail.Address.Address == address.Address;
+                    }));
+                    continue;
                 }
-                MCServerResult mcsrResult = MCGroupManage.Instance.GroupAddMembers(mcgGroup.Id, mcgGroup.Name, listMail);
-                if (!mcsrResult.isSucceed)
+                else
                 {
-                    MessageBoxMC.ShowMessage(mcsrResult.msg, this.GetTopWindow());
+                    if (mGroup.Members.Any(delegate (MCMailAddress ga) { return ga.Address == address.Address; }))
+                    {
+                        lstMMSF.Add(wpMaillInfo.Children.Cast<MailSimpleInfo>().First(delegate (MailSimpleInfo m)
+                        {
+                            return m.CurrentMail.Address.Address == address.Address;
+                        }));
+                        continue;
+                    }
+                    MCMailAddress ma = MCMailAddress.Get(address.Address, address.Name);
+                    if (ma == null)
+                    {
+                        continue;
+                    }
+                    m_Bool = true;
+                    mGroup.Members.Add(ma);
+                    MailSimpleInfo ms = new MailSimpleInfo();
+                    lstMMSF.Add(ms);
+                    ms.Height = 50;
+                    ms.Width = mMailSimpleInfoWidth;
+                    ms.Margin = new Thickness(mRowInterval / 2, 0, mRowInterval / 2, 0);
+                    if (ma == null || ma.Address == null)
+                        continue;
+                    MCMail mcmMail = MCGlobal.CurrentAccount.ContactMails.FirstOrDefault(delegate (MCMail m)
+                    {
+                        if (MCGlobal.AreTheSame(m.Address.Address, ma.Address))
+                        {
+                            return true;
+                        }
+                        else if (m.Address.Address.ToLower() == "mailchat_group")
+                        {
+                            return true;
+                        }
+                        else
+                        {
+                            return false;
+                        }
+                    });
+                    if (mcmMail == null)
+                    {
+                        continue;
+                    }
+                    if (member != mcmMail.Address.Address)
+                    {
+                        member = mcmMail.Address.Address;
+                        MCGroup.AddGroupMember(this.mGroup.GroupInfo, member);
+                    }
+
+                    ms.CheckedVisible = true;
+                    ms.IsSelected = false;
+                    ms.CurrentMail = mcmMail;
+                    wpMaillInfo.Children.Add(ms);
                 }
-                Group = MCGroupManage.Instance.GetGroup(mcgGroup.Id) ?? mcgGroup;
-            }, new List<MCMail>());
+            }
+
+            m_Control = null;
+
+            if (m_Bool)
+            {
+                for (int i = 0; i < wpMaillInfo.Children.Count; ++i)
+                {
+                    MailSimpleInfo m = wpMaillInfo.Children[i] as MailSimpleInfo;
+                    if (m == null)continue;
+                    m.IsSelected = false;
+                }
+                foreach (MailSimpleInfo m in lstMMSF)
+                {
+                    m.IsSelected = true;
+                }
+            }
+            int ml_RowCount = (int)((wpMaillInfo.Children.Count + 1) / (wpMaillInfo.ActualWidth / mMailSimpleInfoWidth));
+
+            if (ml_RowCount * (int)(wpMaillInfo.ActualWidth / mMailSimpleInfoWidth) < wpMaillInfo.Children.Count + 1)
+            {
+                ml_RowCount++;
+            }
+
+            double height = 0;
+            if (ml_RowCount < mShowPartRowCount)
+            {
+                height = 90;
+                this.dbScrollviewer.Height = 90;
+
+                this.Margin = new Thickness(this.Margin.Left, this.Margin.Top, this.Margin.Right, 350-90);
+                this.dbScrollviewer.AllowDrop = false;
+            }
+            else
+            {
+                this.dbScrollviewer.Height = 90;
+                this.Margin = new Thickness(this.Margin.Left, this.Margin.Top, this.Margin.Right, 350-90);
+                this.dbScrollviewer.AllowDrop = true;
+            }
+            if (m_Bool)
+            {
+                btnEditGroupNotice.Margin = new Thickness(0, height + 188, 0, 0);
+                grOpenCloseGroupNotice.Margin = new Thickness(0, height + 208, 0, 0);
+                rtbGroupNotice.Margin = new Thickness(0, height + 238, 0, 0);
+
+                MCGroup.Push(mGroup.GroupId, "#" + MCGlobal.CurrentAccount.Address + " 邀请 " + string.Join(" ", lstMMSF.GetNames().Select(delegate (string n)
+                {
+                    if (string.IsNullOrEmpty(n))
+                    {
+                        return null;
+                    }
+                    if (MCMailNameLongKey.GetNameFirstKey(n) != MCGlobal.CurrentAccount.Address)
+                    {
+                        return n;
+                    }
+                    else
+                    {
+                        return null;
+                    }
+                }).Where(delegate (string s)
+                {
+                    return null != s;
+                }).Select(delegate (string n)
+                {
+                    return "#" + n;
+                })));
+            }
+            else
+            {
+                MCGroup.Push(mGroup.GroupId, "#" + MCGlobal.CurrentAccount.Address + " 已被邀请");
+            }
         }
         //删除按钮-删除群成员
         private void BtnRemove_Click(object sender, RoutedEventArgs e)
         {
-            if (mGroup == null)
+            if (this.GetTopWindow() is MailChatWindows)
             {
-                return;
+                MailSimpleInfo m_MailSimpleInfo = (this.GetTopWindow() as MailChatWindows).wpMaillInfo.Children.Cast<MailSimpleInfo>().FirstOrDefault(delegate (MailSimpleInfo m) { return m.CurrentMail == (sender as MailSimpleInfo).CurrentMail; });
+                IEnumerable<MCMail> lst_Mail = null;
+                if (m_MailSimpleInfo == null)
+                {
+                    if (MCGlobal.AreTheSame((sender as MailSimpleInfo).CurrentMail.Address.Address, MCGlobal.CurrentAccount.Address))
+                    {
+                        lst_Mail = MCGlobal.CurrentAccount.ContactMails.Where(delegate (MCMail m) { return MCGlobal.AreTheSame(m.Address.Address, MCGlobal.CurrentAccount.Address); });
+                    }
+                    else
+                    {
+                        lst_Mail = new MCMail[] { (sender as MailSimpleInfo).CurrentMail };
+                    }
+                }
+                else
+                {
+                    lst_Mail = new MCMail[] { m_MailSimpleInfo.CurrentMail };
+                }
+
+                MCChat m_Chat = new MCChat(new MCParameter(MCGlobal.CurrentAccount), MCGlobal.CurrentUser, lst_Mail);
+                m_Chat.TemporaryId = MCGlobal.CurrentAccount.GetInstantMessageId(m_Chat.To);
+                MCGroup.ModifyGroupMember(mGroup.GroupId, lst_Mail.Select(delegate (MCMail m) { return m.Address.Address; }), false);
+                MailEditControl m_MailEditControl = new MailEditControl(m_Chat);
+                m_MailEditControl.Editer.IsGroup = true;
+                m_MailEditControl.m_CommitionContorl = (this.GetTopWindow() as CommitionControlMCGroup);
+
+                WindowMC m_WindowMC = new MCContain(null, m_MailEditControl, false, "消息回复", true, new Size(800, 500));
+
+                m_WindowMC.Owner = this.GetTopWindow();
+
+                m_MailEditControl.BeforeSend += new EventHandler<ItemEventArgs<Object>>(delegate (Object controlc, ItemEventArgs<Object> args)
+                {
+                    string gname = mGroup.Name == null ? "" : mGroup.Name.Value;
+                    if (!MailEditControl.OnBeforeSend(m_Chat, args.Item, gname, MCMailAddress.Total(mGroup.Members), lst_Mail.Select(delegate (MCMail m) { return m.Address; })))
+                    {
+                        args.Cancel = true;
+                    }
+                });
+                RedirectEventHandler re_Editor = null;
+                re_Editor = new RedirectEventHandler(delegate (object o, DataSourceEventArgs de)
+                {
+                    if (de == null || de.NavigateUri == null || de.NavigateUri.Action == null)
+                        return;
+                    switch (de.NavigateUri.Action)
+                    {
+                        case MCDataSource.MCDataSourceViewGroupInfo:
+                            MCGroup m_ViewGroup = de.NavigateUri.DataSource as MCGroup;
+                            if (m_ViewGroup == null)
+                            {
+                                return;
+                            }
+
+                            m_WindowMC.Close();
+                            m_Chat.Editer.Document = null;
+                            m_Chat.Editer.Document = m_MailEditControl.Editer.Document;
+                            if(this.GetTopWindow() is MailChatWindows)
+                            (this.GetTopWindow() as MailChatWindows).ShowMail(m_Chat);
+
+                            m_Chat.Editer.Redirect -= re_Editor;
+                            break;
+                        default:
+                            break;
+                    }
+                });
+                m_MailEditControl.Editer.Redirect += re_Editor;
+
+               m_WindowMC.ShowDialog();
             }
-            RemoveMembersWindow.ShowRemove(GroupChat);
+            else if (this.GetTopWindow() is ChatWindow)
+            {
+                IEnumerable<MCMail> lst_Mail = (sender as MailSimpleInfo).CurrentMail.Address.Address==MCGlobal.CurrentAccount.Address?MCGlobal.CurrentAccount.ContactMails.Where(delegate(MCMail m) { return m.IsMyMail; }):new MCMail[] { (sender as MailSimpleInfo).CurrentMail };
+                MCChat m_Chat = new MCChat(new MCParameter(MCGlobal.CurrentAccount), MCGlobal.CurrentUser, lst_Mail);
+                m_Chat.TemporaryId = MCGlobal.CurrentAccount.GetInstantMessageId(m_Chat.To);
+                MCGroup.ModifyGroupMember(mGroup.GroupId, lst_Mail.Select(delegate(MCMail m) { return m.Address.Address; }), false);
+                MailEditControl m_MailEditControl = new MailEditControl(m_Chat);
+                m_MailEditControl.Editer.IsGroup = true;
+                m_MailEditControl.m_CommitionContorl = (this.GetTopWindow() as CommitionControlMCGroup);
+
+                WindowMC m_WindowMC = new MCContain(null, m_MailEditControl, false, "消息回复", true, new Size(800, 500));
+
+                m_WindowMC.Owner = this.GetTopWindow();
+
+                m_MailEditControl.BeforeSend += new EventHandler<ItemEventArgs<Object>>(delegate(Object controlc, ItemEventArgs<Object> args)
+                    {
+                        if (!MailEditControl.OnBeforeSend(m_Chat, args.Item, mGroup.Name==null?"":mGroup.Name.Value, MCMailAddress.Total(mGroup.Members), lst_Mail.Select(delegate(MCMail m) { return m.Address; })))
+                        {
+                            args.Cancel = true;
+                        }
+                    });
+                RedirectEventHandler re_Editor = null;
+                re_Editor = new RedirectEventHandler(delegate(object o, DataSourceEventArgs de)
+                {
+                    if (de == null || de.NavigateUri == null || de.NavigateUri.Action == null)
+                        return;
+                    switch (de.NavigateUri.Action)
+                    {
+                        case MCDataSource.MCDataSourceViewGroupInfo:
+                            MCGroup m_ViewGroup = de.NavigateUri.DataSource as MCGroup;
+                            if (m_ViewGroup == null)
+                            {
+                                return;
+                            }
+
+                            m_WindowMC.Close();
+                            m_Chat.Editer.Document = null;
+                            m_Chat.Editer.Document = m_MailEditControl.Editer.Document;
+                            (this.GetTopWindow() as ChatWindow).SetChat(m_Chat);
+                            if (String.IsNullOrEmpty(m_Chat.To.Longkey) || m_Chat.To.Longkey == (MCGlobal.CurrentAccount == null ? "" : MCGlobal.CurrentAccount.Address))
+                            {
+                                if (m_Chat.To.Longkey == (MCGlobal.CurrentAccount == null ? "" : MCGlobal.CurrentAccount.Address))
+                                {
+                                            new ChatWindow(MCInstantMessageCollection.GetInfos(m_Chat.To)).Show();
+                                }
+                                else
+                                {
+                                    MailChatWindows m_MailChatWindows = this.GetTopWindow() as MailChatWindows;
+                                    if (m_MailChatWindows != null)
+                                    {
+                                        for (int i = 0; i < m_MailChatWindows.wpMailContact.Children.Count; ++i)
+                                        {
+                                            if (m_MailChatWindows.wpMailContact.Children[i] is MailSimpleInfo)
+                                            {
+                                                if ((m_MailChatWindows.wpMailContact.Children[i] as MailSimpleInfo).CurrentMail.IsMyMail)
+                                                {
+                                                    (m_MailChatWindows.wpMailContact.Children[i] as MailSimpleInfo).IsSelected = true;
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                MailChatWindows m_MailChatWindows = this.GetTopWindow() as MailChatWindows;
+                                if (m_MailChatWindows != null)
+                                {
+                                    MCMail mail = MCGlobal.CurrentAccount.ContactMails[0];
+                                    if (MCGlobal.CurrentAccount.ContactMails.Any(delegate (MCMail m1)
+                                    {
+                                        return MCGlobal.AreTheSame(m1.Address.LongKey.Value, m_Chat.To.Longkey);
+                                    }))
+                                    {
+                                        mail = MCGlobal.CurrentAccount.ContactMails.First(delegate (MCMail m1)
+                                        {
+                                            return MCGlobal.AreTheSame(m1.Address.LongKey.Value, m_Chat.To.Longkey);
+                                        });
+                                    }
+
+                                    for (int i = 0; i < m_MailChatWindows.wpMailContact.Children.Count; ++i)
+                                    {
+                                        if (m_MailChatWindows.wpMailContact.Children[i] is MailSimpleInfo)
+                                        {
+                                            if ((m_MailChatWindows.wpMailContact.Children[i] as MailSimpleInfo).CurrentMail == mail)
+                                            {
+                                                (m_MailChatWindows.wpMailContact.Children[i] as MailSimpleInfo).IsSelected = true;
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+
+                            m_Chat.Editer.Redirect -= re_Editor;
+                            break;
+                        default:
+                            break;
+                    }
+                });
+                m_MailEditControl.Editer.Redirect += re_Editor;
+                m_WindowMC.ShowDialog();
+            }
         }
         //解散-离开群
         private void btnDeleteLeave_Click(object sender, RoutedEventArgs e)
         {
-            if (mGroup == null)
+            TryRun.DoWork(delegate ()
             {
-                return;
-            }
-            bool blnDelete = mGroup.IsCreator;
-            if (MessageBoxWindow.ShowMessage(this.GetTopWindow(), MCMessageBoxButtonManage.YesNo, blnDelete ? "确定要删除本群" : "确定要离开本群") != MCMessageBoxButton.Yes)
-            {
-                return;
-            }
-            MCServerResult mcsrResult = blnDelete ? MCGroupManage.Instance.DeleteChatGroup(mGroup.Id) : MCGroupManage.Instance.LeaveChatGroup(mGroup.Id);
-            if (!mcsrResult.isSucceed)
-            {
-                MessageBoxMC.ShowMessage(mcsrResult.msg, this.GetTopWindow());
-                return;
-            }
-            this.GetTopWindow().Close();
+                if (mGroup.Members.Any(delegate(MCMailAddress ma) { return ma.Address == MCGlobal.CurrentAccount.Address; }))
+                {
+                    if (mGroup != null && MCGlobal.BoxShowYesNo("确定要离开本群", false, owner: this.GetTopWindow()))
+                    {
+                        MCGroup.ModifyGroupMember(mGroup.GroupId, new string[] { MCGlobal.CurrentAccount.Address }, false);
+                    }
+                    else
+                    {
+                        return;
+                    }
+                }
+                else
+                {
+                    if (mGroup != null && MCGlobal.BoxShowYesNo("确定要删除本群", false, owner: this.GetTopWindow()))
+                    {
+                        MCGroup.DeleteGroup(mGroup.GroupId);
+                    }
+                    else
+                    {
+                        return;
+                    }
+                }
+            });
         }
         private void btnChat_Click(object sender, RoutedEventArgs e)
         {
-            MCChatGroup mccChat = GroupChat;
-            if (mccChat == null)
-            {
+            var wpMaillInfo_Children_Cast = wpMaillInfo.Children.Cast<MailSimpleInfo>();
+            if (wpMaillInfo_Children_Cast.Count() == 0)
                 return;
-            }
-            ChatWindow mChatWindow = Application.Current.Windows.OfType<ChatWindow>().FirstOrDefault(delegate (ChatWindow ww)
+
+            MCMail[] mcmMails = wpMaillInfo_Children_Cast.Select(delegate (MailSimpleInfo m) { return m.CurrentMail; }).ToArray();
+
+            if (mcmMails.Length == 1)
             {
-                return ww.Chat == mccChat && ww.IsMC;
-            });
-            if (mChatWindow == null)
-            {
-                new ChatWindow(new MCChat[] { mccChat }).Show();
+                if (mcmMails[0] == null)
+                {
+                    return;
+                }
+                ChatWindow mChatWindow = (from window in Application.Current.Windows.Cast<Window>()
+                                          where window is ChatWindow && (window as ChatWindow).Chat != null
+                                          where MCGlobal.AreTheSame((window as ChatWindow).Chat.To.Longkey, mcmMails[0].Address.To().Longkey)
+                                          && (window as ChatWindow).IsMC
+                                          select window as ChatWindow).OrderByDescending((window) => window.Chat.SendRecved.Recved.DetailInfo.ReceivedDate).FirstOrDefault();
+                if (mChatWindow == null)
+                {
+                    if (MCGlobal.IsCurrent(mcmMails[0]))
+                    {
+                        new ChatWindow(MCInstantMessageCollection.GetInfos(new MCMailAddress(mcmMails[0].Address.Address, false))).Show();
+                        this.GetTopWindow().Close();
+                    }
+                    else
+                    {
+                        new ChatWindow(mcmMails[0].GetInstantMessages()).Show();
+
+                        this.GetTopWindow().Close();
+                    }
+                }
+                else
+                {
+                    mChatWindow.Focus();
+                    this.GetTopWindow().Close();
+                }
             }
             else
             {
-                mChatWindow.Focus();
+                List<MCInstantMessageCollection> lstMCIM = new List<MCInstantMessageCollection>();
+                MCMailAddress ma = null;
+                for (int i = 0; i < mcmMails.Length; ++i)
+                {
+                    MCInstantMessageCollection m_Instant = null;
+                    if (MCGlobal.IsCurrent(mcmMails[i]))
+                    {
+                        m_Instant = MCInstantMessageCollection.GetInfos(new MCMailAddress(mcmMails[i].Address.Address, false));
+                    }
+                    else
+                    {
+                        m_Instant = mcmMails[i].GetInstantMessages();
+                    }
+
+                    if (i == 0)
+                    {
+                        ma = m_Instant.To;
+                    }
+                    else
+                    {
+                        if (ma != null && ma.ToString() != m_Instant.To.ToString())
+                        {
+                            ma = null;
+                        }
+                    }
+
+                    lstMCIM.Add(m_Instant);
+                }
+
+                if (ma != null)
+                {
+                    ChatWindow mChatWindow = Application.Current.Windows.OfType<ChatWindow>().FirstOrDefault(delegate (ChatWindow ww)
+                    {
+                        return ww.Chat != null && MCGlobal.AreTheSame(ww.Chat.To.DefaultKey, ma.DefaultKey);
+                    });
+                    if (mChatWindow == null)
+                    {
+                        new ChatWindow(lstMCIM.ToArray()).Show();
+                    }
+                }
+                else
+                {
+                    new ChatWindow(lstMCIM.ToArray()).Show();
+                }
+
+                this.GetTopWindow().Close();
             }
-            this.GetTopWindow().Close();
         }
         private void MsicCountrol_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
@@ -433,7 +863,7 @@ namespace MailChat
             }
             MCGroup gp = mGroup as MCGroup;
             gp.PropertyChanged += Group_PropertyChanged;
-            foreach (string strProperty in new[] { "IsAdmin", "Members", "Name", "Notice", "IsBanned", "OnlyAdminCanAdd", "OnlyInternal" })
+            foreach (string strProperty in new[] { "IsAdmin", "Members", "Name", "Notice", "Banned", "OnlyAdminCanAdd", "OnlyInternal" })
             {
                 Group_PropertyChanged(gp, new PropertyChangedEventArgs(strProperty));
             }
@@ -466,7 +896,7 @@ namespace MailChat
 
                 if (mGroup.IsAdmin)
                 {
-                    if (m.CurrentMail.Address == MCAccount.GetDefaultAccountId())
+                    if (m.CurrentMail.Address.Address == MCGlobal.CurrentAccount.Address)
                     {
                         mi_MRemoveAdmin.IsEnabled = false;
                     }
@@ -524,16 +954,14 @@ namespace MailChat
                 case "Members":
                     ClearMembers();
                     MailSimpleInfo m_MailSimpleInfo = null;
-                    foreach (MCMail ma in m_Group.Members)
+                    foreach (MCMailAddress ma in m_Group.Members)
                     {
                         m_MailSimpleInfo = new MailSimpleInfo();
                         m_MailSimpleInfo.Height = 50;
                         m_MailSimpleInfo.Width = 200;
                         m_MailSimpleInfo.Margin = new Thickness(15 / 2, 0, 15 / 2, 0);
-                        MCMail m_Mail = ma;
+                        MCMail m_Mail = ma.Mail();
                         m_MailSimpleInfo.CurrentMail = m_Mail;
-                        (m_MailSimpleInfo.ContextMenu.Items[0] as MenuItem).Visibility = m_Group.UserIsAdmin(m_Mail) ? Visibility.Collapsed : Visibility.Visible;
-                        (m_MailSimpleInfo.ContextMenu.Items[1] as MenuItem).Visibility = m_Group.UserIsAdmin(m_Mail) ? Visibility.Visible : Visibility.Collapsed;
                         foreach (MenuItem mi in m_MailSimpleInfo.ContextMenu.Items)
                         {
                             mi.Click += MAdminManageButton_Click;
@@ -577,8 +1005,8 @@ namespace MailChat
                         rtbGroupNotice.Margin = new Thickness(0, mGroup.Members.Count * 73 + 190, 0, 0);
                     }
                     break;
-                case "IsBanned":
-                    cbGroupBanned.IsChecked = m_Group.IsBanned;
+                case "Banned":
+                    cbGroupBanned.IsChecked = m_Group.Banned;
                     break;
                 case "OnlyAdminCanAdd":
                     cbGroupOnlyAdminCanAdd.IsChecked = m_Group.OnlyAdminCanAdd;
@@ -628,8 +1056,8 @@ namespace MailChat
                     break;
             }
             var win = this.GetTopWindow();
-            if (win is ChatWindow && (win as ChatWindow).Chat != null && (win as ChatWindow).Chat.Id == m_Group.Id)
-                (win as ChatWindow).ChatTitleText = m_Group.McName;
+            if (win is GroupInfoWindows)
+                (win as GroupInfoWindows).GroupName = m_Group.Name == null ? "" : m_Group.Name.Value;
         }
         //修改组名称
         private void btnEditGroupName_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -641,15 +1069,23 @@ namespace MailChat
             if (mGroup.IsAdmin)
             {
                 string strName = "";
-                if (EditInfoWindows.ShowEditInfoWindow(mGroup.Name==null?"": mGroup.Name, strName, 30, 45, false, out strName))
+                if (EditInfoWindows.ShowEditInfoWindow(mGroup.Name==null?"": mGroup.Name.Value, strName, 30, 45, false, out strName))
                 {
-                    if (ShowRefused(MCGroupManage.Instance.GroupRename(mGroup.Id, strName)))
-                    {
-                        return;
-                    }
+                    MCGroup.ModifyGroupName(mGroup.GroupInfo, strName);
                     if (this.GetTopWindow() is ChatWindow)
                     {
-                        (this.GetTopWindow() as ChatWindow).ChatTitleText = mGroup.Name == null ? "" : mGroup.Name;
+                        (this.GetTopWindow() as ChatWindow).ChatTitleText = mGroup.Name == null ? "" : mGroup.Name.Value;
+                    }
+                    else if (this.GetTopWindow() is MailChatWindows)
+                    {
+                        if ((this.GetTopWindow() as MailChatWindows).mChat != null && (this.GetTopWindow() as MailChatWindows).mChat.To == mGroup.GroupInfo)
+                        {
+                            (this.GetTopWindow() as MailChatWindows).lblChatText.Text = mGroup.Name == null ? "" : mGroup.Name.Value;
+                        }
+                    }
+                    else if (this.GetTopWindow() is GroupInfoWindows)
+                    {
+                        ((GroupInfoWindows)this.GetTopWindow()).GroupName = mGroup.Name == null ? "" : mGroup.Name.Value;
                     }
 
                 }
@@ -671,10 +1107,8 @@ namespace MailChat
                 string strNotice = "";
                 if (EditInfoWindows.ShowEditInfoWindow("群公告", mGroup.Notice, 1000, 200, true, out strNotice))
                 {
-                    if (ShowRefused(MCGroupManage.Instance.GroupNotice(mGroup.Id, strNotice)))
-                    {
-                        return;
-                    }
+                    MCGroup.ModifyGroupNotice(mGroup.GroupId, strNotice);
+                    mGroup.Notice = strNotice;
                     if (string.IsNullOrEmpty(strNotice))
                     {
                         rtbGroupNotice.Document = null;
@@ -706,11 +1140,16 @@ namespace MailChat
 
         private void btnBanned_Click(object sender, RoutedEventArgs e)
         {
-            if (mGroup == null)
+            if (cbGroupBanned.IsChecked == true)
             {
-                return;
+                mGroup.Banned = false;
+                cbGroupBanned.IsChecked = false;
             }
-            BannedMembersWindow.ShowBanned(GroupChat);
+            else
+            {
+                mGroup.Banned = true;
+                cbGroupBanned.IsChecked = true;
+            }
         }
 
         private void btnTransferGroup_Click(object sender, RoutedEventArgs e)
@@ -719,7 +1158,62 @@ namespace MailChat
             {
                 return;
             }
-            TransferGroupWindow.ShowTransfer(GroupChat);
+            var win = this.GetTopWindow();
+            if (win is TransferGroupsWindows)
+                return;
+            TransferGroup tg = new TransferGroup(mGroup);
+            if (tg.ShowInTaskbar == false)
+                tg.ShowInTaskbar = true;
+            try
+            {
+                tg.Owner = win;
+            }
+            catch
+            {
+
+            }
+            tg.Show();
+            if (win.ShowInTaskbar)
+                win.ShowInTaskbar = false;
+            if (win.IsVisible == true)
+            {
+                try
+                {
+                    win.Close();
+                }
+                catch
+                {
+                    MCGlobal.Log("win.Close() failed");
+                }
+            }
+
+        }
+
+        private void cbGroupBanned_Click(object sender, RoutedEventArgs e)
+        {
+            if (mGroup == null)
+            {
+                return;
+            }
+            mGroup.Banned = cbGroupBanned.IsChecked != false;
+        }
+
+        private void cbGroupOnlyAdminCanAdd_Click(object sender, RoutedEventArgs e)
+        {
+            if (mGroup == null)
+            {
+                return;
+            }
+            mGroup.OnlyAdminCanAdd = cbGroupOnlyAdminCanAdd.IsChecked != false;
+        }
+
+        private void cbGroupOnlyInternal_Click(object sender, RoutedEventArgs e)
+        {
+            if (mGroup == null)
+            {
+                return;
+            }
+            mGroup.OnlyInternal = cbGroupOnlyInternal.IsChecked != false;
         }
 
         private void btnAdminManage_Click(object sender, RoutedEventArgs e)
@@ -731,60 +1225,39 @@ namespace MailChat
             SydaRix.GroupAdminsWindow.ShowManage(GroupChat);
         }
 
+        //移除按钮-移除群成员
+        private void conRemoveMember_Click(object sender, RoutedEventArgs e)
+        {
+            if (mGroup == null)
+            {
+                return;
+            }
+            RemoveMembersWindow.ShowRemove(GroupChat);
+        }
+
+        //群设置-提交到服务器（在复选框的 Click 之后）
+        private void grGroupBanned_Click(object sender, RoutedEventArgs e)
+        {
+            if (mGroup == null)
+            {
+                return;
+            }
+            if (e.OriginalSource == cbGroupOnlyAdminCanAdd)
+            {
+                MCGroupManage.Instance.UpdateGroupSetting(mGroup.Id, "onlyadmincanadd", mGroup.OnlyAdminCanAdd ? "1" : "0");
+            }
+            else if (e.OriginalSource == cbGroupOnlyInternal)
+            {
+                MCGroupManage.Instance.UpdateGroupSetting(mGroup.Id, "onlyinternal", mGroup.OnlyInternal ? "1" : "0");
+            }
+        }
+
         /// <summary>
         /// 当前群的会话
         /// </summary>
         private MCChatGroup GroupChat
         {
             get { return MCChatGroup.GetMCChatGroup(mGroup); }
-        }
-
-        /// <summary>
-        /// 群管理的操作被拒绝时显示原因
-        /// </summary>
-        private bool ShowRefused(MCServerResult mcsrResult)
-        {
-            if (!mcsrResult.isSucceed)
-            {
-                MessageBoxMC.ShowMessage(mcsrResult.msg, this.GetTopWindow());
-            }
-            return !mcsrResult.isSucceed;
-        }
-
-        private void cbGroupBanned_Click(object sender, RoutedEventArgs e)
-        {
-            if (mGroup == null)
-            {
-                return;
-            }
-            if (ShowRefused(MCGroupManage.Instance.SetBannedGroup(mGroup.Id, cbGroupBanned.IsChecked != false)))
-            {
-                cbGroupBanned.IsChecked = mGroup.IsBanned;
-            }
-        }
-
-        private void cbGroupOnlyAdminCanAdd_Click(object sender, RoutedEventArgs e)
-        {
-            if (mGroup == null)
-            {
-                return;
-            }
-            if (ShowRefused(MCGroupManage.Instance.UpdateGroupSetting(mGroup.Id, "onlyadmincanadd", cbGroupOnlyAdminCanAdd.IsChecked != false ? "1" : "0")))
-            {
-                cbGroupOnlyAdminCanAdd.IsChecked = mGroup.OnlyAdminCanAdd;
-            }
-        }
-
-        private void cbGroupOnlyInternal_Click(object sender, RoutedEventArgs e)
-        {
-            if (mGroup == null)
-            {
-                return;
-            }
-            if (ShowRefused(MCGroupManage.Instance.UpdateGroupSetting(mGroup.Id, "onlyinternal", cbGroupOnlyInternal.IsChecked != false ? "1" : "0")))
-            {
-                cbGroupOnlyInternal.IsChecked = mGroup.OnlyInternal;
-            }
         }
 
         private void TextBlock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -48,6 +50,20 @@ namespace MailChat
         {
             get { return mChecked.Visibility == Visibility.Visible; }
             set { mChecked.Visibility = value ? Visibility.Visible : Visibility.Collapsed; }
+        }
+    }
+}
+
+namespace MailChat
+{
+    public static class MailSimpleInfoExtensions
+    {
+        /// <summary>
+        /// 这些成员块的名字
+        /// </summary>
+        public static IEnumerable<string> GetNames(this IEnumerable<MailSimpleInfo> listInfos)
+        {
+            return listInfos.Select(m => m.CurrentMail == null ? null : m.CurrentMail.Name);
         }
     }
 }

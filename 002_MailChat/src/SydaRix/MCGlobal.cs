@@ -1,6 +1,9 @@
+using System;
 using System.Linq;
 using System.Windows;
+using System.Windows.Threading;
 using MailChat;
+using MailChatControl;
 
 namespace SydaRix
 {
@@ -28,6 +31,59 @@ namespace SydaRix
                 wdOwner = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive) ?? wdOwner;
             }
             MessageBoxMC.ShowMessage(strMessage, wdOwner);
+        }
+
+        /// <summary>
+        /// 登录的账号
+        /// </summary>
+        public static MCAccount CurrentAccount
+        {
+            get { return MCAccount.Default; }
+        }
+
+        /// <summary>
+        /// 登录的用户（其邮箱）
+        /// </summary>
+        public static MCMail CurrentUser
+        {
+            get { return DataManager.Instance.MMail; }
+        }
+
+        /// <summary>
+        /// 两个地址（键）是否相同，不分大小写
+        /// </summary>
+        public static bool AreTheSame(string strFirst, string strSecond)
+        {
+            return string.Equals(strFirst, strSecond, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// 邮箱是否为登录账号的
+        /// </summary>
+        public static bool IsCurrent(MCMail mcmMail)
+        {
+            return mcmMail != null && mcmMail.IsMyMail;
+        }
+
+        /// <summary>
+        /// 处理界面上等待的事件
+        /// </summary>
+        public static void DoEvents()
+        {
+            Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Background, new Action(delegate { }));
+        }
+
+        /// <summary>
+        /// 是/否提示，选“是”时为 true
+        /// </summary>
+        public static bool BoxShowYesNo(string strMessage, bool blnDefaultYes, Window owner = null)
+        {
+            return MessageBoxWindow.ShowMessage(owner ?? wMain, MCMessageBoxButtonManage.YesNo, strMessage) == MCMessageBoxButton.Yes;
+        }
+
+        public static void Log(string strMessage)
+        {
+            Tools.Log.Info(strMessage);
         }
     }
 }

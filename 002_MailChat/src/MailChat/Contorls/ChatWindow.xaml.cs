@@ -36,6 +36,13 @@ namespace MailChat
         }
 
         /// <summary>
+        /// 打开这些地址的会话的窗口
+        /// </summary>
+        public ChatWindow(params MCInstantMessageCollection[] arInfos) : this(arInfos.Select(i => i.Chat))
+        {
+        }
+
+        /// <summary>
         /// 显示的会话
         /// </summary>
         public MCChat Chat

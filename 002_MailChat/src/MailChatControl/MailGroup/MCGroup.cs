@@ -503,6 +503,7 @@ namespace MailChatControl
 			mOnlyInternal = (bool?)joGroup["onlyinternal"] ?? false;
 			mOnlyAdminCanAdd = (bool?)joGroup["onlyadmincanadd"] ?? false;
 			mMembers = MailsFromJson(joGroup["members"]);
+			mMembers.ForEach(m => m.GroupID = mId);
 			mGroupAdmins = MailsFromJson(joGroup["admins"]);
 			mInvites = MailsFromJson(joGroup["invites"]);
 			mBannedMember = joGroup["banned"] is JArray ? joGroup["banned"].ToObject<List<string>>() : new List<string>();
@@ -576,6 +577,98 @@ namespace MailChatControl
 		public string GetDefaultAvatar()
 		{
 			return string.Empty;
+		}
+
+		/// <summary>
+		/// 同 Id
+		/// </summary>
+		public string GroupId => mId;
+
+		/// <summary>
+		/// 群的地址（群id与群名）
+		/// </summary>
+		public MCMailAddress GroupInfo => new MCMailAddress(mId, mName);
+
+		/// <summary>
+		/// 全员禁言：设置时经群管理提交
+		/// </summary>
+		public bool Banned
+		{
+			get => mIsBanned;
+			set => MCGroupManage.Instance.SetBannedGroup(mId, value);
+		}
+
+		/// <summary>
+		/// 修改群公告
+		/// </summary>
+		public static MCServerResult ModifyGroupNotice(string strGroupId, string strNotice)
+		{
+			return MCGroupManage.Instance.GroupNotice(strGroupId, strNotice);
+		}
+
+		/// <summary>
+		/// 修改群名
+		/// </summary>
+		public static MCServerResult ModifyGroupName(MCMailAddress mcaGroup, string strName)
+		{
+			return MCGroupManage.Instance.GroupRename(mcaGroup.Address, strName);
+		}
+
+		/// <summary>
+		/// 设为（isAdmin）或免去管理员
+		/// </summary>
+		public static MCServerResult SetGroupAdmin(string strGroupId, IEnumerable<MCMailAddress> listAddress, bool isAdmin)
+		{
+			List<string> listMails = listAddress.Select(a => a.Address).ToList();
+			MCGroup mcgGroup = MCGroupManage.Instance.GetGroup(strGroupId) ?? MCGroupFromId(strGroupId);
+			return MCGroupManage.Instance.UpdateGroupAdmin(mcgGroup, isAdmin ? listMails : new List<string>(), isAdmin ? new List<string>() : listMails);
+		}
+
+		public static MCServerResult SetGroupAdmin(string strGroupId, IEnumerable<MCMail> listMails, bool isAdmin)
+		{
+			return SetGroupAdmin(strGroupId, listMails.Select(m => m.Address), isAdmin);
+		}
+
+		/// <summary>
+		/// 添加群成员
+		/// </summary>
+		public static MCServerResult AddGroupMember(MCMailAddress mcaGroup, string strMember)
+		{
+			return ModifyGroupMember(mcaGroup.Address, new[] { strMember }, true);
+		}
+
+		/// <summary>
+		/// 添加（isAdd）或移除群成员；只移除自己时为退出群
+		/// </summary>
+		public static MCServerResult ModifyGroupMember(string strGroupId, IEnumerable<string> listMembers, bool isAdd)
+		{
+			List<MCMail> listMails = listMembers.Select(m => MCMail.CreatMCMail(m)).ToList();
+			if (isAdd)
+			{
+				MCGroup mcgGroup = MCGroupManage.Instance.GetGroup(strGroupId);
+				return MCGroupManage.Instance.GroupAddMembers(strGroupId, mcgGroup == null ? "" : mcgGroup.Name, listMails);
+			}
+			if (listMails.Count == 1 && listMails[0].IsMyMail)
+			{
+				return MCGroupManage.Instance.LeaveChatGroup(strGroupId);
+			}
+			return MCGroupManage.Instance.GroupRemoveMembers(strGroupId, listMails);
+		}
+
+		/// <summary>
+		/// 解散群
+		/// </summary>
+		public static MCServerResult DeleteGroup(string strGroupId)
+		{
+			return MCGroupManage.Instance.DeleteChatGroup(strGroupId);
+		}
+
+		/// <summary>
+		/// 在群会话中发一条文字消息
+		/// </summary>
+		public static void Push(string strGroupId, string strText)
+		{
+			MCChatsMgr.Instance.GetChat(strGroupId).SendMessage(strText, new List<string>());
 		}
 #endregion
 	}

@@ -51,6 +51,23 @@ namespace MailChatControl
         {
 
         }
+
+        /// <summary>
+        /// 账号的参数
+        /// </summary>
+        public MCParameter(MCAccount mcaAccount)
+        {
+            mAccount = mcaAccount;
+        }
+
+        private MCAccount mAccount;
+        /// <summary>
+        /// 参数所属的账号
+        /// </summary>
+        public MCAccount Account
+        {
+            get { return mAccount; }
+        }
         #endregion
 
         #region 最后刷新聊天列表的时间

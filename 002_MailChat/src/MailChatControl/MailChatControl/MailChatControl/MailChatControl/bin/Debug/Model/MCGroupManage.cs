@@ -514,6 +514,7 @@ namespace MailChatControl
             {
                 mcgGroup.IsBanned = intBanned == 1;
                 mcgGroup.NotifyProperty("IsBanned");
+                mcgGroup.NotifyProperty("Banned");
                 return;
             }
             mcgGroup.BannedMember = mcgGroup.BannedMember.Union(banList ?? new List<string>()).Except(unbanList ?? new List<string>()).ToList();
