@@ -1388,6 +1388,14 @@ namespace MailChatControl
         }
 
         /// <summary>
+        /// 同 IsCheck
+        /// </summary>
+        public bool IsChecked
+        {
+            get { return mIsCheck; }
+        }
+
+        /// <summary>
         /// 有通讯录里的公司信息（按公司分组显示）
         /// </summary>
         public bool IsCompany

@@ -9,6 +9,7 @@ using System.Windows.Media.Animation;
 using MailChatControl;
 using System.ComponentModel;
 using System.Windows.Threading;
+using SydaRix;
 
 namespace MailChat
 {
@@ -81,6 +82,7 @@ namespace MailChat
                 mShowTxtAZ.Interval = TimeSpan.FromSeconds(2);
                 mShowTxtAZ.Tick += MShowTimer_Tick;
             }
+            MCMailContactManage.Instance.PropertyChanged += (s, e) => Dispatcher.BeginInvoke(new Action(() => MCCompany_PropertyChanged1(s, e)));
         }
 
         private void Instance_PropertyChanged1(object sender, PropertyChangedEventArgs e)
@@ -404,7 +406,7 @@ namespace MailChat
                 object oo = null;
                 foreach (object o in (tvTreeView.ItemsSource as List<object>))
                 {
-                    if (o is MCMail && (o as MCMail).Address.Longkey == (mSelectedItem as string))
+                    if (o is MCMail && (o as MCMail).Address == (mSelectedItem as string))
                     {
                         oo = o;
                         break;
@@ -449,12 +451,12 @@ namespace MailChat
             int i_Last = -1;
             for (int i = 0; i < items.Count; ++i)
             {
-                if (MCGlobal.AreTheSame((items[i] is string ? (string)items[i] : (items[i] as MCMail).Address.Longkey), strs))
+                if (MCGlobal.AreTheSame((items[i] is string ? (string)items[i] : (items[i] as MCMail).Address), strs))
                 {
                     tvTreeView.SelectFirst();
                     break;
                 }
-                else if (string.Compare((items[i] is string ? (string)items[i] : (items[i] as MCMail).Address.Longkey), strs) < 0)
+                else if (string.Compare((items[i] is string ? (string)items[i] : (items[i] as MCMail).Address), strs) < 0)
                 {
                     i_Last = i;
                     continue;
@@ -471,7 +473,7 @@ namespace MailChat
                     }
                     else
                     {
-                        tvTreeView.SelectTag((items[i_Last] is string ? (string)items[i_Last] : (items[i_Last] as MCMail).Address.Longkey));
+                        tvTreeView.SelectTag((items[i_Last] is string ? (string)items[i_Last] : (items[i_Last] as MCMail).Address));
                     }
                     break;
                 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 using MailChat;
@@ -15,6 +16,27 @@ namespace SydaRix
         public static MainWindow wMain
         {
             get { return MainWindow.Instance; }
+        }
+
+        /// <summary>
+        /// 当前账号（主窗口选中的账号）
+        /// </summary>
+        public static MailTalk.Login.Account CurrentAccount
+        {
+            get { return wMain.CurrentAccount; }
+        }
+
+        /// <summary>
+        /// 联系人头像
+        /// </summary>
+        public static readonly MCContactIcoData ContactIcoData = new MCContactIcoData();
+
+        /// <summary>
+        /// 两个文字相同（不分大小写）
+        /// </summary>
+        public static bool AreTheSame(string strA, string strB)
+        {
+            return string.Equals(strA, strB, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

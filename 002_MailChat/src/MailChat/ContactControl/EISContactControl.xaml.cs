@@ -136,6 +136,11 @@ namespace MailChat
         }
         private void imChecked_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            MailChatControl.EISContactTreeViewItem eisItem = (sender as FrameworkElement).DataContext as MailChatControl.EISContactTreeViewItem;
+            MCStaff mcsStaff = eisItem as MCStaff;
+            List<MCMail> listMail = mcsStaff != null ? new List<MCMail> { mcsStaff.Mail } : (eisItem as MCDepartment)?.GetStaffMail() ?? MCCompany.Instance.CompanyMailContact.ToList();
+            if (eisItem.IsChecked) MCMailChecked.Instance.UncheckedMail(listMail); else MCMailChecked.Instance.CheckedMail(listMail);
+            e.Handled = true;
         }
         /// <summary>
         /// 折叠、展开树节点
@@ -490,5 +495,15 @@ namespace MailChat
             }
             return 0;
         }
+
+        /// <summary>
+        /// 鼠标在A–Z索引区
+        /// </summary>
+        public static readonly DependencyProperty IsFaceAreaFocusProperty = DependencyProperty.Register("IsFaceAreaFocus", typeof(bool), typeof(EISContactControl), new PropertyMetadata(false));
+
+        /// <summary>
+        /// 有通讯录
+        /// </summary>
+        public static readonly DependencyProperty HasContactProperty = DependencyProperty.Register("HasContact", typeof(bool), typeof(EISContactControl), new PropertyMetadata(false));
     }
 }

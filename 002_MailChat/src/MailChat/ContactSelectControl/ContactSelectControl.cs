@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using MailChatControl;
 
 namespace MailChat
@@ -114,6 +115,120 @@ namespace MailChat
                 SelectedItemChanged(this, new EventArgs());
             }
         }
-       
+
+        #region 选择联系人（开启聊天）
+
+        /// <summary>
+        /// 搜索结果
+        /// </summary>
+        public FilterContactControl FilterContactControl
+        {
+            get { return conFilter; }
+        }
+
+        private string mDepartment;
+
+        /// <summary>
+        /// 选中的部门（编号）：勾选其职员，并在组织架构中定位
+        /// </summary>
+        public string Department
+        {
+            get { return mDepartment; }
+            set
+            {
+                mDepartment = value;
+                MCDepartment mcdDepartment;
+                if (value != null && MCDepartment.AllDepartment.TryGetValue(value, out mcdDepartment))
+                {
+                    MCMailChecked.Instance.CheckedMail(mcdDepartment.GetStaffMail());
+                    SelectedEISContact(mcdDepartment);
+                }
+            }
+        }
+
+        public event EventHandler MailAdded;
+        public event EventHandler MailRemove;
+        public event EventHandler GroupChanged;
+        public event EventHandler MailChanged;
+        public event EventHandler IsCheckAllChanged;
+        public event EventHandler CheckedMailToMax;
+        public event EventHandler ListViewItemClick;
+
+        protected override void OnLoaded()
+        {
+            base.OnLoaded();
+            MCMailChecked.Instance.AllCheckedMail.ListChanged += AllCheckedMail_ListChanged;
+            MCMailChecked.Instance.CheckedMailToMax += MCMailChecked_CheckedMailToMax;
+            MCMailChecked.Instance.PropertyChanged += MCMailChecked_PropertyChanged;
+            conGroup.SelectionChanged += conGroup_SelectionChanged;
+            conMail.SelectedItemChanged += conMail_MailChanged;
+            conFilter.SelectedContactChanged += conFilter_SelectedContactChanged;
+        }
+
+        protected override void OnUnloaded()
+        {
+            base.OnUnloaded();
+            MCMailChecked.Instance.AllCheckedMail.ListChanged -= AllCheckedMail_ListChanged;
+            MCMailChecked.Instance.CheckedMailToMax -= MCMailChecked_CheckedMailToMax;
+            MCMailChecked.Instance.PropertyChanged -= MCMailChecked_PropertyChanged;
+            conGroup.SelectionChanged -= conGroup_SelectionChanged;
+            conMail.SelectedItemChanged -= conMail_MailChanged;
+            conFilter.SelectedContactChanged -= conFilter_SelectedContactChanged;
+        }
+
+        /// <summary>
+        /// 勾选的邮箱改变：组织架构的勾选随之改变
+        /// </summary>
+        private void AllCheckedMail_ListChanged(object sender, System.ComponentModel.ListChangedEventArgs e)
+        {
+            MCCompany.Instance.SetDefaultChecked(MCMailChecked.Instance.AllCheckedMail.ToList());
+            EventHandler ehMail = e.ListChangedType == System.ComponentModel.ListChangedType.ItemAdded ? MailAdded : MailRemove;
+            if (ehMail != null)
+            {
+                ehMail(this, EventArgs.Empty);
+            }
+        }
+
+        private void MCMailChecked_CheckedMailToMax(object sender, EventArgs e)
+        {
+            if (CheckedMailToMax != null)
+            {
+                CheckedMailToMax(this, EventArgs.Empty);
+            }
+        }
+
+        private void MCMailChecked_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "IsChecked" && IsCheckAllChanged != null)
+            {
+                IsCheckAllChanged(this, EventArgs.Empty);
+            }
+        }
+
+        private void conGroup_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            if (GroupChanged != null)
+            {
+                GroupChanged(this, EventArgs.Empty);
+            }
+        }
+
+        private void conMail_MailChanged(object sender, EventArgs e)
+        {
+            if (MailChanged != null)
+            {
+                MailChanged(this, EventArgs.Empty);
+            }
+        }
+
+        private void conFilter_SelectedContactChanged(object sender, EventArgs e)
+        {
+            if (ListViewItemClick != null)
+            {
+                ListViewItemClick(this, EventArgs.Empty);
+            }
+        }
+
+        #endregion
     }
 }

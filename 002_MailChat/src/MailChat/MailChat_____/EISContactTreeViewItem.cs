@@ -314,5 +314,76 @@ namespace MailChatControl
             ForChilds(c => c.CheckAll());
             if (mParent != null) mParent.SetChecked();
         }
+
+        #region 界面使用的成员
+
+        /// <summary>
+        /// 子项（同 Childs）
+        /// </summary>
+        public BindingList<EISContactTreeViewItem> Items
+        {
+            get { return mChilds ?? new BindingList<EISContactTreeViewItem>(); }
+        }
+
+        public BindingList<EISContactTreeViewItem> children
+        {
+            get { return mChilds; }
+        }
+
+        /// <summary>
+        /// 树节点类型
+        /// </summary>
+        public EISTVIType EISTVIType { get; set; }
+
+        /// <summary>
+        /// A–Z 索引字母
+        /// </summary>
+        public string TreeItemAZ { get; set; }
+
+        /// <summary>
+        /// 勾选状态（同 CheckedState）
+        /// </summary>
+        public MCCheckedState CheckType
+        {
+            get { return CheckedState; }
+        }
+
+        /// <summary>
+        /// 附加数据（群的成员数等）
+        /// </summary>
+        public object TempCustomProperty { get; set; }
+
+        public const string IsSelectedProperty = "IsSelected";
+
+        private bool mIsSelected;
+
+        public bool IsSelected
+        {
+            get { return mIsSelected; }
+            set { RefreshProperty(IsSelectedProperty, ref mIsSelected, value); }
+        }
+
+        /// <summary>
+        /// 按属性名设置值
+        /// </summary>
+        public void SetValue(string strProperty, object objValue)
+        {
+            if (strProperty == IsSelectedProperty)
+            {
+                IsSelected = (bool)objValue;
+            }
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// EIS树节点类型
+    /// </summary>
+    public enum EISTVIType
+    {
+        Contact,
+        Newbody,
+        Favourate,
     }
 }

@@ -276,5 +276,58 @@ namespace MailChatControl
             return listStaff;
         }
         #endregion
+
+        #region 通讯录界面使用的成员
+
+        /// <summary>
+        /// 同 Instance
+        /// </summary>
+        public static MCCompany Default
+        {
+            get { return Instance; }
+        }
+
+        private ShowContactsType mShowContactsType;
+
+        /// <summary>
+        /// 联系人的显示方式
+        /// </summary>
+        public ShowContactsType ShowContactsType
+        {
+            get { return mShowContactsType; }
+            set { RefreshProperty("ShowContactsType", ref mShowContactsType, value); }
+        }
+
+        /// <summary>
+        /// 宿主：创建本实例的界面线程
+        /// </summary>
+        public MCCompany IConsoleHost
+        {
+            get { return this; }
+        }
+
+        public Dispatcher UiDispatcher
+        {
+            get { return mDispatcher; }
+        }
+
+        /// <summary>
+        /// 公司全部职员的邮箱
+        /// </summary>
+        public IEnumerable<MCMail> CompanyMailContact
+        {
+            get { return AllStaff().Select(s => s.Mail).Distinct(); }
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// 联系人的显示方式
+    /// </summary>
+    public enum ShowContactsType
+    {
+        Department,
+        TimeSorted,
     }
 }

@@ -578,5 +578,25 @@ namespace MailChatControl
 			return string.Empty;
 		}
 #endregion
+
+		#region 子群
+		private System.Collections.ObjectModel.ObservableCollection<MCGroup> mSecGroup = new System.Collections.ObjectModel.ObservableCollection<MCGroup>();
+
+		/// <summary>
+		/// 加入本群的子群
+		/// </summary>
+		public System.Collections.ObjectModel.ObservableCollection<MCGroup> secGroup
+		{
+			get { return mSecGroup; }
+		}
+
+		public void AddSec(MCGroup mcgGroup)
+		{
+			if (mcgGroup != this && !mSecGroup.Contains(mcgGroup))
+			{
+				mSecGroup.Add(mcgGroup);
+			}
+		}
+		#endregion
 	}
 }

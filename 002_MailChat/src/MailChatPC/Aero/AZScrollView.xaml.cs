@@ -48,6 +48,7 @@ namespace MailChat
             set
             {
                 mSelectedAZ = value;
+                SetValue(SelectedAZProperty, value);
                 Stack<DependencyObject> children = new Stack<DependencyObject>();
                 children.Push(this);
                 while (children.Count > 0)
@@ -70,6 +71,15 @@ namespace MailChat
                     }
                 }
             }
+        }
+        public static readonly DependencyProperty SelectedAZProperty = DependencyProperty.Register("SelectedAZ", typeof(String), typeof(AZScrollView), new PropertyMetadata(""));
+
+        /// <summary>
+        /// 取消选中的字母
+        /// </summary>
+        public void DefaultSelectedNull()
+        {
+            SelectedAZ = "";
         }
         #region event
         EventHandler mSelectedAZChanged;

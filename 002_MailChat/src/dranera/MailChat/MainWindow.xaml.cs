@@ -537,6 +537,7 @@ namespace MailChat
         {
             mCurrentAccount = account;
             this.Title = "MailChat - " + account.UserName;
+            MailChatControl.UGlobalVariable.OnPropertyChanged("CurrentUser");
         }
         #endregion
 

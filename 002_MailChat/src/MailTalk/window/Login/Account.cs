@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
 using MailChatControl;
 
 namespace MailTalk.Login
@@ -26,6 +28,43 @@ namespace MailTalk.Login
         public string MailCount
         {
             get { return Mails.Count.ToString(); }
+        }
+
+        /// <summary>
+        /// 登录时的密码
+        /// </summary>
+        public string AppPassword { get; set; }
+
+        /// <summary>
+        /// 通讯录（EIS）编码：登录的用户名
+        /// </summary>
+        public string User_EISCode
+        {
+            get { return UserName; }
+        }
+
+        /// <summary>
+        /// 本人的联系人项
+        /// </summary>
+        public MCMailContact ContactMail
+        {
+            get { return MailChatMessageManage.Instance.CurrentUser; }
+        }
+
+        /// <summary>
+        /// 绑定的邮箱的联系人项
+        /// </summary>
+        public MCMailContact[] MyMails
+        {
+            get { return Mails.Select(MCMailContactManage.Instance.GetMailContact).Where(c => c != null).ToArray(); }
+        }
+
+        /// <summary>
+        /// 我的群
+        /// </summary>
+        public BindingList<MCGroup> MyGroups
+        {
+            get { return MCGroupManage.Instance.Groups; }
         }
     }
 }

@@ -61,6 +61,7 @@ namespace MailTalk.Login
                 MCServerResult mcsrVerify = MCServer.Instance.AsyncUserVerifyOffice(UserName, Password, OA != null);
                 Account = new Account();
                 Account.UserName = UserName;
+                Account.AppPassword = Password;
                 MCServerResult<JObject> mcsrCheck = MCServer.Instance.CheckAsyncResult(mcsrVerify.attach.ToString());
                 if (!SetError(mcsrCheck) || (string)mcsrCheck.attach != "succeed")
                 {

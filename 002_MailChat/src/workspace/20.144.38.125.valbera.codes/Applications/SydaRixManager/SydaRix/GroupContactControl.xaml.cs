@@ -125,5 +125,21 @@ namespace SydaRix
             }
             return;
         }
+
+        private ObservableCollectionMC<Object> mRsoInitObjects;
+
+        /// <summary>
+        /// 主程序的对象
+        /// </summary>
+        private static class SydaRix
+        {
+            /// <summary>
+            /// 聊天（会话管理）
+            /// </summary>
+            public static Object tcChat
+            {
+                get { return MCChatsMgr.Instance; }
+            }
+        }
     }
 }
