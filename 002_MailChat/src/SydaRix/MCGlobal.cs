@@ -21,6 +21,27 @@ namespace SydaRix
         }
 
         /// <summary>
+        /// 当前账号（主窗口选中的账号）
+        /// </summary>
+        public static MailTalk.Login.Account CurrentAccount
+        {
+            get { return wMain.CurrentAccount; }
+        }
+
+        /// <summary>
+        /// 联系人头像
+        /// </summary>
+        public static readonly MCContactIcoData ContactIcoData = new MCContactIcoData();
+
+        /// <summary>
+        /// 两个文字相同（不分大小写）
+        /// </summary>
+        public static bool AreTheSame(string strA, string strB)
+        {
+            return string.Equals(strA, strB, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// 显示消息，所有者为 moOwner 指定的窗口
         /// </summary>
         public static void ShowMessage(string strMessage, MessageBoxOwner moOwner = MessageBoxOwner.MainWindow)
