@@ -180,6 +180,23 @@ namespace MailChat.Tests
         }
 
         [Fact]
+        public void RemovingOnlyMyselfThroughModifyGroupMemberLeavesTheGroup()
+        {
+            using (MessagingPeer b = new MessagingPeer("b-g7m@groups.test", AllGroupTopics))
+            {
+                string id = Create("成员", b.User.Mail, "c-g7m@groups.test");
+
+                Assert.True(MCGroup.ModifyGroupMember(id, new[] { "c-g7m@groups.test" }, false).isSucceed);
+                Assert.Equal("c-g7m@groups.test", (string)NextEvent(b, id, MCMessageContent.MEMBER_GROUP_KICKOUT)[MCMessageContent.KickOut]);
+                Assert.True(MCGroup.ModifyGroupMember(id, new[] { mA.Mail }, false).isSucceed);
+
+                Assert.Equal(new[] { b.User.Mail }, ServerFixture.State.Groups[id].Members);
+                Assert.Null(Manage.GetGroup(id));
+                Assert.Equal(mA.Mail, (string)NextEvent(b, id, MCMessageContent.MEMBER_GROUP_LEAVE)["from"]);
+            }
+        }
+
+        [Fact]
         public void ListInfoInvitationAndSettingComeFromTheServer()
         {
             MCApiState.Group member = ServerGroup("b-g8@groups.test", "他人建的群", mA.Mail);

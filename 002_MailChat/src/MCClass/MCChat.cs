@@ -153,7 +153,7 @@ namespace MailChatControl
         public MCChat(MCParameter mcpParameter, MCMail mcmUser, IEnumerable<MCMail> listMails) : this()
         {
             List<MCMail> listTo = listMails.ToList();
-            McAccount = mcpParameter.Account;
+            McAccount = new MCAccount(mcpParameter.Account.Address);
             mTo = string.Join(",", listTo.Select(m => m.Email));
             mName = string.Join("、", listTo.Select(m => m.Name));
         }

@@ -55,27 +55,11 @@ namespace SydaRix
         }
 
         /// <summary>
-        /// 登录的账号
-        /// </summary>
-        public static MCAccount CurrentAccount
-        {
-            get { return MCAccount.Default; }
-        }
-
-        /// <summary>
         /// 登录的用户（其邮箱）
         /// </summary>
         public static MCMail CurrentUser
         {
             get { return DataManager.Instance.MMail; }
-        }
-
-        /// <summary>
-        /// 两个地址（键）是否相同，不分大小写
-        /// </summary>
-        public static bool AreTheSame(string strFirst, string strSecond)
-        {
-            return string.Equals(strFirst, strSecond, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

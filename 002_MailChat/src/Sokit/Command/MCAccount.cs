@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
-
 namespace MailChatControl
 {
     /// <summary>
@@ -17,36 +14,6 @@ namespace MailChatControl
         public MCAccount(string strId)
         {
             mId = strId;
-        }
-
-        /// <summary>
-        /// 邮箱地址（同 Id）
-        /// </summary>
-        public string Address
-        {
-            get { return mId; }
-        }
-
-        /// <summary>
-        /// 账号知道的所有邮箱（联系人与自己）
-        /// </summary>
-        public List<MCMail> ContactMails
-        {
-            get
-            {
-                lock (MCMail.AllMail.Lock)
-                {
-                    return MCMail.AllMail.Values.Where(m => m.Mail != null).ToList();
-                }
-            }
-        }
-
-        /// <summary>
-        /// 与该地址的会话id
-        /// </summary>
-        public string GetInstantMessageId(MCMailAddress mcaTo)
-        {
-            return MCChatsMgr.Instance.GetChat(mcaTo.Address).Id;
         }
 
         /// <summary>

@@ -55,16 +55,16 @@ namespace MailChatControl
         /// <summary>
         /// 账号的参数
         /// </summary>
-        public MCParameter(MCAccount mcaAccount)
+        public MCParameter(MailTalk.Login.Account accAccount)
         {
-            mAccount = mcaAccount;
+            mAccount = accAccount;
         }
 
-        private MCAccount mAccount;
+        private MailTalk.Login.Account mAccount;
         /// <summary>
         /// 参数所属的账号
         /// </summary>
-        public MCAccount Account
+        public MailTalk.Login.Account Account
         {
             get { return mAccount; }
         }

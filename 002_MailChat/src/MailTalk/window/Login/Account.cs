@@ -23,6 +23,36 @@ namespace MailTalk.Login
         public List<MCMail> Mails { get; set; } = new List<MCMail>();
 
         /// <summary>
+        /// 登录的邮箱地址
+        /// </summary>
+        public string Address
+        {
+            get { return MCAccount.GetDefaultAccountId(); }
+        }
+
+        /// <summary>
+        /// 账号知道的所有邮箱（联系人与自己）
+        /// </summary>
+        public List<MCMail> ContactMails
+        {
+            get
+            {
+                lock (MCMail.AllMail.Lock)
+                {
+                    return MCMail.AllMail.Values.Where(m => m.Mail != null).ToList();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 与该地址的会话id
+        /// </summary>
+        public string GetInstantMessageId(MCMailAddress mcaTo)
+        {
+            return MCChatsMgr.Instance.GetChat(mcaTo.Address).Id;
+        }
+
+        /// <summary>
         /// 绑定的邮箱数
         /// </summary>
         public string MailCount
