@@ -557,6 +557,7 @@ namespace MailChat
         {
             mCurrentAccount = account;
             this.Title = "MailChat - " + account.UserName;
+            MailChatControl.UGlobalVariable.OnPropertyChanged("CurrentUser");
         }
         #endregion
 

@@ -51,6 +51,23 @@ namespace MailChatControl
         {
 
         }
+
+        /// <summary>
+        /// 账号的参数
+        /// </summary>
+        public MCParameter(MailTalk.Login.Account accAccount)
+        {
+            mAccount = accAccount;
+        }
+
+        private MailTalk.Login.Account mAccount;
+        /// <summary>
+        /// 参数所属的账号
+        /// </summary>
+        public MailTalk.Login.Account Account
+        {
+            get { return mAccount; }
+        }
         #endregion
 
         #region 最后刷新聊天列表的时间
