@@ -1396,6 +1396,40 @@ namespace MailChatControl
         }
 
         /// <summary>
+        /// 联系人界面显示的类型：是联系人时为 "Contacts"，否则为邮箱
+        /// </summary>
+        public string CurrentShowType
+        {
+            get { return IsContact ? "Contacts" : "Mail"; }
+        }
+
+        /// <summary>
+        /// 邮件联系人
+        /// </summary>
+        public IEnumerable<MCContactMailManage> McmContactItems
+        {
+            get { return MailChatMessageManage.Instance.MailContact; }
+        }
+
+        /// <summary>
+        /// 联系人的分页数据
+        /// </summary>
+        public MCPagerCollection PagerCollection
+        {
+            get { return new MCPagerCollection(McmContactItems.Count()); }
+        }
+
+        public bool IsRefreshSuccess { get; set; }
+
+        /// <summary>
+        /// 默认的邮箱账号：登录的邮箱
+        /// </summary>
+        public MCMail DefaultMailAccount
+        {
+            get { return DataManager.Instance.MMail; }
+        }
+
+        /// <summary>
         /// 有通讯录里的公司信息（按公司分组显示）
         /// </summary>
         public bool IsCompany

@@ -40,12 +40,55 @@ namespace SydaRix
         }
 
         /// <summary>
+        /// 登录的邮箱
+        /// </summary>
+        public static MailChatControl.MCMail CurrentMail
+        {
+            get { return MailChatControl.DataManager.Instance.MMail; }
+        }
+
+        /// <summary>
+        /// 选中的用户（发通知）
+        /// </summary>
+        public static readonly System.ComponentModel.BindingList<User> SelectedUsers = new System.ComponentModel.BindingList<User>();
+
+        /// <summary>
+        /// 企业通讯录窗口
+        /// </summary>
+        public static readonly MCEPWindow EPWindow = new MCEPWindow();
+
+        /// <summary>
+        /// 在转发选人中
+        /// </summary>
+        public static bool InForwardSelectMode { get; set; }
+
+        /// <summary>
+        /// 最多的转发人数与邀请人数
+        /// </summary>
+        public static int MaximumForwardCount
+        {
+            get { return MailChatControl.MCMailChecked.Instance.MaxCount; }
+        }
+
+        public static int MaximumInviteCount
+        {
+            get { return EISConfig.ChatMailCount; }
+        }
+
+        private static readonly NLog.Logger mLog = NLog.LogManager.GetLogger("SydaRix");
+
+        public static void LogError(Exception ex)
+        {
+            mLog.Error(ex);
+        }
+
+        /// <summary>
         /// 显示消息，所有者为 moOwner 指定的窗口
         /// </summary>
         public static void ShowMessage(string strMessage, MessageBoxOwner moOwner = MessageBoxOwner.MainWindow)
         {
             Window wdOwner = wMain;
-            if (moOwner == MessageBoxOwner.SydaRixWindow)
+            if (moOwner != MessageBoxOwner.MainWindow)
             {
                 wdOwner = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive) ?? wdOwner;
             }

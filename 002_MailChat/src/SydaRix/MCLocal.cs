@@ -23,6 +23,13 @@ namespace SydaRix
         public const string STR42 = "STR42";
         public const string STR43 = "STR43";
         public const string STR420 = "STR420";
+        public const string STR427 = "STR427";
+        public const string STR640 = "STR640";
+        public const string STR1642 = "STR1642";
+        public const string STR1643 = "STR1643";
+        public const string STR1644 = "STR1644";
+        public const string STR1649 = "STR1649";
+        public const string STR1650 = "STR1650";
 
         /// <summary>
         /// 界面文字（Lang.resx），没有时为键本身

@@ -6,6 +6,7 @@ namespace SydaRix
     public enum MessageBoxOwner
     {
         MainWindow,
-        SydaRixWindow
+        SydaRixWindow,
+        EPWindow
     }
 }

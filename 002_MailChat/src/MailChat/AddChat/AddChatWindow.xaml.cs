@@ -67,6 +67,15 @@ namespace MailChat
             InitializeComponent();
         }
 
+        /// <summary>
+        /// 子窗口（LaunchGroupChatWindow）：以这些邮箱开始勾选
+        /// </summary>
+        protected AddChatWindow(List<MCMail> listDefaultChecked)
+            : this()
+        {
+            MCMailChecked.Instance.StartChecked(listDefaultChecked);
+        }
+
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             mFilterChat = conContactSelect.FilterContactControl;

@@ -32,6 +32,28 @@ namespace MailChat
             }
         }
 
+        /// <summary>
+        /// 部门的职员数
+        /// </summary>
+        public int DataCount
+        {
+            get { return DataContext is MCDepartment ? ((MCDepartment)DataContext).StaffCount : 0; }
+        }
 
+        /// <summary>
+        /// 部门名称
+        /// </summary>
+        public string Title
+        {
+            get { return DataContext is MCDepartment ? ((MCDepartment)DataContext).Name : ""; }
+        }
+
+        /// <summary>
+        /// 部门的职员
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<MCStaff> MCDepartmentItem
+        {
+            get { return DataContext is MCDepartment ? ((MCDepartment)DataContext).MCDepartmentItem : new MCStaff[0]; }
+        }
     }
 }

@@ -758,5 +758,13 @@ namespace MailChat
         }
         #endregion
         #endregion
+
+        /// <summary>
+        /// 勾选的邮箱
+        /// </summary>
+        public System.ComponentModel.BindingList<MCMail> AllCheckedMail
+        {
+            get { return MCMailChecked.Instance.AllCheckedMail; }
+        }
     }
 }

@@ -107,5 +107,30 @@ namespace MailChat
 
         #endregion
         #endregion
+
+        #region 联系人界面使用的成员
+
+        /// <summary>
+        /// 输入框（即本控件）
+        /// </summary>
+        public FilterTextBox txtInput
+        {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// 选中的过滤文字
+        /// </summary>
+        public string SelectedFilterText { get; set; }
+
+        /// <summary>
+        /// 过滤的结果
+        /// </summary>
+        public System.Collections.IEnumerable Items
+        {
+            get { return FilterModel.Items; }
+        }
+
+        #endregion
     }
 }

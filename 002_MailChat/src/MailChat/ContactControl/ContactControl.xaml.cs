@@ -431,5 +431,7 @@ namespace MailChat
             //窗口加载完成后将mIsFilter取消，忽略设IsFilter时引起的事件
             mIsFilter = false;
         }
+
+        public static readonly DependencyProperty IsFilterProperty = DependencyProperty.Register("IsFilter", typeof(bool), typeof(ContactControl), new PropertyMetadata(false));
     }
 }

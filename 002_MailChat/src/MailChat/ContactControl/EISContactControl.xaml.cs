@@ -58,6 +58,7 @@ namespace MailChat
 
             MailChatControl.MCCompany.Default.PropertyChanged += MCMailContactManage_PropertyChanged;
             MailChatControl.UGlobalVariable.PropertyChanged += MCCompany_PropertyChanged;
+            AllCheckedMail.ListChanged += AllCheckedMail_ListChanged;
         }
         /// <summary>
         /// 联系人类型改变时刷新联系人数据
@@ -505,5 +506,79 @@ namespace MailChat
         /// 有通讯录
         /// </summary>
         public static readonly DependencyProperty HasContactProperty = DependencyProperty.Register("HasContact", typeof(bool), typeof(EISContactControl), new PropertyMetadata(false));
+
+        #region 选择联系人（发通知）
+
+        /// <summary>
+        /// 所在的通讯录窗口
+        /// </summary>
+        public object EISWindow { get; set; }
+
+        /// <summary>
+        /// 可以选自己
+        /// </summary>
+        public bool IsContainSelf { get; set; }
+
+        /// <summary>
+        /// 勾选的邮箱
+        /// </summary>
+        public System.ComponentModel.BindingList<MCMail> AllCheckedMail
+        {
+            get { return MCMailChecked.Instance.AllCheckedMail; }
+        }
+
+        public event EventHandler AllCheckedMailChanged;
+        public event EventHandler MailCheckedChanged;
+
+        private void AllCheckedMail_ListChanged(object sender, System.ComponentModel.ListChangedEventArgs e)
+        {
+            if (MailCheckedChanged != null)
+            {
+                MailCheckedChanged(this, EventArgs.Empty);
+            }
+            if (AllCheckedMailChanged != null)
+            {
+                AllCheckedMailChanged(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// 显示全部部门（展开公司）
+        /// </summary>
+        public void SelectAllDepartment()
+        {
+            SelectedTreeViewItem(MCCompany.Instance);
+        }
+
+        /// <summary>
+        /// 定位到第一个名称符合的部门
+        /// </summary>
+        public Visibility FilterItem(string strFilter)
+        {
+            MCDepartment mcdFound = MCCompany.Instance.GetFilter(strFilter, 1).FirstOrDefault();
+            if (mcdFound != null)
+            {
+                SelectedTreeViewItem(mcdFound);
+            }
+            return Visibility.Visible;
+        }
+
+        /// <summary>
+        /// 勾选部门的职员
+        /// </summary>
+        public void SelectedItemByTag(MCDepartment mcdDepartment)
+        {
+            MCMailChecked.Instance.CheckedMail(mcdDepartment.GetStaffMail());
+        }
+
+        /// <summary>
+        /// 定位到部门
+        /// </summary>
+        public void LocationItemByTag(MCDepartment mcdDepartment)
+        {
+            SelectedTreeViewItem(mcdDepartment);
+        }
+
+        #endregion
     }
 }

@@ -598,5 +598,17 @@ namespace MailChatControl
 			}
 		}
 		#endregion
+
+		#region 通讯录界面使用的成员
+		/// <summary>
+		/// 成员的分页数据
+		/// </summary>
+		public MCPagerCollection PagerCollection
+		{
+			get { return new MCPagerCollection(mMembers == null ? 0 : mMembers.Count); }
+		}
+
+		public bool IsRefreshSuccess { get; set; }
+		#endregion
 	}
 }

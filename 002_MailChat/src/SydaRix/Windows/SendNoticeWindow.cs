@@ -3,11 +3,12 @@ using System.ComponentModel;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Security.Cryptography;
-using SydaRixControl;
+using System.Linq;
+using MailChatControl;
+using MailChat;
 
 namespace SydaRix
 {
@@ -63,7 +64,23 @@ namespace SydaRix
             noticeWindow.btnOk.Content = MCLocal.GetString(MCLocal.STR640);
             noticeWindow.Owner = MCGlobal.wMain;
             noticeWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            noticeWindow.ShowDialog();
+            if (noticeWindow.ShowDialog() == true)
+            {
+                noticeWindow.Send();
+            }
+        }
+
+        /// <summary>
+        /// 发送通知给选中的部门职员或用户
+        /// </summary>
+        private void Send()
+        {
+            string strReceiver = string.Join(",", cbType.SelectedIndex == 1 ? MCGlobal.SelectedUsers.Select(u => u.Email) : conEIS.AllCheckedMail.Select(m => m.Email));
+            MCServerResult mcsrResult = MCServer.Instance.SendSystemNotice(tbTitlePreview.Text, tbPreview.Text, strReceiver, false, false);
+            if (!mcsrResult.isSucceed)
+            {
+                MCGlobal.ShowMessage(mcsrResult.msg);
+            }
         }
 
         private void Window_Closed(object sender, EventArgs e)

@@ -458,6 +458,22 @@ namespace MailChat
         {
             NoticeWindow.ShowNotices();
         }
+
+        private void btnSendNotice_Click(object sender, RoutedEventArgs e) { SydaRix.SendNoticeWindow.SendNotice(); }
+        #endregion
+
+        #region MCUser MCModule.CONTACT 处理
+        private ContactControl mContactControl;
+
+        /// <summary>
+        /// 联系人模块（通讯录）
+        /// </summary>
+        public ContactControl EISWindow
+        {
+            get { return mContactControl ?? (mContactControl = new ContactControl()); }
+        }
+
+        private void cbContact_Click(object sender, RoutedEventArgs e) { ccModule.Content = EISWindow; }
         #endregion
 
         #region MCUser MCModule.NETDISK 处理

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace MailChatControl
 {
-    public class MCMailContact : MailContactTreeViewItem
+    public class MCMailContact : MailContactTreeViewItem, MCContactMailManage
     {
         public MCMail Mail
         {
@@ -56,5 +56,13 @@ namespace MailChatControl
         {
 
         }
+
+        #region 搜索用的成员（MCContactMailManage）
+        string MCContactMailManage.NickName { get { return this.Name ?? ""; } }
+        string MCContactMailManage.HanZiName { get { return this.Name ?? ""; } }
+        string MCContactMailManage.HanZiInitial { get { return MCMailPinyin.Initial(this.mMail); } }
+        string MCContactMailManage.PingYin { get { return MCMailPinyin.Full(this.mMail); } }
+        string MCContactMailManage.MailAddress { get { return this.mMail == null ? "" : this.mMail.Mail ?? ""; } }
+        #endregion
     }
 }

@@ -195,5 +195,13 @@ namespace MailChatControl
 
             return Id == strFilter || Name.Contains(strFilter) || SpellCode == strFilter;
         }
+
+        /// <summary>
+        /// 部门的职员
+        /// </summary>
+        public IEnumerable<MCStaff> MCDepartmentItem
+        {
+            get { return Childs == null ? Enumerable.Empty<MCStaff>() : Childs.OfType<MCStaff>(); }
+        }
     }
 }

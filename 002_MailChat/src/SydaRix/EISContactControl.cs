@@ -1,0 +1,4 @@
+namespace SydaRix
+{
+    public class EISContactControl : MailChat.EISContactControl { }
+}
