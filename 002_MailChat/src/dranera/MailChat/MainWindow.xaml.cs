@@ -387,7 +387,7 @@ namespace MailChat
         private void Window_Deactivated(object sender, EventArgs e) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void Module_CheckedChanged(object sender, RoutedEventArgs e) { if (sender == cbChat && ccModule != null) ccModule.Content = ChatMessageTab; }
+        private void Module_CheckedChanged(object sender, RoutedEventArgs e) { if (ccModule != null) ccModule.Content = sender == cbChat ? (object)ChatMessageTab : sender == cbContact ? EISWindow : ccModule.Content; }
         #endregion
 
         #region MCUser MCModule.CHAT 处理
@@ -410,6 +410,7 @@ namespace MailChat
         public void OpenChat(MCChat mccChat)
         {
             cbChat.IsChecked = true;
+            Module_CheckedChanged(cbChat, null);
             ChatMessageTab.SetChat(mccChat);
         }
         #endregion
@@ -477,6 +478,20 @@ namespace MailChat
         private void btnNotice_Click(object sender, RoutedEventArgs e)
         {
             NoticeWindow.ShowNotices();
+        }
+
+        private void btnSendNotice_Click(object sender, RoutedEventArgs e) { SydaRix.SendNoticeWindow.SendNotice(); }
+        #endregion
+
+        #region MCUser MCModule.CONTACT 处理
+        private ContactControl mContactControl;
+
+        /// <summary>
+        /// 联系人模块（通讯录）
+        /// </summary>
+        public ContactControl EISWindow
+        {
+            get { return mContactControl ?? (mContactControl = new ContactControl()); }
         }
         #endregion
 
