@@ -1235,6 +1235,16 @@ namespace MailChat
             RemoveMembersWindow.ShowRemove(GroupChat);
         }
 
+        //禁言按钮-选择禁言的群成员
+        private void btnBannedMembers_Click(object sender, RoutedEventArgs e)
+        {
+            if (mGroup == null)
+            {
+                return;
+            }
+            BannedMembersWindow.ShowBanned(GroupChat);
+        }
+
         //群设置-提交到服务器（在复选框的 Click 之后）
         private void grGroupBanned_Click(object sender, RoutedEventArgs e)
         {

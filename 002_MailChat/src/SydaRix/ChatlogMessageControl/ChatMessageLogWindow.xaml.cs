@@ -89,6 +89,12 @@ namespace SydaRix
         private static void OnChatChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             ChatMessageLogWindow win = obj as ChatMessageLogWindow;
+            if (win.MessageLog != null)
+            {
+                // 打开时载入会话的全部记录：Start 退出搜索状态时载入全部消息
+                win.MessageLog.IsSearch = true;
+                win.MessageLog.SkipFootMessages();
+            }
         }
         #endregion
 
