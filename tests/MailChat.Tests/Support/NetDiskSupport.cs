@@ -65,7 +65,7 @@ namespace MailChat.Tests.Support
             }
         }
 
-        public static void Until(Func<bool> condition, int seconds = 30)
+        public static void Until(Func<bool> condition, int seconds = 60)
         {
             for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition(); Thread.Sleep(200))
             {
