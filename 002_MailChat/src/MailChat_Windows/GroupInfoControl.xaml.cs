@@ -844,6 +844,7 @@ namespace MailChat
         }
         private void MsicCountrol_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            ContactSimpleInfoWindow.ShowContactSimpleInfo((sender as MailSimpleInfo).CurrentMail);
         }
 
         protected override void RemoveOldDataContext(object objOld)
