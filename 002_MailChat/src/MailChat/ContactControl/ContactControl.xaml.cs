@@ -146,6 +146,19 @@ namespace MailChat
                 grMain.Visibility = System.Windows.Visibility.Visible;
                 bdNoSelected.Visibility = System.Windows.Visibility.Collapsed;
             }
+            //详情：职员、邮箱显示在右侧，部门、群打开各自的信息窗口
+            ccInfo.Content = conContactSelect.SelectedItem;
+            if (conContactSelect.SelectedItem is MCDepartment)
+            {
+                DepartmentInfoWindow difWindow = new DepartmentInfoWindow((MCDepartment)conContactSelect.SelectedItem);
+                mDepartmentInfo = (DepartmentInfoControl)difWindow.Content;
+                difWindow.Show();
+            }
+            else if (conContactSelect.SelectedItem is MailChatControl.MCGroup)
+            {
+                MailChatControl.MCGroup mcgSelected = (MailChatControl.MCGroup)conContactSelect.SelectedItem;
+                new GroupInfoWindows() { GroupName = mcgSelected.McName, Content = new GroupInfoControl() { Group = mcgSelected } }.Show();
+            }
             #region 显示联系人名称
             ContactInfoControl contactInfo = conContactSelect.SelectedItem as ContactInfoControl;
             if (contactInfo != null)

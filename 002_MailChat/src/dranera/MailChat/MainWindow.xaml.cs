@@ -88,6 +88,9 @@ namespace MailChat
             InitializeComponent();
 
             InitResize();
+
+            // 搜索中选中的群：在消息模块中打开该群的会话
+            GroupWindow.ShowGroupRequested += (sender, e) => OpenChat(MCChatsMgr.Instance.GetChat(e.Value));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
