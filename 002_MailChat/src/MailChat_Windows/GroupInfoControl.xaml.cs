@@ -1167,7 +1167,7 @@ namespace MailChat
                 tg.ShowInTaskbar = true;
             try
             {
-                tg.Owner = win;
+                tg.Owner = win.Owner;
             }
             catch
             {
