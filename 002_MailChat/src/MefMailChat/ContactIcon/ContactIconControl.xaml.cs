@@ -45,6 +45,50 @@ namespace MailChat
         private ContactIconControl mIconLeftTop;//左上角的小图标
 
         /// <summary>
+        /// 头像控件的头像（编辑头像时是被编辑的头像）
+        /// </summary>
+        public MailChatControl.MCIcon mciIcon
+        {
+            get { return mIcon ?? (mIcon = new MailChatControl.MCIcon()); }
+            set { mIcon = value; }
+        }
+
+        /// <summary>
+        /// 头像的原图：显示在控件上
+        /// </summary>
+        public ImageSource SourceImage
+        {
+            get { return mciIcon.SourceImage; }
+            set
+            {
+                mciIcon.SourceImage = value;
+                InitImageIcon();
+                mImageIcon.ImageSource = value;
+                mImageIcon.Visibility = value == null ? Visibility.Collapsed : Visibility.Visible;
+            }
+        }
+
+        public string SourceImagePath
+        {
+            get { return mciIcon.SourceImagePath; }
+            set { mciIcon.SourceImagePath = value; }
+        }
+
+        private string mShowName;
+        /// <summary>
+        /// 显示的名称：头像上显示其首字
+        /// </summary>
+        public string ShowName
+        {
+            get { return mShowName; }
+            set
+            {
+                mShowName = value;
+                RefreshFirstChar(value, MailChatControl.MCIcon.BackGroundOf(value));
+            }
+        }
+
+        /// <summary>
         /// 初始化联系人头像控件
         /// </summary>
         public ContactIconControl()

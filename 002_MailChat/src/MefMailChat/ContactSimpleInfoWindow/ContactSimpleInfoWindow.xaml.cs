@@ -195,6 +195,7 @@ namespace MailChat
         /// <param name="e"></param>
         private void btnEdit_Click(object sender, RoutedEventArgs e)
         {
+            SydaRix.SydaRixManager.ShowEditContactInfo((MailChatControl.MCMail)DataContext, false);
         }
         /// <summary>
         /// 点击修改备注按钮
@@ -203,9 +204,13 @@ namespace MailChat
         /// <param name="e"></param>
         private void btnEditRemark_Click(object sender, RoutedEventArgs e)
         {
+            SydaRix.SydaRixManager.ShowEditContactInfo((MailChatControl.MCMail)DataContext, true);
         }
         private void conIcon_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            MailChatControl.MCIcon mciIcon = ((MailChatControl.MCMail)DataContext).Icon ?? new MailChatControl.MCIcon();
+            SydaRix.SydaRixManager.mciEditIcon = mciIcon;
+            new SydaRix.EditIconWindow(mciIcon, mciIcon.MIcon).ShowDialog();
         }
         /// <summary>
         /// DataContext发生改变时

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Diagnostics;
 using MailChatControl;
+using MailChat;
 using Tools;
 using MimeKit;
 

@@ -12,6 +12,7 @@ using Microsoft.WindowsAPICodePack;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Tools;
 using MailChatControl;
+using MailChat;
 
 namespace SydaRix
 {

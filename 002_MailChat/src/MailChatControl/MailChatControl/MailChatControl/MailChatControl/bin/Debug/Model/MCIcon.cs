@@ -251,6 +251,47 @@ namespace MailChatControl
             return ieSource != null && !(objSource is string) ? ieSource.OfType<System.ComponentModel.INotifyPropertyChanged>() : new[] { objSource as System.ComponentModel.INotifyPropertyChanged }.Where(s => s != null);
         }
 
+        #region 头像编辑：原图、目标图、跟踪图（头像文件）与其区域
+        public System.Windows.Media.ImageSource SourceImage { get; set; }
+        public string SourceImagePath { get; set; } = "Resources/icon27080.png";
+        public System.Windows.Media.ImageSource DestinationImage { get; set; }
+        public string DestinationImagePath { get; set; }
+        public Rect ClipRectangle { get; set; }
+        public Rect TrackRectangle { get; set; }
+        public int Rotate { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+        public double GridColumn { get; set; }
+        public double GridRow { get; set; }
+        public double GridWidth { get; set; }
+        public double GridHeight { get; set; }
+        public object DataExtra { get; set; }
+
+        /// <summary>
+        /// 跟踪图：头像文件
+        /// </summary>
+        public string TrackImagePath
+        {
+            get { return IconFullPath; }
+            set { IconFullPath = value; OnPropertyChanged(MICON); }
+        }
+
+        /// <summary>
+        /// 编辑中的图片数据（新图片、旋转、跟踪区域），存在 DataExtra 中
+        /// </summary>
+        public MCIcon ImageExtend
+        {
+            get { return this; }
+        }
+
+        public void SetData(object objKey, object objValue)
+        {
+            Dictionary<object, object> dicData = DataExtra as Dictionary<object, object>;
+            if (dicData == null) DataExtra = dicData = new Dictionary<object, object>();
+            dicData[objKey] = objValue;
+        }
+        #endregion
+
         private List<MCIcon> mIcons;
         /// <summary>
         /// 图标
