@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using MailChat.Tests.Support;
 using MailChatControl;
 using MailChatServer;
@@ -46,6 +47,7 @@ namespace MailChat.Tests
                 Assert.False(controller.Start());
                 ServerFixture.State.NetDiskEnabled = true;
                 Assert.True(controller.Start());
+                Thread.Sleep(3000); // Mono sets up the watcher's subfolder watches in the background
                 Assert.Equal("网盘上的文件", File.ReadAllText(Path.Combine(local, "N2", "来自网盘.txt")));
 
                 Directory.CreateDirectory(Path.Combine(local, "N2", "本地夹"));
