@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Xml;
 using Aliyun.OSS;
@@ -33,10 +31,7 @@ namespace MailChat.Tests
 
         private static string ClosedPortUrl()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = LocalPorts.Free();
             return "http://127.0.0.1:" + port + "/";
         }
 

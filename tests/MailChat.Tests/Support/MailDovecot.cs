@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 
 namespace MailChat.Tests.Support
@@ -24,10 +22,7 @@ namespace MailChat.Tests.Support
 
         public MailDovecot()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            Port = LocalPorts.Free();
             foreach (string folder in new[] { "cur", "new", "tmp" })
                 Directory.CreateDirectory(Path.Combine(mDir, "mail", Mail, folder));
             File.WriteAllText(Path.Combine(mDir, "passwd"), Mail + ":{PLAIN}" + Password + "\n");
@@ -38,18 +33,7 @@ namespace MailChat.Tests.Support
             File.WriteAllText(Path.Combine(mDir, "dovecot.conf"), config);
             Own();
             Run("/usr/sbin/dovecot", "-c " + Path.Combine(mDir, "dovecot.conf"));
-            for (int i = 0; ; i++)
-            {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", Port))
-                        return;
-                }
-                catch (SocketException) when (i < 100)
-                {
-                    Thread.Sleep(100);
-                }
-            }
+            LocalPorts.WaitOpen(Port);
         }
 
         /// <summary>

@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 
 namespace MailChat.Tests.Support
 {
@@ -21,27 +18,13 @@ namespace MailChat.Tests.Support
 
         public MqttBroker()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            Port = LocalPorts.Free();
             Directory.CreateDirectory(mDir);
             string config = Path.Combine(mDir, "mosquitto.conf");
             File.WriteAllText(config, "listener " + Port + " 127.0.0.1\nallow_anonymous true\npersistence false\nlog_dest none\n");
             string broker = File.Exists("/usr/sbin/mosquitto") ? "/usr/sbin/mosquitto" : "mosquitto";
             mProcess = Process.Start(new ProcessStartInfo(broker, "-c " + config) { UseShellExecute = false });
-            for (int i = 0; ; i++)
-            {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", Port))
-                        return;
-                }
-                catch (SocketException) when (i < 100)
-                {
-                    Thread.Sleep(100);
-                }
-            }
+            LocalPorts.WaitOpen(Port);
         }
 
         public void Dispose()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -23,10 +22,7 @@ namespace MailChat.Tests.Support
 
         public ToolsHttpServer()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = LocalPorts.Free();
             Address = "127.0.0.1:" + port;
             mListener.Prefixes.Add("http://" + Address + "/");
             mListener.Start();
