@@ -121,7 +121,7 @@ namespace MailChat
                 {
                     string strCache = this.Message.Download.Attach.Cache;
 
-                    if (IsPictureFileName(Path.GetFileName(strCache)))
+                    if (MCEntity.Photo.IsPictureFileName(Path.GetFileName(strCache)))
                     {
                         if (System.IO.File.Exists(strCache))
                         {
@@ -133,14 +133,6 @@ namespace MailChat
                     }
                 }
             }
-        }
-
-        /// <summary>
-        /// 是否图片文件（按扩展名）
-        /// </summary>
-        private static bool IsPictureFileName(string strName)
-        {
-            return Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }, Path.GetExtension(strName).ToLower()) >= 0;
         }
 
         private void UserControl_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)

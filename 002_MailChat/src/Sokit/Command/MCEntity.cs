@@ -16,7 +16,15 @@ namespace MailChatControl
             public static bool IsPicture(MCMessageFile mcmFile)
             {
                 string strName = mcmFile.File == null ? null : mcmFile.File.Name;
-                return strName != null && EXTENSIONS.Contains(Path.GetExtension(strName).ToLower());
+                return strName != null && IsPictureFileName(strName);
+            }
+
+            /// <summary>
+            /// 是否图片文件（按扩展名）
+            /// </summary>
+            public static bool IsPictureFileName(string strName)
+            {
+                return EXTENSIONS.Contains(Path.GetExtension(strName).ToLower());
             }
 
             /// <summary>
