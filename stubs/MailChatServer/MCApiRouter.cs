@@ -1217,10 +1217,10 @@ namespace MailChatServer
         private object AppUpdate(MCApiRequest r)
         {
             string version = Need(r, "version_code");
-            bool update = MCApiState.CompareVersion(version, mState.AppVersion) < 0;
+            bool update = mState.AppVersion != "" && mState.UpdateUrl != "" && MCApiState.CompareVersion(version, mState.AppVersion) < 0;
             return Ok(new JObject
             {
-                ["update"] = update, ["force"] = update && MCApiState.CompareVersion(version, mState.MinVersion) < 0, ["version_code"] = mState.AppVersion,
+                ["update"] = update, ["force"] = update && MCApiState.CompareVersion(version, mState.MinVersion) < 0, ["version_code"] = update ? mState.AppVersion : version,
                 ["url"] = update ? mState.UpdateUrl : "", ["description"] = update ? mState.UpdateDescription : "", ["platform"] = Field(r, "platform"), ["abi"] = Field(r, "abi")
             });
         }

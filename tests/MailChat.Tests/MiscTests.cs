@@ -52,14 +52,18 @@ namespace MailChat.Tests
         }
 
         [Fact]
-        public void AnUpdateIsOfferedToAnOlderVersionOnly()
+        public void AnUpdateIsOfferedOnlyWhenTheServerHasOneForAnOlderVersion()
         {
+            bool blnDefault = MCUpdate.Instance.CheckUpdate();
+            Version verDefault = MCUpdate.Instance.Version;
+            ServerFixture.State.UpdateUrl = "http://127.0.0.1/MailChat-99.exe";
             ServerFixture.State.AppVersion = Tools.MCConstant.Instance._CurrentVersionNumber;
             bool blnCurrent = MCUpdate.Instance.CheckUpdate();
             ServerFixture.State.AppVersion = "99.0.0.0";
-            ServerFixture.State.UpdateUrl = "http://127.0.0.1/MailChat-99.exe";
             bool blnOlder = MCUpdate.Instance.CheckUpdate();
 
+            Assert.False(blnDefault);
+            Assert.Equal(new Version(1, 7, 5, 3), verDefault);
             Assert.False(blnCurrent);
             Assert.True(blnOlder);
             Assert.True(MCUpdate.Instance.Succeed);

@@ -105,7 +105,7 @@ namespace MailChat
         /// </summary>
         public void MaxRestoreForm()
         {
-            if (this.MainForm.WindowState == WindowState.Maximized)
+            if (this.MainForm.RealityWindowState == WindowState.Maximized)
                 this.MainForm.Restore();
             else
                 this.MainForm.ChanageWindowStateToMax();

@@ -89,6 +89,7 @@ namespace MailChat
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
+            mShowWindow = null;
             Close();
         }
 

@@ -36,7 +36,7 @@ namespace MailChat
     /// <summary>
     /// MainWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class MainWindow : WindowMC, IRealityWindowState
+    public partial class MainWindow : ControlManageWindow, IRealityWindowState
     {
         private static MainWindow mInstance = null;
         private static object mInstanceLockObject = new object();
@@ -151,7 +151,7 @@ namespace MailChat
         /// <param name="e">A System.Windows.RoutedEventArgs that contains the event
         /// data.</param>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void Window_Loaded(object sender, RoutedEventArgs e) { }
+        private void Window_Loaded(object sender, RoutedEventArgs e) { InitRealityWindowState(); }
 
         /// <summary>
         /// Raises the System.Windows.Window.Closing event.
@@ -177,13 +177,41 @@ namespace MailChat
         /// </summary>
         /// <param name="e">The event data.</param>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void Border_MouseMove(object sender, System.Windows.Input.MouseEventArgs e) { }
+        private void Border_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+            if (e.LeftButton == MouseButtonState.Pressed)
+            {
+                TopDragMove();
+            }
+        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void LeftDragMove() { }
+        public void LeftDragMove()
+        {
+            if (Mouse.LeftButton == MouseButtonState.Pressed)
+            {
+                this.DragMove();
+            }
+        }
 
+        /// <summary>
+        /// 拖动标题栏：最大化时先还原，鼠标仍在标题栏上同样比例的位置
+        /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void TopDragMove() { }
+        public void TopDragMove()
+        {
+            if (mIsMaximized)
+            {
+                Point ptMouse = Mouse.GetPosition(this);
+                double dbRatio = ptMouse.X / this.ActualWidth;
+                double dbLeft = this.Left + ptMouse.X;
+                double dbTop = this.Top;
+                Normal();
+                this.Left = dbLeft - mNormalSize.Width * dbRatio;
+                this.Top = dbTop;
+            }
+            LeftDragMove();
+        }
         #endregion
 
         #region 拖拽调整MainWindow大小
@@ -244,7 +272,14 @@ namespace MailChat
         public event EventHandler RealityWindowStateChanged;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void InitRealityWindowState() { }
+        private void InitRealityWindowState()
+        {
+            // 以最大化开始的窗口同样只占满工作区（StateChanged 不会为初始状态发生）
+            if (this.WindowState == System.Windows.WindowState.Maximized)
+            {
+                Maxmized();
+            }
+        }
 
         /// <summary>
         /// 当前窗体真实的状态
@@ -252,39 +287,93 @@ namespace MailChat
         public System.Windows.WindowState RealityWindowState
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            get { return default(System.Windows.WindowState); }
+            get { return this.WindowState == System.Windows.WindowState.Minimized ? System.Windows.WindowState.Minimized : mIsMaximized ? System.Windows.WindowState.Maximized : System.Windows.WindowState.Normal; }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            set { }
+            set
+            {
+                if (value == System.Windows.WindowState.Minimized)
+                {
+                    Minimized();
+                }
+                else if (value == System.Windows.WindowState.Maximized)
+                {
+                    Maxmized();
+                }
+                else
+                {
+                    Normal();
+                }
+            }
         }
 
         /// <summary>
         /// 当 RealityWindowState_Changed 当前窗体的真实状态改变时
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void OnRealityWindowStateChanged() { }
+        private void OnRealityWindowStateChanged()
+        {
+            if (RealityWindowStateChanged != null)
+            {
+                RealityWindowStateChanged(this, EventArgs.Empty);
+            }
+        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void Minimized() { }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void Maxmized() { }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void Normal() { }
-
-        public void ChanageWindowStateToMini()
+        private void Minimized()
         {
             this.WindowState = System.Windows.WindowState.Minimized;
         }
 
+        /// <summary>
+        /// 最大化：占满工作区（无边框窗口的 WindowState.Maximized 会遮住任务栏），记下还原的大小和位置
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Maxmized()
+        {
+            if (!mIsMaximized)
+            {
+                Rect rcNormal = this.RestoreBounds;
+                mNormalSize = rcNormal.Size;
+                mNormalLocation = rcNormal.Location;
+                mIsMaximized = true;
+            }
+            Rect rcWork = SystemParameters.WorkArea;
+            this.WindowState = System.Windows.WindowState.Normal;
+            this.Left = rcWork.Left;
+            this.Top = rcWork.Top;
+            this.Width = rcWork.Width;
+            this.Height = rcWork.Height;
+            OnRealityWindowStateChanged();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Normal()
+        {
+            this.WindowState = System.Windows.WindowState.Normal;
+            if (mIsMaximized)
+            {
+                mIsMaximized = false;
+                this.Left = mNormalLocation.X;
+                this.Top = mNormalLocation.Y;
+                this.Width = mNormalSize.Width;
+                this.Height = mNormalSize.Height;
+            }
+            OnRealityWindowStateChanged();
+        }
+
+        public void ChanageWindowStateToMini()
+        {
+            this.RealityWindowState = System.Windows.WindowState.Minimized;
+        }
+
         public void ChanageWindowStateToMax()
         {
-            this.WindowState = System.Windows.WindowState.Maximized;
+            this.RealityWindowState = System.Windows.WindowState.Maximized;
         }
 
         public void ChanageWindowStateToNormal()
         {
-            this.WindowState = System.Windows.WindowState.Normal;
+            this.RealityWindowState = System.Windows.WindowState.Normal;
         }
 
         /// <summary>
@@ -319,7 +408,18 @@ namespace MailChat
         /// 任务栏应用按钮最小化时 经过RealityWindowState_Changed 事件 修改了属性 后触发 StateChanged 事件
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void Window_StateChanged(object sender, EventArgs e) { }
+        private void Window_StateChanged(object sender, EventArgs e)
+        {
+            // 系统的最大化（如 Win+↑）同样改为占满工作区
+            if (this.WindowState == System.Windows.WindowState.Maximized)
+            {
+                Maxmized();
+            }
+            else
+            {
+                OnRealityWindowStateChanged();
+            }
+        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void Window_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e) { }
@@ -439,10 +539,7 @@ namespace MailChat
 
         #region MCUser MCModule.SETTINGS 处理
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void cbSettings_Click(object sender, RoutedEventArgs e)
-        {
-            new ShortcutInfoWindow() { Owner = this }.ShowDialog();
-        }
+        private void cbSettings_Click(object sender, RoutedEventArgs e) { }
         #endregion
 
         #region SDK: ChatManage RtbTextBox (Drag) 等 处理
