@@ -27,7 +27,7 @@ namespace MailChat
             this.btnMax.ToolTip = "最大化";
             this.btnNormal.ToolTip = "还原";
             this.btnClose.ToolTip = "关闭";
-            this.mOtherWindow = null == this.mParentWindow ? Window.GetWindow(this) : null;
+            this.mOtherWindow = Window.GetWindow(this);
         }
 
         private void MParentWindow_RealityWindowStateChanged(object sender, EventArgs e)
