@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -41,7 +42,21 @@ namespace MailChat
         {
             mMessage = (MailChatControl.MCMessage)this.DataContext;
             mMessage.PropertyChanged += Data_PropertyChanged;
+            ccMedia.Content = mMessage is MailChatControl.MCMessageFile ? new FileMessageControl { Message = (MailChatControl.MCMessageFile)mMessage, DataContext = ((MailChatControl.MCMessageFile)mMessage).File }
+                : mMessage is MailChatControl.MCMessageImage ? CreatePicture((MailChatControl.MCMessageImage)mMessage) : null;
             RefreshPopStatus();
+        }
+
+        /// <summary>
+        /// 图片消息的图片：已下载的略缩图（没有时为图片本身），点击打开图片查看窗口
+        /// </summary>
+        private ImageMC CreatePicture(MailChatControl.MCMessageImage mcmiImage)
+        {
+            string strPicture = File.Exists(MailChatControl.MailChatConst.GetBreviaryXLPath(mcmiImage.Image.MD5)) ? MailChatControl.MailChatConst.GetBreviaryXLPath(mcmiImage.Image.MD5) : mcmiImage.Image.ImagePath;
+            ImageMC imPicture = new ImageMC { MaxWidth = MailChatControl.MCUnit.MAX_SCREEN_WIDTH, StretchDirection = StretchDirection.DownOnly, HorizontalAlignment = HorizontalAlignment.Left, Cursor = Cursors.Hand };
+            imPicture.Show(false, Rect.Empty, File.Exists(strPicture) ? strPicture : null, Stretch.Uniform);
+            imPicture.MouseLeftButtonUp += (sender, e) => ImageReadWindow.ShowImage(mcmiImage);
+            return imPicture;
         }
 
         protected override void RefreshDataContext()

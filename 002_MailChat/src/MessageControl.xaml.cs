@@ -367,7 +367,7 @@ namespace MailChat
             }
             else
             {
-                RefreshDataContext();
+                Dispatcher.BeginInvoke(new Action(RefreshDataContext));
             }
         }
 

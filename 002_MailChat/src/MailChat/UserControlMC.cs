@@ -37,6 +37,12 @@ namespace MailChat
 
         private void UserControlMC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (e.NewValue == System.Windows.Data.BindingOperations.DisconnectedSource)
+            {
+                // 列表重建时移出的项（其数据为 DisconnectedSource）：不再显示，数据不变
+                return;
+            }
+
             if (e.OldValue != null)
             {
                 RemoveOldDataContext(e.OldValue);

@@ -36,7 +36,7 @@ namespace MailChat
 
         private void MCFile_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            this.RefreshState();
+            this.Dispatcher.BeginInvoke(new Action(this.RefreshState));
         }
 
         private void btnUpload_Click(object sender, RoutedEventArgs e)

@@ -77,7 +77,7 @@ namespace MailChat
                     TableCell tcLeft = new TableCell();
                     MediaMessageControl mc = new MediaMessageControl();
                     mc.Message = item as MCMessageMedia;
-                    paragraph.Inlines.Add(new InlineUIContainer(mc));
+                    paragraph.Inlines.Add(new InlineUIContainer(item is MCMessageMedia ? mc : (UIElement)new MessageControl { DataContext = item }));
 
                     TableCell tcSep = new TableCell();
                     if (MCMessageTypeStatus.NOTIFICATION == item.MessageType)
