@@ -1162,11 +1162,11 @@ namespace MailChatServer
         #region 网页邮箱
 
         /// <summary>
-        /// 域名（domain，空时为所有域名）的网页邮件
+        /// 域名（domain）的网页邮件；没有域名时为在PC上登录的用户的邮箱的（网页邮箱的请求不带用户）
         /// </summary>
         private IEnumerable<JObject> WebMails(string domain)
         {
-            return mState.WebMails.Where(m => domain == null || m.Key.EndsWith("@" + MCApiState.MailOf(domain))).SelectMany(m => m.Value);
+            return mState.WebMails.Where(m => domain != null ? m.Key.EndsWith("@" + MCApiState.MailOf(domain)) : mState.Users.Values.Any(u => u.LoggedIn && u.Mails.Contains(m.Key))).SelectMany(m => m.Value);
         }
 
         /// <summary>

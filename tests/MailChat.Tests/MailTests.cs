@@ -9,6 +9,7 @@ using Xunit;
 
 namespace MailChat.Tests
 {
+    [Collection(ServerFixture.Collection)]
     public class MailTests : IClassFixture<MailFixture>
     {
         private readonly MailFixture mFixture;
@@ -19,20 +20,21 @@ namespace MailChat.Tests
         }
 
         [Fact]
-        public void AccountConnectsAndListsFolders()
+        public void AccountFromTheServersMailSettingConnectsAndListsFolders()
         {
             MCMailboxAccount account = MCMailbox.Instance.AllAccounts[0];
 
+            Assert.Equal("127.0.0.1", account.ImapHost);
+            Assert.Equal(mFixture.Dovecot.Port, account.ImapPort);
+            Assert.Equal(EncryptionType.EncryptionNone, account.Setting.ImapEncryptionType);
             Assert.True(account.CheckClient());
             Assert.Equal(new[] { "Inbox", "Drafts", "Sent", "Trash" }, account.Childs[0].Childs.Select(f => f.SysName));
         }
 
         [Fact]
-        public void SyncInboxAndReadMessage()
+        public void MailButtonSyncsInboxAndMessageIsRead()
         {
             MCMailboxFolder inbox = MCMailbox.Instance.CurrentFolder;
-
-            inbox.Synchronization();
 
             MCMailboxMail mail = inbox.Mails.Single(m => m.Subject == "Hello");
             Assert.Equal("alice@mail.example", ((MailboxAddress)mail.From[0]).Address);
@@ -41,9 +43,9 @@ namespace MailChat.Tests
         }
 
         [Fact]
-        public void UnreadSummaryIsStoredAndReadBack()
+        public void UnreadSummaryIsStoredAndReadBackWithItsReadState()
         {
-            MCEmailMessageSummary summary = MCEmailMessageSummary.CreateMessageSummary(JObject.Parse("{'seek-id':'77','name':'Bob','address':'bob@mail.example','title':'Stored','isUnRead':'true','time':'1700000000000'}"));
+            MCEmailMessageSummary summary = MCEmailMessageSummary.CreateMessageSummary(JObject.Parse("{'seek-id':'77','name':'Bob','address':'bob@mail.example','title':'Say \"hi\"','isUnRead':'true','time':'1700000000000'}"));
             summary.Data = JObject.Parse("{'body':{'content':'Stored body'},'receiveTime':1700000000000}");
             MCEmailMessageSummary.ThreadRefreshDatabase(summary);
             MCEmailMessageSummary.AllEmail.Clear();
@@ -51,34 +53,35 @@ namespace MailChat.Tests
             MCEmailMessageSummary.LoadDataBase(MCMailbox.Instance.CurrentAccount, MCMailbox.Instance.CurrentFolder.FullName);
 
             MCEmailMessageSummary stored = MCEmailMessageSummary.AllEmail[new UniqueId(77)];
-            Assert.Equal("Stored", stored.Title);
+            Assert.Equal("Say \"hi\"", stored.Title);
             Assert.Equal("bob@mail.example", stored.From);
             Assert.True(stored.IsUnread);
             Assert.Contains("Stored body", stored.Content);
-        }
 
-        [Fact]
-        public void MailSettingsFromServerAnswer()
-        {
-            MCEmailSetting.CreateSetting("other.example", mFixture.MailCheck()).AddMCEmailSettingDatabase();
+            summary.IsUnread = false;
+            MCEmailMessageSummary.ThreadRefreshDatabase(summary);
+            MCEmailMessageSummary.AllEmail.Clear();
+            MCEmailMessageSummary.LoadDataBase(MCMailbox.Instance.CurrentAccount, MCMailbox.Instance.CurrentFolder.FullName);
 
-            MCEmailSetting setting = MCEmailSetting.CreateSettingFromRow(ServerContent.Instance.EmailSetting.GetFromSql("Select * From SydaRix_UserInfo Where Domain = 'other.example'"));
-
-            Assert.Equal("127.0.0.1", setting.ImapDomain);
-            Assert.Equal(mFixture.Dovecot.Port, setting.ImapPort);
-            Assert.Equal(EncryptionType.EncryptionNone, setting.ImapEncryptionType);
+            Assert.False(MCEmailMessageSummary.AllEmail[new UniqueId(77)].IsUnread);
         }
 
         [Fact]
         public void WebMailUnreadBadge()
         {
-            NativeModeConfig.Modeconfig.nativeInfo = mFixture.Server.BaseUrl + "/eis/native?";
-            string id = mFixture.Server.State.AddWebMail(MailDovecot.Mail, "carol@mail.example", "Web mail");
+            NativeModeConfig.Modeconfig.nativeInfo = ServerFixture.Server.BaseUrl + "/eis/native?";
+            ServerFixture.AddUser("erin@webmail.test");
+            ServerFixture.State.AddWebMail("erin@webmail.test", "frank@webmail.test", "Not this user's");
 
+            MCEmailManage.Instance.ReadEmailIndex();
+            Assert.False(MCEmailManage.Instance.HasMail);
+
+            string id = ServerFixture.State.AddWebMail(MailDovecot.Mail, "carol@mail.example", "Web mail");
             MCEmailManage.Instance.ReadEmailIndex();
             Assert.True(MCEmailManage.Instance.HasMail);
 
             MCEmailManage.Instance.ReadEmail(id);
+            Assert.False(MCEmailManage.Instance.HasMail);
             MCEmailManage.Instance.ReadEmailIndex();
             Assert.False(MCEmailManage.Instance.HasMail);
         }

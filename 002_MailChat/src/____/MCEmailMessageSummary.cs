@@ -260,9 +260,9 @@ namespace PelteRo
         }
         private static MCEmailMessageSummary GetMessageSummary(DataRow drRow)
         {
-            return MCPublic.CovertJSONToMessageSummary("{\"seek-id\":\"" + drRow["Id"] + "\",\"title\":\"" + drRow["Title"] + "\"" +
-                ",\"isUnRead\":\"" + drRow["IsUnRead"] + "\",\"time\":\"" + (Convert.ToInt64(drRow["Time"]) - new DateTime(1970, 1, 1).Ticks) / 10000 + "\",\"hasAttachment\":\"false\",\"priority\":\"0\"" +
-                ",\"address\":\"" + drRow["FromAddress"] + "\",\"name\":\"" + drRow["FromName"] + "\",\"subject\":\"" + drRow["Title"] + "\"}");
+            return CreateMessageSummary(new JObject { ["seek-id"] = drRow["Id"].ToString(), ["title"] = drRow["Title"].ToString(),
+                ["isUnRead"] = drRow["IsUnRead"].ToString(), ["time"] = ((Convert.ToInt64(drRow["Time"]) - new DateTime(1970, 1, 1).Ticks) / 10000).ToString(), ["hasAttachment"] = "false", ["priority"] = "0",
+                ["address"] = drRow["FromAddress"].ToString(), ["name"] = drRow["FromName"].ToString(), ["subject"] = drRow["Title"].ToString() });
         }
         public void RefreshDataBase()
         {
@@ -293,7 +293,7 @@ Where Account = '{0}' And Folder = '{1}' And Id = '{2}'",
                 string strSql;
                 strSql = string.Format(@"
 Update SydaRix_EmailSummary Set
-Content = '{4}'
+IsUnRead = '{3}', Content = '{4}'
 Where Account = '{0}' And Folder = '{1}' And Id = '{2}'",
                     DataBase.StrTqSql(MCMailbox.Instance.CurrentAccount), DataBase.StrTqSql(MCMailbox.Instance.CurrentFolder.FullName), 
                     uId.Id, mcemSummary.IsUnread ? 1 : 0, DataBase.StrTqSql(joContent.ToString()));

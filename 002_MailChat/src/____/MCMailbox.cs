@@ -124,6 +124,11 @@ namespace PelteRo
             if (RIMLogic.Instance.RightLogic(0xff00000000000002))
             {
                 CurrentAccount = MCPublic.GetAppUserName();
+                MCServerResult<JObject> mcsrSetting = MCServer.Instance.MailSetting(CurrentAccount);
+                if (mcsrSetting.isSucceed && mcsrSetting.obj?["emailtype"] != null)
+                {
+                    MCEmailSetting.CreateSetting(CurrentAccount.Split('@').Last(), mcsrSetting.obj).AddMCEmailSettingDatabase();
+                }
                 AddAccount(CurrentAccount, CurrentAccount, "");
                 
                 lock (this)

@@ -430,7 +430,7 @@ namespace MailChat
 
         #region MCUser MCModule.MAIL 处理
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void btnMail_Click(object sender, RoutedEventArgs e) { System.Threading.Tasks.Task.Run(() => PelteRo.MCMailbox.Instance.InitData()); }
+        private void btnMail_Click(object sender, RoutedEventArgs e) { System.Threading.Tasks.Task.Run(() => { PelteRo.MCMailbox.Instance.InitData(); PelteRo.MCMailbox.Instance.CurrentFolder?.Synchronization(); }); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SelectedEISContact(EISContactTreeViewItem eisItem) { }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
