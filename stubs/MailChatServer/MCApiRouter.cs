@@ -1123,6 +1123,8 @@ namespace MailChatServer
             User user = Caller(r);
             string messageId = Need(r, "message_id");
             string groupId = Field(r, "group_id");
+            if (groupId != null && !mState.Groups.ContainsKey(groupId))
+                throw new MCApiError(MCApiState.NOT_FOUND, "群不存在：" + groupId);
             JObject message = ChatMessage(user, groupId ?? Need(r, "peer_email"), messageId);
             if (groupId == null)
             {

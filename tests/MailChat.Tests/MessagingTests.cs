@@ -45,21 +45,31 @@ namespace MailChat.Tests
         }
 
         [Fact]
-        public void TextOnASubscribedTopicReachesTheChatAndTheLocalStore()
+        public void TextAndLinkOnASubscribedTopicReachTheChatAndTheLocalStore()
         {
             using (MessagingPeer b = new MessagingPeer("b-receive@messaging.test"))
             {
                 JObject message = Text(b, "来自B");
+                JObject link = Text(b, null);
+                link.Remove("[text]");
+                link["type"] = "ChatLink";
+                link["msg_type"] = (int)MCMessageType.ChatLink;
+                link["data"] = new JObject { ["title"] = "周报", ["content"] = "本周进展", ["url"] = "https://www.example.com/report" };
 
                 b.SendToA(message);
+                b.SendToA(link);
                 MCChat chat = MCChatsMgr.Instance.GetChat(b.User.Mail);
-                MessagingPeer.Until(() => chat.Messages.Search(m => m.MessageId == (string)message["id"]) != null);
+                MessagingPeer.Until(() => MCChatLocalMgr.Instance.SelectByMessageId((string)link["id"]) != null);
 
                 MCMessageText received = Assert.IsType<MCMessageText>(chat.Messages.Search(m => m.MessageId == (string)message["id"]));
                 Assert.Equal("来自B", received.Text);
                 Assert.Equal(b.User.Mail, received.From);
                 Assert.True(chat.IsUnread);
                 Assert.Equal("来自B", Assert.IsType<MCMessageText>(MCChatLocalMgr.Instance.SelectByMessageId((string)message["id"])).Text);
+                MCMessageLink receivedLink = Assert.IsType<MCMessageLink>(chat.Messages.Search(m => m.MessageId == (string)link["id"]));
+                Assert.Equal(MCMessage.MessageTypeEnum.Link, receivedLink.MessageType);
+                Assert.Equal(new[] { "周报", "本周进展", "https://www.example.com/report" }, new[] { receivedLink.Title, receivedLink.Content, receivedLink.Url });
+                Assert.Equal("周报", Assert.IsType<MCMessageLink>(MCChatLocalMgr.Instance.SelectByMessageId((string)link["id"])).Title);
             }
         }
 
@@ -84,53 +94,64 @@ namespace MailChat.Tests
         }
 
         [Fact]
-        public async Task RecallOfOwnMessageIsMarkedOnTheServerAndPublishedToTheChatThenDeleteHidesIt()
+        public void FileMessageRecalledByItsSenderIsMarkedOnTheServerAndPublishedToTheChatThenDeleteRemovesIt()
         {
             using (MessagingPeer b = new MessagingPeer("b-own-recall@messaging.test"))
             {
                 MCChat chat = MCChatsMgr.Instance.GetChat(b.User.Mail);
-                MCMessageText sent = MCMessageText.CreatePublish(chat, "说错了");
-                Assert.True(await chat.PublishMessageAsync(sent));
-                b.Next();
+                MCMessageFile sent = MCMessageFile.CreatePublish(chat, NetDiskSupport.TempFile("说错了-" + Guid.NewGuid().ToString("N") + ".txt", new byte[] { 1 }));
+                sent.UploadFile();
+                JObject received = JObject.Parse(b.Next());
+                Assert.Equal(sent.MessageId, (string)received["id"]);
 
-                MCServerResult recall = MCServer.Instance.ChatRecall(chat.Type, chat.to, sent.MessageId);
                 Assert.True(sent.CanRepeal);
-                Assert.True(await chat.PublishMessageAsync(MCMessageRepeal.CreatePublish(chat, sent.MessageId)));
+                chat.RepealMessage(sent);
                 JObject published = JObject.Parse(b.Next());
 
-                Assert.True(recall.isSucceed, recall.msg);
+                Assert.True(sent.IsRepeal);
                 Assert.Equal("REPEAL", (string)published["type"]);
                 Assert.Equal(sent.MessageId, (string)published["id"]);
+                Assert.True((bool)ServerFixture.State.Log(ServerFixture.State.ChatKey(b.User.Mail, MessagingPeer.MailA)).Single(m => (string)m["id"] == sent.MessageId)["recall"]);
                 Assert.False(MCServer.Instance.ChatRecall(chat.Type, chat.to, "no-such-message").isSucceed);
-                Assert.True(MCServer.Instance.UserChatDeleteMessage(true, chat.to, sent.MessageId).isSucceed);
+                Assert.False(MCServer.Instance.ChatDeleteMessage(chat.to, sent.MessageId).isSucceed);
+                chat.DeleteMessage(sent);
+                Assert.DoesNotContain(chat.Messages, m => m.MessageId == sent.MessageId);
+                Assert.Null(MCChatLocalMgr.Instance.SelectByMessageId(sent.MessageId));
                 Assert.True(MCChatsMgr.Instance.GetChatHistory(chat, -1, 10, false, out List<MCMessage> log));
                 Assert.DoesNotContain(log, m => m.MessageId == sent.MessageId);
             }
         }
 
         [Fact]
-        public async Task TextSentWithoutConnectionIsKeptAsFailed()
+        public async Task TextSentWithoutConnectionIsKeptAsFailedAndOneReceivedMeanwhileArrivesAtReconnect()
         {
-            MCChat chat = MCChatsMgr.Instance.GetChat("b-offline@messaging.test");
-            MCMessageText sent = MCMessageText.CreatePublish(chat, "没有连接");
-            MCMqttManage.Instance.Disconnect();
-            try
+            using (MessagingPeer b = new MessagingPeer("b-offline@messaging.test"))
             {
-                Assert.False(await chat.PublishMessageAsync(sent));
-            }
-            finally
-            {
-                MCMqttManage.Instance.Start();
-            }
+                MCChat chat = MCChatsMgr.Instance.GetChat(b.User.Mail);
+                MCMessageText sent = MCMessageText.CreatePublish(chat, "没有连接");
+                JObject offline = Text(b, "离线时发来");
+                MCMqttManage.Instance.Disconnect();
+                try
+                {
+                    Assert.False(await chat.PublishMessageAsync(sent));
+                    b.SendToA(offline);
+                    MessagingPeer.Until(() => ServerFixture.State.UserByMail(MessagingPeer.MailA).Sessions.TryGetValue(b.User.Mail, out JObject session) && (int)session["unread"] > 0);
+                }
+                finally
+                {
+                    MCMqttManage.Instance.Start();
+                }
 
-            Assert.Equal(MCMqttMessageState.Failed, sent.State);
-            Assert.True(MCMessageHandle.TryGetChatLocalFailureMessages(chat, 0, long.MaxValue, 10, out List<MCMessage> failed));
-            Assert.Equal(sent.MessageId, failed.Single().MessageId);
-            MessagingPeer.Until(() => MCMqttManage.Instance.IsConnected);
+                Assert.Equal(MCMqttMessageState.Failed, sent.State);
+                Assert.True(MCMessageHandle.TryGetChatLocalFailureMessages(chat, 0, long.MaxValue, 10, out List<MCMessage> failed));
+                Assert.Equal(sent.MessageId, failed.Single().MessageId);
+                MessagingPeer.Until(() => MCChatLocalMgr.Instance.SelectByMessageId((string)offline["id"]) != null);
+                Assert.Equal("离线时发来", Assert.IsType<MCMessageText>(chat.Messages.Search(m => m.MessageId == (string)offline["id"])).Text);
+            }
         }
 
         [Fact]
-        public async Task HintAndShakeRoundTrip()
+        public async Task HintShakeShowHintAndFeedBackRoundTrip()
         {
             using (MessagingPeer b = new MessagingPeer("b-hint@messaging.test"))
             {
@@ -140,12 +161,18 @@ namespace MailChat.Tests
                 MCMessage hint = MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1);
                 Assert.True(await chat.PublishMessageAsync(MCMessageJitter.CreatePublish(chat)));
                 MCMessage shake = MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1);
+                Assert.True(await chat.PublishMessageAsync(MCMessageShowHint.CreatePublish(chat, "只显示一次")));
+                MCMessage showHint = MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1);
+                Assert.True(await chat.PublishMessageAsync(MCMessageFeedBack.CreatePublish(chat)));
+                MCMessage feedBack = MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1);
 
                 Assert.Equal("请查收邮件", Assert.IsType<MCMessageHint>(hint).Hint);
                 Assert.Equal(MCMessageType.HINT, hint.MessageType);
                 Assert.Equal(MessagingPeer.MailA, hint.From);
                 Assert.Equal("j", Assert.IsType<MCMessageJitter>(shake).Jitter);
                 Assert.Equal(MessagingPeer.MailA, shake.From);
+                Assert.Equal("只显示一次", Assert.IsType<MCMessageShowHint>(showHint).Hint);
+                Assert.Equal(MessagingPeer.MailA, Assert.IsType<MCMessageFeedBack>(feedBack).From);
             }
         }
 
@@ -206,7 +233,7 @@ namespace MailChat.Tests
         }
 
         [Fact]
-        public void PresenceOfAReachesItsOtherClientsAndTheirsReachesA()
+        public void PresenceOfAReachesItsOtherClientsAndTheirsReachesAAndIsKept()
         {
             string clientTopic = "eip/email/client/" + mA.Uid + "/client";
             using (MessagingPeer b = new MessagingPeer("b-presence@messaging.test", clientTopic))
@@ -222,6 +249,8 @@ namespace MailChat.Tests
                 while (own.StartsWith("[sid=phone-of-a]"));
 
                 MCClient phone = MCClientManage.Instance.Clients.Single(c => c.Id == "phone-of-a");
+                MessagingPeer.Until(() => phone.mTime < Tools.TimeStampHelper.Client_State_Temp_Wait);
+                Assert.Equal(MCClientState.Busy, phone.State);
                 Assert.Equal(MCClientType.Phone, phone.Type);
                 Assert.Equal("10.0.0.2", phone.Ip);
                 Assert.StartsWith("[sid=" + Tools.MCConstant.Instance._DeviceId + "]&type=" + (int)MCClientType.PC, own);

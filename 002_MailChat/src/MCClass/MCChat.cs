@@ -416,11 +416,19 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// 删除消息：服务器与本会话中都删除
+        /// 删除消息：服务器（群聊从群记录删除，私聊为个人删除）、本地消息库与本会话中都删除
         /// </summary>
         public void DeleteMessage(MCMessage msg)
         {
-            MCServer.Instance.ChatDeleteMessage(mTo, msg.MessageId);
+            if (IsGroupChat)
+            {
+                MCServer.Instance.ChatDeleteMessage(mTo, msg.MessageId);
+            }
+            else
+            {
+                MCServer.Instance.UserChatDeleteMessage(true, mTo, msg.MessageId);
+            }
+            MCDatabase.Delete(msg.MessageId);
             lock (mMessages.Lock)
             {
                 mMessages.Remove(msg);

@@ -74,11 +74,11 @@ namespace MailChat
         }
 
         /// <summary>
-        /// 在浏览器中搜索文字
+        /// 在浏览器中搜索文字（. 与 ~ 也编码，地址才通过 OpenUrl2 的检查）
         /// </summary>
         public static void Search(string strText)
         {
-            Tools.WebHandle.OpenUrl2("https://www.baidu.com/s?wd=" + Uri.EscapeDataString(strText));
+            Tools.WebHandle.OpenUrl2("https://www.baidu.com/s?wd=" + Uri.EscapeDataString(strText).Replace(".", "%2E").Replace("~", "%7E"));
         }
 
         /// <summary>

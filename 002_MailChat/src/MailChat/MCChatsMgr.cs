@@ -30,6 +30,12 @@ namespace MailChatControl
         private SafeDictionary<string, MCChat> mChats = new SafeDictionary<string, MCChat>();
 
         /// <summary>
+        /// 上次取会话列表的账号与服务器的时间（之后变化的会话在下次连接上时取）
+        /// </summary>
+        private string mChatsAccount;
+        private long mChatsTime;
+
+        /// <summary>
         /// 会话列表
         /// </summary>
         public List<MCChat> Chats
@@ -107,6 +113,30 @@ namespace MailChatControl
             }
             listMessage = MCMessageHandle.AnalysisServerMessages(mccChat, (JArray)mcsrLog.obj["chats"], true, 0);
             return true;
+        }
+
+        /// <summary>
+        /// 补收离线时的消息（连接上时）：上次取列表后变化的、有未读的会话，取其最新的未读条数的服务器记录，
+        /// 会话中还没有的按时间顺序交给 Receive
+        /// </summary>
+        public void ReceiveOfflineMessages()
+        {
+            string strAccount = MCAccount.GetDefaultAccountId();
+            MCServerResult<JObject> mcsrChats = MCServer.Instance.ChatGetChats(strAccount == mChatsAccount ? mChatsTime : 0);
+            if (!mcsrChats.isSucceed || mcsrChats.obj == null)
+            {
+                return;
+            }
+            foreach (JObject joChat in ((JArray)mcsrChats.obj["chats"]).OfType<JObject>().Where(jo => (int?)jo["unread"] > 0))
+            {
+                MCChat mccChat = GetChat((string)joChat["id"]);
+                if (GetChatHistory(mccChat, -1, (int)joChat["unread"], false, out List<MCMessage> listMessage))
+                {
+                    listMessage.Where(msg => mccChat.Messages.Search(m => m.MessageId == msg.MessageId) == null).Reverse().ToList().ForEach(Receive);
+                }
+            }
+            mChatsAccount = strAccount;
+            mChatsTime = (long)mcsrChats.obj["time"];
         }
 
         /// <summary>

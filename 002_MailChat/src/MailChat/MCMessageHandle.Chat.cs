@@ -30,6 +30,15 @@ namespace MailChatControl
                 case MCMessageType.ChatVoice:
                     msg = MCMessageVoice.CreateSubscribe(msg, joData);
                     break;
+                case MCMessageType.ChatLink:
+                    msg = MCMessageLink.CreateSubscribe(msg, joData);
+                    break;
+                case MCMessageType.FEEDBACK:
+                    msg = MCMessageFeedBack.CreateSubscribe(msg, joData);
+                    break;
+                case MCMessageType.SHOWHINT:
+                    msg = MCMessageShowHint.CreateSubscribe(msg, joData);
+                    break;
                 default:
                     return null;
             }
@@ -58,6 +67,12 @@ namespace MailChatControl
                     return MCMessageImage.CreateDataRow(msg, drRow);
                 case MCMessageType.ChatVoice:
                     return MCMessageVoice.CreateDataRow(msg, drRow);
+                case MCMessageType.ChatLink:
+                    return MCMessageLink.CreateSubscribe(msg, msg.JsonMessage);
+                case MCMessageType.FEEDBACK:
+                    return MCMessageFeedBack.CreateDataRow(msg, drRow);
+                case MCMessageType.SHOWHINT:
+                    return MCMessageShowHint.CreateSubscribe(msg, msg.JsonMessage);
                 default:
                     return null;
             }

@@ -51,6 +51,26 @@ namespace MailChatControl
         {
         }
         #endregion
+        #region static MCMessageLink CreateSubscribe(MCMessage msg,JObject joP):创建消息对象
+        /// <summary>
+        /// 创建消息对象：有 OAId 时为 OA 的链接（MCMessageOA）；标题、内容与链接取自 data
+        /// </summary>
+        /// <param name="msg">消息对象</param>
+        /// <param name="joP">json格式的消息内容</param>
+        /// <returns>返回消息对象</returns>
+        public static MCMessageLink CreateSubscribe(MCMessage msg, JObject joP)
+        {
+            MCMessageLink msgLink = joP["OAId"] != null ? MCMessageOA.CreateSubscribe(msg, joP) : new MCMessageLink(msg);
+
+            msgLink.InitialSubscribe();
+            //从推送的消息中取出属性值
+            msgLink.Title = (String)joP["data"]["title"];
+            msgLink.Content = (String)joP["data"]["content"];
+            msgLink.mUrl = (String)joP["data"]["url"];
+
+            return msgLink;
+        }
+        #endregion
         #region void Retry()
         /// <summary>
         /// 重新发送该消息

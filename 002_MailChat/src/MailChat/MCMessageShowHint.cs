@@ -40,6 +40,34 @@ namespace MailChatControl
             return msg;
         }
         #endregion
+        #region static MCMessageShowHint CreateSubscribe(MCMessage msg,JObject joP):创建消息对象
+        /// <summary>
+        /// 创建消息对象
+        /// </summary>
+        /// <param name="msg">消息对象</param>
+        /// <param name="joP">json格式的消息内容</param>
+        /// <returns>返回消息对象</returns>
+        public static MCMessageShowHint CreateSubscribe(MCMessage msg, JObject joP)
+        {
+            MCMessageShowHint msgHint = new MCMessageShowHint(msg);
+
+            msgHint.InitialSubscribe();
+            //从推送的消息中取出属性值
+            msgHint.Hint = (String)joP["data"]["show"];
+
+            return msgHint;
+        }
+        #endregion
+        #region void RefreshJsonMessage():刷新独立消息记录
+        /// <summary>
+        /// 刷新JSON格式的消息体，提醒内容在 data 的 show 中
+        /// </summary>
+        public override void RefreshJsonMessage()
+        {
+            base.RefreshJsonMessage();
+            this.mJoMessage["data"]["show"] = this.mHint;
+        }
+        #endregion
         #region String ToString():返回完整的消息内容
         /// <summary>
         /// 返回完整信息的字符串

@@ -101,7 +101,7 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// 启动后连接并订阅，结果为是否已连接
+        /// 启动后连接并订阅，连接上时补收离线时的消息，结果为是否已连接
         /// </summary>
         public bool Connect()
         {
@@ -137,6 +137,14 @@ namespace MailChatControl
                 }
             }
             OnIsConnectedChanged(MCMqttDisconnectCause.None);
+            try
+            {
+                MCChatsMgr.Instance.ReceiveOfflineMessages();
+            }
+            catch (Exception exception)
+            {
+                Log.Error("MCMqttManage.ReceiveOfflineMessages: " + exception);
+            }
             return true;
         }
 

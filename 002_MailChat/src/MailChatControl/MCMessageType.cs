@@ -34,5 +34,10 @@ namespace MailChatControl
         ChatLink,
         ChatConferenceRecord,
         ChatInviteConference,
+        /// <summary>
+        /// 反馈、单个显示的提醒（MCMessageFeedBack、MCMessageShowHint：类型取自类名）
+        /// </summary>
+        FEEDBACK,
+        SHOWHINT,
     }
 }

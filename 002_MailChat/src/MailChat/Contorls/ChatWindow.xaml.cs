@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using MailChatControl;
 
@@ -24,6 +25,8 @@ namespace MailChat
         {
             InitializeComponent();
             IsVisibleChanged += (sender, e) => IsShowChanged?.Invoke(this, EventArgs.Empty);
+            //关闭时放开会话的界面：ChatMessageTabControl 再打开会话时把它放进新的窗口
+            Closed += (sender, e) => ttcMessage.tbcMessage.Items.OfType<TabItem>().ToList().ForEach(tab => tab.Content = null);
         }
 
         /// <summary>

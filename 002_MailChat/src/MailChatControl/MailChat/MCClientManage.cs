@@ -83,6 +83,7 @@ namespace MailChatControl
 
 					Thread thread = new Thread(new ThreadStart(ThreadTimingSendClientState));
 					thread.Name = "MCClientManage.ThreadTimingSendClientState";
+					thread.IsBackground = true;
 					thread.Start();
 
 					mClient.Add(m);
@@ -286,13 +287,14 @@ namespace MailChatControl
 
 		private MCClientState mState;
 		public Int64 mTime;
+		private Int64 mStateTime;
 
 		public string Id { get => mId; set => mId = value; }
 		public MCClientType Type { get => mType; set => mType = value; }
 		public string Name { get => mName; set => mName = value; }
 		public string Ip { get => mIp; set => mIp = value; }
 		public MCClientState State { get => mState; set => mState = value; }
-		public Int64 Time { get => mTime; set => mTime = value; }
+		public Int64 Time { get => mStateTime; set => mStateTime = value; }
 
 	}
 }

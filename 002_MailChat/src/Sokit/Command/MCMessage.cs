@@ -838,7 +838,7 @@ namespace MailChatControl
         public JObject GetJsonMessage()
         {
             JObject jo = this.JsonMessage == null ? new JObject() : (JObject)this.JsonMessage.DeepClone();
-            jo[FIELD_ID] = jo[FIELD_ID] ?? this.MessageId;
+            jo[FIELD_ID] = (string)jo[FIELD_ID] ?? this.MessageId;
             jo[FIELD_TYPE] = this.MessageType.ToString();
             jo[FIELD_MSG_TYPE] = (int)this.MessageType;
             jo[FIELD_FROM] = this.From;
