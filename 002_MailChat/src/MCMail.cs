@@ -248,7 +248,7 @@ namespace MailChatControl
         private MCIcon mIcon;
         public MCIcon Icon
         {
-            get { return mIcon; }
+            get { if (mIcon == null) this.RefreshIcon(); return mIcon; }
             set
             {
                 mIcon = value;
@@ -399,14 +399,14 @@ namespace MailChatControl
         public bool IsContact
         {
             get { return mIsContact; }
-            set { mIsContact = value; }
+            set { this.Changed |= mIsContact != value; mIsContact = value; }
         }
 
         private bool mIsImportant;
         public bool IsImportant
         {
             get { return mIsImportant; }
-            set { mIsImportant = value; }
+            set { this.Changed |= mIsImportant != value; mIsImportant = value; }
         }
 
         private bool mIsCommon;
@@ -516,7 +516,7 @@ namespace MailChatControl
 
         private void RefreshIcon()
         {
-            if (this.Changed)
+            if (this.Changed || mIcon == null)
             {
                 if (this.Person != null && this.Person.Use)
                 {

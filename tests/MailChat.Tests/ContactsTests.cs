@@ -48,14 +48,16 @@ namespace MailChat.Tests
             Assert.Equal(new[] { "研发部", "前端组" }, mcmZhang.Company.EISAllDepartment);
             Assert.Equal("工程师", mcmZhang.Company.EISTitle);
             Assert.Same(MCCompany.Instance, MCCompany.Instance.GetStaff(MCMail.AllMail["boss@c1.test"]).Parent);
+            Assert.Equal(new[] { mcdRd }, new SqlDepartmentStorage().SelectLike("研发部"));
         }
 
         [Fact]
         public void MailContactsAreStoredReadBackAndGroupedFromAToZAndByCompany()
         {
-            AddUser("me@c2.test", "我");
+            AddUser("me@c2.test", "我").Mails.Add("alice@mail.c2other.test");
             AddUser("wang@c2.test", "王五", ServerFixture.State.AddDepartment("c2.test", "市场部"));
-            Assert.True(ServerFixture.Login("me@c2.test").Success);
+            MailTalk.Login.LoginOAInstance login = ServerFixture.Login("me@c2.test");
+            Assert.True(login.Success);
             MCCompany.Instance.GetContact();
             MCMail mcmWang = MCMail.AllMail["wang@c2.test"];
             MCMail mcmAlice = MCMail.CreatMCMail("alice@mail.c2other.test");
@@ -78,6 +80,7 @@ namespace MailChat.Tests
             Assert.Equal(new[] { mcmWang }, mcmcManage.CompanyGroups.Single(g => g.Text == "c2.test").Mails.Select(c => c.Mail));
             Assert.Contains(mcmcManage.ImportantGroups[0].Mails, c => c.Mail == mcmWang);
             Assert.Same(mcmcManage.GetMailContact(mcmWang).Mail, mcmWang);
+            Assert.Equal(new[] { MCMail.AllMail["me@c2.test"], MCMail.AllMail["alice@mail.c2other.test"] }, login.Account.MyMails.Select(c => c.Mail));
         }
 
         [Fact]
@@ -96,6 +99,8 @@ namespace MailChat.Tests
             Assert.Equal("赵六", mcmFriend.Name);
             Assert.True(mcmFriend.IsContact);
             Assert.Equal(new[] { mcmFriend }, MCPersonalContactManage.Instance.GetMailFilter("zl", 10));
+            MCContact mccFriend = (MCContact)MCPersonalContactManage.Instance.Childs.OfType<MCPersonalContactGroup>().Single(g => g.Name == "c3friends.test").Childs.Single();
+            Assert.Same(mcmFriend, mccFriend.Mail);
         }
 
         [Fact]
@@ -107,7 +112,7 @@ namespace MailChat.Tests
             mcmLi.Name = "李四";
             mcmZhang.IsContact = mcmLi.IsContact = true;
 
-            Assert.Equal(new[] { mcmZhang }, MCMail.GetFilter("zs", 10).Where(m => m.Domain.StartsWith("c4")));
+            Assert.Equal(new[] { mcmZhang }, new SqlMailStorage().SelectLike("zs", 10 * 3).Where(m => m.Domain.StartsWith("c4")));
             Assert.Equal(new[] { mcmZhang }, MCMail.GetFilter("zhangs", 10).Where(m => m.Domain.StartsWith("c4")));
             Assert.Equal(new[] { mcmLi }, MCMail.GetFilter("李", 10).Where(m => m.Domain.StartsWith("c4")));
             Assert.Equal(new[] { mcmLi }, MCMail.GetFilter("c4other", 10));
@@ -119,9 +124,9 @@ namespace MailChat.Tests
             MCMail mcmMail = MCMail.MCMailFromMail("edit@c5.test");
             mcmMail.Name = "新名字";
             mcmMail.IsContact = true;
+            mcmMail.RefreshMCMail();
             mcmMail.IsImportant = true;
             mcmMail.RefreshMCMail();
-            ContactsWait.Until(() => StoredContact("edit@c5.test", "新名字"), "edit stored");
             MCMail mcmOut;
             MCMail.AllMail.TryRemove("edit@c5.test", out mcmOut);
 

@@ -69,6 +69,7 @@ namespace MailChat
         {
             base.OnLoaded();
             MailChatMessageManage.Instance.PropertyChanged += this.Instance_PropertyChanged;
+            this.RefreshContact();
         }
         private void MCMailChecked_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -100,7 +101,7 @@ namespace MailChat
             {
                 if (!MailChatMessageManage.Instance.IsLoading)
                 {
-                    this.RefreshContact();
+                    this.Dispatcher.BeginInvoke((Action)this.RefreshContact);
                 }
             }
         }

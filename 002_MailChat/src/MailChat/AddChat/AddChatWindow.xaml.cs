@@ -91,6 +91,9 @@ namespace MailChat
             lvMaill.ItemsSource = mCheckedMailList;
             if (mIsFilter == false)
                 UpdateItemCount();
+            MCDepartment mcdDepartment;
+            if (mChat != null && MCDepartment.AllDepartment.TryGetValue(mChat.ID, out mcdDepartment))
+                SelectedEISContact(mcdDepartment);
         }
 
 

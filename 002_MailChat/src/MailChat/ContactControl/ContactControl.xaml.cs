@@ -24,7 +24,9 @@ namespace MailChat
         public ContactControl()
         {
             InitializeComponent();
-
+            MCPersonalContactManage.Instance.GetContact();
+            mFilterChat = conContactSelect.FilterContactControl;
+            mFilterChat.SelectedContactChanged += MFilterChat_SelectedContactChanged;
         }
         private void btnAddChat_Click(object sender, RoutedEventArgs e)
         {
@@ -251,6 +253,7 @@ namespace MailChat
         /// <param name="strFilter"></param>
         private void FilterItem(string strFilter)
         {
+            mFilterChat.Filter(strFilter);
             if (strFilter.Length == 0 || conContactSelect.SelectedItem == null)
             {
                 FilterModel.GetFilterItem(strFilter, null);
@@ -261,7 +264,7 @@ namespace MailChat
             MailChatControl.MCStaffInfo mStaffInfo = conContactSelect.SelectedItem as MailChatControl.MCStaffInfo;
             if (mStaffInfo != null)
             {
-                ObservableCollection<MailChatControl.MCStaffInfo> Items = new ObservableCollection<MailChatControl.MCStaffInfo>(from p in this.mStaffInfo.mStaffInfoItem
+                ObservableCollection<MailChatControl.MCStaffInfo> Items = new ObservableCollection<MailChatControl.MCStaffInfo>(from MailChatControl.MCStaffInfo p in MCCompany.Instance.AllStaff()
                                                                                                                                  where p.Name.ToLower().Contains(strFilter) || p.HanZiName.ToLower().Contains(strFilter)
                                                                                                                                  || p.HanZiInitial.ToLower().Contains(strFilter) || p.PingYin.ToLower().Contains(strFilter)
                                                                                                                                  || p.MailAddress.ToLower().Contains(strFilter) || p.Mobile.ToLower().Contains(strFilter)
@@ -298,7 +301,7 @@ namespace MailChat
             MailChatControl.MCContactMailManage mMail = conContactSelect.SelectedItem as MailChatControl.MCContactMailManage;
             if (mMail != null)
             {
-                ObservableCollection<MailChatControl.MCContactMailManage> Items = new ObservableCollection<MailChatControl.MCContactMailManage>(from p in this.mMail.McmContactItems
+                ObservableCollection<MailChatControl.MCContactMailManage> Items = new ObservableCollection<MailChatControl.MCContactMailManage>(from MailChatControl.MCContactMailManage p in MailChatMessageManage.Instance.MailContact
                                                                                                                                                 where p.NickName.ToLower().Contains(strFilter) || p.HanZiName.ToLower().Contains(strFilter)
                                                                                                                                                 || p.HanZiInitial.ToLower().Contains(strFilter) || p.PingYin.ToLower().Contains(strFilter)
                                                                                                                                                 || p.MailAddress.ToLower().Contains(strFilter)
@@ -333,6 +336,10 @@ namespace MailChat
                             break;
                         }
                     }
+                }
+                if (mFilterChat.SelectedContact != null)
+                {
+                    this.conContactSelect.SelectedItem = mFilterChat.SelectedContact;
                 }
                 SetValue(IsFilterProperty, false);
 
@@ -403,6 +410,7 @@ namespace MailChat
         public void SelectedEISContact(MailChatControl.EISContactTreeViewItem eisItem)
         {
             conContactSelect.SelectedEISContact(eisItem);
+            conContactSelect.SelectedItem = eisItem;
 
             // 如果人名后有群数量，则为群，否则为人。
             if (eisItem.TempCustomProperty != null)
@@ -429,6 +437,7 @@ namespace MailChat
         public void SelectedMail(MailChatControl.MCMail mcmMail)
         {
             conContactSelect.SelectedMail(mcmMail);
+            conContactSelect.SelectedItem = mcmMail;
         }
 
         #endregion

@@ -13,7 +13,14 @@ namespace MailChat
         public object SelectedItem
         {
             get { return mSelectedItem; }
-            set { }
+            set
+            {
+                mSelectedItem = value;
+                if (SelectedItemChanged != null)
+                {
+                    SelectedItemChanged(this, new EventArgs());
+                }
+            }
         }
         public event EventHandler SelectedItemChanged;
 
@@ -96,6 +103,10 @@ namespace MailChat
 
         private void conContact_BackClick(object sender, EventArgs e)
         {
+            conEIS.Visibility = System.Windows.Visibility.Visible;
+            conMail.Visibility = System.Windows.Visibility.Visible;
+            conGroup.Visibility = System.Windows.Visibility.Visible;
+            conImportantComtact.Visibility = System.Windows.Visibility.Visible;
         }
 
         private void conImportantComtact_ContactTreeViewItemSelected(object sender, ContactTreeViewItemSelectedEventArgs e)
@@ -109,7 +120,7 @@ namespace MailChat
 
         private void conPersonal_SelectedItemChanged(object sender, EventArgs e)
         {
-            mSelectedItem = conMail.SelectedItem;
+            mSelectedItem = conPersonal.SelectedItem;
             if (SelectedItemChanged != null)
             {
                 SelectedItemChanged(this, new EventArgs());
@@ -160,7 +171,7 @@ namespace MailChat
             MCMailChecked.Instance.AllCheckedMail.ListChanged += AllCheckedMail_ListChanged;
             MCMailChecked.Instance.CheckedMailToMax += MCMailChecked_CheckedMailToMax;
             MCMailChecked.Instance.PropertyChanged += MCMailChecked_PropertyChanged;
-            conGroup.SelectionChanged += conGroup_SelectionChanged;
+            conGroup.SelectedItemChanged += conGroup_SelectionChanged;
             conMail.SelectedItemChanged += conMail_MailChanged;
             conFilter.SelectedContactChanged += conFilter_SelectedContactChanged;
         }
@@ -171,7 +182,7 @@ namespace MailChat
             MCMailChecked.Instance.AllCheckedMail.ListChanged -= AllCheckedMail_ListChanged;
             MCMailChecked.Instance.CheckedMailToMax -= MCMailChecked_CheckedMailToMax;
             MCMailChecked.Instance.PropertyChanged -= MCMailChecked_PropertyChanged;
-            conGroup.SelectionChanged -= conGroup_SelectionChanged;
+            conGroup.SelectedItemChanged -= conGroup_SelectionChanged;
             conMail.SelectedItemChanged -= conMail_MailChanged;
             conFilter.SelectedContactChanged -= conFilter_SelectedContactChanged;
         }
@@ -205,7 +216,7 @@ namespace MailChat
             }
         }
 
-        private void conGroup_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        private void conGroup_SelectionChanged(object sender, EventArgs e)
         {
             if (GroupChanged != null)
             {

@@ -212,6 +212,14 @@ namespace MailChatControl
         /// </summary>
         public void GetServerContact()
         {
+            GetServerContact(Parse);
+        }
+
+        /// <summary>
+        /// 获取服务器通信录，应答交给 actParse 读取
+        /// </summary>
+        private void GetServerContact(Action<JObject> actParse)
+        {
             if (isEisLoading) return;
             isEisLoading = true;
             try
@@ -221,7 +229,7 @@ namespace MailChatControl
                 MCServerResult<JObject> mcsrContact = MCServer.Instance.CheckAsyncResult((string)mcsrResult.attach);
                 if (mcsrContact.isSucceed && mcsrContact.obj != null)
                 {
-                    Parse(mcsrContact.obj);
+                    actParse(mcsrContact.obj);
                 }
             }
             finally
@@ -243,7 +251,7 @@ namespace MailChatControl
 
         private void MGetServerContactTimer_Tick(object sender, EventArgs e)
         {
-            System.Threading.Tasks.Task.Run(() => GetServerContact());
+            System.Threading.Tasks.Task.Run(() => GetServerContact(joContact => mDispatcher.Invoke(new Action(() => Parse(joContact)))));
         }
 
         #region 过滤策略

@@ -26,6 +26,7 @@ namespace MailChatControl
         private static readonly HashSet<string> mQueued = new HashSet<string>();
         private static string mDatabasePath;
         private static bool mCreated;
+        private static int mPending;
 
         /// <summary>
         /// 数据库文件
@@ -71,8 +72,12 @@ namespace MailChatControl
             }
         }
 
+        /// <summary>
+        /// 查询：先等排队的语句执行完
+        /// </summary>
         public static DataTable ExecuteDataTable(string strSQL)
         {
+            SpinWait.SpinUntil(() => Volatile.Read(ref mPending) == 0);
             return Execute(strSQL, cmd =>
             {
                 DataTable dt = new DataTable();
@@ -98,6 +103,7 @@ namespace MailChatControl
             {
                 mQueued.Add(strSQL);
             }
+            Interlocked.Increment(ref mPending);
             mQueue.Add(strSQL);
         }
 
@@ -113,6 +119,7 @@ namespace MailChatControl
                     return;
                 }
             }
+            Interlocked.Increment(ref mPending);
             mQueue.Add(strSQL);
         }
 
@@ -132,6 +139,7 @@ namespace MailChatControl
                 {
                     Tools.Log.Error(ex.Message);
                 }
+                Interlocked.Decrement(ref mPending);
             }
         }
 

@@ -187,6 +187,7 @@ namespace MailChat
         /// <param name="e"></param>
         private void btnChat_Click(object sender, RoutedEventArgs e)
         {
+            MainWindow.Instance.OpenChat(MailChatControl.MCChatsMgr.Instance.GetChat(((MailChatControl.MCMail)DataContext).Mail));
         }
         /// <summary>
         /// 点击编辑按钮

@@ -432,9 +432,9 @@ namespace MailChat
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void btnMail_Click(object sender, RoutedEventArgs e) { System.Threading.Tasks.Task.Run(() => PelteRo.MCMailbox.Instance.InitData()); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void SelectedEISContact(EISContactTreeViewItem eisItem) { }
+        public void SelectedEISContact(EISContactTreeViewItem eisItem) { cbContact.IsChecked = true; Module_CheckedChanged(cbContact, null); EISWindow.SelectedEISContact(eisItem); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void SelectedMail(MCMail mcmMail) { }
+        public void SelectedMail(MCMail mcmMail) { cbContact.IsChecked = true; Module_CheckedChanged(cbContact, null); EISWindow.SelectedMail(mcmMail); }
         #endregion
 
         #region MCUser MCModule.SETTINGS 处理

@@ -86,7 +86,7 @@ namespace MailTalk.Login
         /// </summary>
         public MCMailContact[] MyMails
         {
-            get { return Mails.Select(MCMailContactManage.Instance.GetMailContact).Where(c => c != null).ToArray(); }
+            get { return Mails.Select(m => MailChatMessageManage.Instance.MailContact.FirstOrDefault(c => c.Mail.Mail == m.Mail) ?? new MCMailContact { Mail = MCMail.CreatMCMail(m.Mail) }).ToArray(); }
         }
 
         /// <summary>

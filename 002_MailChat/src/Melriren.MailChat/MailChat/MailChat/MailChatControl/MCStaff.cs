@@ -18,7 +18,7 @@ namespace MailChatControl
             get { return this; }
         }
 
-        string MCStaffInfo.Name { get { return mMail == null ? "" : mMail.Name ?? ""; } }
+        public string Name { get { return mMail == null ? "" : mMail.Name ?? ""; } }
         string MCStaffInfo.HanZiName { get { return mMail == null ? "" : mMail.Name ?? ""; } }
         string MCStaffInfo.HanZiInitial { get { return MCMailPinyin.Initial(mMail); } }
         string MCStaffInfo.PingYin { get { return MCMailPinyin.Full(mMail); } }

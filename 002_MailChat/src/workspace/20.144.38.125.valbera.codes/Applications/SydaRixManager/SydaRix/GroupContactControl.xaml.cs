@@ -63,6 +63,7 @@ namespace SydaRix
             }
 
             SydaRixManager.mGroupManager.PropertyChanged += Instance_PropertyChanged;
+            RefreshContact();
         }
 
         private void Instance_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -88,12 +89,17 @@ namespace SydaRix
                 if (mSelectedItem != null) SelectedItem = mSelectedItem;
 
             }
+            else
+            {
+                lvGroup.ItemsSource = SydaRixManager.mGroupManager.Groups;
+            }
         }
 
         private void lvGroup_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ListViewItem item = lvGroup.ItemContainerGenerator.ContainerFromItem(lvGroup.SelectedItem) as ListViewItem;
             if (item != null) item.Focus();
+            SelectedItem = lvGroup.SelectedItem;
         }
 
         public void SetSelected()
@@ -121,7 +127,7 @@ namespace SydaRix
 
             if (mgItem != null)
             {
-                (MCGroupContact.mDefault.SelectedItem as MCGroup).AddSec(mgItem);
+                (MCGroupContact.mDefault.SelectedItem as MCGroup)?.AddSec(mgItem);
             }
             return;
         }
