@@ -13,6 +13,9 @@ namespace MailChat
         {
             base.OnStartup(e);
 
+            // 收到的群事件在界面线程中改变群列表
+            MailChatControl.MCGroupManage.UIDispatcher = this.Dispatcher;
+
             // 首次运行（程序旁没有 Server.txt）先设置服务器
             this.ShutdownMode = ShutdownMode.OnExplicitShutdown;
             if (!File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "Server.txt"))

@@ -61,8 +61,11 @@ namespace MailChat.Tests
                 Assert.Equal(b.User.Mail, (string)join[MCMessageContent.JOIN]);
                 Assert.Equal("项目组", (string)join[MCMessageContent.GroupName]);
 
+                MCGroup group = Manage.GetGroup(id);
                 Assert.True(Manage.GroupAddMembers(id, "项目组", Mails("d-g1@groups.test")).isSucceed);
-                Assert.True(Manage.GetGroup(id).IsMember("d-g1@groups.test"));
+                Assert.Same(group, Manage.GetGroup(id));
+                Assert.Same(group, ((MCChatGroup)MCChatsMgr.Instance.GetChat(id)).Group);
+                Assert.True(group.IsMember("d-g1@groups.test"));
                 Assert.Contains("d-g1@groups.test", ServerFixture.State.Groups[id].Members);
                 while ((string)NextEvent(b, id, MCMessageContent.MEMBER_GROUP_JOIN)[MCMessageContent.JOIN] != "d-g1@groups.test")
                 {

@@ -490,6 +490,7 @@ namespace MailChatControl
 		public void parseResult(JObject joResult)
 		{
 			JObject joGroup = joResult["data"] as JObject ?? joResult;
+			mResult = joGroup;
 			mId = (string)joGroup["id"];
 			mRename = (bool?)joGroup["rename"] ?? false;
 			mName = (string)joGroup["name"];
@@ -507,6 +508,16 @@ namespace MailChatControl
 			mGroupAdmins = MailsFromJson(joGroup["admins"]);
 			mInvites = MailsFromJson(joGroup["invites"]);
 			mBannedMember = joGroup["banned"] is JArray ? joGroup["banned"].ToObject<List<string>>() : new List<string>();
+		}
+
+		private JObject mResult;
+		/// <summary>
+		/// 读入另一个对象从服务器读到的同一个群（本对象仍是列表、会话和界面所指的群）
+		/// </summary>
+		public MCGroup RefreshFrom(MCGroup mcgGroup)
+		{
+			parseResult(mcgGroup.mResult);
+			return this;
 		}
 
 		private List<string> mBannedMember = new List<string>();

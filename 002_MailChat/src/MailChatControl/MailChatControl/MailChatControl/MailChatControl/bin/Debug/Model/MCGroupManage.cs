@@ -74,6 +74,11 @@ namespace MailChatControl
             set { mIsLoading = value; }
         }
 
+        /// <summary>
+        /// 程序的界面线程（App 启动时设为 Application 的 Dispatcher；没有界面时为 null）
+        /// </summary>
+        public static System.Windows.Threading.Dispatcher UIDispatcher { get; set; }
+
         private BindingList<MCGroup> mGroups = null;
 
         public BindingList<MCGroup> Groups
@@ -128,8 +133,6 @@ namespace MailChatControl
                 MCGroup mcgGroup = MCGroup.CreatMCGroup((string)joGroup["id"]);
                 mcgGroup.parseResult(joGroup);
                 SetGroup(listGroups, mcgGroup);
-                foreach (string strProperty in new[] { "Name", "Notice", "Members", "IsAdmin", "IsBanned", "OnlyAdminCanAdd", "OnlyInternal" })
-                    mcgGroup.NotifyProperty(strProperty);
             }
             if (joGroups["time"] != null)
                 mRefreshTime = (double)joGroups["time"];
@@ -154,19 +157,22 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// 群在列表中时替换，否则加入
+        /// 群在列表中时更新列表中的那个（界面和会话仍指向它），否则加入；返回列表中的群
         /// </summary>
-        private void SetGroup(BindingList<MCGroup> listGroups, MCGroup mcgGroup)
+        private MCGroup SetGroup(BindingList<MCGroup> listGroups, MCGroup mcgGroup)
         {
-            MCGroup.AddMCGroup(mcgGroup);
             lock (mLockObject)
             {
                 MCGroup mcgOld = listGroups.FirstOrDefault(g => g.Id == mcgGroup.Id);
                 if (mcgOld == null)
                     listGroups.Add(mcgGroup);
                 else if (mcgOld != mcgGroup)
-                    listGroups[listGroups.IndexOf(mcgOld)] = mcgGroup;
+                    mcgGroup = mcgOld.RefreshFrom(mcgGroup);
             }
+            MCGroup.AddMCGroup(mcgGroup);
+            foreach (string strProperty in new[] { "Name", "Notice", "Members", "IsAdmin", "IsBanned", "OnlyAdminCanAdd", "OnlyInternal" })
+                mcgGroup.NotifyProperty(strProperty);
+            return mcgGroup;
         }
 
         /// <summary>
@@ -198,6 +204,12 @@ namespace MailChatControl
         /// </summary>
         public void ReceiveMessage(MCMessageGroup msg)
         {
+            // 列表绑定在界面上：在界面线程中改变（没有界面时直接执行）
+            if (UIDispatcher != null && !UIDispatcher.CheckAccess())
+            {
+                UIDispatcher.Invoke(new Action<MCMessageGroup>(ReceiveMessage), msg);
+                return;
+            }
             // 本客户端发出的群事件在发出时已改变了群
             MCChat mccChat = MCChatsMgr.Instance.FindMcChat(msg.To);
             if (mccChat != null && mccChat.Messages.Search(m => m.MessageId == msg.MessageId && m.Type == MCMqttMessageType.Publish) != null)
@@ -250,7 +262,7 @@ namespace MailChatControl
         }
         public void AddGroup(MCGroup mcgGroup)
         {
-            SetGroup(Groups, mcgGroup);
+            mcgGroup = SetGroup(Groups, mcgGroup);
             MCChatGroup.GetMCChatGroup(mcgGroup);
             MCMqttManage.Instance.SubscribeGroup(MCAccount.Default, mcgGroup.Id);
         }
