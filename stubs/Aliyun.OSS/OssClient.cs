@@ -54,9 +54,13 @@ namespace Aliyun.OSS
                 return BitConverter.ToString(md5.ComputeHash(file)).Replace("-", string.Empty);
         }
 
+        /// <summary>
+        /// 写入对象；请求的内容流在调用结束时关闭（同 SDK）
+        /// </summary>
         public PutObjectResult PutObject(PutObjectRequest request)
         {
-            Write(ObjectPath(request.BucketName, request.Key), request.Content);
+            using (request.Content)
+                Write(ObjectPath(request.BucketName, request.Key), request.Content);
             return new PutObjectResult();
         }
 

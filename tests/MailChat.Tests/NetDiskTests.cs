@@ -52,10 +52,15 @@ namespace MailChat.Tests
 
                 Directory.CreateDirectory(Path.Combine(local, "N2", "本地夹"));
                 File.WriteAllText(Path.Combine(local, "N2", "本地.txt"), "本地的文件");
-                NetDiskSupport.Until(() => ServerFixture.State.NetDisk.ContainsKey("/N2/本地.txt") && ServerFixture.State.NetDisk.ContainsKey("/N2/本地夹"));
+                string moved = Path.Combine(Path.GetDirectoryName(local), "移入夹-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(moved);
+                File.WriteAllText(Path.Combine(moved, "移入.txt"), "移入的文件");
+                Directory.Move(moved, Path.Combine(local, "N2", "移入夹"));
+                NetDiskSupport.Until(() => ServerFixture.State.NetDisk.ContainsKey("/N2/本地.txt") && ServerFixture.State.NetDisk.ContainsKey("/N2/本地夹") && ServerFixture.State.NetDisk.ContainsKey("/N2/移入夹/移入.txt"));
 
                 Assert.Equal("本地的文件", Encoding.UTF8.GetString(ServerFixture.State.Contents[ServerFixture.State.NetDisk["/N2/本地.txt"].Md5]));
                 Assert.True(ServerFixture.State.NetDisk["/N2/本地夹"].IsDir);
+                Assert.Equal("移入的文件", Encoding.UTF8.GetString(ServerFixture.State.Contents[ServerFixture.State.NetDisk["/N2/移入夹/移入.txt"].Md5]));
                 File.Delete(Path.Combine(local, "N2", "本地.txt"));
                 NetDiskSupport.Until(() => !ServerFixture.State.NetDisk.ContainsKey("/N2/本地.txt"));
             }
@@ -76,18 +81,32 @@ namespace MailChat.Tests
                 MCMessageFile sent = MCMessageFile.CreatePublish(MCChatsMgr.Instance.GetChat(b.User.Mail), path);
 
                 sent.UploadFile();
-                MCMessageFile received = Assert.IsType<MCMessageFile>(MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1));
+                JObject message = JObject.Parse(b.Next());
+                MCMessageFile received = Assert.IsType<MCMessageFile>(MCMessageHandle.AnalysisMessage(message, -1));
 
                 Assert.Equal(sent.File.Key, received.File.Key);
                 Assert.Equal(Path.GetFileName(path), received.File.Name);
-                NetDiskSupport.Until(() => File.Exists(received.File.Cache) && File.ReadAllBytes(received.File.Cache).SequenceEqual(content), 15);
+                NetDiskSupport.Until(() => received.File.DownloadState != MCFileDownloadState.NULL, 15);
+                Assert.Equal(MCFileDownloadState.SUCCESS, received.File.DownloadState);
+                Assert.Equal(content, File.ReadAllBytes(received.File.Cache));
+
+                message["id"] = Guid.NewGuid().ToString("N");
+                message["file"]["key"] = "no-such-key";
+                message["file"]["name"] = "未知-" + Guid.NewGuid().ToString("N") + ".bin";
+                MCMessageFile unknown = Assert.IsType<MCMessageFile>(MCMessageHandle.AnalysisMessage(message, -1));
+                NetDiskSupport.Until(() => unknown.File.DownloadState != MCFileDownloadState.NULL, 15);
+                Assert.Equal(MCFileDownloadState.FAIL, unknown.File.DownloadState);
+                Assert.False(File.Exists(unknown.File.Cache));
             }
         }
 
         [Fact]
         public void ImageAndItsThumbnailRoundTripThroughOss()
         {
+            int interval = MCNetDiskSetting.Instance.RemoteCheckInterval;
+            MCNetDiskSetting.Instance.RemoteCheckInterval = interval + 1;
             MCOSSManaage.Instance.RefreshOSSClient();
+            MCNetDiskSetting.Instance.RemoteCheckInterval = interval; // Hives.json, changed, was just put on OSS
             using (MessagingPeer b = new MessagingPeer("b-image@netdisk.test"))
             using (Bitmap bitmap = new Bitmap(800, 600))
             {

@@ -26,12 +26,14 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// 接收文件：向下载地址提交参数，把返回的内容保存到 strSaveFilePath，进度与状态在 hroOut 中
+        /// 接收文件：向下载地址提交参数，把成功的应答保存到 strSaveFilePath；保存后 hroOut 的状态为完成，失败时为出错
         /// </summary>
         /// <param name="lonFileSize">文件大小，未知时为 -1</param>
         public bool ProRecieveFile(string strUrl, string strSaveFilePath, long lonFileSize, HttpRequestOut hroOut, Dictionary<string, string> dicParameter)
         {
-            return HttpHandle.PostFile(strUrl, dicParameter, strSaveFilePath, hroOut);
+            bool blnResult = HttpHandle.PostFile(strUrl, dicParameter, strSaveFilePath, null);
+            hroOut.State = blnResult ? HttpRequestState.Finish : HttpRequestState.Error;
+            return blnResult;
         }
     }
 }

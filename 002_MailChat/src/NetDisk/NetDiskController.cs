@@ -147,7 +147,7 @@ namespace SydaRix
         }
 
         /// <summary>
-        /// 把一个本地变化同步到网盘：文件上传、文件夹创建、删除的从网盘删除
+        /// 把一个本地变化同步到网盘：文件上传、文件夹创建（新的文件夹连同其中的文件夹与文件）、删除的从网盘删除
         /// </summary>
         public bool ProcessTask(NetDiskChangeTask task)
         {
@@ -163,7 +163,12 @@ namespace SydaRix
                 if (!task.IsFile)
                 {
                     WriteLog("创建文件夹 " + strVirtualPath);
-                    return Directory.Exists(task.Path) && MCServer.Instance.CreateNetDiskPath(Mail, strVirtualPath).isSucceed;
+                    bool blnCreated = Directory.Exists(task.Path) && MCServer.Instance.CreateNetDiskPath(Mail, strVirtualPath).isSucceed;
+                    if (task.ChangeType == NetDiskChangedType.Created && Directory.Exists(task.Path))
+                    {
+                        SyncDirectoryToRemote(task.Path);
+                    }
+                    return blnCreated;
                 }
                 return File.Exists(task.Path) && UploadFile(task.Path, strVirtualPath);
             }
@@ -214,7 +219,6 @@ namespace SydaRix
             foreach (string strDir in Directory.GetDirectories(strDirectory))
             {
                 MarkChanged(false, strDir, NetDiskChangedType.Created);
-                SyncDirectoryToRemote(strDir);
             }
             foreach (string strFile in Directory.GetFiles(strDirectory))
             {

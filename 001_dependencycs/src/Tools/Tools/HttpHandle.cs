@@ -241,7 +241,7 @@ namespace Tools
 			}
 			if (hroOut != null)
 			{
-				hroOut.State = HttpRequestState.Finish;
+				hroOut.State = (int)response.StatusCode < 300 ? HttpRequestState.Finish : HttpRequestState.Error;
 			}
 			return msResult;
 		}
@@ -392,9 +392,10 @@ namespace Tools
 
         public static Boolean GetFile(String strUrl, int inTimeout, Dictionary<String, String> dicParameters, String strDownLoadFile, HttpRequestOut hroOut)
 		{
+			hroOut = hroOut ?? new HttpRequestOut();
 			using (MemoryStream msMemoryStream = GetData(strUrl, inTimeout, dicParameters, null, hroOut, out bool blnHasException))
 			{
-				if ((blnHasException == true) || (msMemoryStream == null))
+				if ((blnHasException == true) || (msMemoryStream == null) || (hroOut.State == HttpRequestState.Error))
 				{
 					return false;
 				}
@@ -424,9 +425,10 @@ namespace Tools
 
 		public static Boolean PostFile(String strUrl, int inTimeout, Dictionary<String, String> dicParameters, String strDownLoadFile, HttpRequestOut hroOut)
 		{
+			hroOut = hroOut ?? new HttpRequestOut();
 			using (MemoryStream msMemoryStream = PostData(strUrl, inTimeout, dicParameters, null, hroOut, out bool blnHasException))
 			{
-				if ((blnHasException == true) || (msMemoryStream == null))
+				if ((blnHasException == true) || (msMemoryStream == null) || (hroOut.State == HttpRequestState.Error))
 				{
 					return false;
 				}

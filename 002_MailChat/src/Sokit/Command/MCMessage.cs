@@ -950,15 +950,16 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// 在线程池中下载文件到它的文件夹
+        /// 在线程池中下载文件到它的文件夹；下载结束（已保存或失败）时设置下载状态
         /// </summary>
         public static void PoolFileDownloaded(MCFile mcfFile)
         {
             ThreadPool.QueueUserWorkItem(state =>
             {
                 Directory.CreateDirectory(mcfFile.mStrDirectory);
-                bool blnResult = MCServer.Instance.ChatDownloadFile(mcfFile.Key, Path.Combine(mcfFile.mStrDirectory, mcfFile.mStrName), new HttpRequestOut());
-                mcfFile.downloadState = blnResult ? MCFileDownloadState.SUCCESS : MCFileDownloadState.FAIL;
+                HttpRequestOut hroOut = new HttpRequestOut();
+                hroOut.Changed += (sender, e) => mcfFile.downloadState = hroOut.State == HttpRequestState.Finish ? MCFileDownloadState.SUCCESS : MCFileDownloadState.FAIL;
+                MCServer.Instance.ChatDownloadFile(mcfFile.Key, Path.Combine(mcfFile.mStrDirectory, mcfFile.mStrName), hroOut);
             });
         }
 

@@ -51,6 +51,7 @@ namespace MailChat
             pt.PropertyChanged += D_PropertyChanged;
             tvDirectories.ItemsSource = pt.m_directories;
             InitSelected();
+            cbxSyncAll.IsChecked = m_isAll;
             if (m_isAll)
             {
                 SelectAll();
