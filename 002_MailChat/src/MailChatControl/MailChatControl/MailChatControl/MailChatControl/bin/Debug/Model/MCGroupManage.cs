@@ -111,7 +111,13 @@ namespace MailChatControl
             }
             MCServerResult<Newtonsoft.Json.Linq.JObject> mcsrGroups = MCServer.Instance.ChatGetGroups(mAccount, mRefreshTime);
             if (mcsrGroups.isSucceed && mcsrGroups.obj != null)
-                AnalysisGroups(mcsrGroups.obj, Groups);
+            {
+                // 重连时在 MQTT 线程中：绑定在界面上的列表在界面线程中改变
+                if (UIDispatcher != null && !UIDispatcher.CheckAccess())
+                    UIDispatcher.Invoke(new Action<Newtonsoft.Json.Linq.JObject>(joGroups => AnalysisGroups(joGroups, Groups)), mcsrGroups.obj);
+                else
+                    AnalysisGroups(mcsrGroups.obj, Groups);
+            }
         }
         public void RefreshAllGroups()
         {
