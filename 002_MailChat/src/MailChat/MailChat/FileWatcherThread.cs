@@ -49,11 +49,16 @@ namespace MailChatControl
         private void OnFolderChanged(object sender, FileSystemEventArgs e)
         {
             bool isFile = e.FullPath.ToLower().Contains(minero.HtmlDiskSync.DSMailSDK.FILE_DIR.ToLower());
-            FileWatcherItem item = ChangedData.FirstOrDefault(d => d.Value.Type == e.ChangeType).Value;
-            if (item == null)
+            FileWatcherItem item;
+            // 两个监视（以及 Mono 在线程池中分发的事件）同时报告时，查找与加入一起加锁
+            lock (ChangedData.Lock)
             {
-                item = new FileWatcherItem(e.ChangeType, DelayTime, OnChanged);
-                ChangedData.Add(item.ID, item);
+                item = ChangedData.FirstOrDefault(d => d.Value.Type == e.ChangeType).Value;
+                if (item == null)
+                {
+                    item = new FileWatcherItem(e.ChangeType, DelayTime, OnChanged);
+                    ChangedData.Add(item.ID, item);
+                }
             }
             item.AddChange(isFile, e);  
         }
