@@ -52,7 +52,9 @@ namespace MailChat
         /// </summary>
         private ImageMC CreatePicture(MailChatControl.MCMessageImage mcmiImage)
         {
-            string strPicture = File.Exists(MailChatControl.MailChatConst.GetBreviaryXLPath(mcmiImage.Image.MD5)) ? MailChatControl.MailChatConst.GetBreviaryXLPath(mcmiImage.Image.MD5) : mcmiImage.Image.ImagePath;
+            string strPicture = MailChatControl.MailChatConst.GetBreviaryXLPath(mcmiImage.Image.MD5);
+            if (!File.Exists(strPicture))
+                strPicture = mcmiImage.Image.ImagePath;
             ImageMC imPicture = new ImageMC { MaxWidth = MailChatControl.MCUnit.MAX_SCREEN_WIDTH, StretchDirection = StretchDirection.DownOnly, HorizontalAlignment = HorizontalAlignment.Left, Cursor = Cursors.Hand };
             imPicture.Show(false, Rect.Empty, File.Exists(strPicture) ? strPicture : null, Stretch.Uniform);
             imPicture.MouseLeftButtonUp += (sender, e) => ImageReadWindow.ShowImage(mcmiImage);
