@@ -99,7 +99,7 @@ namespace MailChat.Tests
 
             Assert.Equal("field.txt", (string)jo["files"]["file"]["filename"]);
             Assert.Equal("field file", (string)jo["files"]["file"]["text"]);
-            Assert.Equal("%E5%90%8D a&b", HttpEncode.UrlEncode("名 a&b"));
+            Assert.Equal("%E5%90%8D%20a%26b", HttpEncode.UrlEncode("名 a&b"));
         }
 
         private AliyunOSSUploadRequest UploadRequest(string key, string path, long length) => new AliyunOSSUploadRequest

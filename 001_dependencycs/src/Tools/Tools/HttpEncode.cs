@@ -396,7 +396,7 @@ namespace Tools
 
 		private static bool IsSafeChar(char a)
 		{
-			return (a == 9) || ((a >= ' ') && (a <= '~'));
+			return (a == 9) || ((a > ' ') && (a <= '~') && "&=+%#".IndexOf(a) < 0);
 		}
 	}
 }
