@@ -54,6 +54,7 @@ namespace Tools
 			String strResult = null;
 			int inLength;
 			int inOffset;
+			Socket skSocket = null;
 
 			blnHasException = true;
 			msResult = new MemoryStream();
@@ -61,6 +62,7 @@ namespace Tools
 			{
 				shsiInfo = ParseHTTPServerInfo(strUrl);
 				Socket sk = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp); //创建 Socket  
+				skSocket = sk;
 				IPEndPoint ie = new IPEndPoint(IPAddress.Parse(GetIpByHostName(shsiInfo.strHostName)), shsiInfo.inServerPort);
 				sk.Connect(ie);                        //连接  
 
@@ -69,6 +71,8 @@ namespace Tools
 				sbSend.Append("Host: " + shsiInfo.strHostName + "\r\n");
 				sbSend.Append("Content-Type: multipart/form-data; boundary=" + HttpEncode.Boundary + "\r\n");
 				sbSend.Append("User-Agent: YYPT/3.0\r\n");
+				sbSend.Append("Connection: close\r\n");
+				sk.ReceiveTimeout = inTimeout;
 				biSend = HttpEncode.GetRequestData(dicParameters, strFilePath);
 				biBoundary = Encoding.Default.GetBytes("Content-Length: " + biSend.Length.ToString() + "\r\n\r\n");
 				biSend = BytesHandle.ConcatBytes(Encoding.UTF8.GetBytes(sbSend.ToString()), biBoundary, biSend);
@@ -84,10 +88,11 @@ namespace Tools
 							if (biReceive[i] == '\r' && i + 3 < biReceive.Length && biReceive[i + 1] == '\n' && biReceive[i + 2] == '\r' && biReceive[i + 3] == '\n')
 							{
 								strResult = Encoding.UTF8.GetString(biReceive, 0, (i + 4));
-								if (strResult.StartsWith("HTTP/1.0 200") == false)
+								if (strResult.StartsWith("HTTP/1.0 200") == false && strResult.StartsWith("HTTP/1.1 200") == false)
 								{
 									break;
 								}
+								blnHasException = false;
 								strResult = strResult.ToLower();
 								if (strResult.Contains("Transfer-Encoding: Chunked".ToLower()) == true)
 								{
@@ -145,7 +150,11 @@ namespace Tools
 			}
 			finally
 			{
-				if (hroOut != null)
+				if (skSocket != null)
+				{
+					skSocket.Close();
+				}
+				if (hroOut != null && blnHasException == true)
 				{
 					hroOut.State = HttpRequestState.Error;
 				}
