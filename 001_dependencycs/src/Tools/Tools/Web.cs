@@ -187,7 +187,7 @@ namespace Tools
 			{
 				foreach (var browser in browsers.GetValueNames())
 				{
-					var browserkeyname = browser + "\\shell\\open\\command";
+					var browserkeyname = "SOFTWARE\\Classes\\" + browser + "\\shell\\open\\command";
 					var browserkey = localmachine.OpenSubKey(browserkeyname);
 
 					if (browserkey != null)
