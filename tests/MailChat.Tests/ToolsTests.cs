@@ -291,6 +291,7 @@ namespace MailChat.Tests
         public void WebSvcCallerSendsSoapCallsAndReportsFailures()
         {
             XmlDocument doc = WebSvcCaller.QuerySoapWebService(mServer.Url("/svc/WebService.asmx"), "GetUser", new Hashtable { ["id"] = 7, ["active"] = true });
+            XmlDocument got = WebSvcCaller.QueryGetWebService(mServer.Url("/svc/WebService.asmx"), "GetUser", new Hashtable { ["id"] = 7 });
             XmlDocument failed = WebSvcCaller.QuerySoapWebService(ClosedPortUrl() + "svc/WebService.asmx", "GetUser", new Hashtable { ["id"] = 7 });
 
             XmlElement msg = (XmlElement)doc.SelectSingleNode("MSG");
@@ -299,6 +300,7 @@ namespace MailChat.Tests
             Assert.Equal(mServer.Address + "/svc/GetUser", (string)received["SOAPAction"]);
             Assert.Equal("7", (string)received["id"]);
             Assert.Equal("true", (string)received["active"]);
+            Assert.Equal("", ((XmlElement)got.SelectSingleNode("MSG")).GetAttribute("rvcode"));
             Assert.NotEmpty(((XmlElement)failed.SelectSingleNode("MSG")).GetAttribute("rvcode"));
         }
     }

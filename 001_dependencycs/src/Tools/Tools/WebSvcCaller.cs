@@ -50,13 +50,13 @@ namespace Tools
 				if ("SOAP" == strMethod)
 				{
 					objWebReq.Method = "POST";
-					objWebReq.ContentType = "soap+xml";
+					objWebReq.ContentType = "text/xml; charset=utf-8";
 					objWebReq.ContentLength = Pars_string.Length;
 					soap_action = SetWebRequest(MethodName, URL);
 					objWebReq.Headers.Add("SOAPAction", soap_action);
 				}
 				objWebReq.CookieContainer = objCN;
-				if (Pars_byte != null && Pars_byte.Length != 0)
+				if (Pars_byte != null && Pars_byte.Length != 0 && "GET" != strMethod)
 				{
 					WriteRequestData(objWebReq, Pars_byte);
 				}
@@ -105,7 +105,7 @@ namespace Tools
 							sb.AppendLine("   <" + key + ">" + (((Boolean) htPars[key]) ? "true" : "false") + "</" + key + ">");
 							break;
 						default:
-							sb.AppendLine("   <" + key + ">" + FormatValue(htPars[key]) + "</" + key + ">");
+							sb.AppendLine("   <" + key + ">" + SecurityElement.Escape(FormatValue(htPars[key])) + "</" + key + ">");
 							break;
 					}
 				}
@@ -113,7 +113,10 @@ namespace Tools
 				sb.AppendLine(" </soap:Body>");
 				sb.AppendLine("</soap:Envelope>");
 
-				Pars_byte = System.Text.Encoding.Default.GetBytes(sb.ToString());
+				if ("SOAP" == strMethod)
+				{
+					Pars_byte = System.Text.Encoding.UTF8.GetBytes(sb.ToString());
+				}
 
 			}
 			catch (Exception ex)
