@@ -168,6 +168,7 @@ namespace Tools
                     {
                         PartIndexs.EnqueueByLock(i);
                     }
+                    Semaphore are = new Semaphore(0, 5);
                     for (int i = 0; i < 5; i++)
                     {
                         Worker w = new Worker();
@@ -179,6 +180,8 @@ namespace Tools
                         true, s =>
                                 {
                                     int partIndex;
+                                    try
+                                    {
                                     while (PartIndexs.TryDequeueByLock(out partIndex))
                                     {
 
@@ -213,7 +216,17 @@ namespace Tools
                                         mupeArgs.Progress = Convert.ToDouble(muprRequest.PartETags.CountByLock()) / Convert.ToDouble(PartCount + (muprRequest.Length % muprRequest.PartSize == 0 ? 0 : 1)) * 100;
                                         muprRequest.OnUploadProgressChanged(mupeArgs);
                                     }
+                                    }
+                                    finally
+                                    {
+                                        are.Release();
+                                    }
                                 });
+                    }
+
+                    for (int i = 0; i < 5; i++)
+                    {
+                        are.WaitOne();
                     }
 
                     int waitCount = 0;
@@ -352,10 +365,13 @@ namespace Tools
                 metaData.ContentDisposition = "attachment;filename=" + muprRequest.Key.Substring(muprRequest.Key.LastIndexOf("/") + 1);
                 metaData.ContentType = "application/octet-stream";
 
-                muprRequest.Client.PutObject(new PutObjectRequest(muprRequest.BucketName, muprRequest.Key, File.OpenRead(muprRequest.Path))
+                using (FileStream fsUpload = File.OpenRead(muprRequest.Path))
                 {
-                    Metadata = metaData
-                });
+                    muprRequest.Client.PutObject(new PutObjectRequest(muprRequest.BucketName, muprRequest.Key, fsUpload)
+                    {
+                        Metadata = metaData
+                    });
+                }
             }
             catch (Exception)
             {
@@ -367,10 +383,13 @@ namespace Tools
                 metaData.ContentDisposition = "attachment;filename=" + muprRequest.Key.Substring(muprRequest.Key.LastIndexOf("/") + 1);
                 metaData.ContentType = "application/octet-stream";
 
-                muprRequest.Client.PutObject(new PutObjectRequest(muprRequest.BucketName, muprRequest.Key, File.OpenRead(muprRequest.Path))
+                using (FileStream fsUpload = File.OpenRead(muprRequest.Path))
                 {
-                    Metadata = metaData
-                });
+                    muprRequest.Client.PutObject(new PutObjectRequest(muprRequest.BucketName, muprRequest.Key, fsUpload)
+                    {
+                        Metadata = metaData
+                    });
+                }
             }
             finally
             {
@@ -397,12 +416,7 @@ namespace Tools
 
             try
             {
-                byte[] fsBytes;
-                using (FileStream fsSource = new FileStream(muprRequest.Path, FileMode.Open, FileAccess.Read))
-                {
-                    fsBytes = new byte[fsSource.Length];
-                    fsSource.Read(fsBytes, 0, (int)fsSource.Length);
-                }
+
 
                 long PartCount = (int)(muprRequest.Length / muprRequest.PartSize);
                 SafeQueue<int> PartIndexs = new SafeQueue<int>();
@@ -424,12 +438,18 @@ namespace Tools
                     true, s =>
                     {
                         int partIndex;
+                        try
+                        {
                         while (PartIndexs.TryDequeueByLock(out partIndex))
                         {
 
                             long partSize = Math.Min(muprRequest.PartSize, muprRequest.Length - muprRequest.PartSize * partIndex);
                             byte[] uploadBytes = new byte[partSize];
-                            Buffer.BlockCopy(fsBytes, (int)(muprRequest.PartSize * partIndex), uploadBytes, 0, (int)partSize);
+                            using (FileStream fsPart = new FileStream(muprRequest.Path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                            {
+                                fsPart.Seek(muprRequest.PartSize * partIndex, SeekOrigin.Begin);
+                                StreamUtils.ReadFull(fsPart, uploadBytes, 0, (int)partSize);
+                            }
                             UploadPartRequest partRequest = new UploadPartRequest(muprRequest.BucketName, muprRequest.Key, result.UploadId)
                             {
                                 InputStream = new MemoryStream(uploadBytes),
@@ -458,8 +478,11 @@ namespace Tools
                             mupeArgs.Progress = Convert.ToDouble(muprRequest.PartETags.CountByLock()) / Convert.ToDouble(PartCount + (muprRequest.Length % muprRequest.PartSize == 0 ? 0 : 1)) * 100;
                             muprRequest.OnUploadProgressChanged(mupeArgs);
                         }
-
-                        are.Release();
+                        }
+                        finally
+                        {
+                            are.Release();
+                        }
                     });
                 }
 
