@@ -217,6 +217,7 @@ namespace MailChat.Tests
             Assert.Equal(2, JsonHandle.GetJArray(json, "list").Count);
             Assert.Equal(-1, JsonHandle.GetInt(json, "name", -1));
             Assert.Equal("d", JsonHandle.GetString(json, "nil", "d"));
+            Assert.Equal("2020-01-02T03:04:05", JsonHandle.GetString("{\"time\":\"2020-01-02T03:04:05\"}", "time"));
             Assert.Null(JsonHandle.GetJObject(json, "list"));
             Assert.False(JsonHandle.TryGetInt("not json", "count", out _));
             Assert.False(JsonHandle.TryParse("[1]", out _));

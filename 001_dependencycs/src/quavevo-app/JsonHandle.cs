@@ -128,7 +128,7 @@ namespace Tools
         /// </summary>
         public static T GetValue<T>(this string strJson)
         {
-            try { return string.IsNullOrEmpty(strJson) ? default(T) : JsonConvert.DeserializeObject<T>(strJson); }
+            try { return string.IsNullOrEmpty(strJson) ? default(T) : JsonConvert.DeserializeObject<T>(strJson, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }); }
             catch (Exception) { return default(T); }
         }
     }
