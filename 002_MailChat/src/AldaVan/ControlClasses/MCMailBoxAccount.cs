@@ -245,6 +245,8 @@ namespace PelteRo
         {
             ThreadPool.QueueUserWorkItem(delegate
             {
+                try
+                {
                 if (acc.Client == null || acc.Client.IsAuthenticated == false || acc.Client.IsConnected == false)
                 {
                     return;
@@ -262,6 +264,11 @@ namespace PelteRo
                 }
                 acc.CompareFolders(localFolders, remoteRootFolder.AllFolders);
                 acc.Response(true, "Folders refreshed");
+                }
+                catch (Exception ex)
+                {
+                    acc.Response(false, ex.Message);
+                }
             });
         }
 
