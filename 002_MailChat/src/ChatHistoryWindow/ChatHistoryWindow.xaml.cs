@@ -79,11 +79,11 @@ namespace SydaRix
                 int lineCount = File.ReadAllLines(cacheFile.DataFile).Length;
                 using (FileStream fileStream = new FileStream(cacheFile.DataFile, FileMode.Open))
                 {
-                    long position = fileStream.Length;
+                    long position = fileStream.Position;
                     int skipCount = lineCount - 30;
                     this.mCurrentChatId = cacheFile.ChatId;
                     string lastAccount = null;
-                    while (position > 0L)
+                    while (position < fileStream.Length)
                     {
                         if (this.mIsLoaded)
                         {
