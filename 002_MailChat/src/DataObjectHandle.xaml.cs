@@ -22,7 +22,7 @@ namespace MailChat
 
             mci.Image.Source = Ex.GetImageSource(mci.PathLocal);
 
-            System.Windows.IDataObject dro = System.Windows.Clipboard.GetDataObject();
+            System.Windows.IDataObject dro = new System.Windows.DataObject();
             dro.SetData(System.Windows.DataFormats.Serializable, new Tools.PicFilenames(new string[] { mci.PathLocal.Get() }));
             dro.SetData(DragDropUpload.DataObjectHandle.DataFormatMailChat, mci.ToJsonString());
 
@@ -38,7 +38,7 @@ namespace MailChat
                 mcf.Upload = null;
             }
 
-            System.Windows.IDataObject ido = System.Windows.Clipboard.GetDataObject();
+            System.Windows.IDataObject ido = new System.Windows.DataObject();
             ido.SetData(DragDropUpload.DataObjectHandle.DataFormatMailChat, mcf.ToJsonString());
             return ido;
         }
@@ -52,7 +52,7 @@ namespace MailChat
                 mcv.Upload = null;
             }
 
-            System.Windows.IDataObject ido = System.Windows.Clipboard.GetDataObject();
+            System.Windows.IDataObject ido = new System.Windows.DataObject();
             ido.SetData(DragDropUpload.DataObjectHandle.DataFormatMailChat, mcv.ToJsonString());
             return ido;
         }
