@@ -549,7 +549,7 @@ namespace MailChatControl
                 {
                     DispatcherInvoke(new Action(() =>
                     {
-                        Messages = this.Chat.MCDatabase.GetMcMessage(MessagesMaxTime, MessagesMinTime, MessagesMaxBlockId, MessagesMinBlockId, 0, this.MessageCount);
+                        Messages = this.mMessages.Count == 0 ? this.Chat.MCDatabase.GetMcMessage(MessageType) : this.Chat.MCDatabase.GetMcMessage(MessagesMaxTime, MessagesMinTime, MessagesMaxBlockId, MessagesMinBlockId, 0, this.MessageCount);
 
                         StaticConfig.LogHelper.AddLog("LogDebug.txt", "MCChatMessageLog Refresh Chat.Id=" + Chat.Id + " Count=" + Messages.Count);
                     }));
@@ -646,7 +646,8 @@ namespace MailChatControl
             {
                 if (!this.IsSearch)
                 {
-                    if (Monitor.TryEnter(this.mMessages, 3000))
+                    List<MCMessage> lockedMessages = this.mMessages;
+                    if (Monitor.TryEnter(lockedMessages, 3000))
                     {
                         try
                         {
@@ -668,7 +669,7 @@ namespace MailChatControl
                         }
                         finally
                         {
-                            Monitor.Exit(this.mMessages);
+                            Monitor.Exit(lockedMessages);
                         }
                     }
                     else
@@ -692,7 +693,8 @@ namespace MailChatControl
             {
                 if (!this.IsSearch)
                 {
-                    if (Monitor.TryEnter(this.mMessages, 3000))
+                    List<MCMessage> lockedMessages = this.mMessages;
+                    if (Monitor.TryEnter(lockedMessages, 3000))
                     {
                         try
                         {
@@ -714,7 +716,7 @@ namespace MailChatControl
                         }
                         finally
                         {
-                            Monitor.Exit(this.mMessages);
+                            Monitor.Exit(lockedMessages);
                         }
                     }
                     else
@@ -745,7 +747,8 @@ namespace MailChatControl
                 {
                     IsSearch = false;
 
-                    if (Monitor.TryEnter(this.mMessages, 3000))
+                    List<MCMessage> lockedMessages = this.mMessages;
+                    if (Monitor.TryEnter(lockedMessages, 3000))
                     {
                         try
                         {
@@ -774,7 +777,7 @@ namespace MailChatControl
                         }
                         finally
                         {
-                            Monitor.Exit(this.mMessages);
+                            Monitor.Exit(lockedMessages);
                         }
                     }
                     else
@@ -801,10 +804,10 @@ namespace MailChatControl
 
                 Message = null;
 
-                if (IsSearch)
                 {
                     IsSearch = false;
-                    if (Monitor.TryEnter(this.mMessages, 3000))
+                    List<MCMessage> lockedMessages = this.mMessages;
+                    if (Monitor.TryEnter(lockedMessages, 3000))
                     {
                         try
                         {
@@ -824,7 +827,7 @@ namespace MailChatControl
                         }
                         finally
                         {
-                            Monitor.Exit(this.mMessages);
+                            Monitor.Exit(lockedMessages);
                         }
                     }
                     else
@@ -866,7 +869,8 @@ namespace MailChatControl
                 if (IsSearch)
                 {
                     IsSearch = false;
-                    if (Monitor.TryEnter(this.mMessages, 3000))
+                    List<MCMessage> lockedMessages = this.mMessages;
+                    if (Monitor.TryEnter(lockedMessages, 3000))
                     {
                         try
                         {
@@ -890,7 +894,7 @@ namespace MailChatControl
                         }
                         finally
                         {
-                            Monitor.Exit(this.mMessages);
+                            Monitor.Exit(lockedMessages);
                         }
                     }
                     else
