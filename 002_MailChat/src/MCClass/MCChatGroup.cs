@@ -180,7 +180,7 @@ namespace MailChatControl
                             {
                                 StaticConfig.LogHelper.AddLog("GetMCChatGroup LogError.txt", "SubscribeGroup Id=" + strGroupId);
 
-                                MCChatGroup.GetMCChatGroup(mcGroup);
+                                mcChat = MCChatGroup.GetMCChatGroup(mcGroup);
                                 StaticConfig.Subscribe.SubscribeGroup(mcDatabase.McAccount, mcGroup.Id);
                             }
                             else if (!isRemove)
