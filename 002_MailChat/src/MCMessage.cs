@@ -229,6 +229,11 @@ namespace MailChatControl
 
             Analysis(mclog, joP);
 
+            mclog.Summary = (string)joP["Summary"];
+            mclog.HistoryId = (string)joP["HistoryId"];
+            mclog.ChatId = (string)joP["ChatId"];
+            mclog.Expire = (long?)joP["Expire"] ?? 0;
+
             return mclog;
         }
 
@@ -272,7 +277,7 @@ namespace MailChatControl
             StringBuilder sbResult = new StringBuilder();
 
             sbResult.Append("mailchat://redirect?url=" + strUrl.AsUrlData() +
-                "&open_external=1&always_use_external=1&meta={\"sender\":\"" + SenderId + "\",\"log_name\":\"" + strName + "\"}");
+                "&open_external=1&always_use_external=1&meta={\"sender\":\"" + SenderId.AsUrlData() + "\",\"log_name\":\"" + strName.AsUrlData() + "\"}");
 
             return sbResult.ToString();
 
@@ -339,6 +344,9 @@ namespace MailChatControl
             MCMessageDialClose mcmd = new MCMessageDialClose(msg);
 
             Analysis(mcmd, joP);
+
+            mcmd.Telephone = (string)joP["Telephone"];
+            mcmd.DialTelephone = (string)joP["DialTelephone"];
 
             return mcmd;
         }
@@ -534,6 +542,17 @@ namespace MailChatControl
 
             Analysis(mcmm, joP);
 
+            mcmm.MediaType = (int?)joP["MediaType"] ?? 0;
+            mcmm.IsShare = joP["IsShare"].AsString().ToInt() == 1;
+            mcmm.MediaTitle = (string)joP["MediaTitle"];
+            mcmm.MediaText = (string)joP["MediaText"];
+            mcmm.MediaUrl = (string)joP["MediaUrl"];
+            mcmm.MediaIco = (string)joP["MediaIco"];
+            mcmm.MediaBanner = (string)joP["MediaBanner"];
+            mcmm.MediaPic = (string)joP["MediaPic"];
+            mcmm.MediaSourceIco = (string)joP["MediaSourceIco"];
+            mcmm.MediaSourceName = (string)joP["MediaSourceName"];
+
             return mcmm;
         }
 
@@ -701,8 +720,8 @@ namespace MailChatControl
             StringBuilder sbResult = new StringBuilder();
 
             sbResult.Append("mailchat://redirect?url=mcplayer%3A%2F%2Fvoice%3Fpath%3D"
-                + FileName + "&sender=" + Sender + "&sent_time=" + MCMessageAdapter.MC2OCTime(T) + "&message_id="
-                + MessageId + "&text=" + Content + "&open_external=1&always_use_external=1");
+                + FileName.AsUrlData() + "&sender=" + Sender.AsUrlData() + "&sent_time=" + MCMessageAdapter.MC2OCTime(T) + "&message_id="
+                + MessageId + "&text=" + Content.AsUrlData() + "&open_external=1&always_use_external=1");
 
             return sbResult.ToString();
         }
@@ -1000,6 +1019,9 @@ namespace MailChatControl
             MCMessageDial mcmd = new MCMessageDial(msg);
 
             Analysis(mcmd, joP);
+
+            mcmd.Telephone = (string)joP["Telephone"];
+            mcmd.DialTelephone = (string)joP["DialTelephone"];
 
             return mcmd;
         }
