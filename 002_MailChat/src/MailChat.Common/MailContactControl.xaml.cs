@@ -187,23 +187,22 @@ namespace MailChat
             if (null == ic) return;
             foreach (Object o in ic)
             {
-                if (o is TreeViewItem)
+                TreeViewItem tvi = (o as TreeViewItem) ?? (this.tvTreeView.ItemContainerGenerator.ContainerFromItem(o) as TreeViewItem);
+                if (null != tvi)
                 {
-                    TreeViewItem tvi = o as TreeViewItem;
-                    if (null == tvi) continue;
                     if (tvi.Header is MCMailContact)
                     {
                         MCMailContact mc = tvi.Header as MCMailContact;
-                        if (mc.IsChecked || this.mPassMailContact.Contains(mc))
+                        if (mc.IsChecked || (null != this.mPassMailContact && this.mPassMailContact.Contains(mc)))
                         {
                             mc.IsChecked = true;
                             tvi.IsSelected = true;
-                            (this.tvTreeView.ItemContainerGenerator.ContainerFromItem(tvi) as TreeViewItem).IsExpanded = true;
+                            tvi.IsExpanded = true;
                         }
                     }
                     else if (tvi.Header is MCGroup)
                     {
-                        (this.tvTreeView.ItemContainerGenerator.ContainerFromItem(tvi) as TreeViewItem).IsExpanded = true;
+                        tvi.IsExpanded = true;
                     }
                 }
             }
@@ -219,19 +218,18 @@ namespace MailChat
             if (null == ic) return;
             foreach (Object o in ic)
             {
-                if (o is TreeViewItem)
+                TreeViewItem tvi = (o as TreeViewItem) ?? (this.tvTreeView.ItemContainerGenerator.ContainerFromItem(o) as TreeViewItem);
+                if (null != tvi)
                 {
-                    TreeViewItem tvi = o as TreeViewItem;
-                    if (null == tvi) continue;
                     if (tvi.Header is MCMailContact)
                     {
                         MCMailContact mc = tvi.Header as MCMailContact;
                         if (null == mcmMail) continue;
-                        if (mc.IsChecked || mc == (mcmMail as MCGroupMail).MailContact)
+                        if (mc.IsChecked || mc == (mcmMail as MCGroupMail)?.MailContact)
                         {
                             mc.IsChecked = true;
                             tvi.IsSelected = true;
-                            (this.tvTreeView.ItemContainerGenerator.ContainerFromItem(tvi) as TreeViewItem).IsExpanded = true;
+                            tvi.IsExpanded = true;
                         }
                     }
                 }
