@@ -58,7 +58,7 @@ namespace MailChatControl
         /// </summary>
         public string Cache
         {
-            get { return Path.Combine(mStrDirectory ?? MailChatConst.DataDirectory, mStrName ?? Name ?? string.Empty); }
+            get { return Path.Combine(mStrDirectory ?? MailChatConst.DataDirectory, Path.GetFileName(mStrName ?? Name ?? string.Empty)); }
         }
 
         /// <summary>

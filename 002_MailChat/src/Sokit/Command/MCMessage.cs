@@ -959,7 +959,7 @@ namespace MailChatControl
                 Directory.CreateDirectory(mcfFile.mStrDirectory);
                 HttpRequestOut hroOut = new HttpRequestOut();
                 hroOut.Changed += (sender, e) => mcfFile.downloadState = hroOut.State == HttpRequestState.Finish ? MCFileDownloadState.SUCCESS : MCFileDownloadState.FAIL;
-                MCServer.Instance.ChatDownloadFile(mcfFile.Key, Path.Combine(mcfFile.mStrDirectory, mcfFile.mStrName), hroOut);
+                MCServer.Instance.ChatDownloadFile(mcfFile.Key, mcfFile.Cache, hroOut);
             });
         }
 
