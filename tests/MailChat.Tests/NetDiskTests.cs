@@ -124,6 +124,12 @@ namespace MailChat.Tests
                 Assert.Equal(File.ReadAllBytes(Tools.Image.GetBreviaryImagePath(path)), File.ReadAllBytes(MailChatConst.GetBreviaryXLPath(received.Image.MD5)));
                 using (Image thumbnail = Image.FromFile(MailChatConst.GetBreviaryXLPath(received.Image.MD5)))
                     Assert.Equal(new Size(MCUnit.MAX_SCREEN_WIDTH, 300), thumbnail.Size);
+                MCImage missing = MCImage.CreateSubscribe(new JObject { ["md5"] = Guid.NewGuid().ToString("N"), ["name"] = "missing.png" });
+                missing.DownloadAliyunOSSBreviaryImage();
+                File.Copy(path, Tools.Image.GetBreviaryImagePath(missing.Path));
+                missing.DownloadBreviaryImage();
+                Assert.Equal(MailChatConst.GetImageXLPath(missing.MD5), missing.Path);
+                Assert.Equal(Tools.Image.GetBreviaryImagePath(missing.Path), missing.BreviaryPath);
             }
         }
 

@@ -623,7 +623,7 @@ namespace MailChatControl
             //下载略略缩图文件
             bool blnDownloadCustomServerBreviaryImage = Tools.HttpTool.URLDownloadToFile(MailChatConst.GetCustomServerBreviaryXLPath(this.MD5), MailChatConst.GetBreviaryXLPath(this.MD5));
             //文件不存在
-            if (blnDownloadCustomServerBreviaryImage == false)
+            if (blnDownloadCustomServerBreviaryImage == false && System.IO.File.Exists(this.Path))
             {
                 //从图片文件创建略略缩图文件
                 this.CreateBreviary(System.Drawing.Image.FromFile(this.Path));
@@ -639,7 +639,7 @@ namespace MailChatControl
             //下载略略缩图文件
             bool blnDownloadAliyunOSSBreviaryImage = Tools.HttpTool.URLDownloadToFile(MailChatConst.GetAliyunOSSBreviaryXLPath(this.MD5), MailChatConst.GetBreviaryXLPath(this.MD5));
             //文件不存在
-            if (blnDownloadAliyunOSSBreviaryImage == false)
+            if (blnDownloadAliyunOSSBreviaryImage == false && System.IO.File.Exists(this.Path))
             {
                 //从图片文件创建略略缩图文件
                 this.CreateBreviary(System.Drawing.Image.FromFile(this.Path));
@@ -667,7 +667,8 @@ namespace MailChatControl
                 else
                 {
                     this.BreviaryDownloadState = MCImageBreviaryDownloadState.SUCCESS;
-                    this.Path = strBreviaryPath;
+                    this.BreviaryPath = strBreviaryPath;
+                    this.RefreshImagePath();
                 }
             }
         }
@@ -1070,8 +1071,8 @@ namespace MailChatControl
                 //字典不包含MD5
                 if (MCImage.mMD5MCImage.ContainsKey(strMD5) == false)
                 {
-                    //可以用MD5作为锁
-                    objLockObject = strMD5;
+                    //新建记录也用全局锁
+                    objLockObject = MailChat.MailChatCenter.databaseLockObject;
                 }
                 else
                 {
