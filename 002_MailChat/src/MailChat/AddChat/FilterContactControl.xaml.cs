@@ -204,6 +204,8 @@ namespace MailChat
 
         private void RefreshAddMail(string strFilter)
         {
+            mShowCount = 0;
+
             if (strFilter.Equals(""))
             {
                 if (mSqlConfigStorage.CanDisplayFindMail())
@@ -712,7 +714,6 @@ namespace MailChat
             mCanFilterGroup = false;
             mCanFilterDepartment = false;
 
-            mFilterMail.RemoveRange(0, lvAddMail.Items.Count);
             lvAddMail.ItemsSource = null;
             lvAddMail.ItemsSource = mFilterMail;
 
