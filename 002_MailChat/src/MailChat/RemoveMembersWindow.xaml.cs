@@ -88,9 +88,9 @@ namespace MailChat
             get
             {
                 List<MCMail> listMail = new List<MCMail>();
-                for (int i = 0; i < lvMail.Items.Count; i++)
+                for (int i = 0; i < this.mPassListViewItem.Count; i++)
                 {
-                    MailCheckedListViewItem mclviItem = (MailCheckedListViewItem)lvMail.Items[i];
+                    MailCheckedListViewItem mclviItem = this.mPassListViewItem[i];
                     if (mclviItem.IsChecked)
                     {
                         listMail.Add((MCMail)mclviItem.Tag);
