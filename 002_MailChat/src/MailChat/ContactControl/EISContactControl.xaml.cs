@@ -266,7 +266,7 @@ namespace MailChat
                     if (tvi != null)
                     {
                         tvi.IsExpanded = true;
-                        TreeViewItem tv = (TreeViewItem)tvTreeView.ItemContainerGenerator.ContainerFromItem(eisItem);
+                        TreeViewItem tv = FindContainer(tvTreeView, eisItem);
                         if (tv != null)
                         {
                             tv.Focus();
@@ -274,6 +274,26 @@ namespace MailChat
                     }
                 }
             }
+        }
+        /// <summary>
+        /// 树中该项的节点（逐级展开下级查找）
+        /// </summary>
+        private TreeViewItem FindContainer(ItemsControl parent, object item)
+        {
+            parent.UpdateLayout();
+            TreeViewItem found = parent.ItemContainerGenerator.ContainerFromItem(item) as TreeViewItem;
+            if (found != null) return found;
+            foreach (object child in parent.Items)
+            {
+                TreeViewItem childTvi = parent.ItemContainerGenerator.ContainerFromItem(child) as TreeViewItem;
+                if (childTvi == null || childTvi.Items.Count == 0) continue;
+                bool wasExpanded = childTvi.IsExpanded;
+                childTvi.IsExpanded = true;
+                found = FindContainer(childTvi, item);
+                if (found != null) return found;
+                childTvi.IsExpanded = wasExpanded;
+            }
+            return null;
         }
         /// <summary>
         /// 树选择联系人
