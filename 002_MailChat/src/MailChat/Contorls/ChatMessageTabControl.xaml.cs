@@ -78,6 +78,8 @@ namespace MailChat
                     chatWinActive.Hide();
                     return;
                 }
+                ActivateWin(chatWinActive);
+                return;
             }
             var tab = mChatToTabItem[mccChat];
             CreateChatWindow(mccChat, tab.Tag as ChatMessageControl);
