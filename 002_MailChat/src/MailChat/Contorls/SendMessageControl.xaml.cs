@@ -169,6 +169,10 @@ namespace MailChat
                                     FileInfo file = helper.DownloadEmoticonFile(emojiUrl);
                                     ResourcesRegistration.RegisterImage(match.Groups[1].Value, file.FullName);
                                 }
+                                else if (res.Any(x => x.Name.EndsWith(match.Groups[1].Value)))
+                                {
+                                    resourceNames[match.Groups[1].Value] = true;
+                                }
 
                             }
                             foreach (var item in resourceNames)
@@ -430,7 +434,8 @@ namespace MailChat
                         atsnew.Add(item.Key, item.Value);
                     }
                     //向剔除提醒发出消息
-                    PublishText(text, atsnew);
+                    if (this.mChat is not CloudChat)
+                        PublishText(text, atsnew);
                 }
 
 
