@@ -108,7 +108,7 @@ namespace MailChat
                 {
                     this.Message.Download = new MCFile();
                     this.Message.Download.Attach = this.Message.Upload.Attach;
-                    this.Message.Download.CopyTo(this.Message.Upload);
+                    this.Message.Upload.CopyTo(this.Message.Download);
                 }
 
                 if (this.Message.Download.State == MCFileState.Prepare)
