@@ -68,6 +68,8 @@ namespace MailChat
         }
         private void WindowMC_Closed(object sender, EventArgs e)
         {
+            mShowTimer.Stop();
+            mShowTimer.Tick -= MShowTimer_Tick;
             if (null != mLastSimpleWarningWindow)
             {
                 if (mLastSimpleWarningWindow == this)
