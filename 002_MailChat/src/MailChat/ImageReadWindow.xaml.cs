@@ -466,6 +466,7 @@ namespace MailChat
             ShowRatio(dbRatio);
             //刷新图片大小
             RefreshOne(dbRatio);
+            mRatioCount = inWheelCount;
         }
         /// <summary>
         /// 展现当前缩放比
@@ -789,7 +790,7 @@ namespace MailChat
             MCMessageImage mcmImage = LeftImage();
             if (mcmImage == null)
                 return;
-            Message = mcmImage;
+            SwitchImage(mcmImage);
             InitSize();
         }
         /// <summary>
@@ -802,7 +803,7 @@ namespace MailChat
             MCMessageImage mcmImage = RightImage();
             if (mcmImage == null)
                 return;
-            Message = mcmImage;
+            SwitchImage(mcmImage);
             InitSize();
         }
         /// <summary>
@@ -853,14 +854,14 @@ namespace MailChat
             {
                 if (Message != null && Message.FirstOwner != null
                         && Message.FirstOwner.Messages[0] is MCMessageImage)
-                    Message = (MCMessageImage)Message.FirstOwner.Messages[0];
+                    SwitchImage((MCMessageImage)Message.FirstOwner.Messages[0]);
                 e.Handled = true;
             }
             else if (e.Key == Key.End)
             {
                 if (Message != null && Message.FirstOwner != null
                         && Message.FirstOwner.Messages[Message.FirstOwner.Messages.Count - 1] is MCMessageImage)
-                    Message = (MCMessageImage)Message.FirstOwner.Messages[Message.FirstOwner.Messages.Count - 1];
+                    SwitchImage((MCMessageImage)Message.FirstOwner.Messages[Message.FirstOwner.Messages.Count - 1]);
                 e.Handled = true;
             }
             else if (e.Key == Key.Left)
@@ -868,7 +869,7 @@ namespace MailChat
                 MCMessageImage mcmImage = LeftImage();
                 if (mcmImage != null)
                 {
-                    Message = mcmImage;
+                    SwitchImage(mcmImage);
                     InitSize();
                 }
                 e.Handled = true;
@@ -878,7 +879,7 @@ namespace MailChat
                 MCMessageImage mcmImage = RightImage();
                 if (mcmImage != null)
                 {
-                    Message = mcmImage;
+                    SwitchImage(mcmImage);
                     InitSize();
                 }
                 e.Handled = true;
@@ -945,7 +946,7 @@ namespace MailChat
             if (dbRatio == 1)
                 return 0;
             if (dbRatio < 1)
-                return -Math.Log(1 / dbRatio, 0.9);
+                return Math.Log(1 / dbRatio, 0.9);
             return Math.Log(dbRatio, 1.06);
         }
         #endregion
