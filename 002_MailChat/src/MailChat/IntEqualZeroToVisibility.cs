@@ -18,7 +18,11 @@ namespace MailChat
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
 
-            Boolean blnBool = Boolean.Parse(value.ToString());
+            Boolean blnBool;
+            if (!Boolean.TryParse(value.ToString(), out blnBool))
+            {
+                blnBool = int.Parse(value.ToString()) == 0;
+            }
 
             return (blnBool ? Visibility.Hidden : Visibility.Visible);
         }
