@@ -127,6 +127,7 @@ namespace MailChatControl
             {
                 return;
             }
+            bool blnAllReceived = true;
             foreach (JObject joChat in ((JArray)mcsrChats.obj["chats"]).OfType<JObject>().Where(jo => (int?)jo["unread"] > 0))
             {
                 MCChat mccChat = GetChat((string)joChat["id"]);
@@ -134,9 +135,16 @@ namespace MailChatControl
                 {
                     listMessage.Where(msg => mccChat.Messages.Search(m => m.MessageId == msg.MessageId) == null).Reverse().ToList().ForEach(Receive);
                 }
+                else
+                {
+                    blnAllReceived = false;
+                }
             }
-            mChatsAccount = strAccount;
-            mChatsTime = (long)mcsrChats.obj["time"];
+            if (blnAllReceived)
+            {
+                mChatsAccount = strAccount;
+                mChatsTime = (long)mcsrChats.obj["time"];
+            }
         }
 
         /// <summary>
