@@ -216,7 +216,8 @@ namespace MailChatControl
                 {
                     //再找远端是否有更多的消息数据
                     List<MCMessage> listServerMessage;
-                    return TyrGetChatLaterServerMessages(mccChat, minLocalId+1, listMessage[listMessage.Count-1].mTime-1, out listServerMessage);
+                    TyrGetChatLaterServerMessages(mccChat, minLocalId+1, listMessage[listMessage.Count-1].mTime-1, out listServerMessage);
+                    return true;
                 }
                 else
                 {
@@ -595,7 +596,7 @@ namespace MailChatControl
                     List<MCMessage> listLocaMessage = new List<MCMessage>();
                     #region 获取排序后的消息对象（后边界）
                     TryGetChatLaterLocalBlock(mccChat, lonBlockId, lonTime, MCMessage.MESSAGE_SIZE_LIMIT_COUNT, out listLocaMessage);
-                    if (listMessage[listMessage.Count - 1].mTime == listLocaMessage[0].mTime)
+                    if (listLocaMessage != null && listLocaMessage.Count > 0 && listMessage[listMessage.Count - 1].mTime == listLocaMessage[0].mTime)
                     {
                         List<MCMessage> listCopy = new List<MCMessage>();
                         listCopy = MCChatLocalMgr.Instance.SelectCopyMessages(mccChat, listMessage[listMessage.Count - 1].mTime);
@@ -616,7 +617,7 @@ namespace MailChatControl
                             }
                         }
                     }
-                    if (listMessage[listMessage.Count - 1].mTime == listLocaMessage[listLocaMessage.Count - 1].mTime)
+                    if (listLocaMessage != null && listLocaMessage.Count > 0 && listMessage[listMessage.Count - 1].mTime == listLocaMessage[listLocaMessage.Count - 1].mTime)
                     {
                         listMessage.Insert(listMessage.Count, listLocaMessage[listLocaMessage.Count - 1]);
                     }
