@@ -157,11 +157,13 @@ namespace MailChat.Tests
             {
                 MCChat chat = MCChatsMgr.Instance.GetChat(b.User.Mail);
 
-                Assert.True(await chat.PublishMessageAsync(MCMessageHint.CreatePublish(chat, "请查收邮件")));
+                MCMessageHint sentHint = MCMessageHint.CreatePublish(chat, "请查收邮件");
+                Assert.True(await chat.PublishMessageAsync(sentHint));
                 MCMessage hint = MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1);
                 Assert.True(await chat.PublishMessageAsync(MCMessageJitter.CreatePublish(chat)));
                 MCMessage shake = MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1);
-                Assert.True(await chat.PublishMessageAsync(MCMessageShowHint.CreatePublish(chat, "只显示一次")));
+                MCMessageShowHint sentShowHint = MCMessageShowHint.CreatePublish(chat, "只显示一次");
+                Assert.True(await chat.PublishMessageAsync(sentShowHint));
                 MCMessage showHint = MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1);
                 Assert.True(await chat.PublishMessageAsync(MCMessageFeedBack.CreatePublish(chat)));
                 MCMessage feedBack = MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1);
@@ -173,6 +175,11 @@ namespace MailChat.Tests
                 Assert.Equal(MessagingPeer.MailA, shake.From);
                 Assert.Equal("只显示一次", Assert.IsType<MCMessageShowHint>(showHint).Hint);
                 Assert.Equal(MessagingPeer.MailA, Assert.IsType<MCMessageFeedBack>(feedBack).From);
+
+                sentHint.Retry();
+                Assert.Equal("请查收邮件", Assert.IsType<MCMessageHint>(MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1)).Hint);
+                sentShowHint.Retry();
+                Assert.Equal("只显示一次", Assert.IsType<MCMessageShowHint>(MCMessageHandle.AnalysisMessage(JObject.Parse(b.Next()), -1)).Hint);
             }
         }
 

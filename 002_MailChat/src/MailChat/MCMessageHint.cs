@@ -27,6 +27,11 @@ namespace MailChatControl
         #region private MCMessageHint(MCMessage msg):私有构造函数
         private MCMessageHint(MCMessage msg) : base(msg)
         {
+            MCMessageHint msgHint = msg as MCMessageHint;
+            if (msgHint != null)
+            {
+                this.mHint = msgHint.mHint;
+            }
         }
         #endregion
 

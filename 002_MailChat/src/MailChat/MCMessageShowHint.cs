@@ -25,6 +25,11 @@ namespace MailChatControl
         #region private MCMessageShowHint(MCMessage msg):私有构造函数
         private MCMessageShowHint(MCMessage msg) : base(msg)
         {
+            MCMessageShowHint msgHint = msg as MCMessageShowHint;
+            if (msgHint != null)
+            {
+                this.mHint = msgHint.mHint;
+            }
         }
         #endregion
 
