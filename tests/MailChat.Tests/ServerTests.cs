@@ -136,10 +136,14 @@ namespace MailChat.Tests
             ServerFixture.Server.Stop();
             MCServerResult<JObject> mcsrChecked;
             MCServerResult mcsrDirect;
+            MCServerResult mcsrVerify;
+            MCServerResult<JObject> mcsrAsync;
             try
             {
                 mcsrChecked = MCServer.Instance.AppUpdate();
                 mcsrDirect = MCServer.Instance.UserAuthentication();
+                mcsrVerify = MCServer.Instance.AsyncUserVerifyOffice("no-answer@server.test", "secret", false);
+                mcsrAsync = MCServer.Instance.CheckAsyncResult("none", 1);
             }
             finally
             {
@@ -150,6 +154,8 @@ namespace MailChat.Tests
             Assert.Equal(-1, mcsrChecked.code);
             Assert.Null(mcsrChecked.obj);
             Assert.False(mcsrDirect.isSucceed);
+            Assert.Equal(-1, mcsrVerify.code);
+            Assert.Equal(-1, mcsrAsync.code);
         }
     }
 }

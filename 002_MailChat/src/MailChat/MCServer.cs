@@ -483,9 +483,13 @@ namespace MailChatControl
                 return true;
             };
             JObject joResult = ForRunReturnCheck(funUserVerifyEISReq, funUserVerifyEISCheck);
-            ParseResult(joResult);
-            mcsrResult.msg = joResult["status"]["text"].ToString();
-            mcsrResult.attach = joResult["request_id"].ToString();
+            mcsrResult = ParseResult(joResult);
+            if (!mcsrResult.isSucceed)
+            {
+                return mcsrResult;
+            }
+            mcsrResult.msg = joResult["status"]["text"]?.ToString() ?? "";
+            mcsrResult.attach = joResult["request_id"]?.ToString();
             return mcsrResult;
         }
         /// <summary>
@@ -509,7 +513,7 @@ namespace MailChatControl
             FuncDelegate<bool, JObject> funCheckAsyncResultCheck = delegate(JObject joResult)
             {
                 ParseResult(joResult);
-                return joResult["result"].ToString() != "undo";
+                return joResult != null && joResult["result"] != null && joResult["result"].ToString() != "undo";
             };
             JObject joResult = ForRunReturnCheck(funCheckAsyncResultReq, funCheckAsyncResultCheck, interval);
             MCServerResult<JObject> mcsrResult = ParseResult<JObject>(joResult);
@@ -1499,7 +1503,7 @@ namespace MailChatControl
             };
             JObject joResult = ForRunReturnCheck(funChatCreateGroupReq, funChatCreateGroupCheck);
             MCServerResult<MCGroup> mcsrResult = ParseResult<MCGroup>(joResult);
-            if (!mcsrResult.isSucceed)
+            if (!mcsrResult.isSucceed && mcsrResult.code != 5)
             {
                 return mcsrResult;
             }

@@ -59,6 +59,10 @@ namespace MailTalk.Login
             try
             {
                 MCServerResult mcsrVerify = MCServer.Instance.AsyncUserVerifyOffice(UserName, Password, OA != null);
+                if (!SetError(mcsrVerify))
+                {
+                    return;
+                }
                 Account = new Account();
                 Account.UserName = UserName;
                 Account.AppPassword = Password;
