@@ -48,7 +48,14 @@ namespace MailChatControl
             (
                 delegate ()
                 {
-                    mscAobject.GetServerConfig();
+                    try
+                    {
+                        mscAobject.GetServerConfig();
+                    }
+                    catch (Exception ex)
+                    {
+                        Debug.Print("获取服务器配置失败：" + ex.Message);
+                    }
                 }
             ).Start();
         }
