@@ -357,7 +357,7 @@ namespace MailChatControl
                                 {
                                     this.Update = true;
                                     this.Forced = true;
-                                    this.DownloadEXE();
+                                    new Thread(this.DownloadEXE).Start();
                                 }
                             )
                         );
