@@ -101,6 +101,13 @@ namespace MailChat.Tests
             Assert.Equal(new[] { mcmFriend }, MCPersonalContactManage.Instance.GetMailFilter("zl", 10));
             MCContact mccFriend = (MCContact)MCPersonalContactManage.Instance.Childs.OfType<MCPersonalContactGroup>().Single(g => g.Name == "c3friends.test").Childs.Single();
             Assert.Same(mcmFriend, mccFriend.Mail);
+
+            MCPersonalContactManage.Instance.GetContact();
+            Assert.Same(mccFriend, mcpcgGroup.Childs.Single());
+            user.Sessions.Remove("friend@c3friends.test");
+            MCPersonalContactManage.Instance.GetContact();
+            Assert.Empty(mcpcgGroup.GetStaffMail());
+            Assert.Empty(MCPersonalContactManage.Instance.GetMailFilter("zl", 10));
         }
 
         [Fact]

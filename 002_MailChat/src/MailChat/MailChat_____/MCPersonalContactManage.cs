@@ -96,6 +96,10 @@ namespace MailChatControl
         public void Parse(JObject joCompany)
         {
             StartRefresh();
+            foreach (MCPersonalContactGroup mcpcgOldGroup in MCPersonalContactGroup.mAllDepartment.Values)
+            {
+                mcpcgOldGroup.StartRefresh();
+            }
             foreach (JObject joMail in (joCompany["contacts"] as JArray ?? new JArray()))
             {
                 MCMail mcmMail = MCMail.CreatUserMCMail(joMail);
@@ -115,6 +119,12 @@ namespace MailChatControl
                     mcmMail.IsContact = true;
                     mcmMail.RefreshMCMail();
                 }
+            }
+            foreach (MCPersonalContactGroup mcpcgOldGroup in MCPersonalContactGroup.mAllDepartment.Values)
+            {
+                mcpcgOldGroup.EndRefresh();
+                mcpcgOldGroup.MailsList.RemoveAll(m => mcpcgOldGroup.GetStaff2(m) == null);
+                mcpcgOldGroup.StaffCount = mcpcgOldGroup.MailsList.Count;
             }
             EndRefresh();
             RefreshTimes++;
