@@ -134,6 +134,7 @@ namespace MailChat
             { 
                 this.SelectedEmoji = this.lvEmoji.SelectedItem as Emoji;
             }
+            this.lvEmoji.SelectedItem = null;
             this.Hide();
         }
     }
