@@ -186,7 +186,7 @@ namespace MailChatControl
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RefreshShowState()
         {
-            ShowState = Image == null ? MCMessageShowState.State0 : (MCMessageShowState)((int)Image.ProgressPercent * 100 + 1);
+            ShowState = Image == null ? MCMessageShowState.State0 : (MCMessageShowState)((int)(Image.ProgressPercent * 100) + 1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UploadImage()
