@@ -186,6 +186,8 @@ namespace MailChatControl
 
 				#region 发送其它客户端状态
 
+				lock (mInstanceLockObject)
+				{
 				for (int i = mClient.Count - 1;i >= 0;i--)
 				{
 					MCClient mc = mClient[i];
@@ -224,6 +226,7 @@ namespace MailChatControl
 							}
 							break;
 					}
+				}
 				}
 
 				#endregion
