@@ -102,7 +102,7 @@ namespace MailChatControl
 		/// <returns></returns>
 		public bool UserIsAdmin(MCMail user)
 		{
-			return GroupAdmins.Any(d => d.Email == user.Email);
+			return GroupAdmins != null && GroupAdmins.Any(d => d.Email == user.Email);
 		}
 
 		public bool IsAdmin { get => mIsAdmin; set => mIsAdmin = value; }
@@ -361,7 +361,14 @@ namespace MailChatControl
 			if (o == null || o.Count == 0)
 				return;
 			
-			MCGroup mcgGroup = MCGroup.CreatMCGroup(strGroupId);
+			MCGroup mcgGroup = MCGroup.MCGroupFromId(strGroupId);
+			bool isContact = mcgGroup.mIsContact;
+			bool noDisturb = mcgGroup.mNoDisturb;
+			List<MCMail> listInvites = mcgGroup.mInvites;
+			mcgGroup = MCGroup.CreatMCGroup(strGroupId);
+			mcgGroup.mIsContact = isContact;
+			mcgGroup.mNoDisturb = noDisturb;
+			mcgGroup.mInvites = listInvites ?? new List<MCMail>();
 
 			mcgGroup.mRename = (bool)o["rename"];
 			mcgGroup.Name = (string)o["groupname"];
@@ -464,7 +471,7 @@ namespace MailChatControl
 		/// <returns></returns>
 		public bool Filter(string strFilter)
 		{
-			if (mName.Contains(strFilter))
+			if (mName != null && mName.Contains(strFilter))
 				return true;
 
 			if (mMembers.Any(d => d.Email.Contains(strFilter)))
