@@ -39,7 +39,25 @@ namespace MailChat
         {
             RichTextMessageLog mr = obj as RichTextMessageLog;
 
+            MCChatMessageLog oldLog = e.OldValue as MCChatMessageLog;
+            if (oldLog != null)
+            {
+                foreach (MCMessage item in oldLog.MessageList)
+                {
+                    item.PropertyChanged -= mr.MccmlLog_PropertyChanged;
+                }
+            }
             mr.SetMessage((MCChatMessageLog)e.NewValue);
+        }
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            mMessageScrollViewer = MCCommon.GetFirstVisualChild(this, "PART_ContentHost") as ScrollViewer;
+            if (mMessageScrollViewer != null)
+            {
+                mMessageScrollViewer.ScrollChanged -= MessageScrollViewer_ScrollChanged;
+                mMessageScrollViewer.ScrollChanged += MessageScrollViewer_ScrollChanged;
+            }
         }
         ScrollViewer mMessageScrollViewer;
         TableRow mMessageTableRow;
@@ -59,8 +77,11 @@ namespace MailChat
             this.Document.FontFamily = new System.Windows.Media.FontFamily(MCCommon.FONT_DEFAULT);
             this.Document.FontSize = MCCommon.FONT_SIZE;
             mMessageScrollViewer = MCCommon.GetFirstVisualChild(this, "PART_ContentHost") as ScrollViewer;
-            mMessageScrollViewer.ScrollChanged -= MessageScrollViewer_ScrollChanged;
-            mMessageScrollViewer.ScrollChanged += MessageScrollViewer_ScrollChanged;
+            if (mMessageScrollViewer != null)
+            {
+                mMessageScrollViewer.ScrollChanged -= MessageScrollViewer_ScrollChanged;
+                mMessageScrollViewer.ScrollChanged += MessageScrollViewer_ScrollChanged;
+            }
 
             if (mccmlLog != null)
             {
@@ -96,7 +117,8 @@ namespace MailChat
                         tcLeft.ColumnSpan = 2;
                         tcRight.ColumnSpan = 2;
                         trRow.Cells.Add(tcSep);
-                        trRow.Cells.Add(tcLeft);
+                        if (!trRow.Cells.Contains(tcLeft))
+                            trRow.Cells.Add(tcLeft);
                         if (MCMessageTypeStatus.NOTIFICATION != item.MessageType)
                         {
                             trRow.Cells.Add(tcRight);
@@ -109,7 +131,8 @@ namespace MailChat
                         TableCell tcRight = new TableCell();
                         tcRight.Background = System.Windows.Media.Brushes.White;
                         tcSep.Blocks.Add(new Paragraph(new Run("  ")));
-                        trRow.Cells.Add(tcLeft);
+                        if (!trRow.Cells.Contains(tcLeft))
+                            trRow.Cells.Add(tcLeft);
                         if (MCMessageTypeStatus.NOTIFICATION != item.MessageType)
                         {
                             trRow.Cells.Add(tcRight);
@@ -127,6 +150,7 @@ namespace MailChat
                     {
                         mMessageTableRow = trRow;
                     }
+                    item.PropertyChanged -= MccmlLog_PropertyChanged;
                     item.PropertyChanged += MccmlLog_PropertyChanged;
                     if (!mFirstMessage)
                     {
@@ -636,7 +660,7 @@ namespace MailChat
                         text += "【邀请加入会议】";
                         break;
                     case MCMessageTypeStatus.CARD:
-                        text += "\r\n[名片] " + ((MCMessageCard)item).Name + " " + ((MCMessageCard)item).Email;
+                        text += "\r\n[名片] " + (item is MCMessageCard ? ((MCMessageCard)item).Name + " " + ((MCMessageCard)item).Email : "");
                         break;
                     case MCMessageTypeStatus.VIDEO:
                         text += "\r\n[视频]";
@@ -649,11 +673,11 @@ namespace MailChat
                         break;
                     case MCMessageTypeStatus.FILE:
                         text += MCCommon.CODING_SEPARATOR;
-                        text += "【文件】"
+                        text += item is MCMessageMedia ? "【文件】"
                             + ((MCMessageMedia)item).Media.Files[0].Name
                             + "("
                             + (((MCMessageMedia)item).Media.Files[0].State == MailChatControl.Transmit.TransmitState.TRANSMIT_SUCCESS ? MCCommon.ConvertBytesSize(((MCMessageMedia)item).Media.Files[0].Size) : OSSConfig.MULTI_UPLOAD_CHUNKSIZESTRING[((MCMessageMedia)item).Media.Files[0].ChunkSize])
-                            + ")";
+                            + ")" : item.Content;
                         break;
                     default:
                         break;
