@@ -284,14 +284,14 @@ namespace MailChat
                 else if (m.CurrentMail.Address.Address == MCGlobal.CurrentAccount.Address)
                 {
                     m.IsSelected = true;
-                    lst_Addr.Add(m.CurrentMail.Address);
                 }
                 else
                 {
                     m.IsSelected = false;
+                    lst_Addr.Add(m.CurrentMail.Address);
                 }
             }
-            MCGroup.SetGroupAdmin(mGroup.GroupId, lst_Addr, true);
+            MCGroup.SetGroupAdmin(mGroup.GroupId, lst_Addr, false);
             RefreshMembers();
         }
         //AT管理员
@@ -455,7 +455,7 @@ namespace MailChat
                         }
                         else if (m.Address.Address.ToLower() == "mailchat_group")
                         {
-                            return true;
+                            return false;
                         }
                         else
                         {
@@ -729,7 +729,11 @@ namespace MailChat
         {
             TryRun.DoWork(delegate ()
             {
-                if (mGroup.Members.Any(delegate(MCMailAddress ma) { return ma.Address == MCGlobal.CurrentAccount.Address; }))
+                if (mGroup == null)
+                {
+                    return;
+                }
+                if (!mGroup.IsCreator && mGroup.Members.Any(delegate(MCMailAddress ma) { return ma.Address == MCGlobal.CurrentAccount.Address; }))
                 {
                     if (mGroup != null && MCGlobal.BoxShowYesNo("确定要离开本群", false, owner: this.GetTopWindow()))
                     {
