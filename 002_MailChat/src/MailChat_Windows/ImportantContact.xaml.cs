@@ -451,6 +451,10 @@ namespace MailChat
             int i_Last = -1;
             for (int i = 0; i < items.Count; ++i)
             {
+                if (!(items[i] is string) && !(items[i] is MCMail))
+                {
+                    continue;
+                }
                 if (MCGlobal.AreTheSame((items[i] is string ? (string)items[i] : (items[i] as MCMail).Address.Longkey), strs))
                 {
                     tvTreeView.SelectFirst();
