@@ -39,9 +39,8 @@ namespace MailChat
                 mShowWindow.Show();
             }
             mShowWindow.OA = mcmoaOA;
-            System.Windows.Media.Matrix mm = PresentationSource.FromVisual(mShowWindow).CompositionTarget.TransformToDevice;
-            double dpix = System.Windows.SystemParameters.PrimaryScreenWidth * mm.M11;
-            double dpiy = System.Windows.SystemParameters.PrimaryScreenHeight * mm.M22;
+            double dpix = System.Windows.SystemParameters.PrimaryScreenWidth;
+            double dpiy = System.Windows.SystemParameters.PrimaryScreenHeight;
 
             mShowWindow.Left = (dpix - mShowWindow.Width) / 2;
             mShowWindow.Top = (dpiy - mShowWindow.Height) / 2;
@@ -124,6 +123,7 @@ namespace MailChat
             if (inst.Account.MailCount == "0")
             {
                 lblErrorMessage.Text = "您的帐号未绑定企业邮箱，请登录企业微信";
+                gdErrorMessage.Visibility = System.Windows.Visibility.Visible;
                 SetEnabled(true);
                 PasswordFocus();
                 return;
@@ -151,6 +151,7 @@ namespace MailChat
         {
             //控制密码输入框和帐号输入框的可用性
             txtPasswordTextBox.IsEnabled = blnEnabled;
+            txtPassword.IsEnabled = blnEnabled;
             txtAcount.IsEnabled = blnEnabled;
             //控制登录按钮
             btnLogin.IsEnabled = blnEnabled;
