@@ -202,10 +202,7 @@ namespace MailChat
             {
                 DirectoryTree.ResetAllSelected(kkk);
             }
-            if (cbxSyncAll.IsChecked == true)
-            {
-                SelectAll();
-            }
+            SelectAll();
 
         }
 
