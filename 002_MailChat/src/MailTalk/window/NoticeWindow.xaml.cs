@@ -82,6 +82,10 @@ namespace MailChat
                 lvNotice.SelectedItem = GlobalVariables.NoticeManage.Datas.FirstOrDefault(a => a.Id == strId) ?? GlobalVariables.NoticeManage.Datas.FirstOrDefault();
                 if (lvNotice.SelectedItem != null)
                 {
+                    if (IsLoaded && InitSelectedId != null && (lvNotice.SelectedItem as MCNotice).Id == InitSelectedId)
+                    {
+                        InitSelectedId = null;
+                    }
                     lvNotice.ScrollIntoView(lvNotice.SelectedItem);
                 }
             });
@@ -157,6 +161,10 @@ namespace MailChat
         {
             MailChatNotice.MCUserMessageOnSystemNoticeCallback -= Instance_MCUserOnSystemNoticeCallback;
             GlobalVariables.NoticeManage.OnLoadedCallBack -= NoticeManage_OnLoadedCallBack;
+            if (mShowWindow == this)
+            {
+                mShowWindow = null;
+            }
         }
 
         private void Instance_MCUserOnSystemNoticeCallback(object sender, MCUserMessageEventArgs<MCNotice> e)
