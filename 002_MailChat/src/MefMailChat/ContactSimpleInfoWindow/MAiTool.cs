@@ -13,7 +13,7 @@ namespace MailChat
         public static Point GetScreenMousePoint()
         {
             System.Drawing.Point pnCursor = System.Windows.Forms.Control.MousePosition;
-            return new Point(pnCursor.X, pnCursor.Y);
+            return Tools.Dpi.ToWPFPoint(pnCursor);
         }
     }
 }
