@@ -187,7 +187,10 @@ namespace SydaRix
                 {
                     return true;
                 }
-                MCServer.Instance.DeleteNetDisk(Mail, strVirtualPath, false);
+                if (MCServer.Instance.DeleteNetDisk(Mail, strVirtualPath, false).isSucceed)
+                {
+                    mSyncedFiles.Remove(strVirtualPath);
+                }
             }
             MCServerResult<MCNetDiskUploadResult> mcsrInfo = MCServer.Instance.GetNetDiskUploadInfo(Mail, strVirtualPath, strMd5);
             if (!mcsrInfo.isSucceed)
