@@ -177,7 +177,8 @@ namespace MailChat
         private bool CheckLocalPath(string strNewPath)
         {
             return !string.IsNullOrWhiteSpace(strNewPath) && System.IO.Path.IsPathRooted(strNewPath)
-                && !strNewPath.StartsWith(MCNetDiskSetting.Instance.LocalPath + System.IO.Path.DirectorySeparatorChar);
+                && !strNewPath.StartsWith(MCNetDiskSetting.Instance.LocalPath + System.IO.Path.DirectorySeparatorChar)
+                && !string.Equals(strNewPath.TrimEnd(System.IO.Path.DirectorySeparatorChar), MCNetDiskSetting.Instance.LocalPath?.TrimEnd(System.IO.Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase);
         }
         private void btnLocalPath_Click(object sender, RoutedEventArgs e)
         {
