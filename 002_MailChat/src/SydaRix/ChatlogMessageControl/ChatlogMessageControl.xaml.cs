@@ -25,7 +25,7 @@ namespace SydaRix
         {
             get
             {
-                return true;
+                return this.mFromOneself;
             }
             set
             {
