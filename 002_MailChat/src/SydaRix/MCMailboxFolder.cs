@@ -585,7 +585,7 @@ namespace PelteRo
                 switch (_mailFolderType)
                 {
                     case MCMailboxAccount.MailFolderTypePop3:
-                        mail.UID = new UniqueId(Convert.ToUInt32(message.Index));
+                        mail.UID = new UniqueId(Convert.ToUInt32(message.Index + 1));
                         break;
                     default:
                         mail.UID = message.UniqueId;
