@@ -2,6 +2,7 @@ using System.Linq;
 using MailChat.Tests.Support;
 using MailChatControl;
 using MailKit;
+using MailKit.Search;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using PelteRo;
@@ -40,6 +41,12 @@ namespace MailChat.Tests
             Assert.Equal("alice@mail.example", ((MailboxAddress)mail.From[0]).Address);
             Assert.Contains("Body of the first mail", inbox.GetMessage(mail.UID).TextBody);
             Assert.True(inbox.Unread >= 1);
+
+            uint lastUid = inbox.LastUID;
+            inbox.LastUID = inbox.Folder.Search(SearchQuery.All).Max(u => u.Id);
+            int newMails = new MCMailboxFolderParameter(inbox).n;
+            inbox.LastUID = lastUid;
+            Assert.Equal(0, newMails);
         }
 
         [Fact]

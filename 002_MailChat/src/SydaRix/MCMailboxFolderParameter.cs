@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using MailKit;
 using MailKit.Search;
 
@@ -37,7 +38,7 @@ namespace PelteRo
                     {
                         folder.Folder.Open(FolderAccess.ReadOnly);
                     }
-                    mN = folder.Folder.Search(SearchQuery.Uids(new UniqueIdRange(new UniqueId(folder.LastUID + 1), UniqueId.MaxValue))).Count;
+                    mN = folder.Folder.Search(SearchQuery.Uids(new UniqueIdRange(new UniqueId(folder.LastUID + 1), UniqueId.MaxValue))).Count(uid => uid.Id > folder.LastUID);
                 }
                 return mN;
             }
