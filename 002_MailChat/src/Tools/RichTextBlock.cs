@@ -156,7 +156,7 @@ namespace MailChat
 
         private TextPointer GetUpLineEndPosition(TextPointer tpEnd)
         {
-            TextPointer tpFirst = this.Document.ContentStart;
+            TextPointer tpFirst = tpEnd.GetInsertionPosition(LogicalDirection.Backward).GetLineStartPosition(0) ?? this.Document.ContentStart;
 
             Rect rect = tpFirst.GetCharacterRect(LogicalDirection.Forward);
 
@@ -182,7 +182,7 @@ namespace MailChat
 
                 tpMax = tpFirst;
 
-                tpFirst = tpFirst.GetLineStartPosition(1);
+                tpFirst = tpFirst.GetNextInsertionPosition(LogicalDirection.Forward);
             }
 
             return tpMax;
