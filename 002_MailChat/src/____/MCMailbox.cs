@@ -129,11 +129,12 @@ namespace PelteRo
                 {
                     MCEmailSetting.CreateSetting(CurrentAccount.Split('@').Last(), mcsrSetting.obj).AddMCEmailSettingDatabase();
                 }
+                SourceAccounts = null;
                 AddAccount(CurrentAccount, CurrentAccount, "");
                 
                 lock (this)
                 {
-                    SourceAccounts = new List<MCMailboxAccount>();
+                    SourceAccounts = SourceAccounts ?? new List<MCMailboxAccount>();
                     foreach (JObject joComp in NativeModeConfig.Modeconfig.joDepartmentsReal["Comps"])
                     {
                         Response(new ResponseArgs("13", string.Format(PageCulture.GetValueByKey("Mails_UI", "Mailbox__OtherLogining"), JsonHelper.GetValue<string>("name", joComp)), null));
@@ -259,7 +260,7 @@ namespace PelteRo
             }
             else
             {
-                SourceAccounts = new List<MCMailboxAccount>(new MCMailboxAccount[] { a, a });
+                SourceAccounts = new List<MCMailboxAccount>(new MCMailboxAccount[] { a });
                 CurrentFolder = MCMailboxFolder.GetDefaultFolder(a.User);
             }
             AllAccounts[a.StrCid.ToInt()] = a;
