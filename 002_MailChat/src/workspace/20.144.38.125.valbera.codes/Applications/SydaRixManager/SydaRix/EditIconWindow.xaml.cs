@@ -269,6 +269,7 @@ namespace SydaRix
             cicIcon.SourceImagePath = null;
 
             mImagePath = null;
+            ImagePath = "";
             imImage.Visibility = Visibility.Collapsed;
 
             RefreshOK();
@@ -344,14 +345,14 @@ namespace SydaRix
                         strImagePath = SydaRixManager.mChatPath + @"\adata\conpics" + @"\" + "temp" + ".png";
                         if (SydaRixManager.mChatPath == null || SydaRixManager.mChatPath.Length < 1) strImagePath = mciIcon.TrackImagePath;
   
-                        if (System.IO.File.Exists(strImagePath) == false)
+                        if (System.IO.File.Exists(strImagePath) == false && mciIcon.TrackImagePath != null)
                         {
                             System.IO.File.Copy(mciIcon.TrackImagePath, strImagePath);
                         }
 
-                        (cicIcon.SourceImage as BitmapImage).SaveAs(strImagePath);
+                        (imImage.Source as BitmapImage).SaveAs(strImagePath);
 
-                        if (strImagePath != mciIcon.TrackImagePath)
+                        if (mciIcon.TrackImagePath != null && strImagePath != mciIcon.TrackImagePath)
                         {
                             System.IO.File.Copy(strImagePath, mciIcon.TrackImagePath, true);
                         }
@@ -441,6 +442,9 @@ namespace SydaRix
             mRatioCount = inNewRatioCount;
             mRotate = inNewRotate;
             mRatio = dNewRatio;
+
+            imImage.RenderTransformOrigin = new Point(0.5, 0.5);
+            imImage.RenderTransform = new RotateTransform(mRotate);
 
             SetImageRectangle(rcImage);
         }
