@@ -99,7 +99,7 @@ namespace MailChat.Tests
 
             Assert.Equal("field.txt", (string)jo["files"]["file"]["filename"]);
             Assert.Equal("field file", (string)jo["files"]["file"]["text"]);
-            Assert.Equal("%E5%90%8D a&b", HttpEncode.UrlEncode("名 a&b"));
+            Assert.Equal("%E5%90%8D%20a%26b", HttpEncode.UrlEncode("名 a&b"));
         }
 
         private AliyunOSSUploadRequest UploadRequest(string key, string path, long length) => new AliyunOSSUploadRequest
@@ -217,6 +217,7 @@ namespace MailChat.Tests
             Assert.Equal(2, JsonHandle.GetJArray(json, "list").Count);
             Assert.Equal(-1, JsonHandle.GetInt(json, "name", -1));
             Assert.Equal("d", JsonHandle.GetString(json, "nil", "d"));
+            Assert.Equal("2020-01-02T03:04:05", JsonHandle.GetString("{\"time\":\"2020-01-02T03:04:05\"}", "time"));
             Assert.Null(JsonHandle.GetJObject(json, "list"));
             Assert.False(JsonHandle.TryGetInt("not json", "count", out _));
             Assert.False(JsonHandle.TryParse("[1]", out _));
@@ -291,6 +292,7 @@ namespace MailChat.Tests
         public void WebSvcCallerSendsSoapCallsAndReportsFailures()
         {
             XmlDocument doc = WebSvcCaller.QuerySoapWebService(mServer.Url("/svc/WebService.asmx"), "GetUser", new Hashtable { ["id"] = 7, ["active"] = true });
+            XmlDocument got = WebSvcCaller.QueryGetWebService(mServer.Url("/svc/WebService.asmx"), "GetUser", new Hashtable { ["id"] = 7 });
             XmlDocument failed = WebSvcCaller.QuerySoapWebService(ClosedPortUrl() + "svc/WebService.asmx", "GetUser", new Hashtable { ["id"] = 7 });
 
             XmlElement msg = (XmlElement)doc.SelectSingleNode("MSG");
@@ -299,6 +301,7 @@ namespace MailChat.Tests
             Assert.Equal(mServer.Address + "/svc/GetUser", (string)received["SOAPAction"]);
             Assert.Equal("7", (string)received["id"]);
             Assert.Equal("true", (string)received["active"]);
+            Assert.Equal("", ((XmlElement)got.SelectSingleNode("MSG")).GetAttribute("rvcode"));
             Assert.NotEmpty(((XmlElement)failed.SelectSingleNode("MSG")).GetAttribute("rvcode"));
         }
     }
