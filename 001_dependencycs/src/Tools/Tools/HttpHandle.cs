@@ -9,7 +9,6 @@ using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json.Linq;
 using NLog;
-using cyuQD26ClYrVVDgj2H;
 
 namespace Tools
 {
@@ -22,7 +21,7 @@ namespace Tools
 		{
 			NetworkIsOK = true;
 			HttpRequestMode = 0;
-			AuthenticationManager.CredentialPolicy = new k7enfordSVepOc1Puj();
+			AuthenticationManager.CredentialPolicy = new AlwaysSendCredentialPolicy();
 			WebRequest.DefaultWebProxy = WebRequest.GetSystemWebProxy();
 		}
 

@@ -1,12 +1,12 @@
 using System;
 using System.Net;
 
-namespace cyuQD26ClYrVVDgj2H
+namespace Tools
 {
 	/// <summary>
 	/// HttpHandle 安装的凭据策略：服务器质询时总是发送凭据
 	/// </summary>
-	public class k7enfordSVepOc1Puj : ICredentialPolicy
+	public class AlwaysSendCredentialPolicy : ICredentialPolicy
 	{
 		public bool ShouldSendCredential(Uri challengeUri, WebRequest request, NetworkCredential credential, IAuthenticationModule authenticationModule)
 		{
