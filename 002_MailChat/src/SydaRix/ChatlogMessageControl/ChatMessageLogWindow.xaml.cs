@@ -25,17 +25,17 @@ namespace SydaRix
         {
             add
             {
-                ei += value;
+                mIsShowChanged += value;
             }
             remove
             {
-                ei -= value;
+                mIsShowChanged -= value;
             }
         }
         /// <summary>  
         /// 会话改变事件  
         /// </summary>  
-        private static EventHandler ei = null;
+        private static EventHandler mIsShowChanged = null;
         private static ChatMessageLogWindow mShowWindow = null;
 
         /// <summary>  
@@ -130,9 +130,9 @@ namespace SydaRix
         /// </summary>  
         public static void OnIsShowChanged()
         {
-            if (ei != null)
+            if (mIsShowChanged != null)
             {
-                ei(null, new EventArgs());
+                mIsShowChanged(null, new EventArgs());
             }
         }
 
