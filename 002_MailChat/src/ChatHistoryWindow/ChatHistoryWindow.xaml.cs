@@ -97,7 +97,7 @@ namespace SydaRix
                             
                             Thread.Sleep(1);
                         }), new object[0]);
-                        string line = FN.ReadLine(fileStream, true, false);
+                        string line = StreamLineReader.ReadLine(fileStream, true, false);
                         position = fileStream.Position;
                         if (this.mIsLoaded)
                         {

@@ -47,7 +47,7 @@ namespace SydaRix
     /// <summary>
     /// 文件读取
     /// </summary>
-    public static class FN
+    public static class StreamLineReader
     {
         /// <summary>
         /// 从流的当前位置读一行（blnUtf8 为 false 时按系统编码），到末尾时为 null
