@@ -44,7 +44,7 @@ namespace MailChat.Tests
 
             uint lastUid = inbox.LastUID;
             inbox.LastUID = inbox.Folder.Search(SearchQuery.All).Max(u => u.Id);
-            int newMails = new MCMailboxFolderParameter(inbox).n;
+            int newMails = new MCMailboxFolderParameter(inbox).NewMailCount;
             inbox.LastUID = lastUid;
             Assert.Equal(0, newMails);
         }

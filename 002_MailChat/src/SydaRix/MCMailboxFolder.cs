@@ -799,9 +799,9 @@ namespace PelteRo
                 {
                     parameter.fetchSummaryItem = MessageSummaryItems.UniqueId | MessageSummaryItems.Size | MessageSummaryItems.Flags | MessageSummaryItems.References | MessageSummaryItems.GMailLabels | MessageSummaryItems.GMailMessageId;
 
-                    if (parameter.n > 0)
+                    if (parameter.NewMailCount > 0)
                     {
-                        parameter.dictPagingInfo = MCMailboxFolder.GenerateFetchSEQ(parameter.folder.Folder.Count, Settings.PageSize, parameter.n, false);
+                        parameter.dictPagingInfo = MCMailboxFolder.GenerateFetchSEQ(parameter.folder.Folder.Count, Settings.PageSize, parameter.NewMailCount, false);
 
                         foreach (var seq_info in parameter.dictPagingInfo)
                         {
@@ -822,7 +822,7 @@ namespace PelteRo
                 {
                     parameter.fetchSummaryItem = MessageSummaryItems.UniqueId | MessageSummaryItems.Size | MessageSummaryItems.Flags | MessageSummaryItems.GMailLabels | MessageSummaryItems.GMailMessageId;
 
-                    if (parameter.n > 0)
+                    if (parameter.NewMailCount > 0)
                     {
                         parameter.dictPagingInfo = new Dictionary<int, MCMailboxFolderSEQ>();
 
@@ -874,7 +874,7 @@ namespace PelteRo
                                 Settings.Log(genex);
                             }
                         });
-                        IList<IMessageSummary> nSummaries = parameter.folder.FetchFolderSummaries(MessageSummaryItems.UniqueId | MessageSummaryItems.Size | MessageSummaryItems.Flags, (parameter.folder.Folder.Count - parameter.n + 1), parameter.folder.Folder.Count);
+                        IList<IMessageSummary> nSummaries = parameter.folder.FetchFolderSummaries(MessageSummaryItems.UniqueId | MessageSummaryItems.Size | MessageSummaryItems.Flags, (parameter.folder.Folder.Count - parameter.NewMailCount + 1), parameter.folder.Folder.Count);
                         parameter.folder.RefreshUnread(nSummaries);
 
                         if (MCMailbox.Instance.CurrentFolder == parameter.folder)
@@ -911,7 +911,7 @@ namespace PelteRo
                     parameter.folder.Account.Capabilities.HasFlag(MCMailboxCapabilities.QRESYNC))
                 {
                     var builder = new StringBuilder("(CHANGEDSINCE ");
-                    int num = parameter.n;
+                    int num = parameter.NewMailCount;
 
                     var highestModSeq = alreadyHighestModSeq;
 

@@ -10,7 +10,7 @@ namespace PelteRo
     /// </summary>
     public class MCMailboxFolderParameter
     {
-        private int mN = -1;
+        private int mNewMailCount = -1;
 
         public MCMailboxFolderParameter(MCMailboxFolder folder)
         {
@@ -28,19 +28,19 @@ namespace PelteRo
         /// <summary>
         /// 新邮件数：UID大于本地最后一封邮件的邮件（第一次读取时打开文件夹）
         /// </summary>
-        public int n
+        public int NewMailCount
         {
             get
             {
-                if (mN < 0)
+                if (mNewMailCount < 0)
                 {
                     if (!folder.Folder.IsOpen)
                     {
                         folder.Folder.Open(FolderAccess.ReadOnly);
                     }
-                    mN = folder.Folder.Search(SearchQuery.Uids(new UniqueIdRange(new UniqueId(folder.LastUID + 1), UniqueId.MaxValue))).Count(uid => uid.Id > folder.LastUID);
+                    mNewMailCount = folder.Folder.Search(SearchQuery.Uids(new UniqueIdRange(new UniqueId(folder.LastUID + 1), UniqueId.MaxValue))).Count(uid => uid.Id > folder.LastUID);
                 }
-                return mN;
+                return mNewMailCount;
             }
         }
     }
