@@ -23,7 +23,7 @@ namespace MailChatControl
         }
 
         /// <summary>
-        /// OSS 的地址与访问密钥：参数（Hives 的 OSS.Endpoint、OSS.AccessKeyId、OSS.AccessKeySecret），没有地址时不用 OSS
+        /// OSS 的地址与访问密钥：参数（Settings 的 OSS.Endpoint、OSS.AccessKeyId、OSS.AccessKeySecret），没有地址时不用 OSS
         /// </summary>
         public static string OSS_ENDPOINT
         {

@@ -82,7 +82,7 @@ namespace MailChatControl
             Command?.Invoke(strCommand, e);
         }
 
-        #region 键值参数（保存在参数 Hives 中，键为“类名.键”）
+        #region 键值参数（保存在参数 Settings 中，键为“类名.键”）
         protected bool LoadKVBoolValue(string strKey, bool blnDefault)
         {
             return ParameterHandle.GetParameterBool(GetType().Name + "." + strKey, blnDefault);

@@ -14,7 +14,7 @@ namespace MailChatControl
         {
             bool blnValue;
 
-            bool.TryParse(Properties.Hives.Default[strKey] != null ? Properties.Hives.Default[strKey].ToString() : null, out blnValue);
+            bool.TryParse(Properties.Settings.Default[strKey] != null ? Properties.Settings.Default[strKey].ToString() : null, out blnValue);
 
             return blnValue;
         }
@@ -28,7 +28,7 @@ namespace MailChatControl
         {
             bool blnValue;
 
-            if (bool.TryParse(Properties.Hives.Default[strKey] != null ? Properties.Hives.Default[strKey].ToString() : null, out blnValue) == false)
+            if (bool.TryParse(Properties.Settings.Default[strKey] != null ? Properties.Settings.Default[strKey].ToString() : null, out blnValue) == false)
             {
                 return blnDefault;
             }
@@ -46,7 +46,7 @@ namespace MailChatControl
         {
             double dbValue = 0;
 
-            double.TryParse(Properties.Hives.Default[strKey] != null ? Properties.Hives.Default[strKey].ToString() : null, out dbValue);
+            double.TryParse(Properties.Settings.Default[strKey] != null ? Properties.Settings.Default[strKey].ToString() : null, out dbValue);
 
             return dbValue;
         }
@@ -60,7 +60,7 @@ namespace MailChatControl
         {
             double dbValue = 0;
 
-            if (double.TryParse(Properties.Hives.Default[strKey] != null ? Properties.Hives.Default[strKey].ToString() : null, out dbValue) == false)
+            if (double.TryParse(Properties.Settings.Default[strKey] != null ? Properties.Settings.Default[strKey].ToString() : null, out dbValue) == false)
             {
                 return dbDefault;
             }
@@ -77,7 +77,7 @@ namespace MailChatControl
         public static long GetParameterLong(string strKey)
         {
             long lonValue = 0;
-            long.TryParse(Properties.Hives.Default[strKey] != null ? Properties.Hives.Default[strKey].ToString() : null, out lonValue);
+            long.TryParse(Properties.Settings.Default[strKey] != null ? Properties.Settings.Default[strKey].ToString() : null, out lonValue);
 
             return lonValue;
         }
@@ -90,7 +90,7 @@ namespace MailChatControl
         public static long GetParameterLong(string strKey, long lonDefault)
         {
             long lonValue = 0;
-            if (long.TryParse(Properties.Hives.Default[strKey] != null ? Properties.Hives.Default[strKey].ToString() : null, out lonValue) == false)
+            if (long.TryParse(Properties.Settings.Default[strKey] != null ? Properties.Settings.Default[strKey].ToString() : null, out lonValue) == false)
             {
                 return lonDefault;
             }
@@ -106,7 +106,7 @@ namespace MailChatControl
         /// <param name="strKey">键</param>
         public static string GetParameterString(string strKey)
         {
-            return Properties.Hives.Default[strKey] != null ? Properties.Hives.Default[strKey].ToString() : null;
+            return Properties.Settings.Default[strKey] != null ? Properties.Settings.Default[strKey].ToString() : null;
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace MailChatControl
         /// <param name="strDefault">默认值</param>
         public static string GetParameterString(string strKey, string strDefault)
         {
-            return Properties.Hives.Default[strKey] != null ? Properties.Hives.Default[strKey].ToString() : strDefault;
+            return Properties.Settings.Default[strKey] != null ? Properties.Settings.Default[strKey].ToString() : strDefault;
         }
         #endregion
 
@@ -128,8 +128,8 @@ namespace MailChatControl
         /// <param name="blnValue">值</param>
         public static void SetParameter(string strKey, bool blnValue)
         {
-            Properties.Hives.Default[strKey] = blnValue;
-            Properties.Hives.Default.Save();
+            Properties.Settings.Default[strKey] = blnValue;
+            Properties.Settings.Default.Save();
         }
 
         /// <summary>
@@ -139,8 +139,8 @@ namespace MailChatControl
         /// <param name="dbValue">值</param>
         public static void SetParameter(string strKey, double dbValue)
         {
-            Properties.Hives.Default[strKey] = dbValue;
-            Properties.Hives.Default.Save();
+            Properties.Settings.Default[strKey] = dbValue;
+            Properties.Settings.Default.Save();
         }
 
         /// <summary>
@@ -150,8 +150,8 @@ namespace MailChatControl
         /// <param name="lonValue">值</param>
         public static void SetParameter(string strKey, long lonValue)
         {
-            Properties.Hives.Default[strKey] = lonValue;
-            Properties.Hives.Default.Save();
+            Properties.Settings.Default[strKey] = lonValue;
+            Properties.Settings.Default.Save();
         }
 
         /// <summary>
@@ -161,8 +161,8 @@ namespace MailChatControl
         /// <param name="strValue">值</param>
         public static void SetParameter(string strKey, string strValue)
         {
-            Properties.Hives.Default[strKey] = strValue;
-            Properties.Hives.Default.Save();
+            Properties.Settings.Default[strKey] = strValue;
+            Properties.Settings.Default.Save();
         }
         #endregion
     }

@@ -8,10 +8,10 @@ namespace MailChatControl.Properties
     /// <summary>
     /// 参数的保存：用户数据目录下的 Hives.json（键 → 文本值）
     /// </summary>
-    public class Hives
+    public class Settings
     {
-        private static Hives mDefault = new Hives();
-        public static Hives Default
+        private static Settings mDefault = new Settings();
+        public static Settings Default
         {
             get { return mDefault; }
         }
