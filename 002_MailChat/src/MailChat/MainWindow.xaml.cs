@@ -490,7 +490,7 @@ namespace MailChat
         private void Window_Deactivated(object sender, EventArgs e) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void Module_CheckedChanged(object sender, RoutedEventArgs e) { ccModule.Content = sender == cbChat ? (object)ChatMessageTab : sender == cbContact ? EISWindow : ccModule.Content; }
+        private void Module_CheckedChanged(object sender, RoutedEventArgs e) { ccModule.Content = sender == cbChat ? ChatMessageTab : sender == cbContact ? EISWindow : ccModule.Content; }
         #endregion
 
         #region MCUser MCModule.CHAT 处理
