@@ -148,7 +148,7 @@ namespace MailChat
             if (mGroup.IsAdmin)
             {
                 string strNotice = "";
-                if (EditInfoWindows.ShowEditInfoWindow(mGroup.Name, mGroup.Notice, 1000, 200, true, out strNotice))
+                if (EditInfoWindows.ShowEditInfoWindow(mGroup.Name, mGroup.Notice, MCGroup.NoticeMaxLength, 200, true, out strNotice))
                 {
                     MCGroup.ModifyGroupNotice(mGroup.GroupId, strNotice);
                     mGroup.Notice = strNotice;
@@ -1110,7 +1110,7 @@ namespace MailChat
             if (mGroup.IsAdmin)
             {
                 string strNotice = "";
-                if (EditInfoWindows.ShowEditInfoWindow("群公告", mGroup.Notice, 1000, 200, true, out strNotice))
+                if (EditInfoWindows.ShowEditInfoWindow("群公告", mGroup.Notice, MCGroup.NoticeMaxLength, 200, true, out strNotice))
                 {
                     MCGroup.ModifyGroupNotice(mGroup.GroupId, strNotice);
                     mGroup.Notice = strNotice;
