@@ -182,40 +182,40 @@ namespace Tools
                                     int partIndex;
                                     try
                                     {
-                                    while (PartIndexs.TryDequeueByLock(out partIndex))
-                                    {
-
-                                        long partSize = Math.Min(muprRequest.PartSize, muprRequest.Length - muprRequest.PartSize * partIndex);
-                                        byte[] uploadBytes = new byte[partSize];
-                                        Buffer.BlockCopy(fsBytes, (int)(muprRequest.PartSize * partIndex), uploadBytes, 0, (int)partSize);
-                                        UploadPartRequest partRequest = new UploadPartRequest(muprRequest.BucketName, muprRequest.Key, result.UploadId)
-                                        {
-                                            InputStream = new MemoryStream(uploadBytes),
-                                            PartNumber = (partIndex + 1),
-                                            PartSize = partSize,
-                                        };
-                                        PartETag partResponseETag;
-                                        try
-                                        {
-                                            partResponseETag = muprRequest.Client.UploadPart(partRequest).PartETag;
-                                        }
-                                        catch (Exception)
-                                        {
-                                            SetCustomEpochTicks();
-                                            partResponseETag = muprRequest.Client.UploadPart(partRequest).PartETag;
-                                        }
-                                        finally
+                                        while (PartIndexs.TryDequeueByLock(out partIndex))
                                         {
 
-                                        }
-                                        muprRequest.PartETags.AddByLock(partResponseETag);
+                                            long partSize = Math.Min(muprRequest.PartSize, muprRequest.Length - muprRequest.PartSize * partIndex);
+                                            byte[] uploadBytes = new byte[partSize];
+                                            Buffer.BlockCopy(fsBytes, (int)(muprRequest.PartSize * partIndex), uploadBytes, 0, (int)partSize);
+                                            UploadPartRequest partRequest = new UploadPartRequest(muprRequest.BucketName, muprRequest.Key, result.UploadId)
+                                            {
+                                                InputStream = new MemoryStream(uploadBytes),
+                                                PartNumber = (partIndex + 1),
+                                                PartSize = partSize,
+                                            };
+                                            PartETag partResponseETag;
+                                            try
+                                            {
+                                                partResponseETag = muprRequest.Client.UploadPart(partRequest).PartETag;
+                                            }
+                                            catch (Exception)
+                                            {
+                                                SetCustomEpochTicks();
+                                                partResponseETag = muprRequest.Client.UploadPart(partRequest).PartETag;
+                                            }
+                                            finally
+                                            {
 
-                                        AliyunOSSUploadProgressChanged mupeArgs = new AliyunOSSUploadProgressChanged();
-                                        mupeArgs.UploadId = result.UploadId;
-                                        mupeArgs.PartETags = muprRequest.PartETags;
-                                        mupeArgs.Progress = Convert.ToDouble(muprRequest.PartETags.CountByLock()) / Convert.ToDouble(PartCount + (muprRequest.Length % muprRequest.PartSize == 0 ? 0 : 1)) * 100;
-                                        muprRequest.OnUploadProgressChanged(mupeArgs);
-                                    }
+                                            }
+                                            muprRequest.PartETags.AddByLock(partResponseETag);
+
+                                            AliyunOSSUploadProgressChanged mupeArgs = new AliyunOSSUploadProgressChanged();
+                                            mupeArgs.UploadId = result.UploadId;
+                                            mupeArgs.PartETags = muprRequest.PartETags;
+                                            mupeArgs.Progress = Convert.ToDouble(muprRequest.PartETags.CountByLock()) / Convert.ToDouble(PartCount + (muprRequest.Length % muprRequest.PartSize == 0 ? 0 : 1)) * 100;
+                                            muprRequest.OnUploadProgressChanged(mupeArgs);
+                                        }
                                     }
                                     finally
                                     {
@@ -440,44 +440,44 @@ namespace Tools
                         int partIndex;
                         try
                         {
-                        while (PartIndexs.TryDequeueByLock(out partIndex))
-                        {
-
-                            long partSize = Math.Min(muprRequest.PartSize, muprRequest.Length - muprRequest.PartSize * partIndex);
-                            byte[] uploadBytes = new byte[partSize];
-                            using (FileStream fsPart = new FileStream(muprRequest.Path, FileMode.Open, FileAccess.Read, FileShare.Read))
-                            {
-                                fsPart.Seek(muprRequest.PartSize * partIndex, SeekOrigin.Begin);
-                                StreamUtils.ReadFull(fsPart, uploadBytes, 0, (int)partSize);
-                            }
-                            UploadPartRequest partRequest = new UploadPartRequest(muprRequest.BucketName, muprRequest.Key, result.UploadId)
-                            {
-                                InputStream = new MemoryStream(uploadBytes),
-                                PartNumber = (partIndex + 1),
-                                PartSize = partSize,
-                            };
-                            PartETag partResponseETag;
-                            try
-                            {
-                                partResponseETag = muprRequest.Client.UploadPart(partRequest).PartETag;
-                            }
-                            catch (Exception)
-                            {
-                                SetCustomEpochTicks();
-                                partResponseETag = muprRequest.Client.UploadPart(partRequest).PartETag;
-                            }
-                            finally
+                            while (PartIndexs.TryDequeueByLock(out partIndex))
                             {
 
-                            }
-                            muprRequest.PartETags.AddByLock(partResponseETag);
+                                long partSize = Math.Min(muprRequest.PartSize, muprRequest.Length - muprRequest.PartSize * partIndex);
+                                byte[] uploadBytes = new byte[partSize];
+                                using (FileStream fsPart = new FileStream(muprRequest.Path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                                {
+                                    fsPart.Seek(muprRequest.PartSize * partIndex, SeekOrigin.Begin);
+                                    StreamUtils.ReadFull(fsPart, uploadBytes, 0, (int)partSize);
+                                }
+                                UploadPartRequest partRequest = new UploadPartRequest(muprRequest.BucketName, muprRequest.Key, result.UploadId)
+                                {
+                                    InputStream = new MemoryStream(uploadBytes),
+                                    PartNumber = (partIndex + 1),
+                                    PartSize = partSize,
+                                };
+                                PartETag partResponseETag;
+                                try
+                                {
+                                    partResponseETag = muprRequest.Client.UploadPart(partRequest).PartETag;
+                                }
+                                catch (Exception)
+                                {
+                                    SetCustomEpochTicks();
+                                    partResponseETag = muprRequest.Client.UploadPart(partRequest).PartETag;
+                                }
+                                finally
+                                {
 
-                            AliyunOSSUploadProgressChanged mupeArgs = new AliyunOSSUploadProgressChanged();
-                            mupeArgs.UploadId = result.UploadId;
-                            mupeArgs.PartETags = muprRequest.PartETags;
-                            mupeArgs.Progress = Convert.ToDouble(muprRequest.PartETags.CountByLock()) / Convert.ToDouble(PartCount + (muprRequest.Length % muprRequest.PartSize == 0 ? 0 : 1)) * 100;
-                            muprRequest.OnUploadProgressChanged(mupeArgs);
-                        }
+                                }
+                                muprRequest.PartETags.AddByLock(partResponseETag);
+
+                                AliyunOSSUploadProgressChanged mupeArgs = new AliyunOSSUploadProgressChanged();
+                                mupeArgs.UploadId = result.UploadId;
+                                mupeArgs.PartETags = muprRequest.PartETags;
+                                mupeArgs.Progress = Convert.ToDouble(muprRequest.PartETags.CountByLock()) / Convert.ToDouble(PartCount + (muprRequest.Length % muprRequest.PartSize == 0 ? 0 : 1)) * 100;
+                                muprRequest.OnUploadProgressChanged(mupeArgs);
+                            }
                         }
                         finally
                         {

@@ -188,45 +188,45 @@ namespace MailChatControl
 
 				lock (mInstanceLockObject)
 				{
-				for (int i = mClient.Count - 1;i >= 0;i--)
-				{
-					MCClient mc = mClient[i];
-					mc.mTime -= 10000;
-					switch (mc.State)
+					for (int i = mClient.Count - 1;i >= 0;i--)
 					{
-						case MCClientState.Client_Off_Line:
-							if (mc.mTime <= 0)
-								mClient.Remove(mc);
-							break;
-						case MCClientState.Client_On_Line:
-							if (mc.mTime <= Tools.TimeStampHelper.Client_State_Online_Wait)
-							{
-								if (Mails.Count(d => d.AnyDevice != null) != 0)
+						MCClient mc = mClient[i];
+						mc.mTime -= 10000;
+						switch (mc.State)
+						{
+							case MCClientState.Client_Off_Line:
+								if (mc.mTime <= 0)
+									mClient.Remove(mc);
+								break;
+							case MCClientState.Client_On_Line:
+								if (mc.mTime <= Tools.TimeStampHelper.Client_State_Online_Wait)
+								{
+									if (Mails.Count(d => d.AnyDevice != null) != 0)
+									{
+										mc.State = MCClientState.Offline;
+										mc.Time = Tools.TimeStampHelper.Client_State_Temp_Wait;
+									}
+									else
+									{
+										mClient.Remove(mc);
+									}
+								}
+								break;
+							case MCClientState.Online:
+							case MCClientState.Busy:
+							case MCClientState.Leave:
+							default:
+								if (mc.mTime <= mc.Time)
 								{
 									mc.State = MCClientState.Offline;
-									mc.Time = Tools.TimeStampHelper.Client_State_Temp_Wait;
 								}
-								else
+								else if (mc.mTime <= 0)
 								{
 									mClient.Remove(mc);
 								}
-							}
-							break;
-						case MCClientState.Online:
-						case MCClientState.Busy:
-						case MCClientState.Leave:
-						default:
-							if (mc.mTime <= mc.Time)
-							{
-								mc.State = MCClientState.Offline;
-							}
-							else if (mc.mTime <= 0)
-							{
-								mClient.Remove(mc);
-							}
-							break;
+								break;
+						}
 					}
-				}
 				}
 
 				#endregion

@@ -247,23 +247,23 @@ namespace PelteRo
             {
                 try
                 {
-                if (acc.Client == null || acc.Client.IsAuthenticated == false || acc.Client.IsConnected == false)
-                {
-                    return;
-                }
-                acc.Client.NoOp();
-                MCMailboxFolder remoteRootFolder = acc.GetMcFolder(acc.Client.GetFolder(acc.Client.PersonalNamespaces[0].Path));
-                acc.Refresh();
-                Dictionary<string, MCMailboxFolder> localFolders = new Dictionary<string, MCMailboxFolder>();
-                foreach (MCMailboxFolder localFolder in acc.SourceFolders)
-                {
-                    if (localFolder.ParentId == 0)
+                    if (acc.Client == null || acc.Client.IsAuthenticated == false || acc.Client.IsConnected == false)
                     {
-                        localFolders[localFolder.FullName] = localFolder;
+                        return;
                     }
-                }
-                acc.CompareFolders(localFolders, remoteRootFolder.AllFolders);
-                acc.Response(true, "Folders refreshed");
+                    acc.Client.NoOp();
+                    MCMailboxFolder remoteRootFolder = acc.GetMcFolder(acc.Client.GetFolder(acc.Client.PersonalNamespaces[0].Path));
+                    acc.Refresh();
+                    Dictionary<string, MCMailboxFolder> localFolders = new Dictionary<string, MCMailboxFolder>();
+                    foreach (MCMailboxFolder localFolder in acc.SourceFolders)
+                    {
+                        if (localFolder.ParentId == 0)
+                        {
+                            localFolders[localFolder.FullName] = localFolder;
+                        }
+                    }
+                    acc.CompareFolders(localFolders, remoteRootFolder.AllFolders);
+                    acc.Response(true, "Folders refreshed");
                 }
                 catch (Exception ex)
                 {
