@@ -1065,22 +1065,8 @@ namespace MailChatControl
         /// <returns>数据</returns>
         public static MCImage GetMCImageFromKey(String strKey, String strMD5, String strName, Int64 lonLength, Int32 inWidth, Int32 inHeight)
         {
-            Object objLockObject = null;
-            //加锁
-            {
-                //字典不包含MD5
-                if (MCImage.mMD5MCImage.ContainsKey(strMD5) == false)
-                {
-                    //新建记录也用全局锁
-                    objLockObject = MailChat.MailChatCenter.databaseLockObject;
-                }
-                else
-                {
-                    //用全局锁
-                    objLockObject = MailChat.MailChatCenter.databaseLockObject;
-                }
-            }
-            lock (objLockObject)
+            //新建记录和已有记录都用全局锁
+            lock (MailChat.MailChatCenter.databaseLockObject)
             {
                 return GetMCImageFromKey2(strKey, strMD5, strName, lonLength, inWidth, inHeight);
             }
