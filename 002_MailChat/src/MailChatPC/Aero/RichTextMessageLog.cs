@@ -52,6 +52,13 @@ namespace MailChat
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
+            HookMessageScrollViewer();
+        }
+        /// <summary>
+        /// 找到模板中的滚动条并监听滚动（模板还没应用时没有）
+        /// </summary>
+        private void HookMessageScrollViewer()
+        {
             mMessageScrollViewer = MCCommon.GetFirstVisualChild(this, "PART_ContentHost") as ScrollViewer;
             if (mMessageScrollViewer != null)
             {
@@ -76,12 +83,7 @@ namespace MailChat
             this.Document.TextAlignment = System.Windows.TextAlignment.Left;
             this.Document.FontFamily = new System.Windows.Media.FontFamily(MCCommon.FONT_DEFAULT);
             this.Document.FontSize = MCCommon.FONT_SIZE;
-            mMessageScrollViewer = MCCommon.GetFirstVisualChild(this, "PART_ContentHost") as ScrollViewer;
-            if (mMessageScrollViewer != null)
-            {
-                mMessageScrollViewer.ScrollChanged -= MessageScrollViewer_ScrollChanged;
-                mMessageScrollViewer.ScrollChanged += MessageScrollViewer_ScrollChanged;
-            }
+            HookMessageScrollViewer();
 
             if (mccmlLog != null)
             {
