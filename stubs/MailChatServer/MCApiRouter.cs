@@ -1223,7 +1223,7 @@ namespace MailChatServer
             return Ok(new JObject
             {
                 ["update"] = update, ["force"] = update && MCApiState.CompareVersion(version, mState.MinVersion) < 0, ["version_code"] = update ? mState.AppVersion : version,
-                ["url"] = update ? mState.UpdateUrl : "", ["description"] = update ? mState.UpdateDescription : "", ["platform"] = Field(r, "platform"), ["abi"] = Field(r, "abi")
+                ["url"] = update ? mState.UpdateUrl : "", ["md5"] = update ? mState.UpdateMd5 : "", ["description"] = update ? mState.UpdateDescription : "", ["platform"] = Field(r, "platform"), ["abi"] = Field(r, "abi")
             });
         }
 

@@ -98,9 +98,9 @@ namespace MailChatServer
         public HashSet<string> NetDiskTokens = new HashSet<string>();
         public bool NetDiskEnabled = true;
         /// <summary>
-        /// 最新版本、下载地址、说明、低于此版本须强制更新（有版本和下载地址时才提供更新）
+        /// 最新版本、下载地址、安装程序的MD5、说明、低于此版本须强制更新（有版本和下载地址时才提供更新）
         /// </summary>
-        public string AppVersion = "", UpdateUrl = "", UpdateDescription = "", MinVersion = "0";
+        public string AppVersion = "", UpdateUrl = "", UpdateMd5 = "", UpdateDescription = "", MinVersion = "0";
         public JObject AppConfig = new JObject();
         /// <summary>
         /// 异步验证的处理时间（毫秒）

@@ -1,4 +1,6 @@
+using System.Data.SQLite;
 using System.Linq;
+using System.Threading;
 using MailChat.Tests.Support;
 using MailChatControl;
 using MailKit;
@@ -119,6 +121,23 @@ namespace MailChat.Tests
 
             Assert.False(result.IsSucceed);
             Assert.False(poller.IsAuthenticate);
+        }
+
+        [Fact]
+        public void RefreshOtherDropsThePlaceholderOfAFolderWithStoredChildren()
+        {
+            MCMailboxAccount account = MCMailbox.Instance.AllAccounts[0];
+            MCMailboxFolder parent = new MCMailboxFolder(account) { Name = "Projects", FullName = "Projects" };
+            MCMailboxFolder child = new MCMailboxFolder(account) { Name = "2026", FullName = "Projects/2026", ParentName = "Projects" };
+            parent.Save();
+            child.Save();
+            parent.Childs.Add(new MCMailboxFolder(account));
+
+            parent.RefreshOther();
+            bool blnDropped = SpinWait.SpinUntil(() => parent.Childs.Count == 0, 5000);
+            MySqliteHelper.ExecuteNonQuery("Delete From M_FOLDER Where M_ID In (@PARENT, @CHILD)", new SQLiteParameter("@PARENT", parent.Id), new SQLiteParameter("@CHILD", child.Id));
+
+            Assert.True(blnDropped);
         }
     }
 }

@@ -262,6 +262,11 @@ namespace MailChat.Tests
                 Assert.Equal("10.0.0.2", phone.Ip);
                 Assert.StartsWith("[sid=" + Tools.MCConstant.Instance._DeviceId + "]&type=" + (int)MCClientType.PC, own);
                 Assert.Contains("&state=" + (int)MCClientState.Online + "&", own);
+
+                string pc = "[sid=pc-of-a]&type=" + (int)MCClientType.PC + "&[name=pc]&ip=10.0.0.3&state=" + (int)MCClientState.Client_On_Line + "&time=30000";
+                b.Publish(clientTopic, Convert.ToBase64String(Encoding.UTF8.GetBytes(pc)));
+                MessagingPeer.Until(() => MCClientManage.Instance.Clients.Any(c => c.Id == "pc-of-a" && c.mTime < Tools.TimeStampHelper.Client_State_Online_Wait));
+                Assert.Equal(MCClientState.Client_On_Line, MCClientManage.Instance.Clients.Single(c => c.Id == "pc-of-a").State);
             }
         }
 

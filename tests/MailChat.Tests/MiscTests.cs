@@ -60,6 +60,7 @@ namespace MailChat.Tests
             ServerFixture.State.AppVersion = Tools.MCConstant.Instance._CurrentVersionNumber;
             bool blnCurrent = MCUpdate.Instance.CheckUpdate();
             ServerFixture.State.AppVersion = "99.0.0.0";
+            ServerFixture.State.UpdateMd5 = "0123456789abcdef0123456789abcdef";
             bool blnOlder = MCUpdate.Instance.CheckUpdate();
 
             Assert.False(blnDefault);
@@ -69,6 +70,20 @@ namespace MailChat.Tests
             Assert.True(MCUpdate.Instance.Succeed);
             Assert.Equal(new Version(99, 0, 0, 0), MCUpdate.Instance.Version);
             Assert.Equal("http://127.0.0.1/MailChat-99.exe", MCUpdate.Instance.Url);
+            Assert.Equal("0123456789abcdef0123456789abcdef", MCUpdate.Instance.MD5);
+        }
+
+        [Fact]
+        public void EachAccountsParametersKeepTheirOwnRefreshTimes()
+        {
+            MCParameter mcpA = new MCParameter(new MailTalk.Login.Account { Uid = "parameter-a" });
+            MCParameter mcpB = new MCParameter(new MailTalk.Login.Account { Uid = "parameter-b" });
+
+            mcpA.RefreshChatLastTime = 100;
+            mcpB.RefreshChatLastTime = 200;
+
+            Assert.Equal(100, mcpA.RefreshChatLastTime);
+            Assert.Equal(200, mcpB.RefreshChatLastTime);
         }
 
         [Fact]

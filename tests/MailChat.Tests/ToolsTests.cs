@@ -93,12 +93,17 @@ namespace MailChat.Tests
         public void HttpEncodeSendsFileFieldsAsUploadsAndUrlEncodesNonAscii()
         {
             string path = Path.Combine(mTemp, "field.txt");
+            string picture = Path.Combine(mTemp, "picture.bin");
             File.WriteAllText(path, "field file");
+            File.WriteAllBytes(picture, new byte[] { 0xFF, 0x00, 0xE9 });
 
-            JObject jo = HttpHandle.PostJson(mServer.Url("/echo"), new Dictionary<string, string> { ["doc"] = "file://" + path });
+            JObject jo = HttpHandle.PostJson(mServer.Url("/echo"), new Dictionary<string, string> { ["doc"] = "file://" + path, ["picture"] = "file://" + picture, ["id"] = "7" });
 
-            Assert.Equal("field.txt", (string)jo["files"]["file"]["filename"]);
-            Assert.Equal("field file", (string)jo["files"]["file"]["text"]);
+            Assert.Equal("field.txt", (string)jo["files"]["doc"]["filename"]);
+            Assert.Equal("field file", (string)jo["files"]["doc"]["text"]);
+            Assert.Equal(3, (int)jo["files"]["picture"]["length"]);
+            Assert.Equal("7", (string)jo["fields"]["id"]);
+            Assert.Null(jo["fields"]["doc"]);
             Assert.Equal("%E5%90%8D%20a%26b", HttpEncode.UrlEncode("名 a&b"));
         }
 

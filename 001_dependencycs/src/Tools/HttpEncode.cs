@@ -30,8 +30,10 @@ namespace Tools
 		{
 			StringBuilder sbRequest;
 			byte[] biReturn;
+			MemoryStream msRequest;
 
 			sbRequest = new StringBuilder();
+			msRequest = new MemoryStream();
 			if (dicStringString != null)
 			{
 				foreach (String strKey in dicStringString.Keys)
@@ -42,7 +44,16 @@ namespace Tools
 					}
 					else if (dicStringString[strKey].ToLower().StartsWith(@"file://") == true)
 					{
-						return GetRequestData(dicStringString, dicStringString[strKey].Substring(7));
+						sbRequest.Append(@"--").Append(_boundary).Append("\r\n");
+						sbRequest.Append(@"Content-Disposition: form-data; name=""").Append(strKey).Append(@"""; filename=""").Append(Path.GetFileName(dicStringString[strKey].Substring(7))).Append(@"""").Append("\r\n");
+						sbRequest.Append(@"Content-Type:application/octet-stream").Append("\r\n");
+						sbRequest.Append("\r\n");
+						biReturn = UnicodeHandle.UnicodeToUtf8(sbRequest.ToString());
+						msRequest.Write(biReturn, 0, biReturn.Length);
+						biReturn = File.ReadAllBytes(dicStringString[strKey].Substring(7));
+						msRequest.Write(biReturn, 0, biReturn.Length);
+						sbRequest.Clear();
+						sbRequest.Append("\r\n");
 					}
 					else
 					{
@@ -56,7 +67,8 @@ namespace Tools
 			}
 			sbRequest.Append(@"--").Append(_boundary).Append(@"--");
 			biReturn = UnicodeHandle.UnicodeToUtf8(sbRequest.ToString());
-			return biReturn;
+			msRequest.Write(biReturn, 0, biReturn.Length);
+			return msRequest.ToArray();
 		}
 
 		public static byte[] GetRequestData(String strFilePath)

@@ -178,7 +178,7 @@ namespace Tools
 				if ((strFilePath == null) || (strFilePath.Trim().Length == 0))
 				{
 					hwrRequest.Headers[HttpRequestHeader.ContentEncoding] = "UTF-8";
-					biRequest = Encoding.UTF8.GetBytes(HttpEncode.GetRequestString(dicParameters));
+					biRequest = HttpEncode.GetRequestData(dicParameters);
 					hwrRequest.ContentType = "multipart/form-data; boundary=" + HttpEncode.Boundary;
 					hwrRequest.ContentLength = biRequest.Length;
 					using (Stream stream = hwrRequest.GetRequestStream())

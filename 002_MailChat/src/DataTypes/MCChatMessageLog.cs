@@ -743,7 +743,6 @@ namespace MailChatControl
 
                 Message = null;
 
-                if (IsSearch)
                 {
                     IsSearch = false;
 

@@ -679,7 +679,7 @@ namespace PelteRo
                         return;
                     }
 
-                    System.Data.DataRow[] drs = dtAccounts.Select("M_PARENT_NAME = '" + Convert.ToString(this.Name).Trim().Replace("'", "''") + "'");
+                    System.Data.DataRow[] drs = MailDb.Database.GetFolders(this.AccountId).Select("M_PARENT_NAME = '" + Convert.ToString(this.Name).Trim().Replace("'", "''") + "'");
 
                     if (drs.Length > 0)
                     {

@@ -91,7 +91,7 @@ namespace MailChat.Tests.Support
             }
         }
 
-        // multipart/form-data: fields as text, files as { filename, text }
+        // multipart/form-data: fields as text, files as { filename, text, length }
         private static void ParseMultipart(string contentType, byte[] body, JObject fields, JObject files)
         {
             Match boundary = Regex.Match(contentType ?? "", "boundary=([^;]+)");
@@ -110,7 +110,7 @@ namespace MailChat.Tests.Support
                     content = content.Substring(0, content.Length - 2);
                 string value = Encoding.UTF8.GetString(latin1.GetBytes(content));
                 if (name.Groups[2].Success)
-                    files[name.Groups[1].Value] = new JObject { ["filename"] = Encoding.UTF8.GetString(latin1.GetBytes(name.Groups[2].Value)), ["text"] = value };
+                    files[name.Groups[1].Value] = new JObject { ["filename"] = Encoding.UTF8.GetString(latin1.GetBytes(name.Groups[2].Value)), ["text"] = value, ["length"] = content.Length };
                 else
                     fields[name.Groups[1].Value] = value;
             }

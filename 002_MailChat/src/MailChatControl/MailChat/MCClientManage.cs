@@ -199,7 +199,7 @@ namespace MailChatControl
 									mClient.Remove(mc);
 								break;
 							case MCClientState.Client_On_Line:
-								if (mc.mTime <= Tools.TimeStampHelper.Client_State_Online_Wait)
+								if (mc.mTime <= 0)
 								{
 									if (Mails.Count(d => d.AnyDevice != null) != 0)
 									{

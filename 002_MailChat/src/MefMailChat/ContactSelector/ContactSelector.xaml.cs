@@ -52,7 +52,7 @@ namespace MailChat
         }
         
 
-        private List<MailChatControl.MCMail> mMyReceivers;//联系人列表，用于绑定账号
+        private List<MailChatControl.MCMail> mMyReceivers = new List<MailChatControl.MCMail>();//联系人列表，用于绑定账号
         public List<MailChatControl.MCMail> MyReceivers
         {
             set { mMyReceivers = value; }
@@ -130,6 +130,8 @@ namespace MailChat
             cic.DataContext = mcmMail;
             b.Children.Add(tbkContact);
             b.Children.Add(cic);
+            wpReceivers.Children.Add(b);
+            mMyReceivers.Add(mcmMail);
         }
         #endregion
     }

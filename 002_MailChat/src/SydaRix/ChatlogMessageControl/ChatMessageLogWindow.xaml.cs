@@ -91,8 +91,7 @@ namespace SydaRix
             ChatMessageLogWindow win = obj as ChatMessageLogWindow;
             if (win.MessageLog != null)
             {
-                // 打开时载入会话的全部记录：Start 退出搜索状态时载入全部消息
-                win.MessageLog.IsSearch = true;
+                // 打开时载入会话的全部记录
                 win.MessageLog.SkipFootMessages();
             }
         }

@@ -216,7 +216,7 @@ namespace SydaRix
             saryPhone = tbPhone0.Text.Split((Char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (saryPhone.Length > 0)
             {
-                tbPhone0.Text = saryPhone[0];
+                tbPhone0.Text = String.Join(" ", saryPhone);
             }
             else
             {
@@ -237,7 +237,7 @@ namespace SydaRix
             saryPhone = tbPhone1.Text.Split((Char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (saryPhone.Length > 0)
             {
-                tbPhone1.Text = saryPhone[0];
+                tbPhone1.Text = String.Join(" ", saryPhone);
             }
             else
             {
@@ -258,7 +258,7 @@ namespace SydaRix
             saryPhone = tbPhone2.Text.Split((Char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (saryPhone.Length > 0)
             {
-                tbPhone2.Text = saryPhone[0];
+                tbPhone2.Text = String.Join(" ", saryPhone);
             }
             else
             {

@@ -502,8 +502,8 @@ namespace SydaRix
             x = Canvas.GetLeft(imImage);
             y = Canvas.GetTop(imImage);
 
-            w = mImageWidth;
-            h = w * imImage.Height / imImage.Width;
+            w = mImageWidth * mRatio;
+            h = mImageHeight * mRatio;
 
             x -= (w - imImage.Width) / 2;
             y -= (h - imImage.Height) / 2;

@@ -68,6 +68,14 @@ namespace MailChatControl
         {
             get { return mAccount; }
         }
+
+        /// <summary>
+        /// 参数的键：账号的参数前加账号的 uid
+        /// </summary>
+        private string Key(string strName)
+        {
+            return mAccount == null ? strName : mAccount.Uid + "." + strName;
+        }
         #endregion
 
         #region 最后刷新聊天列表的时间
@@ -78,11 +86,11 @@ namespace MailChatControl
         {
             get
             {
-                return ParameterHandle.GetParameterLong("RefreshChatLastTime", 0);
+                return ParameterHandle.GetParameterLong(Key("RefreshChatLastTime"), 0);
             }
             set
             {
-                ParameterHandle.SetParameter("RefreshChatLastTime", value);
+                ParameterHandle.SetParameter(Key("RefreshChatLastTime"), value);
             }
         }
         #endregion
@@ -95,11 +103,11 @@ namespace MailChatControl
         {
             get
             {
-                return ParameterHandle.GetParameterDouble("RefreshGroupContactLastTime", 0);
+                return ParameterHandle.GetParameterDouble(Key("RefreshGroupContactLastTime"), 0);
             }
             set
             {
-                ParameterHandle.SetParameter("RefreshGroupContactLastTime", value);
+                ParameterHandle.SetParameter(Key("RefreshGroupContactLastTime"), value);
             }
         }
         #endregion
@@ -112,11 +120,11 @@ namespace MailChatControl
         {
             get
             {
-                return ParameterHandle.GetParameterDouble("RefreshMailContactLastTime", 0);
+                return ParameterHandle.GetParameterDouble(Key("RefreshMailContactLastTime"), 0);
             }
             set
             {
-                ParameterHandle.SetParameter("RefreshMailContactLastTime", value);
+                ParameterHandle.SetParameter(Key("RefreshMailContactLastTime"), value);
             }
         }
         #endregion
@@ -129,11 +137,11 @@ namespace MailChatControl
         {
             get
             {
-                return ParameterHandle.GetParameterDouble("RefreshEISContactLastTime", 0);
+                return ParameterHandle.GetParameterDouble(Key("RefreshEISContactLastTime"), 0);
             }
             set
             {
-                ParameterHandle.SetParameter("RefreshEISContactLastTime", value);
+                ParameterHandle.SetParameter(Key("RefreshEISContactLastTime"), value);
             }
         }
         #endregion

@@ -399,6 +399,7 @@ namespace MailChatControl
                 this.Log = (string)mcsrResult.obj["description"];
                 this.Channel = (string)mcsrResult.obj["platform"];
                 this.Type = (string)mcsrResult.obj["abi"];
+                this.MD5 = (string)mcsrResult.obj["md5"];
                 this.Update = (bool)mcsrResult.obj["update"];
             }
             this.IsLoading = false;
@@ -651,7 +652,10 @@ namespace MailChatControl
             Process pAobject = null;
             try
             {
-                pAobject = Process.Start(this.DownloadSetupPath);
+                if (string.Equals(Tools.Image.GetMD5(this.DownloadSetupPath), this.MD5, StringComparison.OrdinalIgnoreCase))
+                {
+                    pAobject = Process.Start(this.DownloadSetupPath);
+                }
             }
             catch (Exception)
             {
