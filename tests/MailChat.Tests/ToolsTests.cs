@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -104,6 +105,9 @@ namespace MailChat.Tests
             Assert.Equal(3, (int)jo["files"]["picture"]["length"]);
             Assert.Equal("7", (string)jo["fields"]["id"]);
             Assert.Null(jo["fields"]["doc"]);
+            string collection = Encoding.UTF8.GetString(HttpEncode.CollectionToBytes(new NameValueCollection { { "doc", "file://" + path } }));
+            Assert.Contains("filename=\"field.txt\"", collection);
+            Assert.Contains("field file", collection);
             Assert.Equal("%E5%90%8D%20a%26b", HttpEncode.UrlEncode("名 a&b"));
         }
 

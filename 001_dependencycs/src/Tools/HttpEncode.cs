@@ -138,6 +138,8 @@ namespace Tools
 				return null;
 			}
 			StringBuilder sb = new StringBuilder();
+			MemoryStream msRequest = new MemoryStream();
+			byte[] biContent;
 			for (int i = 0; i < dict.AllKeys.Length; ++i)
 			{
 				sb.Append(@"--").Append(_boundary).Append("\r\n");
@@ -147,8 +149,14 @@ namespace Tools
 				}
 				else if (dict[i].ToLower().StartsWith(@"file://") == true)
 				{
-					sb.Append(@"Content-Disposition: form-data; name=""").Append(dict.AllKeys[i]).Append(@"""; filename=""").Append(dict[i]).Append(@"""").Append("\r\n");
+					sb.Append(@"Content-Disposition: form-data; name=""").Append(dict.AllKeys[i]).Append(@"""; filename=""").Append(Path.GetFileName(dict[i].Substring(7))).Append(@"""").Append("\r\n");
 					sb.Append(@"Content-Type: application/octet-stream").Append("\r\n");
+					sb.Append("\r\n");
+					biContent = UnicodeHandle.UnicodeToUtf8(sb.ToString());
+					msRequest.Write(biContent, 0, biContent.Length);
+					biContent = File.ReadAllBytes(dict[i].Substring(7));
+					msRequest.Write(biContent, 0, biContent.Length);
+					sb.Clear();
 					sb.Append("\r\n");
 				}
 				else
@@ -161,7 +169,8 @@ namespace Tools
 			}
 			sb.Append(@"--").Append(_boundary).Append(@"--");
 			byte[] biReturn = UnicodeHandle.UnicodeToUtf8(sb.ToString());
-			return biReturn;
+			msRequest.Write(biReturn, 0, biReturn.Length);
+			return msRequest.ToArray();
 		}
 
 		private static byte[] EncodeBytes(byte[] bytes, int start, int end, bool upperCase)
