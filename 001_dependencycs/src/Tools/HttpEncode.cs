@@ -48,12 +48,7 @@ namespace Tools
 						sbRequest.Append(@"Content-Disposition: form-data; name=""").Append(strKey).Append(@"""; filename=""").Append(Path.GetFileName(dicStringString[strKey].Substring(7))).Append(@"""").Append("\r\n");
 						sbRequest.Append(@"Content-Type:application/octet-stream").Append("\r\n");
 						sbRequest.Append("\r\n");
-						biReturn = UnicodeHandle.UnicodeToUtf8(sbRequest.ToString());
-						msRequest.Write(biReturn, 0, biReturn.Length);
-						biReturn = File.ReadAllBytes(dicStringString[strKey].Substring(7));
-						msRequest.Write(biReturn, 0, biReturn.Length);
-						sbRequest.Clear();
-						sbRequest.Append("\r\n");
+						AppendFileContent(sbRequest, msRequest, dicStringString[strKey].Substring(7));
 					}
 					else
 					{
@@ -139,7 +134,6 @@ namespace Tools
 			}
 			StringBuilder sb = new StringBuilder();
 			MemoryStream msRequest = new MemoryStream();
-			byte[] biContent;
 			for (int i = 0; i < dict.AllKeys.Length; ++i)
 			{
 				sb.Append(@"--").Append(_boundary).Append("\r\n");
@@ -152,12 +146,7 @@ namespace Tools
 					sb.Append(@"Content-Disposition: form-data; name=""").Append(dict.AllKeys[i]).Append(@"""; filename=""").Append(Path.GetFileName(dict[i].Substring(7))).Append(@"""").Append("\r\n");
 					sb.Append(@"Content-Type: application/octet-stream").Append("\r\n");
 					sb.Append("\r\n");
-					biContent = UnicodeHandle.UnicodeToUtf8(sb.ToString());
-					msRequest.Write(biContent, 0, biContent.Length);
-					biContent = File.ReadAllBytes(dict[i].Substring(7));
-					msRequest.Write(biContent, 0, biContent.Length);
-					sb.Clear();
-					sb.Append("\r\n");
+					AppendFileContent(sb, msRequest, dict[i].Substring(7));
 				}
 				else
 				{
@@ -171,6 +160,21 @@ namespace Tools
 			byte[] biReturn = UnicodeHandle.UnicodeToUtf8(sb.ToString());
 			msRequest.Write(biReturn, 0, biReturn.Length);
 			return msRequest.ToArray();
+		}
+
+		/// <summary>
+		/// 文件部分：已写好的头与文件内容写入 msRequest，sbRequest 从内容后的换行接着写
+		/// </summary>
+		private static void AppendFileContent(StringBuilder sbRequest, MemoryStream msRequest, String strFilePath)
+		{
+			byte[] biContent;
+
+			biContent = UnicodeHandle.UnicodeToUtf8(sbRequest.ToString());
+			msRequest.Write(biContent, 0, biContent.Length);
+			biContent = File.ReadAllBytes(strFilePath);
+			msRequest.Write(biContent, 0, biContent.Length);
+			sbRequest.Clear();
+			sbRequest.Append("\r\n");
 		}
 
 		private static byte[] EncodeBytes(byte[] bytes, int start, int end, bool upperCase)
